@@ -1,0 +1,1642 @@
+using System;
+using System.Globalization;
+using System.Xml;
+using custom_exception;
+using CommonLib;
+using CommonError;
+using System.Collections.Generic;
+using System.Collections;
+using modelhandler;
+using cptags;
+using cfsapphandler;
+
+
+namespace cpservices
+{
+
+    partial class ChannelAttributeApplier : ChannelAttributeBase
+    {
+
+        private void ChkFldAttribute(ref XmlNode in_changedFldNode, bool in_xpdflag, bool in_admindeactcheck,
+            bool in_valflag, ushort in_transtate, ref XmlDocument in_nonCProotdoc, ref XmlDocument in_rootDoc)
+        {
+            string lstTagName = in_changedFldNode.Name;
+            string lstTagValue = in_changedFldNode.InnerText;
+            int lCompID = Convert.ToInt32(in_changedFldNode.Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+
+            int lSysLetID;
+            if (in_changedFldNode.Attributes["ListLetID"] != null)
+            {
+                lSysLetID = Convert.ToInt32(in_changedFldNode.Attributes["ListLetID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+            }
+            else
+            {
+                lSysLetID = -1;
+            }
+
+            int _intOutCnt;
+            ArrayList lComponentCount;
+            int _intCnt;
+            bool _bStatus;
+            string lHex;
+            string _strTemp;
+            string strCallTyp;
+            string lfld;
+            string autoCollapseEn;
+            string lRegstdIDTyp;
+            string _tempString;
+            string _strTemp1;
+            uint errorCode;
+            XmlNode _tmpNode;
+            XmlNode lncplStarMod;
+            int lIdx;
+            int lIndx;
+            int lComp;
+
+            XmlNode lParentNode = in_changedFldNode.ParentNode;
+
+            bool _bValid = false;
+            bool _bSQLEnabled = false;
+
+            string blnPLRSSIEncOn = "0";
+
+            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "1000") && fx.af().u().Equals("Bandit") ||
+                fx.af().a2())
+            {
+                fx.b("BR_ANLGRXOLEN", 0, -1, ref in_nonCProotdoc, out blnPLRSSIEncOn);
+
+                if (blnPLRSSIEncOn.Equals("1"))
+                {
+                    _bSQLEnabled = true;
+                }
+            }
+
+            if (!_bSQLEnabled && fx.af().ah() && fx.z().b("BR_DVSR", out lComponentCount, true))
+            {
+                string ldvsrEn;
+                fx.b("BR_DVSR", 0, -1, ref in_nonCProotdoc, out ldvsrEn);
+                if (ldvsrEn == "1")
+                {
+                    _bSQLEnabled = true;
+                }
+            }
+
+            switch (lstTagName)
+            {
+                case "CP_XSQCHTY":
+                    {
+                        switch (lstTagValue)
+                        {
+                            case "CSQ":
+                                {
+                                    fx.z().a("CP_RXTPLFREQ", out lfld);
+                                    fx.b(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
+                                                    lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_RXDPLCD", out lfld);
+                                    fx.b(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_RXDPLINV", out lfld);
+                                    fx.b(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_UNMUTETYPE", out lfld);
+                                    fx.b(lParentNode, "CP_UNMUTETYPE", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_RXTPLCODE", out lfld);
+                                    fx.b(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    if (fx.z().j(VTags.cCP_TXINHXPLEN))
+                                    {
+                                        fx.b("CP_TXINHXPLEN", lCompID, lSysLetID, ref in_nonCProotdoc, out blnPLRSSIEncOn);
+
+                                        if (!fx.a("CP_TXINHXPLEN", blnPLRSSIEncOn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        {
+                                            fx.z().a("CP_TXINHXPLEN", out lfld);
+                                            fx.a(lParentNode, "CP_TXINHXPLEN", lfld, false,
+                                                    lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                        }
+                                    }
+
+                                    if (fx.z().j("CP_PLREQDATA"))
+                                    {
+                                        fx.z().a("CP_PLREQDATA", out lfld);
+                                        fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+
+                                    if (fx.af().g0())
+                                    {
+                                        fx.b("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+
+                                        if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        {
+                                            fx.z().a("CP_SQUELCHMODE", out lfld);
+                                            fx.a(lParentNode, "CP_SQUELCHMODE", lfld,
+                                                            false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                        }
+                                    }
+
+                                    break;
+                                }
+
+                            case "DPL":
+                                {
+                                    fx.z().a("CP_RXTPLFREQ", out lfld);
+                                    fx.b(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
+                                                    lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_RXTPLCODE", out lfld);
+                                    fx.b(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
+                                                    lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    if (in_nonCProotdoc != null)
+                                    {
+                                        fx.a(lParentNode, "CP_RXDPLCD", "Enabled",
+                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_RXDPLINV", "Enabled",
+                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_UNMUTETYPE", "Enabled",
+                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    }
+
+                                    if (fx.z().j("CP_RXSIGSYSITTYPE"))
+                                    {
+                                        fx.b("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+
+                                        if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
+                                        {
+                                            fx.a(lParentNode, "CP_PLREQDATA", "Disabled",
+                                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                        }
+                                        else
+                                        {
+                                            if (in_nonCProotdoc != null)
+                                            {
+                                                fx.a(lParentNode, "CP_PLREQDATA", "Enabled",
+                                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                            }
+                                        }
+                                    }
+
+                                    if (fx.af().g0())
+                                    {
+                                        fx.b("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+
+                                        if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        {
+                                            fx.a(lParentNode, "CP_SQUELCHMODE", "PL",
+                                                            false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                        }
+                                    }
+
+                                    break;
+                                }
+
+
+                            case "TPL":
+                                {
+                                    fx.z().a("CP_RXDPLCD", out lfld);
+                                    fx.b(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_RXDPLINV", out lfld);
+                                    fx.b(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    if (in_nonCProotdoc != null)
+                                    {
+                                        fx.a(lParentNode, "CP_RXTPLFREQ", "Enabled",
+                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_RXTPLCODE", "Enabled",
+                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_UNMUTETYPE", "Enabled",
+                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+
+                                    if (fx.z().j("CP_RXSIGSYSITTYPE"))
+                                    {
+                                        fx.b("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+
+                                        if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
+                                        {
+                                            fx.a(lParentNode, "CP_PLREQDATA", "Disabled",
+                                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                        }
+                                        else
+                                        {
+                                            if (in_nonCProotdoc != null)
+                                            {
+                                                fx.a(lParentNode, "CP_PLREQDATA", "Enabled",
+                                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                            }
+                                        }
+                                    }
+
+                                    if (fx.af().g0())
+                                    {
+                                        fx.b("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+
+                                        if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        {
+                                            fx.a(lParentNode, "CP_SQUELCHMODE", "PL",
+                                                            false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                        }
+                                    }
+
+                                    break;
+                                }
+
+                            default:
+                                {
+                                    custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
+                                        "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
+                                    throw exObj;
+                                }
+                        }
+
+                        break;
+                    }
+
+                case "CP_TXSQCHTY":
+                    {
+                        switch (lstTagValue)
+                        {
+                            case "CSQ":
+                                {
+                                    fx.z().a("CP_TXTDPLCD", out lfld);
+                                    fx.b(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
+                                                    lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_TXDPLINV", out lfld);
+                                    fx.b(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
+                                                    lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.b(lParentNode, "CP_TOCEN", "1", "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_TXTTPLFREQ", out lfld);
+                                    fx.b(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
+                                                    lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_TXTPLCODE", out lfld);
+                                    fx.b(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_REVBURST", out lfld);
+                                    fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled",
+                                                            lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    break;
+                                }
+
+                            case "DPL":
+                                {
+                                    fx.z().a("CP_TXTTPLFREQ", out lfld);
+                                    fx.b(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
+                                                    lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_TXTPLCODE", out lfld);
+                                    fx.b(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_REVBURST", out lfld);
+                                    fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled",
+                                                            lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    bool _isClientBandit = fx.bw.a0();
+
+                                    if (_isClientBandit)
+                                    {
+                                        _bValid = _bSQLEnabled;
+                                    }
+                                    else
+                                    {
+                                        fx.a("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
+                                        _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
+                                    }
+
+                                    if (!_bValid && in_nonCProotdoc != null)
+                                    {
+                                        fx.a(lParentNode, "CP_TOCEN", "Enabled",
+                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_TXTDPLCD", "Enabled",
+                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_TXDPLINV", "Enabled",
+                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+
+                                    break;
+                                }
+
+                            case "TPL":
+                                {
+                                    fx.z().a("CP_TXTDPLCD", out lfld);
+                                    fx.b(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.z().a("CP_TXDPLINV", out lfld);
+                                    fx.b(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    fx.b(lParentNode, "CP_TOCEN", "1", "Disabled",
+                                                lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    bool _isClientBandit = fx.bw.a0();
+
+                                    if (_isClientBandit)
+                                    {
+                                        _bValid = _bSQLEnabled;
+                                    }
+                                    else
+                                    {
+                                        fx.a("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
+                                        _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
+                                    }
+
+                                    if (!_bValid && in_nonCProotdoc != null)
+                                    {
+                                        fx.a(lParentNode, "CP_TXTTPLFREQ", "Enabled",
+                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_TXTPLCODE", "Enabled",
+                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                        fx.a(lParentNode, "CP_REVBURST", "Enabled",
+                                                    lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                    }
+
+                                    break;
+                                }
+                            default:
+                                {
+                                    custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
+                                        "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
+                                    throw exObj;
+                                }
+                        }
+
+                        break;
+                    }
+
+                case "CP_RXONLYEN":
+                    {
+                        this.ChkRxOnlyFldAttribute(ref in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        fx.a(ref in_changedFldNode, lCompID, lSysLetID, null, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        this.FrmlPvtCallAlias(lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        if (lstTagValue.Equals("1") && in_nonCProotdoc != null)
+                        {
+                            fx.a("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lncplStarMod);
+                            if (lncplStarMod.InnerText.Equals("ANLGCONV"))
+                            {
+                                this.FChkPvtCallID("AU_RVRTPERS", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                if (fx.af().g0())
+                                {
+                                    this.FChkPvtCallID("MDCSTSLST_RVTPERITEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    this.FChkPvtCallID("MDCMSGLST_RVTPERITEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+                            if (lncplStarMod.InnerText.Equals("ANLGCONV") || lncplStarMod.InnerText.Equals("SELECT5"))
+                            {
+                                this.FChkPvtCallID("ACCY_DATARVTCHNL", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+
+                            this.FChkPvtCallID("SP_DSGTXMEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0900") || fx.bw.f(ConfigKeys.ChannelAttributeKind.b, "0200") || fx.bw.g8())
+                            {
+                                fx.a("TEL_OTTRPIT", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+
+                            if (fx.z().a("MBPTTCHANSELECTION_CMP_TYPE", out lComponentCount, true))
+                            {
+                                fx.a("MBPTTCHANSELECTION_ITEM1", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("MBPTTCHANSELECTION_ITEM2", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("MBPTTCHANSELECTION_ITEM3", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("MBPTTCHANSELECTION_ITEM4", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("MBPTTCHANSELECTION_ITEM5", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("MBPTTCHANSELECTION_ITEM6", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("MBPTTCHANSELECTION_ITEM7", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+
+                        break;
+                    }
+
+                case "CP_TOT":
+                    {
+
+                        if (in_transtate == 1 && fx.bw.x())
+                        {
+                            bool isTOTRekeyDelayApplicable = true;
+
+                            fx.b("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tempString);
+
+                            if (!lstTagValue.Equals("0") && _tempString.Equals("0"))
+                            {
+                                isTOTRekeyDelayApplicable = false;
+                            }
+
+                            if (!isTOTRekeyDelayApplicable)
+                            {
+                                if (in_nonCProotdoc != null)
+                                {
+                                    fx.a(lParentNode, "CP_TOTREKEYDELAY", "Enabled",
+                                            lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+                            else
+                            {
+                                fx.a(lParentNode, "CP_TOTREKEYDELAY", "Disabled",
+                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+
+                        if (fx.af().g0())
+                        {
+                            fx.b("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out _strTemp1);
+
+                            if (_strTemp1.Equals("SELECT5"))
+                            {
+                                fx.b("CP_RXONLYEN", lCompID, -1, ref in_nonCProotdoc, out _tempString);
+
+                                if (_tempString.Equals("1"))
+                                {
+                                    fx.a(lParentNode, "CP_CTOTTYPE", "Disabled",
+                                            lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                }
+                                else
+                                {
+                                    if (lstTagValue.Equals("0"))
+                                    {
+                                        fx.a(lParentNode, "CP_CTOTTYPE", "Disabled",
+                                                            lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+                                    else
+                                    {
+                                        fx.a(lParentNode, "CP_CTOTTYPE", "Enabled",
+                                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+                                }
+                            }
+                        }
+
+                        break;
+                    }
+
+                case "CP_TXTPLCODE":
+                    {
+                        if (in_transtate == 1 && lstTagValue.Length > 0)
+                        {
+                            fx.z().b("CP_TXTPLCODE", lstTagValue, out _strTemp);
+
+                            fx.a(lParentNode, "CP_TXTTPLFREQ", _strTemp,
+                                                false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        break;
+                    }
+
+                case "CP_TXTTPLFREQ":
+                    {
+                        try
+                        {
+                            if (in_xpdflag)
+                            {
+                                _bStatus = false;
+                            }
+                            else
+                            {
+                                _bStatus = true;
+                            }
+
+                            fx.z().a("CP_TXTPLCODE", lstTagValue, ref _bStatus, out strCallTyp);
+
+                            fx.a(lParentNode, "CP_TXTPLCODE", strCallTyp,
+                                            false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        catch (custom_exception.CCustomException exObj)
+                        {
+                            errorCode = ErrorFactory.a(exObj);
+
+                            if (!errorCode.Equals(1064u))
+                            {
+                                throw;
+                            }
+                            else
+                            {
+                                fx.c("CP_TXTPLCODE", String.Empty, lCompID,
+                                    lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+
+                        }
+                        catch (System.Exception ex)
+                        {
+                            ErrorFactory.a(ex);
+                        }
+
+                        break;
+                    }
+
+                case "CP_RXTPLCODE":
+                    {
+                        if (in_transtate == 1 && lstTagValue.Length > 0)
+                        {
+                            fx.z().b("CP_RXTPLCODE", lstTagValue, out _strTemp);
+
+                            fx.a(lParentNode, "CP_RXTPLFREQ", _strTemp,
+                                                false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        }
+                        break;
+                    }
+
+                case "CP_RXTPLFREQ":
+                    {
+
+                        try
+                        {
+                            if (in_xpdflag)
+                            {
+                                _bStatus = false;
+                            }
+                            else
+                            {
+                                _bStatus = true;
+                            }
+
+                            fx.z().a("CP_RXTPLCODE", lstTagValue, ref _bStatus, out _strTemp);
+
+                            fx.a(lParentNode, "CP_RXTPLCODE", _strTemp,
+                                            false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        }
+                        catch (custom_exception.CCustomException exObj)
+                        {
+                            errorCode = ErrorFactory.a(exObj);
+
+                            if (!errorCode.Equals(1064u))
+                            {
+                                throw;
+                            }
+                            else
+                            {
+                                fx.c("CP_RXTPLCODE", String.Empty, lCompID,
+                                    lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+
+
+                        }
+                        catch (System.Exception ex)
+                        {
+                            ErrorFactory.a(ex);
+                        }
+
+                        break;
+                    }
+
+                case "CP_TXSIGSYSIT":
+                    {
+                        string _strTempEnBatt;
+                        XmlNode ctmpN1, ctmpN2, ctmpN4, ctmpN5;
+
+                        fx.a("CP_CBCHANNEL", lCompID, lSysLetID, false, ref in_nonCProotdoc, out _strTempEnBatt);
+                        if (!string.IsNullOrEmpty(_strTempEnBatt) && _strTempEnBatt.Equals("1"))
+                        {
+                            break;
+                        }
+
+                        string lTypeID = in_changedFldNode.Attributes["TypeID"].Value;
+
+                        bool blnShouldProceed = false;
+
+                        if (in_transtate == 1)
+                        {
+                            blnShouldProceed = true;
+                        }
+                        else if (in_transtate == 0)
+                        {
+                            if (in_valflag)
+                            {
+                                fx.a("CP_TXSIGSYSIT", lCompID, lSysLetID, out ctmpN1);
+                                fx.a("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN2);
+
+                                if (ctmpN1 != null && ctmpN2 != null)
+                                {
+                                    blnShouldProceed = true;
+                                }
+                                else
+                                {
+                                    if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
+                                    {
+                                        _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                        fx.a("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+                                }
+                            }
+                        }
+
+                        bool lTempBoolean = false;
+
+                        if (!lTypeID.Equals("MDC_SYS_CMP_TYPE"))
+                        {
+                            lTempBoolean = true;
+                        }
+
+                        if (blnShouldProceed)
+                        {
+                            bool _bCommonExecPath = false;
+
+                            string lPreviousSigValueType = string.Empty;
+                            string lPreviouSigValueID = string.Empty;
+
+                            if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
+                            {
+                                _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+
+                                fx.a("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                fx.a("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, ref lPreviousSigValueType);
+
+                                fx.a("CP_TXSIGSYSITID", lCompID, lSysLetID, ref lPreviouSigValueID);
+
+                                if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intCnt.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat)))
+                                {
+                                    _bCommonExecPath = true;
+                                }
+                            }
+                            else
+                            {
+                                fx.a("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, out ctmpN4);
+                                fx.a("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN5);
+
+                                if (ctmpN4 != null && ctmpN5 != null)
+                                {
+
+                                    lPreviousSigValueType = ctmpN4.InnerText;
+
+                                    lPreviouSigValueID = ctmpN5.InnerText;
+
+                                    if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE"))
+                                    {
+                                        _bCommonExecPath = true;
+                                    }
+
+                                }
+                            }
+
+                            if (_bCommonExecPath)
+                            {
+                                List<XmlNode> lErlNode = fx.bs.b(fx.bx, "CP_TXSIGSYSIT");
+                                _bStatus = false;
+
+                                for (lIndx = 0; lIndx < lErlNode.Count; lIndx++)
+                                {
+                                    _intOutCnt = Convert.ToInt32(lErlNode[lIndx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+
+                                    if (_intOutCnt != lCompID)
+                                    {
+                                        string lOtherSigValueType;
+                                        string lOtherSigValueID;
+                                        fx.b("CP_TXSIGSYSITTYPE", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueType);
+                                        fx.b("CP_TXSIGSYSITID", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueID);
+
+                                        if (lOtherSigValueID.Equals(lPreviouSigValueID) && lOtherSigValueType.Equals("MDC_SYS_CMP_TYPE"))
+                                        {
+                                            _bStatus = true;
+                                            break;
+                                        }
+                                    }
+                                }
+
+                                if (!(_bStatus))
+                                {
+                                    fx.b("MDCSYS_EMGCYATYPE", "STR_DISABLED", "Disabled",
+                                                Convert.ToInt32(lPreviouSigValueID, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+
+                        }
+
+                        if (in_nonCProotdoc != null && lTempBoolean)
+                        {
+                            DynamicRangeBuilder.EmphasisList _sCPPtr = fx.b4.a("MDC_SYS_CMP_TYPE");
+
+                            for (lComp = 0; lComp < _sCPPtr.a(); lComp++)
+                            {
+                                string sCPMdcsystemType;
+                                string lPRecTmrReceive;
+                                string sCPPLRecSysSi;
+                                string _strTemp2;
+                                string _strTemp3;
+
+                                _intCnt = Convert.ToInt32(_sCPPtr.a(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                fx.b("MDCSYS_EMGCYATYPE", _intCnt, -1, ref in_nonCProotdoc, out sCPMdcsystemType);
+
+                                if (!sCPMdcsystemType.Equals("STR_DISABLED"))
+                                {
+                                    fx.b("MDCSYS_MDCEMGCYPERSTYPE", _intCnt, -1, ref in_nonCProotdoc, out lPRecTmrReceive);
+
+                                    fx.b("MDCSYS_MDCEMGCYPERSID", _intCnt, -1, ref in_nonCProotdoc, out sCPPLRecSysSi);
+
+                                    if (lPRecTmrReceive.Equals("SELECTED"))
+                                    {
+                                        XmlDocument _tmpDocument = null;
+
+                                        fx.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument,
+                                                                                ref in_nonCProotdoc, null);
+
+                                        XmlNode _nodeEnabled = _tmpDocument.DocumentElement.SelectSingleNode("RANGE");
+
+                                        bool lBlnConEnabled = false;
+                                        for (lIdx = 0; lIdx < _nodeEnabled.ChildNodes.Count; lIdx++)
+                                        {
+                                            if (_nodeEnabled.ChildNodes[lIdx].Attributes["TypeID"].Value.Equals("CNV_PER_CMP_TYPE"))
+                                            {
+                                                lBlnConEnabled = true;
+                                                //Resetting with first available value
+                                                _strTemp2 = "CNV_PER_CMP_TYPE";
+                                                _strTemp3 = _nodeEnabled.ChildNodes[lIdx].Attributes["CP"].Value;
+
+                                                fx.c("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                fx.c("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                                fx.a("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                break;
+
+                                            }
+                                        }
+                                        if (!lBlnConEnabled)
+                                        {
+                                            custom_exception.CCustomException exObj = ErrorFactory.a(1086u, fx.GetType().ToString(),
+                                      "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                            throw exObj;
+                                        }
+                                    }
+                                    else if (lPRecTmrReceive.Equals("CNV_PER_CMP_TYPE") && sCPPLRecSysSi.Equals(lCompID.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat)))
+                                    {
+                                        XmlDocument _tmpDocument1 = null;
+
+                                        fx.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument1,
+                                                                                ref in_nonCProotdoc, null);
+
+                                        XmlNode _nodeEnabled1 = _tmpDocument1.DocumentElement.SelectSingleNode("RANGE");
+
+                                        bool lBlnConEnabled1 = false;
+                                        for (lIdx = 0; lIdx < _nodeEnabled1.ChildNodes.Count; lIdx++)
+                                        {
+                                            if (_nodeEnabled1.ChildNodes[lIdx].Attributes["TypeID"].Value.Equals("CNV_PER_CMP_TYPE"))
+                                            {
+                                                lBlnConEnabled1 = true;
+                                                //Resetting with first available value
+                                                _strTemp2 = "CNV_PER_CMP_TYPE";
+                                                _strTemp3 = _nodeEnabled1.ChildNodes[lIdx].Attributes["CP"].Value;
+
+                                                fx.c("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                fx.c("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+
+                                                fx.a("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                break;
+                                            }
+                                        }
+                                        if (!lBlnConEnabled1)
+                                        {
+                                            custom_exception.CCustomException exObj = ErrorFactory.a(1086u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                            throw exObj;
+                                        }
+
+                                    }
+                                }
+
+                            }
+                        }
+                        break;
+                    }
+
+                case "CP_RXSIGSYSIT":
+                    {
+                        string lRxTypeID = in_changedFldNode.Attributes["TypeID"].Value;
+
+                        if (lRxTypeID.Equals("NONE"))
+                        {
+                            fx.z().a("CP_PLREQDATA", out lfld);
+                            fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                                            lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            break;
+                        }
+
+                        if (in_transtate != 1)
+                        {
+                            break;
+                        }
+
+                        string lRxSquelchType;
+                        fx.b("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSquelchType);
+
+                        if (!lRxSquelchType.Equals("DPL") && !lRxSquelchType.Equals("TPL"))
+                        {
+                            fx.z().a("CP_PLREQDATA", out lfld);
+                            fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                                            lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            break;
+                        }
+
+                        fx.a(lParentNode, "CP_PLREQDATA", "Enabled",
+                                        lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        break;
+                    }
+
+                case "CP_UKPPERS":
+                    {
+                        string lUkpTypeID = in_changedFldNode.Attributes["TypeID"].Value;
+
+                        if (lUkpTypeID.Equals("DIGITAL_UCL_DLL_TYPE"))
+                        {
+                            FeatureFlags lDigitalFlag = fx.a(CallNodeType.Digital, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_nonCProotdoc);
+                            if (lDigitalFlag == FeatureFlags.b && fx.af().ad())
+                            {
+                                fx.c("DU_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+                        else if (lUkpTypeID.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                        {
+                            FeatureFlags lCapPlusFlag = fx.a(CallNodeType.CapacityPlus, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_nonCProotdoc);
+                            if (lCapPlusFlag == FeatureFlags.b && fx.af().ad())
+                            {
+                                fx.c("CAPPLUSUCL_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+
+                        XmlNode lPrevUkpNode;
+                        fx.a("CP_UKPPERS", lCompID, lSysLetID, out lPrevUkpNode);
+
+                        if (lPrevUkpNode != null)
+                        {
+                            string lPrevUkpTypeID = lPrevUkpNode.Attributes["TypeID"].Value;
+                            string lPrevUkpValue = lPrevUkpNode.InnerText;
+
+                            if (lPrevUkpTypeID.Equals(lUkpTypeID) && lPrevUkpValue.Equals(lstTagValue))
+                            {
+                                break;
+                            }
+
+                            fx.a(in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+
+                            if (lPrevUkpTypeID == "DIGITAL_UCL_DLL_TYPE")
+                            {
+                                int lPrevUkpID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                string lOtcFlag;
+                                fx.b("DU_UKPOTCFLG", 0, lPrevUkpID, ref in_nonCProotdoc, out lOtcFlag);
+                                if (lOtcFlag.Equals("1"))
+                                {
+                                    fx.b(0, lPrevUkpID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+                            else if (lPrevUkpTypeID == "CAPACITY_PLUS_UCL_DLL_TYPE")
+                            {
+                                int lPrevCapPlusID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                string lCapPlusOtcFlag;
+                                fx.b("CAPPLUSUCL_UKPOTCFLG", 0, lPrevCapPlusID, ref in_nonCProotdoc, out lCapPlusOtcFlag);
+                                if (lCapPlusOtcFlag.Equals("1"))
+                                {
+                                    fx.c(0, lPrevCapPlusID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+                            break;
+                        }
+
+                        fx.a(in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                        break;
+                    }
+
+                case "CP_PERSTYPE":
+                    {
+                        if (lstTagValue.Equals("SELECT5"))
+                        {
+                            fx.a(lParentNode, "CP_SELECT5CHAN", "1", true, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            ChkPersTypeFldAttribute(ref in_changedFldNode, in_xpdflag, in_admindeactcheck, in_transtate, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_PERSTYPE", "SELECT5", true, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_TXSIGSYSIT", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_TXSIGSYSITTYPE", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_TXSIGSYSITID", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_RXSIGSYSIT", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_RXSIGSYSITTYPE", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_RXSIGSYSITID", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        else
+                        {
+                            ChkPersTypeFldAttribute(ref in_changedFldNode, in_xpdflag, in_admindeactcheck, in_transtate, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        if (lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("CAPPLUSVOICECONV"))
+                        {
+                            if (fx.af().f(ConfigKeys.ChannelAttributeKind.a, "0500") && fx.af().ai() || fx.af().a0())
+                            {
+                                ArrayList lCapPlusTypes = new ArrayList();
+                                lCapPlusTypes.Add("CAPPLUSDATACONV");
+                                lCapPlusTypes.Add("CAPPLUSVOICECONV");
+                                string lXPath;
+
+                                if (in_nonCProotdoc != null)
+                                {
+                                    lXPath = fx.b2.b("CP_PERSTYPE", lCapPlusTypes);
+                                    XmlNodeList lPersNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lXPath);
+                                    if (lPersNodes.Count > 1)
+                                    {
+                                        custom_exception.CCustomException exObj = ErrorFactory.a(1179u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                        throw exObj;
+                                    }
+                                }
+
+                                if (in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
+                                {
+                                    int lCapPlusCount = 0;
+                                    lXPath = fx.b2.b("CP_PERSTYPE", lCapPlusTypes);
+                                    XmlNodeList lTemplateNodes = fx.bx.DocumentElement.SelectNodes(lXPath);
+                                    bool lSelfFound = false;
+
+                                    for (lIdx = 0; lIdx < lTemplateNodes.Count; lIdx++)
+                                    {
+                                        int lChanID = Convert.ToInt32(lTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                        if (lChanID == lCompID)
+                                        {
+                                            lCapPlusCount++;
+                                            lSelfFound = true;
+                                        }
+                                        else
+                                        {
+                                            XmlNode lPersNode;
+                                            fx.a("CP_PERSTYPE", lChanID, -1, false, ref in_nonCProotdoc, out lPersNode);
+                                            if (lPersNode != null)
+                                            {
+                                                if (lPersNode.InnerText.Equals("CAPPLUSVOICECONV") || lPersNode.InnerText.Equals("CAPPLUSDATACONV"))
+                                                {
+                                                    lCapPlusCount++;
+                                                }
+                                            }
+                                            else
+                                            {
+                                                lCapPlusCount++;
+                                            }
+                                        }
+                                    }
+
+                                    if (!lSelfFound)
+                                    {
+                                        lCapPlusCount++;
+                                    }
+
+                                    if (lCapPlusCount > 1)
+                                    {
+                                        custom_exception.CCustomException exObj = ErrorFactory.a(1179u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                        throw exObj;
+                                    }
+                                }
+                                else
+                                {
+                                    ArrayList lTypeList = new ArrayList();
+                                    lTypeList.Add("CAPPLUSDATACONV");
+                                    lTypeList.Add("CAPPLUSVOICECONV");
+                                    lXPath = fx.b2.b("CP_PERSTYPE", lTypeList);
+                                    XmlNodeList lTemplateNodes = fx.bx.DocumentElement.SelectNodes(lXPath);
+                                    if (lTemplateNodes.Count > 1)
+                                    {
+                                        custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                        throw exObj;
+                                    }
+                                }
+                            }
+                        }
+
+                        if (lstTagValue.Equals("LINKEDCAPPLUSDATACONV") || lstTagValue.Equals("LINKEDCAPPLUSVOICECONV"))
+                        {
+                            ArrayList lLinkedTypes = new ArrayList();
+                            lLinkedTypes.Add("LINKEDCAPPLUSDATACONV");
+                            lLinkedTypes.Add("LINKEDCAPPLUSVOICECONV");
+                            string lLinkedXPath;
+
+                            if (in_nonCProotdoc != null)
+                            {
+                                lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypes);
+                                XmlNodeList lLinkedNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lLinkedXPath);
+                                if (lLinkedNodes.Count > 1)
+                                {
+                                    custom_exception.CCustomException exObj = ErrorFactory.a(1235u, fx.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                    throw exObj;
+                                }
+                            }
+
+                            if (in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
+                            {
+                                int lLinkedCount = 0;
+                                lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypes);
+                                XmlNodeList lLinkedTemplateNodes = fx.bx.DocumentElement.SelectNodes(lLinkedXPath);
+                                bool lLinkedSelfFound = false;
+
+                                for (lIdx = 0; lIdx < lLinkedTemplateNodes.Count; lIdx++)
+                                {
+                                    int lLinkedChanID = Convert.ToInt32(lLinkedTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                    if (lLinkedChanID == lCompID)
+                                    {
+                                        lLinkedCount++;
+                                        lLinkedSelfFound = true;
+                                    }
+                                    else
+                                    {
+                                        XmlNode lLinkedPersNode;
+                                        fx.a("CP_PERSTYPE", lLinkedChanID, -1, false, ref in_nonCProotdoc, out lLinkedPersNode);
+                                        if (lLinkedPersNode != null)
+                                        {
+                                            if (lLinkedPersNode.InnerText.Equals("LINKEDCAPPLUSVOICECONV") || lLinkedPersNode.InnerText.Equals("LINKEDCAPPLUSDATACONV"))
+                                            {
+                                                lLinkedCount++;
+                                            }
+                                        }
+                                        else
+                                        {
+                                            lLinkedCount++;
+                                        }
+                                    }
+                                }
+
+                                if (!lLinkedSelfFound)
+                                {
+                                    lLinkedCount++;
+                                }
+
+                                if (lLinkedCount > 1)
+                                {
+                                    custom_exception.CCustomException exObj = ErrorFactory.a(1235u, fx.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                    throw exObj;
+                                }
+                            }
+                            else
+                            {
+                                ArrayList lLinkedTypeList = new ArrayList();
+                                lLinkedTypeList.Add("LINKEDCAPPLUSDATACONV");
+                                lLinkedTypeList.Add("LINKEDCAPPLUSVOICECONV");
+                                lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypeList);
+                                XmlNodeList lLinkedTemplateNodes = fx.bx.DocumentElement.SelectNodes(lLinkedXPath);
+                                if (lLinkedTemplateNodes.Count > 1)
+                                {
+                                    custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                    throw exObj;
+                                }
+                            }
+                        }
+
+                        if (lstTagValue.Equals("DGTLCONV12PT5") || lstTagValue.Equals("DGTLCONV6PT25"))
+                        {
+                            if (in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
+                            {
+                                if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "1300") && fx.bw.ai() || fx.bw.a0())
+                                {
+                                    SystemControllerInfo lSysCtrlInfo = fx.c<SystemControllerInfo>(ref in_nonCProotdoc);
+                                    if (lSysCtrlInfo.l() && !lSysCtrlInfo.a())
+                                    {
+                                        fx.c("CP_SYSTEMCONTROLLERMODE", "0", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                        fx.a("CP_SYSTEMCONTROLLERMODE", "Disabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+                                    else
+                                    {
+                                        fx.a("CP_SYSTEMCONTROLLERMODE", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    }
+                                }
+                            }
+                        }
+
+                        if (in_valflag)
+                        {
+                            if (lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("CAPPLUSVOICECONV") || lstTagValue.Equals("CAPPLUSSYSCONV") || lstTagValue.Equals("LINKEDCAPPLUSSYSCONV"))
+                            {
+                                if (fx.bw.g0() || fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0500"))
+                                {
+                                    XmlNode lPrevPersNode;
+                                    fx.a("CP_PERSTYPE", lCompID, lSysLetID, out lPrevPersNode);
+                                    if (lPrevPersNode != null)
+                                    {
+                                        if (lPrevPersNode.InnerText.Equals("ANLGCONV") || lPrevPersNode.InnerText.Equals("DGTLCONV6PT25"))
+                                        {
+                                            fx.a("SP_DSGTXMEM", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+
+                        if (!fx.bw.a0())
+                        {
+                            if (lstTagValue.Equals("DGTLCONV6PT25") || lstTagValue.Equals("CAPPLUSSYSCONV") || lstTagValue.Equals("CAPPLUSVOICECONV") || lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("DMM") || lstTagValue.Equals("LINKEDCAPPLUSSYSCONV") || lstTagValue.Equals("LINKEDCAPPLUSVOICECONV") || lstTagValue.Equals("LINKEDCAPPLUSDATACONV"))
+                            {
+                                if (in_transtate == 1)
+                                {
+                                    fx.a(lParentNode, "CP_TXSIGSYSIT", "0", "DIGITAL_SIG_SYS_CMP_TYPE", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.a(lParentNode, "CP_TXSIGSYSITTYPE", "DIGITAL_SIG_SYS_CMP_TYPE", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.a(lParentNode, "CP_TXSIGSYSITID", "0", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.a(lParentNode, "CP_RXSIGSYSIT", "0", "DIGITAL_SIG_SYS_CMP_TYPE", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.a(lParentNode, "CP_RXSIGSYSITTYPE", "DIGITAL_SIG_SYS_CMP_TYPE", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.a(lParentNode, "CP_RXSIGSYSITID", "0", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+                        }
+
+                        if (fx.bw.g0() || fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0400"))
+                        {
+                            if (fx.af().x())
+                            {
+                                fx.b0.b(in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b0.a(in_changedFldNode, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b0.a("DPD_IntermssgDelay_Subscriber", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                            }
+                        }
+
+                        if (fx.af().ai())
+                        {
+                            fx.a(lParentNode, "CP_PERSTYPERADWIDE", lstTagValue, false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        if (!in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
+                        {
+                            break;
+                        }
+
+                        XmlNode lCurPersNode;
+                        fx.a("CP_PERSTYPE", lCompID, lSysLetID, out lCurPersNode);
+                        if (lCurPersNode == null)
+                        {
+                            break;
+                        }
+
+                        ArrayList lDependents = new ArrayList();
+                        bool lUpdateDependents = false;
+
+                        if (!lstTagValue.Equals("CAPPLUSVOICECONV") && lCurPersNode.InnerText.Equals("CAPPLUSVOICECONV"))
+                        {
+                            lUpdateDependents = true;
+                        }
+                        else if (!lstTagValue.Equals("CAPPLUSDATACONV") && lCurPersNode.InnerText.Equals("CAPPLUSDATACONV"))
+                        {
+                            lUpdateDependents = true;
+                        }
+                        else if (lstTagValue.Equals("CAPPLUSSYSCONV") || lstTagValue.Equals("CAPPLUSVOICECONV") || lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("LINKEDCAPPLUSSYSCONV"))
+                        {
+                            if (lCurPersNode.InnerText.Equals("ANLGCONV") || lCurPersNode.InnerText.Equals("DGTLCONV6PT25") || lCurPersNode.InnerText.Equals("SELECT5"))
+                            {
+                                lUpdateDependents = true;
+                            }
+                        }
+
+                        if (lUpdateDependents)
+                        {
+                            fx.a(lDependents, "CNV_PER_CMP_TYPE", lCompID, lSysLetID, true, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        for (lIdx = 0; lIdx < lDependents.Count; lIdx++)
+                        {
+                            SortedList lEntries = (SortedList)lDependents[lIdx];
+                            for (lIndx = 0; lIndx < lEntries.Count; lIndx++)
+                            {
+                                ChannelEntry lEntry = (ChannelEntry)lEntries.GetByIndex(lIndx);
+                                fx.by.a(lEntry.a, lEntry.b, lEntry.c, fx.bx, fx.bs);
+                            }
+                        }
+
+                        break;
+                    }
+
+                case "CP_PERSTYPERADWIDE":
+                    {
+                        if (!fx.af().ai())
+                        {
+                            break;
+                        }
+
+                        fx.a(lParentNode, "CP_PERSTYPE", lstTagValue, false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        if (lstTagValue.Equals("DGTLCONV6PT25"))
+                        {
+                            fx.a("BR_PLSTRIPEN", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a("BR_AUDMODE", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a("RC_DROPOUTDELAYTMR", "Disabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                            if (in_nonCProotdoc != null)
+                            {
+                                fx.a("BR_POSTDKTMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("BR_TWINDOW", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("RC_SIT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("RC_GRPCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("RC_PRVTCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("RC_BRCFDATAHANFTMR", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("RC_EMERCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("DSS_COLORCODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+
+                            fx.a("BR_CWIDT2TMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0200"))
+                            {
+                                fx.a("BR_RPTGNMTPLFTR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("BR_EXTTXCTRLMODE", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("BR_RPTRAUDIOTYPE", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("BR_ACCAUDIOEMPS", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.a("BR_CALLPREEPTNPRY", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+
+                            fx.a(lParentNode, "CP_EMPHASEL", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            break;
+                        }
+
+                        if (!lstTagValue.Equals("ANLGCONV"))
+                        {
+                            break;
+                        }
+
+                        string lCwid;
+                        fx.b("BR_CWID", 0, -1, ref in_nonCProotdoc, out lCwid);
+                        if (!string.IsNullOrEmpty(lCwid))
+                        {
+                            if (in_nonCProotdoc != null)
+                            {
+                                fx.a("BR_PLSTRIPEN", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+                        else
+                        {
+                            fx.a("BR_PLSTRIPEN", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        if (in_nonCProotdoc != null)
+                        {
+                            fx.a("BR_AUDMODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a("RC_DROPOUTDELAYTMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        string lCwidValue = string.Empty;
+                        fx.a("BR_CWID", 0, -1, ref lCwidValue);
+                        if (lCwidValue.Length > 0)
+                        {
+                            if (in_nonCProotdoc != null)
+                            {
+                                fx.a("BR_CWIDT2TMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+                        else
+                        {
+                            fx.a("BR_CWIDT2TMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        fx.a("BR_POSTDKTMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        fx.a("BR_TWINDOW", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        fx.a("RC_SIT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        fx.a("RC_GRPCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        fx.a("RC_PRVTCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        fx.a("RC_BRCFDATAHANFTMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        fx.a("RC_EMERCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        fx.a("DSS_COLORCODE", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        if (in_nonCProotdoc != null)
+                        {
+                            fx.b(lParentNode, "CP_TXSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.b(lParentNode, "CP_XSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+
+                            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0200"))
+                            {
+                                fx.a("BR_RPTGNMTPLFTR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.e("BR_EXTTXCTRLMODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.e("BR_RPTRAUDIOTYPE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+
+                        XmlNode lExtTxNode;
+                        fx.a("BR_EXTTXCTRLMODE", 0, -1, out lExtTxNode);
+                        if (lExtTxNode != null)
+                        {
+                            if (lExtTxNode.InnerText.Equals("1"))
+                            {
+                                fx.e("BR_CALLPREEPTNPRY", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                            else if (lExtTxNode.InnerText.Equals("0") && in_nonCProotdoc != null)
+                            {
+                                fx.e("BR_CALLPREEPTNPRY", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+
+                        XmlNode lAudioTypeNode;
+                        fx.a("BR_RPTRAUDIOTYPE", 0, -1, out lAudioTypeNode);
+                        if (lAudioTypeNode != null)
+                        {
+                            DynamicRangeBuilder.EmphasisList lEmphList;
+                            int lEmphID;
+
+                            if (lAudioTypeNode.InnerText.Equals("FLATUA"))
+                            {
+                                lEmphList = fx.b4.a("CP_EMPHASEL");
+                                for (lIdx = 0; lIdx < lEmphList.a(); lIdx++)
+                                {
+                                    lEmphID = Convert.ToInt32(lEmphList.a(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                    fx.b(lEmphList.a(lIdx).ParentNode, "CP_EMPHASEL", "Disabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                                fx.e("BR_ACCAUDIOEMPS", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                            else if (in_nonCProotdoc != null)
+                            {
+                                lEmphList = fx.b4.a("CP_EMPHASEL");
+                                for (lIdx = 0; lIdx < lEmphList.a(); lIdx++)
+                                {
+                                    lEmphID = Convert.ToInt32(lEmphList.a(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                    fx.b(lEmphList.a(lIdx).ParentNode, "CP_EMPHASEL", "Enabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                                fx.e("BR_ACCAUDIOEMPS", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+
+                        DynamicRangeBuilder.EmphasisList lConvList = fx.b4.a("CNV_PER_CMP_TYPE");
+                        for (lComp = 0; lComp < lConvList.a(); lComp++)
+                        {
+                            int lConvID = Convert.ToInt32(lConvList.a(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                            string lTxSqType;
+                            string lRxSqType;
+
+                            fx.b("CP_TXSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lTxSqType);
+                            if (lTxSqType.Equals("CSQ"))
+                            {
+                                fx.b(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_TXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.z().a("CP_REVBURST", out lfld);
+                                fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+
+                            if (lTxSqType.Equals("DPL"))
+                            {
+                                if (in_nonCProotdoc != null && !_bSQLEnabled)
+                                {
+                                    fx.b(lParentNode, "CP_TXTDPLCD", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_TXDPLINV", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_TOCEN", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                                fx.b(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.z().a("CP_REVBURST", out lfld);
+                                fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                            else if (lTxSqType.Equals("TPL"))
+                            {
+                                fx.b(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_TXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                if (in_nonCProotdoc != null)
+                                {
+                                    fx.b(lParentNode, "CP_TXTTPLFREQ", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_TXTPLCODE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_REVBURST", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+
+                            fx.b("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSqType);
+                            if (lRxSqType.Equals("CSQ"))
+                            {
+                                fx.b(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_RXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_RXTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_RXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_UNMUTETYPE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                            else if (lRxSqType.Equals("DPL"))
+                            {
+                                if (in_nonCProotdoc != null)
+                                {
+                                    fx.b(lParentNode, "CP_RXDPLCD", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_RXDPLINV", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_UNMUTETYPE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                                fx.b(lParentNode, "CP_RXTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_RXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                            else if (lRxSqType.Equals("TPL"))
+                            {
+                                fx.b(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.b(lParentNode, "CP_RXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                if (in_nonCProotdoc != null)
+                                {
+                                    fx.b(lParentNode, "CP_RXTPLFREQ", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_RXTPLCODE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    fx.b(lParentNode, "CP_UNMUTETYPE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                }
+                            }
+
+                            fx.a(lParentNode, "CP_TXSIGSYSIT", "0", "NONE", lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_TXSIGSYSITTYPE", "NONE", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_TXSIGSYSITID", "0", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_RXSIGSYSIT", "0", "NONE", lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_RXSIGSYSITTYPE", "NONE", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            fx.a(lParentNode, "CP_RXSIGSYSITID", "0", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        break;
+                    }
+
+                case "CP_EMALRMINDEN":
+                    {
+                        if (lstTagValue.Equals("0"))
+                        {
+                            fx.b(lParentNode, "CP_EMACKEN", "0", "Disabled",
+                                            lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        else if (lstTagValue.Equals("1") && in_nonCProotdoc != null)
+                        {
+
+                            fx.a(lParentNode, "CP_EMACKEN", "Enabled",
+                                            lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        break;
+                    }
+
+                case "CP_CHNLBWDTH":
+                    {
+
+                        if (fx.bw.u().Equals("Bandit") || fx.bw.a1())
+                        {
+                            string strResSysItSrc = string.Empty;
+
+                            strResSysItSrc = fx.t();
+
+                            if (strResSysItSrc.Equals("VHF"))
+                            {
+                                lHex = in_changedFldNode.InnerText;
+                                if (lHex.Equals("STR_25KHZ"))
+                                {
+                                    in_changedFldNode.InnerText = "STR_25_30_KHZ";
+                                }
+
+                                if (lHex.Equals("STR_12PT5KHZ"))
+                                {
+                                    in_changedFldNode.InnerText = "STR_12PT5_15_KHZ";
+                                }
+
+                            }
+                        }
+
+                        if (lstTagValue.Equals("STR_12PT5KHZ") || lstTagValue.Equals("STR_12PT5_15_KHZ"))
+                        {
+                            fx.a(lParentNode, "CP_TXDEV", "ID2PT5", false,
+                                            lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+
+                        }
+                        else if (lstTagValue.Equals("STR_20KHZ"))
+                        {
+                            fx.a(lParentNode, "CP_TXDEV", "ID4", false,
+                                lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        else if (lstTagValue.Equals("STR_25KHZ") || lstTagValue.Equals("STR_30KHZ") || lstTagValue.Equals("STR_25_30_KHZ"))
+                        {
+                            fx.a(lParentNode, "CP_TXDEV", "ID5", false,
+                                lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+
+                        break;
+                    }
+
+                case "CP_TXINHXPLEN":
+                    {
+                        fx.b0.a("DPD_CP_MYCALLADCRTR", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                        fx.b0.a("DPD_RSSI_Threshold", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                        break;
+                    }
+
+                case "CP_BUSYLEDEN":
+                    {
+                        if (in_nonCProotdoc == null)
+                        {
+                            break;
+                        }
+
+                        XmlNode lDisLedNode;
+                        fx.b("RC_DISENLED", 0, -1, ref in_nonCProotdoc, out lDisLedNode);
+                        if (lDisLedNode != null)
+                        {
+                            break;
+                        }
+
+                        fx.a("RC_DISENLED", 0, -1, out lDisLedNode);
+                        if (lDisLedNode == null)
+                        {
+                            break;
+                        }
+
+                        if (lDisLedNode.InnerText.Equals("1"))
+                        {
+                            fx.a("CP_BUSYLEDEN", "Disabled", lCompID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        else
+                        {
+                            fx.a("CP_BUSYLEDEN", "Enabled", lCompID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        break;
+                    }
+
+                case "CP_TXFREQ":
+                case "CP_RXFREQ":
+                    {
+                        fx.a(in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc, lstTagName, lstTagValue, lCompID, lSysLetID);
+                        break;
+                    }
+
+                case "CP_OBTRUNKMODE":
+                    {
+                        if (lstTagValue.Equals("1"))
+                        {
+                            fx.a("TEL_OTTRPIT", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        }
+                        break;
+                    }
+
+                case "CP_625EDMEN":
+                    {
+                        if (lstTagValue.Equals("1"))
+                        {
+                            string lPersType;
+                            fx.b("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lPersType);
+                            if (lPersType.Equals("DGTLCONV6PT25"))
+                            {
+                                fx.a(ref in_changedFldNode, lCompID, lSysLetID, null, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            }
+                        }
+                        break;
+                    }
+
+                default:
+                    break;
+            }
+
+            if (in_transtate == 1 && fx.af().x())
+            {
+                switch (lstTagName)
+                {
+                    case "CP_RXFREQ":
+                    case "CP_TXFREQ":
+                    case "CP_XSQCHTY":
+                    case "CP_TXSQCHTY":
+                    case "CP_RXDPLCD":
+                    case "CP_TXTDPLCD":
+                    case "CP_RXDPLINV":
+                    case "CP_TXDPLINV":
+                    case "CP_RXTPLFREQ":
+                    case "CP_TXTTPLFREQ":
+                    case "CP_RXTPLCODE":
+                    case "CP_TXTPLCODE":
+                    case "CP_RXSIGSYSITTYPE":
+                    case "CP_TXSIGSYSITTYPE":
+                    case "CP_RXSIGSYSITID":
+                    case "CP_TXSIGSYSITID":
+                        this.FrmlPvtCallAlias(lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        break;
+                }
+            }
+
+            switch (lstTagName)
+            {
+                case "CP_TXFREQ":
+                case "CP_TXSQCHTY":
+                case "CP_TXTDPLCD":
+                case "CP_TXDPLINV":
+                case "CP_TXTTPLFREQ":
+                case "CP_TXTPLCODE":
+                case "CP_TXREFFREQ":
+                case "CP_REVBURST":
+                case "CP_TXPWR":
+                case "CP_TOT":
+                case "CP_TOCEN":
+                    if (_bSQLEnabled)
+                    {
+                        in_changedFldNode.Attributes["Applicable"].Value = "Disabled";
+                    }
+                    break;
+            }
+        }
+    }
+}

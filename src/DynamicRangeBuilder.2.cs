@@ -1,0 +1,2844 @@
+using System;
+using System.Xml;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using modelhandler;
+using cfsapphandler;
+using CommonError;
+using custom_exception;
+using common_interface;
+using CommonLib;
+
+namespace cpservices
+{
+    internal partial class DynamicRangeBuilder : IDisposable
+    {
+        /// <summary>
+        /// Fills the RANGE element of xdocDyn with the choices for field fldID, for the item at
+        /// listID/listLetID. A listID and listLetID of -1 together mean no specific item: most
+        /// branches then list every candidate without filtering by the item's own settings.
+        /// hasIndexID selects the output form: true writes "ID&lt;cp&gt;" elements that carry only
+        /// a CP attribute, false writes NONE/SELECTED/ALIAS elements with TypeID, CP and display
+        /// text. Only the exceptions this method raises itself, and the NullReferenceException it
+        /// wraps, leave it; other exceptions are handed to ErrorFactory.HandleException.
+        /// </summary>
+        private void BuildDynamicRange(string fldID, int listID, int listLetID, bool hasIndexID, bool excludeOwnID, ref XmlDocument xdocDyn, ref XmlDocument xdocEMSysIt, ArrayList arrFields)
+        {
+            try
+            {
+                string id = string.Empty;
+                string text = string.Empty;
+                // text2 is the cache key. It stays fldID unless hasIndexID is set, when the item's
+                // own type value is appended after "@".
+                string text2 = fldID;
+                short carrierDataversion;
+                string carrierHandle;
+                this.CarrierChecker.GetCarrierDataversionAndHandle(out carrierDataversion, out carrierHandle);
+                // xmlElement is the RANGE node that every later branch appends to. Some cache
+                // branches replace it in the document and then repoint this variable.
+                XmlElement xmlElement = xdocDyn.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
+                if (hasIndexID)
+                {
+                    // In index mode the RANGE is cleared before anything is added, so no choices
+                    // from an earlier call remain.
+                    xmlElement.RemoveAll();
+                    xmlElement.SetAttribute("type", "choice");
+                    // The type field name comes from the field name with its trailing "ID" removed
+                    // and "TYPE" added. For example, "CP_EMSYSITID" gives "CP_EMSYSITTYPE". The
+                    // field name must end in "ID" here, or Substring cuts off the wrong
+                    // characters.
+                    text = fldID.Substring(0, fldID.Length - "ID".Length) + "type".ToUpper(CultureInfo.InvariantCulture);
+                    this.GetSimpleValue(text, listID, listLetID, ref xdocEMSysIt, out id);
+                    // The key becomes, for example, "CP_UKPPERSID@DIGITAL_UCL_DLL_TYPE", so each
+                    // type value has its own cache entry.
+                    text2 = text2 + "@" + id;
+                }
+                else
+                {
+                    text = fldID + "type".ToUpper(CultureInfo.InvariantCulture);
+                }
+                // The clone captures RANGE before any choices are added. The cache branches append
+                // copies of new entries to it and store it under text2, so a cached entry holds
+                // only the RANGE attributes plus the computed list.
+                XmlNode oldChild = xmlElement.Clone();
+                // This is set again here because the hasIndexID branch is not the only path: the
+                // non-index path also needs the type to be "choice".
+                xmlElement.SetAttribute("type", "choice");
+                string text3;
+                bool itemDependent;
+                XmlDocument xmlDocument;
+                // xmlDocument, returned here, is the dependency definition whose RANGE children
+                // are the candidate source kinds (NONE, SELECTED, list type names) that the switch
+                // walks.
+                this.Dynamic_Handler.GetDependency(text, out text3, out itemDependent, out xmlDocument);
+                // When the dependency is "false" or "special", the type field's own range is built
+                // into xmlDocument first, so the RANGE children read below are already resolved.
+                // The recursion passes excludeOwnID in the hasIndexID position and a fresh, empty
+                // ArrayList, so field exclusions from arrFields do not reach the inner build.
+                if (text3.Equals("false") || text3.Equals("special"))
+                {
+                    ArrayList typeFields = new ArrayList();
+                    this.BuildDynamicRange(text, listID, listLetID, excludeOwnID, ref xmlDocument, ref xdocEMSysIt, typeFields);
+                }
+                bool constantInt;
+                // constantInt is true only when RANGE says dpdncy="item". When the attribute is
+                // missing, the field's own dependency definition decides.
+                if (xmlElement.Attributes["dpdncy"] != null)
+                {
+                    if (xmlElement.Attributes["dpdncy"].Value.Equals("item"))
+                    {
+                        constantInt = true;
+                    }
+                    else
+                    {
+                        constantInt = false;
+                    }
+                }
+                else
+                {
+                    string ownDependency;
+                    XmlDocument ownDocument;
+                    this.Dynamic_Handler.GetDependency(fldID, out ownDependency, out constantInt, out ownDocument);
+                }
+                string xpath = string.Empty;
+                // In index mode with excludeOwnID, and only when the dependency is not per item,
+                // every source kind is read. Otherwise only the child named by the item's own type
+                // value is read, which narrows the candidates to that one kind.
+                if (hasIndexID)
+                {
+                    if (excludeOwnID && !constantInt)
+                    {
+                        xpath = "child::*";
+                    }
+                    else
+                    {
+                        xpath = id;
+                    }
+                }
+                else
+                {
+                    xpath = "child::*";
+                }
+                XmlNodeList elementsByTagName = xmlDocument.DocumentElement["RANGE"].SelectNodes(xpath);
+                // An empty source set is treated as a configuration error, not as an empty list.
+                // No field is ever returned with a bare RANGE from this point on.
+                if (elementsByTagName.Count == 0)
+                {
+                    CCustomException ex = ErrorFactory.GetCustomException(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                    string errorMessage = string.Format("Field: {0} List ID {1} List Let ID {2} cannot get the dynamic range.", fldID, listID, listLetID);
+                    ex.AddErrorMessage(errorMessage);
+                    throw ex;
+                }
+                switch (fldID)
+                {
+                    case "CP_UKPPERSID":
+                    case "CP_UKPPERS":
+                    {
+                        string text5 = string.Empty;
+                        // Unfiltered request for the CP_UKPPERS fields: every digital and Capacity
+                        // Plus contact whose status passes the mask is offered, whatever the
+                        // channel type.
+                        if (listID == -1 && listLetID == -1)
+                        {
+                            for (int i = 0; i < elementsByTagName.Count; i++)
+                            {
+                                XmlNode xmlNode = elementsByTagName[i];
+                                if (xmlNode.NodeType.Equals(XmlNodeType.Element))
+                                {
+                                    string name = xmlNode.Name;
+                                    if (name.Equals("NONE"))
+                                    {
+                                        // NONE takes its CP value straight from the definition. In
+                                        // index mode it becomes an element named "ID" plus that
+                                        // value, for example "ID0" when CP is "0".
+                                        text5 = xmlNode.Attributes["CP"].Value;
+                                        if (!hasIndexID)
+                                        {
+                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name, string.Empty) as XmlElement;
+                                            noneElement.SetAttribute("TypeID", name);
+                                            noneElement.SetAttribute("CP", text5);
+                                            xmlElement.AppendChild(noneElement);
+                                        }
+                                        else
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", text5);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        string fileName;
+                                        bool flag;
+                                        this.GetListName(name, out fileName, out flag);
+                                        EmphasisList list = this.Parser_Handler.GetParser(fileName);
+                                        for (int j = 0; j < list.GetCount(); j++)
+                                        {
+                                            CallNodeType callNodeType;
+                                            // Only the two contact list types are expanded. Any
+                                            // other source kind is skipped for each list item, so
+                                            // the inner loop then adds nothing.
+                                            if (name.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                            {
+                                                callNodeType = CallNodeType.Digital;
+                                            }
+                                            else if (name.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                            {
+                                                callNodeType = CallNodeType.CapacityPlus;
+                                            }
+                                            else
+                                            {
+                                                continue;
+                                            }
+                                            XmlNode item = list.GetItem(j);
+                                            int num = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            int num2 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                            FeatureFlags status = this.CreateCCommStruct(callNodeType, num, num2, xdocEMSysIt);
+                                            // A contact passes only when its status holds no flag
+                                            // outside RadioOnly, Available and NotAssigned. A
+                                            // status of zero also passes, because 0 & mask == 0.
+                                            if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
+                                            {
+                                                string innerText = item.InnerText;
+                                                if (flag)
+                                                {
+                                                    // The CP value is ListLetID or ListID, depending on
+                                                    // which identifier GetListName reports for this
+                                                    // list. The same rule holds in every list branch
+                                                    // below.
+                                                    text5 = item.Attributes["ListLetID"].Value;
+                                                }
+                                                else
+                                                {
+                                                    text5 = item.Attributes["ListID"].Value;
+                                                }
+                                                // List items with empty display text are skipped in
+                                                // both output forms.
+                                                if (innerText.Length != 0)
+                                                {
+                                                    if (!hasIndexID)
+                                                    {
+                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        aliasElement.SetAttribute("TypeID", name);
+                                                        aliasElement.SetAttribute("CP", text5);
+                                                        aliasElement.InnerText = innerText;
+                                                        xmlElement.AppendChild(aliasElement);
+                                                    }
+                                                    else
+                                                    {
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", text5);
+                                                        xmlElement.AppendChild(idElement);
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                        // On the primary "0500" version, only digital contacts are offered, and
+                        // this branch is the one that uses the per-call cache.
+                        if (this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0500"))
+                        {
+                            for (int k = 0; k < elementsByTagName.Count; k++)
+                            {
+                                XmlNode xmlNode4 = elementsByTagName[k];
+                                if (xmlNode4.NodeType.Equals(XmlNodeType.Element))
+                                {
+                                    string name2 = xmlNode4.Name;
+                                    if (name2.Equals("NONE"))
+                                    {
+                                        text5 = xmlNode4.Attributes["CP"].Value;
+                                        if (!hasIndexID)
+                                        {
+                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name2, string.Empty) as XmlElement;
+                                            noneElement.SetAttribute("TypeID", name2);
+                                            noneElement.SetAttribute("CP", text5);
+                                            xmlElement.AppendChild(noneElement);
+                                        }
+                                        else
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", text5);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                    }
+                                    else if (this.enableCaching && this.perTimeCache.ContainsKey(text2))
+                                    {
+                                        // Cache hit: a copy of the stored RANGE replaces the live
+                                        // one. The children added so far (for example NONE) are
+                                        // appended after the cached entries, so their order is
+                                        // cached-first.
+                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[text2]).Clone(), true) as XmlElement;
+                                        foreach (XmlNode child in xmlElement.ChildNodes)
+                                        {
+                                            cachedElement.AppendChild(child.Clone());
+                                        }
+                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, xmlElement);
+                                        // The variable must follow the replacement, because later
+                                        // appends and the ID0 cleanup at the end act on
+                                        // xmlElement.
+                                        xmlElement = cachedElement;
+                                    }
+                                    else
+                                    {
+                                        string fileName2;
+                                        bool flag2;
+                                        this.GetListName(name2, out fileName2, out flag2);
+                                        EmphasisList list2 = this.Parser_Handler.GetParser(fileName2);
+                                        for (int l = 0; l < list2.GetCount(); l++)
+                                        {
+                                            XmlNode item = list2.GetItem(l);
+                                            int num5 = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            int num6 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                            FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, num5, num6, xdocEMSysIt);
+                                            if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
+                                            {
+                                                string innerText3 = item.InnerText;
+                                                if (flag2)
+                                                {
+                                                    text5 = item.Attributes["ListLetID"].Value;
+                                                }
+                                                else
+                                                {
+                                                    text5 = item.Attributes["ListID"].Value;
+                                                }
+                                                if (innerText3.Length != 0)
+                                                {
+                                                    if (!hasIndexID)
+                                                    {
+                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        aliasElement.SetAttribute("TypeID", name2);
+                                                        aliasElement.SetAttribute("CP", text5);
+                                                        aliasElement.InnerText = innerText3;
+                                                        xmlElement.AppendChild(aliasElement);
+                                                        if (this.enableCaching)
+                                                        {
+                                                            // Each entry is mirrored into oldChild so the cache
+                                                            // holds the same entries that were added to the live
+                                                            // RANGE. NONE is never mirrored, because it is added
+                                                            // again on every call.
+                                                            oldChild.AppendChild(aliasElement.Clone());
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", text5);
+                                                        xmlElement.AppendChild(idElement);
+                                                        if (this.enableCaching)
+                                                        {
+                                                            oldChild.AppendChild(idElement.Clone());
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                        if (this.enableCaching)
+                                        {
+                                            // Add throws if text2 is already present. That cannot
+                                            // happen here, because this branch runs only after
+                                            // ContainsKey was false. A second non-NONE kind in the
+                                            // same call would still reach Add again.
+                                            this.perTimeCache.Add(text2, oldChild);
+                                        }
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                        // Below "0500", and for carriers that are not Plus, filtered CP_UKPPERS
+                        // choices are left empty: nothing is added beyond what earlier steps put
+                        // in.
+                        if (!this.CarrierChecker.IsPlusCarrier() && !this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
+                        {
+                            break;
+                        }
+                        string channelType;
+                        // The channel type is read with listLetID -1, so it comes from the channel
+                        // itself and not from a sub-item.
+                        this.GetSimpleValue("CP_PERSTYPE", listID, -1, ref xdocEMSysIt, out channelType);
+                        // Both Capacity Plus channel types offer only Capacity Plus contacts.
+                        // Other channels offer digital contacts only when the type is
+                        // DGTLCONV6PT25.
+                        bool capacityPlusChannel = channelType.Equals("CAPPLUSSYSCONV") || channelType.Equals("LINKEDCAPPLUSSYSCONV");
+                        for (int m = 0; m < elementsByTagName.Count; m++)
+                        {
+                            XmlNode xmlNode6 = elementsByTagName[m];
+                            if (xmlNode6.NodeType.Equals(XmlNodeType.Element))
+                            {
+                                string name3 = xmlNode6.Name;
+                                CallNodeType callNodeType;
+                                if (name3.Equals("NONE"))
+                                {
+                                    text5 = xmlNode6.Attributes["CP"].Value;
+                                    if (!hasIndexID)
+                                    {
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name3, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", name3);
+                                        noneElement.SetAttribute("CP", text5);
+                                        xmlElement.AppendChild(noneElement);
+                                    }
+                                    else
+                                    {
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", text5);
+                                        xmlElement.AppendChild(idElement);
+                                    }
+                                    continue;
+                                }
+                                else if (!capacityPlusChannel && name3.Equals("DIGITAL_UCL_DLL_TYPE") && channelType.Equals("DGTLCONV6PT25"))
+                                {
+                                    callNodeType = CallNodeType.Digital;
+                                }
+                                else if (capacityPlusChannel && name3.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                {
+                                    callNodeType = CallNodeType.CapacityPlus;
+                                }
+                                else
+                                {
+                                    continue;
+                                }
+                                string fileName3;
+                                bool flag3;
+                                this.GetListName(name3, out fileName3, out flag3);
+                                EmphasisList list3 = this.Parser_Handler.GetParser(fileName3);
+                                for (int n = 0; n < list3.GetCount(); n++)
+                                {
+                                    XmlNode item = list3.GetItem(n);
+                                    int num7 = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int num8 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                    FeatureFlags status = this.CreateCCommStruct(callNodeType, num7, num8, xdocEMSysIt);
+                                    if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
+                                    {
+                                        string innerText4 = item.InnerText;
+                                        if (flag3)
+                                        {
+                                            text5 = item.Attributes["ListLetID"].Value;
+                                        }
+                                        else
+                                        {
+                                            text5 = item.Attributes["ListID"].Value;
+                                        }
+                                        if (innerText4.Length != 0)
+                                        {
+                                            if (!hasIndexID)
+                                            {
+                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                aliasElement.SetAttribute("TypeID", name3);
+                                                aliasElement.SetAttribute("CP", text5);
+                                                aliasElement.InnerText = innerText4;
+                                                xmlElement.AppendChild(aliasElement);
+                                                if (this.enableCaching)
+                                                {
+                                                    oldChild.AppendChild(aliasElement.Clone());
+                                                }
+                                            }
+                                            else
+                                            {
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", text5);
+                                                xmlElement.AppendChild(idElement);
+                                                if (this.enableCaching)
+                                                {
+                                                    oldChild.AppendChild(idElement.Clone());
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "CP_GPSRVRTPERSIT":
+                    case "CP_GPSRVRTPERSITID":
+                    {
+                        string anyCarrierErrTone = string.Empty;
+                        // Unfiltered request for CP_GPSRVRTPERSIT: NONE, SELECTED with CP "0", and
+                        // every channel that has an alias. Index mode is not handled in this
+                        // branch, and the ID field falls through to the filtered path.
+                        if (listID == -1 && listLetID == -1 && fldID.Equals("CP_GPSRVRTPERSIT"))
+                        {
+                            for (int num12 = 0; num12 < elementsByTagName.Count; num12++)
+                            {
+                                XmlNode xmlNode9 = elementsByTagName[num12];
+                                string name4 = xmlNode9.Name;
+                                if (name4.Equals("NONE"))
+                                {
+                                    anyCarrierErrTone = xmlNode9.Attributes["CP"].Value;
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name4, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", name4);
+                                    noneElement.SetAttribute("CP", anyCarrierErrTone);
+                                    xmlElement.AppendChild(noneElement);
+                                }
+                                else if (name4.Equals("SELECTED"))
+                                {
+                                    anyCarrierErrTone = "0";
+                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, name4, string.Empty) as XmlElement;
+                                    selectedElement.SetAttribute("TypeID", name4);
+                                    selectedElement.SetAttribute("CP", anyCarrierErrTone);
+                                    xmlElement.AppendChild(selectedElement);
+                                }
+                                else if (name4.Equals("CNV_PER_CMP_TYPE"))
+                                {
+                                    string fileName;
+                                    bool flag;
+                                    this.GetListName(name4, out fileName, out flag);
+                                    EmphasisList list = this.Parser_Handler.GetParser(fileName);
+                                    for (int num13 = 0; num13 < list.GetCount(); num13++)
+                                    {
+                                        int num14 = Convert.ToInt32(list.GetItem(num13).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        string alias;
+                                        this.GetSimpleValue(fileName, num14, -1, ref xdocEMSysIt, out alias);
+                                        if (flag)
+                                        {
+                                            anyCarrierErrTone = list.GetItem(num13).Attributes["ListLetID"].Value;
+                                        }
+                                        else
+                                        {
+                                            anyCarrierErrTone = list.GetItem(num13).Attributes["ListID"].Value;
+                                        }
+                                        if (alias.Length != 0)
+                                        {
+                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            aliasElement.SetAttribute("TypeID", name4);
+                                            aliasElement.SetAttribute("CP", anyCarrierErrTone);
+                                            aliasElement.InnerText = alias;
+                                            xmlElement.AppendChild(aliasElement);
+                                        }
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                        XmlDocument checkDocument = null;
+                        // The filtered revert-channel list is built only when BluetoothChecks
+                        // allows it and the current channel is DGTLCONV6PT25. Otherwise only NONE
+                        // and SELECTED are offered.
+                        bool revertSupported = BluetoothChecks.IsSupported(this, ref xdocEMSysIt, ref checkDocument);
+                        // addedAliases records each channel added from the stored list. The pass
+                        // over xdocEMSysIt below uses it to avoid adding the same alias twice.
+                        ArrayList addedAliases = new ArrayList();
+                        string channelType;
+                        this.GetSimpleValue("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
+                        for (int num15 = 0; num15 < elementsByTagName.Count; num15++)
+                        {
+                            XmlNode xmlNode11 = elementsByTagName[num15];
+                            string name5 = xmlNode11.Name;
+                            if (revertSupported && channelType.Equals("DGTLCONV6PT25"))
+                            {
+                                if (name5.Equals("NONE"))
+                                {
+                                    anyCarrierErrTone = xmlNode11.Attributes["CP"].Value;
+                                    if (!hasIndexID)
+                                    {
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", name5);
+                                        noneElement.SetAttribute("CP", anyCarrierErrTone);
+                                        xmlElement.AppendChild(noneElement);
+                                    }
+                                    else
+                                    {
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", anyCarrierErrTone);
+                                        xmlElement.AppendChild(idElement);
+                                    }
+                                }
+                                else if (name5.Equals("SELECTED"))
+                                {
+                                    string rxOnly;
+                                    this.GetSimpleValue("CP_RXONLYEN", listID, listLetID, ref xdocEMSysIt, out rxOnly);
+                                    // SELECTED is offered only when the current channel is not
+                                    // receive-only.
+                                    if (rxOnly.Equals("0"))
+                                    {
+                                        anyCarrierErrTone = "0";
+                                        if (!hasIndexID)
+                                        {
+                                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
+                                            selectedElement.SetAttribute("TypeID", name5);
+                                            selectedElement.SetAttribute("CP", anyCarrierErrTone);
+                                            xmlElement.AppendChild(selectedElement);
+                                        }
+                                        else
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", anyCarrierErrTone);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    // In this mode any source kind other than NONE, SELECTED or
+                                    // CNV_PER_CMP_TYPE is treated as a definition error.
+                                    if (!name5.Equals("CNV_PER_CMP_TYPE"))
+                                    {
+                                        CCustomException ex = ErrorFactory.GetCustomException(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                        string errorMessage = string.Format("Field: {0} List ID {1} List Let ID {2} cannot get the dynamic range.", fldID, listID, listLetID);
+                                        ex.AddErrorMessage(errorMessage);
+                                        throw ex;
+                                    }
+                                    if (this.enableCaching && this.perTimeCache.ContainsKey(text2))
+                                    {
+                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[text2]).Clone(), true) as XmlElement;
+                                        foreach (XmlNode child in xmlElement.ChildNodes)
+                                        {
+                                            cachedElement.AppendChild(child.Clone());
+                                        }
+                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, xmlElement);
+                                        xmlElement = cachedElement;
+                                    }
+                                    else
+                                    {
+                                        string fileName2;
+                                        bool flag2;
+                                        this.GetListName(name5, out fileName2, out flag2);
+                                        EmphasisList list2 = this.Parser_Handler.GetParser(fileName2);
+                                        for (int num16 = 0; num16 < list2.GetCount(); num16++)
+                                        {
+                                            int channelId = Convert.ToInt32(list2.GetItem(num16).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            int channelLetId = -1;
+                                            string persType;
+                                            this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                            // A candidate revert channel must be a digital
+                                            // conventional channel (6.25 or 12.5) that is not
+                                            // receive-only. On versions that have the enhanced
+                                            // 6.25 mode, it must also have that mode off.
+                                            if (persType.Equals("DGTLCONV6PT25") || persType.Equals("DGTLCONV12PT5"))
+                                            {
+                                                XmlNode rxOnlyNode;
+                                                this.GetItemNode("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
+                                                string enhancedMode = string.Empty;
+                                                if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0300") || this.CarrierChecker.IsSpecialCarrier())
+                                                {
+                                                    this.GetSimpleValue("CP_625EDMEN", channelId, channelLetId, ref xdocEMSysIt, out enhancedMode);
+                                                }
+                                                if (rxOnlyNode.InnerText.Equals("0") && !enhancedMode.Equals("1"))
+                                                {
+                                                    // Where the carrier has trunk mode (Plus carrier or
+                                                    // primary "0600" and later), channels with trunk
+                                                    // mode on are left out.
+                                                    if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                                    {
+                                                        XmlNode trunkNode;
+                                                        this.GetItemNode("CP_OBTRUNKMODE", channelId, channelLetId, ref xdocEMSysIt, out trunkNode);
+                                                        if (trunkNode.InnerText.Equals("1"))
+                                                        {
+                                                            continue;
+                                                        }
+                                                    }
+                                                    string alias;
+                                                    this.GetSimpleValue(fileName2, channelId, channelLetId, ref xdocEMSysIt, out alias);
+                                                    // The alias is recorded before the empty-text check,
+                                                    // so a channel with an empty alias is still marked
+                                                    // as seen.
+                                                    addedAliases.Add(alias);
+                                                    if (flag2)
+                                                    {
+                                                        anyCarrierErrTone = list2.GetItem(num16).Attributes["ListLetID"].Value;
+                                                    }
+                                                    else
+                                                    {
+                                                        anyCarrierErrTone = list2.GetItem(num16).Attributes["ListID"].Value;
+                                                    }
+                                                    if (alias.Length != 0)
+                                                    {
+                                                        if (!hasIndexID)
+                                                        {
+                                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                            aliasElement.SetAttribute("TypeID", name5);
+                                                            aliasElement.SetAttribute("CP", anyCarrierErrTone);
+                                                            aliasElement.InnerText = alias;
+                                                            xmlElement.AppendChild(aliasElement);
+                                                            if (this.enableCaching)
+                                                            {
+                                                                oldChild.AppendChild(aliasElement.Clone());
+                                                            }
+                                                        }
+                                                        else
+                                                        {
+                                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
+                                                            idElement.SetAttribute("CP", anyCarrierErrTone);
+                                                            xmlElement.AppendChild(idElement);
+                                                            if (this.enableCaching)
+                                                            {
+                                                                oldChild.AppendChild(idElement.Clone());
+                                                            }
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            else if (name5.Equals("NONE"))
+                            {
+                                anyCarrierErrTone = xmlNode11.Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", name5);
+                                    noneElement.SetAttribute("CP", anyCarrierErrTone);
+                                    xmlElement.AppendChild(noneElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", anyCarrierErrTone);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                            else if (name5.Equals("SELECTED"))
+                            {
+                                anyCarrierErrTone = "0";
+                                if (!hasIndexID)
+                                {
+                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
+                                    selectedElement.SetAttribute("TypeID", name5);
+                                    selectedElement.SetAttribute("CP", anyCarrierErrTone);
+                                    xmlElement.AppendChild(selectedElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", anyCarrierErrTone);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                        }
+                        // Without an edit document there are no unsaved channels to merge, so the
+                        // list ends here.
+                        if (xdocEMSysIt == null)
+                        {
+                            break;
+                        }
+                        // When a cached RANGE was used, it already holds the merged channels, so
+                        // the method returns. Returning skips the ID0 cleanup at the end.
+                        if (this.enableCaching && this.perTimeCache.ContainsKey(text2))
+                        {
+                            return;
+                        }
+                        // Unsaved channels in the edit document are merged in. Only digital
+                        // conventional ones are selected here, and the same receive-only, trunk
+                        // and enhanced-mode rules apply below.
+                        XmlNodeList digitalChannels = xdocEMSysIt.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE[CP_PERSTYPE='DGTLCONV6PT25' or CP_PERSTYPE='DGTLCONV12PT5']");
+                        for (int num17 = 0; num17 < digitalChannels.Count; num17++)
+                        {
+                            XmlNode channel = digitalChannels[num17];
+                            int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            XmlNode storedNode;
+                            this.GetItemNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
+                            // A channel already in the stored project was handled by the loop
+                            // above. Only channels that exist solely in xdocEMSysIt are added
+                            // here.
+                            if (storedNode == null)
+                            {
+                                string aliasField;
+                                bool useListLetId;
+                                this.GetListName("CNV_PER_CMP_TYPE", out aliasField, out useListLetId);
+                                // An unsaved channel that lacks its alias, type or receive-only
+                                // node is reported as error 1092 and is not skipped.
+                                if (channel[aliasField] == null || channel["CP_PERSTYPE"] == null || channel["CP_RXONLYEN"] == null)
+                                {
+                                    CCustomException ex2 = ErrorFactory.GetCustomException(1092u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                    throw ex2;
+                                }
+                                if (!addedAliases.Contains(channel[aliasField].InnerText))
+                                {
+                                    bool trunkModeOff = true;
+                                    bool enhancedModeOff = true;
+                                    if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                    {
+                                        trunkModeOff = channel["CP_OBTRUNKMODE"].InnerText.Equals("0");
+                                    }
+                                    if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0300") || this.CarrierChecker.IsSpecialCarrier())
+                                    {
+                                        enhancedModeOff = channel["CP_625EDMEN"].InnerText.Equals("0");
+                                    }
+                                    if (channel["CP_RXONLYEN"].InnerText.Equals("0") && trunkModeOff && enhancedModeOff)
+                                    {
+                                        anyCarrierErrTone = channelId.ToString(NumberFormatInfo.InvariantInfo);
+                                        if (!hasIndexID)
+                                        {
+                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
+                                            aliasElement.SetAttribute("CP", anyCarrierErrTone);
+                                            aliasElement.InnerText = channel[aliasField].InnerText;
+                                            xmlElement.AppendChild(aliasElement);
+                                            if (this.enableCaching)
+                                            {
+                                                oldChild.AppendChild(aliasElement.Clone());
+                                            }
+                                        }
+                                        else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", anyCarrierErrTone);
+                                            xmlElement.AppendChild(idElement);
+                                            if (this.enableCaching)
+                                            {
+                                                oldChild.AppendChild(idElement.Clone());
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        // The result is cached only for DGTLCONV6PT25 channels, which are the only
+                        // ones that build the filtered list. For other channels the RANGE holds
+                        // just NONE/SELECTED, and that is not stored.
+                        if (this.enableCaching && channelType.Equals("DGTLCONV6PT25"))
+                        {
+                            this.perTimeCache.Add(text2, oldChild);
+                        }
+                        break;
+                    }
+                    case "TEL_QTXTMSGITEM":
+                    case "TEL_QTXTMSGITEMID":
+                    {
+                        for (int num16 = 0; num16 < elementsByTagName.Count; num16++)
+                        {
+                            string name6 = elementsByTagName[num16].Name;
+                            if (name6.Equals("NONE"))
+                            {
+                                // NONE is always taken from the definition's RANGE/NONE node, not
+                                // from the iterated node.
+                                XmlNode xmlNode12 = xmlDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
+                                string value = xmlNode12.Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, xmlNode12.Name, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", xmlNode12.Name);
+                                    noneElement.SetAttribute("CP", xmlNode12.Attributes["CP"].Value);
+                                    noneElement.InnerText = string.Empty;
+                                    xmlElement.AppendChild(noneElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", value);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                            else if (name6.Equals("QCK_TXT_MSG_DLL_TYPE"))
+                            {
+                                // Quick text messages are identified by ListLetID. Every message
+                                // is offered, with no status filter.
+                                EmphasisList messages = this.Parser_Handler.GetParser("QCK_TXT_MSG_DLL_TYPE");
+                                for (int num17 = 0; num17 < messages.GetCount(); num17++)
+                                {
+                                    XmlNode message = messages.GetItem(num17);
+                                    string letId = message.Attributes["ListLetID"].Value;
+                                    if (!hasIndexID)
+                                    {
+                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                        aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
+                                        aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
+                                        aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
+                                        xmlElement.AppendChild(aliasElement);
+                                    }
+                                    else
+                                    {
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + letId, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", letId);
+                                        xmlElement.AppendChild(idElement);
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "TEL_DUCLITEM":
+                    case "TEL_DUCLITEMID":
+                    {
+                        string telCheckSum = string.Empty;
+                        // Unfiltered TEL_DUCLITEM: NONE, every stored digital contact that has
+                        // text, and Capacity Plus contacts of group or private call type when the
+                        // firmware supports them.
+                        if (fldID.Equals("TEL_DUCLITEM") && listID == -1 && listLetID == -1)
+                        {
+                            for (int num18 = 0; num18 < elementsByTagName.Count; num18++)
+                            {
+                                XmlNode xmlNode13 = elementsByTagName[num18];
+                                if (xmlNode13.NodeType.Equals(XmlNodeType.Element))
+                                {
+                                    string name7 = xmlNode13.Name;
+                                    if (name7.Equals("NONE"))
+                                    {
+                                        telCheckSum = xmlNode13.Attributes["CP"].Value;
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name7, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", name7);
+                                        noneElement.SetAttribute("CP", xmlNode13.Attributes["CP"].Value);
+                                        xmlElement.AppendChild(noneElement);
+                                    }
+                                    else if (name7.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                    {
+                                        string fileName4;
+                                        bool flag6;
+                                        this.GetListName(name7, out fileName4, out flag6);
+                                        // Digital contacts here come from the stored project
+                                        // document through instanceStoreQuery, not from the parser
+                                        // list, so unsaved contacts are not offered.
+                                        List<XmlNode> list2 = this.instanceStoreQuery.FindAll(this.projectDocument, fileName4);
+                                        for (int num19 = 0; num19 < list2.Count; num19++)
+                                        {
+                                            XmlNode item = list2[num19];
+                                            string innerText8 = item.InnerText;
+                                            if (flag6)
+                                            {
+                                                telCheckSum = item.Attributes["ListLetID"].Value;
+                                            }
+                                            else
+                                            {
+                                                telCheckSum = item.Attributes["ListID"].Value;
+                                            }
+                                            if (innerText8.Length != 0)
+                                            {
+                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                aliasElement.SetAttribute("TypeID", name7);
+                                                aliasElement.SetAttribute("CP", telCheckSum);
+                                                aliasElement.InnerText = innerText8;
+                                                xmlElement.AppendChild(aliasElement);
+                                            }
+                                        }
+                                    }
+                                    else if (name7.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                    {
+                                        if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
+                                        {
+                                            EmphasisList parser = this.Parser_Handler.GetParser("CAPACITY_PLUS_UCL_DLL_TYPE");
+                                            for (int num20 = 0; num20 < parser.GetCount(); num20++)
+                                            {
+                                                XmlNode item = parser.GetItem(num20);
+                                                int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                                int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                                telCheckSum = item.Attributes["ListLetID"].Value;
+                                                string callType;
+                                                this.GetSimpleValue("CAPPLUSUCL_CALLTYPE", contactListId, contactLetId, ref xdocEMSysIt, out callType);
+                                                if (callType.Equals("CAPPLUSGRPCALL") || callType.Equals("CAPPLUSPC") || callType.Equals("CAPPLUSPRIVCALL"))
+                                                {
+                                                    if (!hasIndexID)
+                                                    {
+                                                        XmlNode xmlNode17 = item["CAPPLUSUCL_CALLALIAS"];
+                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        aliasElement.SetAttribute("TypeID", name7);
+                                                        aliasElement.SetAttribute("CP", telCheckSum);
+                                                        aliasElement.InnerText = xmlNode17.InnerText;
+                                                        xmlElement.AppendChild(aliasElement);
+                                                    }
+                                                    else
+                                                    {
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", telCheckSum);
+                                                        xmlElement.AppendChild(idElement);
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                        for (int num21 = 0; num21 < elementsByTagName.Count; num21++)
+                        {
+                            XmlNode xmlNode14 = elementsByTagName[num21];
+                            if (!xmlNode14.NodeType.Equals(XmlNodeType.Element))
+                            {
+                                continue;
+                            }
+                            string name8 = xmlNode14.Name;
+                            if (name8.Equals("NONE"))
+                            {
+                                telCheckSum = xmlNode14.Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name8, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", name8);
+                                    noneElement.SetAttribute("CP", xmlNode14.Attributes["CP"].Value);
+                                    xmlElement.AppendChild(noneElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", telCheckSum);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                            else if (name8.Equals("DIGITAL_UCL_DLL_TYPE"))
+                            {
+                                bool flag5 = false;
+                                // Data version 1 checks the primary version against carrierHandle,
+                                // not against the default handle. Otherwise the same rules apply,
+                                // except that the unfiltered case always passes.
+                                if (carrierDataversion == 1)
+                                {
+                                    if (this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, carrierHandle, "0500"))
+                                    {
+                                        flag5 = true;
+                                    }
+                                    else
+                                    {
+                                        string modeType;
+                                        this.GetSimpleValue("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                        if (!modeType.Equals("DGTLCONV6PT25") && !modeType.Equals("NONE"))
+                                        {
+                                            // On a Capacity Plus telemetry channel, digital
+                                            // contacts are allowed only on firmware that supports
+                                            // it, and only when the TRPI item points at a
+                                            // conventional channel (stored TypeID in version 1
+                                            // data, TEL_OTTRPITTYPE not SELECTED otherwise).
+                                            if ((this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0900") || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0200") || this.CarrierChecker.IsSpecialCarrier()) && modeType.Equals("DGTLCONVCAPPLUS"))
+                                            {
+                                                XmlNode trpiNode;
+                                                this.GetItemNode("TEL_OTTRPIT", listID, listLetID, out trpiNode);
+                                                if (trpiNode.Attributes["TypeID"].Value.Equals("CNV_PER_CMP_TYPE"))
+                                                {
+                                                    flag5 = true;
+                                                }
+                                            }
+                                        }
+                                        else
+                                        {
+                                            flag5 = true;
+                                        }
+                                    }
+                                }
+                                else if (this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0500"))
+                                {
+                                    flag5 = true;
+                                }
+                                else if (listID == -1 && listLetID == -1)
+                                {
+                                    flag5 = true;
+                                }
+                                else
+                                {
+                                    string modeType;
+                                    this.GetSimpleValue("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                    if (!modeType.Equals("DGTLCONV6PT25") && !modeType.Equals("NONE"))
+                                    {
+                                        if ((this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0900") || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0200") || this.CarrierChecker.IsSpecialCarrier()) && modeType.Equals("DGTLCONVCAPPLUS"))
+                                        {
+                                            string trpiType;
+                                            this.GetSimpleValue("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
+                                            if (!trpiType.Equals("SELECTED"))
+                                            {
+                                                flag5 = true;
+                                            }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        flag5 = true;
+                                    }
+                                }
+                                if (flag5)
+                                {
+                                    string ioConfig;
+                                    this.GetSimpleValue("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
+                                    string fileName4;
+                                    bool flag6;
+                                    this.GetListName(name8, out fileName4, out flag6);
+                                    List<XmlNode> list2 = this.instanceStoreQuery.FindAll(this.projectDocument, fileName4);
+                                    for (int num22 = 0; num22 < list2.Count; num22++)
+                                    {
+                                        int contactListId = Convert.ToInt32(list2[num22].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int contactLetId = Convert.ToInt32(list2[num22].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, contactListId, contactLetId, xdocEMSysIt);
+                                        // QUERYSTATUS accepts only contacts whose status is
+                                        // exactly RadioOnly. The status output modes reject
+                                        // NotAssigned and Invalid. Any other I/O config ends the
+                                        // loop, so no contacts are offered.
+                                        if (ioConfig.Equals("QUERYSTATUS"))
+                                        {
+                                            if (status != FeatureFlags.RadioOnly)
+                                            {
+                                                continue;
+                                            }
+                                        }
+                                        else
+                                        {
+                                            if (!ioConfig.Equals("PINVOLTHIGH") && !ioConfig.Equals("PINVOLTLOW") && !ioConfig.Equals("TGLVOLTLVL") && !ioConfig.Equals("PULSE") && !ioConfig.Equals("ANNCVIOSSTAT") && !ioConfig.Equals("ANNCSTATTXT"))
+                                            {
+                                                break;
+                                            }
+                                            if (status == FeatureFlags.NotAssigned || status == FeatureFlags.Invalid)
+                                            {
+                                                continue;
+                                            }
+                                        }
+                                        XmlNode item = list2[num22];
+                                        string innerText9 = item.InnerText;
+                                        if (flag6)
+                                        {
+                                            telCheckSum = item.Attributes["ListLetID"].Value;
+                                        }
+                                        else
+                                        {
+                                            telCheckSum = item.Attributes["ListID"].Value;
+                                        }
+                                        if (innerText9.Length != 0)
+                                        {
+                                            if (!hasIndexID)
+                                            {
+                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                aliasElement.SetAttribute("TypeID", name8);
+                                                aliasElement.SetAttribute("CP", telCheckSum);
+                                                aliasElement.InnerText = innerText9;
+                                                xmlElement.AppendChild(aliasElement);
+                                            }
+                                            else
+                                            {
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", telCheckSum);
+                                                xmlElement.AppendChild(idElement);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            else if (name8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            {
+                                bool flag7 = false;
+                                if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
+                                {
+                                    if (listID == -1 && listLetID == -1)
+                                    {
+                                        flag7 = true;
+                                    }
+                                    else
+                                    {
+                                        string modeType;
+                                        this.GetSimpleValue("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                        if (!this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0900") && !this.CarrierChecker.IsVersion(ChannelAttributeKind.Secondary, "0200"))
+                                        {
+                                            if (modeType.Equals("DGTLCONVCAPPLUS"))
+                                            {
+                                                // On firmware without Capacity Plus TRPI support, a
+                                                // Capacity Plus mode alone allows the contacts. On
+                                                // newer firmware, TEL_OTTRPITTYPE must also be
+                                                // SELECTED.
+                                                if (!string.IsNullOrEmpty(carrierHandle) && !this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, carrierHandle, "0900") && !this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, carrierHandle, "0200") && !this.CarrierChecker.IsSpecialCarrier())
+                                                {
+                                                    flag7 = true;
+                                                }
+                                                else
+                                                {
+                                                    string trpiType;
+                                                    this.GetSimpleValue("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
+                                                    if (trpiType.Equals("SELECTED"))
+                                                    {
+                                                        flag7 = true;
+                                                    }
+                                                }
+                                            }
+                                            else if (modeType.Equals("NONE"))
+                                            {
+                                                flag7 = true;
+                                            }
+                                        }
+                                        else if (modeType.Equals("DGTLCONVCAPPLUS") || modeType.Equals("NONE"))
+                                        {
+                                            flag7 = true;
+                                        }
+                                    }
+                                }
+                                if (flag7)
+                                {
+                                    string ioConfig;
+                                    this.GetSimpleValue("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
+                                    EmphasisList parser = this.Parser_Handler.GetParser("CAPACITY_PLUS_UCL_DLL_TYPE");
+                                    for (int num23 = 0; num23 < parser.GetCount(); num23++)
+                                    {
+                                        XmlNode item = parser.GetItem(num23);
+                                        int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        FeatureFlags status = this.CreateCCommStruct(CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
+                                        telCheckSum = item.Attributes["ListLetID"].Value;
+                                        bool statusOutput = ioConfig.Equals("PINVOLTHIGH") || ioConfig.Equals("PINVOLTLOW") || ioConfig.Equals("TGLVOLTLVL") || ioConfig.Equals("PULSE") || ioConfig.Equals("ANNCVIOSSTAT") || ioConfig.Equals("ANNCSTATTXT");
+                                        // QUERYSTATUS again requires exactly RadioOnly. The status
+                                        // output modes accept any status within the wider mask,
+                                        // and a status of zero also passes that mask.
+                                        if ((ioConfig.Equals("QUERYSTATUS") && status == FeatureFlags.RadioOnly) || ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.Unsupported | FeatureFlags.Restricted | FeatureFlags.Blocked | FeatureFlags.Reserved | FeatureFlags.Exception)) == status && statusOutput))
+                                        {
+                                            if (!hasIndexID)
+                                            {
+                                                XmlNode aliasNode = item["CAPPLUSUCL_CALLALIAS"];
+                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                aliasElement.SetAttribute("TypeID", name8);
+                                                aliasElement.SetAttribute("CP", telCheckSum);
+                                                aliasElement.InnerText = aliasNode.InnerText;
+                                                xmlElement.AppendChild(aliasElement);
+                                            }
+                                            else
+                                            {
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", telCheckSum);
+                                                xmlElement.AppendChild(idElement);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "DESS_DIGITEMRVRTPERSIT":
+                    case "DESS_DIGITEMRVRTPERSITID":
+                    {
+                        XmlNode rangeNode = xmlDocument.DocumentElement.SelectSingleNode("RANGE");
+                        // Unfiltered DESS list: NONE, then every stored emergency channel by
+                        // alias, then SELECTED. SELECTED takes its value from the definition's ID
+                        // attribute, not from CP.
+                        if (fldID.Equals("DESS_DIGITEMRVRTPERSIT") && listID == -1 && listLetID == -1)
+                        {
+                            XmlNode noneNode = rangeNode.SelectSingleNode("NONE");
+                            string noneValue = noneNode.Attributes["CP"].Value;
+                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                            noneElement.SetAttribute("TypeID", noneNode.Name);
+                            noneElement.SetAttribute("CP", noneValue);
+                            xmlElement.AppendChild(noneElement);
+                            List<XmlNode> channels = this.instanceStoreQuery.FindAll(this.projectDocument, "CP_EMSYSITTYPE");
+                            for (int num24 = 0; num24 < channels.Count; num24++)
+                            {
+                                int channelId = Convert.ToInt32(channels[num24].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                string alias;
+                                this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
+                                aliasElement.SetAttribute("CP", channelId.ToString(NumberFormatInfo.InvariantInfo));
+                                aliasElement.InnerText = alias;
+                                xmlElement.AppendChild(aliasElement);
+                            }
+                            XmlNode selectedNode = rangeNode.SelectSingleNode("SELECTED");
+                            string selectedValue = selectedNode.Attributes["ID"].Value;
+                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                            selectedElement.SetAttribute("TypeID", "SELECTED");
+                            selectedElement.SetAttribute("CP", selectedValue);
+                            xmlElement.AppendChild(selectedElement);
+                            break;
+                        }
+                        string alarmType;
+                        this.GetSimpleValue("DESS_EMGCYALRMTYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
+                        if (alarmType.Equals("STR_DISABLED"))
+                        {
+                            // A disabled alarm gives a single choice: NONE below secondary "0800",
+                            // or SELECTED placed first from "0800" on.
+                            if (!this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                            {
+                                XmlNode disabledNode = rangeNode.SelectSingleNode("NONE");
+                                string disabledValue = disabledNode.Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, disabledNode.Name, string.Empty) as XmlElement;
+                                    disabledElement.SetAttribute("TypeID", disabledNode.Name);
+                                    disabledElement.SetAttribute("CP", disabledValue);
+                                    xmlElement.AppendChild(disabledElement);
+                                }
+                                else if (elementsByTagName[0].Name.Equals("NONE"))
+                                {
+                                    XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + disabledValue, string.Empty) as XmlElement;
+                                    disabledIdElement.SetAttribute("CP", disabledValue);
+                                    xmlElement.AppendChild(disabledIdElement);
+                                }
+                                break;
+                            }
+                            XmlNode firstNode = rangeNode.SelectSingleNode("SELECTED");
+                            string firstValue = firstNode.Attributes["ID"].Value;
+                            if (!hasIndexID)
+                            {
+                                XmlElement firstElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                                firstElement.SetAttribute("TypeID", "SELECTED");
+                                firstElement.SetAttribute("CP", firstValue);
+                                xmlElement.PrependChild(firstElement);
+                            }
+                            else if (elementsByTagName[0].Name.Equals("SELECTED"))
+                            {
+                                XmlElement firstIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + firstValue, string.Empty) as XmlElement;
+                                firstIdElement.SetAttribute("CP", firstValue);
+                                xmlElement.PrependChild(firstIdElement);
+                            }
+                            break;
+                        }
+                        // The fallback is used only when no channel qualifies.
+                        string fallbackName = string.Empty;
+                        if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                        {
+                            fallbackName = "SELECTED";
+                        }
+                        else
+                        {
+                            fallbackName = "NONE";
+                        }
+                        List<XmlNode> storedChannels = this.instanceStoreQuery.FindAll(this.projectDocument, "CP_EMSYSITTYPE");
+                        int digitalCount = 0;
+                        int addedCount = 0;
+                        // Channels listed in arrFields under CNV_PER_CMP_TYPE (with listLetID -1)
+                        // are left out, for example channels already taken by the field being
+                        // edited.
+                        SortedList excluded = this.FindEntryList(arrFields, "CNV_PER_CMP_TYPE");
+                        for (int num25 = 0; num25 < storedChannels.Count; num25++)
+                        {
+                            int channelId = Convert.ToInt32(storedChannels[num25].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            if (excluded != null && excluded[channelId] != null)
+                            {
+                                ChannelEntry entry = (ChannelEntry)excluded[channelId];
+                                if (entry.FieldId.Equals("CNV_PER_CMP_TYPE") && entry.ListId == channelId && entry.ListLetId == -1)
+                                {
+                                    continue;
+                                }
+                            }
+                            string persType;
+                            this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                            // digitalCount counts every candidate digital channel and addedCount
+                            // counts the ones offered. SELECTED, meaning all channels, is offered
+                            // only when the two are equal.
+                            if (persType.Equals("DGTLCONV6PT25"))
+                            {
+                                digitalCount++;
+                                bool include = false;
+                                XmlNode contactNode;
+                                this.GetItemNode("CP_UKPPERS", channelId, -1, ref xdocEMSysIt, out contactNode);
+                                string contactType = contactNode.Attributes["TypeID"].Value;
+                                string contactValue = contactNode.InnerText;
+                                // From secondary "0800" every digital channel qualifies. Before
+                                // that, only channels whose contact is a digital contact with
+                                // status exactly Available qualify. The contact is looked up by
+                                // its ListLetID, with ListID 0.
+                                if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                                {
+                                    include = true;
+                                }
+                                else if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                {
+                                    FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
+                                    if (status == FeatureFlags.Available)
+                                    {
+                                        include = true;
+                                    }
+                                }
+                                if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                {
+                                    XmlNode trunkNode;
+                                    this.GetItemNode("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkNode);
+                                    if (trunkNode.InnerText.Equals("1"))
+                                    {
+                                        include = false;
+                                    }
+                                }
+                                if (include)
+                                {
+                                    string cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
+                                    addedCount++;
+                                    if (!hasIndexID)
+                                    {
+                                        string alias;
+                                        this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                        aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
+                                        aliasElement.SetAttribute("CP", cpValue);
+                                        aliasElement.InnerText = alias;
+                                        xmlElement.AppendChild(aliasElement);
+                                    }
+                                    else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                    {
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", cpValue);
+                                        xmlElement.AppendChild(idElement);
+                                    }
+                                }
+                            }
+                        }
+                        if (xdocEMSysIt != null)
+                        {
+                            XmlNodeList newChannels = xdocEMSysIt.SelectNodes("//CNV_PER_CMP_TYPE");
+                            for (int num26 = 0; num26 < newChannels.Count; num26++)
+                            {
+                                XmlNode channel = newChannels[num26];
+                                int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                XmlNode storedNode;
+                                this.GetItemNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
+                                // An unsaved channel is counted only when it is not yet in the
+                                // stored project and is DGTLCONV6PT25. This keeps the stored loop
+                                // and this loop from counting the same channel twice.
+                                if (storedNode == null && channel["CP_PERSTYPE"].InnerText.Equals("DGTLCONV6PT25"))
+                                {
+                                    digitalCount++;
+                                    XmlNode contactNode = channel["CP_UKPPERS"];
+                                    string contactType = contactNode.Attributes["TypeID"].Value;
+                                    string contactValue = contactNode.InnerText;
+                                    bool include = false;
+                                    if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                                    {
+                                        include = true;
+                                    }
+                                    else if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                    {
+                                        FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
+                                        if (status == FeatureFlags.Available)
+                                        {
+                                            include = true;
+                                        }
+                                    }
+                                    if (include)
+                                    {
+                                        if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                        {
+                                            string trunkMode;
+                                            this.GetSimpleValue("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkMode);
+                                            if (trunkMode.Equals("1"))
+                                            {
+                                                // A trunk-mode channel is skipped after digitalCount
+                                                // has been increased, so SELECTED is then not
+                                                // offered.
+                                                continue;
+                                            }
+                                        }
+                                        string cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
+                                        addedCount++;
+                                        if (!hasIndexID)
+                                        {
+                                            string alias = channel["CP_CNVPERSALIAS"].InnerText;
+                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
+                                            aliasElement.SetAttribute("CP", cpValue);
+                                            aliasElement.InnerText = alias;
+                                            xmlElement.AppendChild(aliasElement);
+                                        }
+                                        else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        // Example: 3 digital channels with 3 added prepends SELECTED. With 3 and
+                        // 2, it is not added. With 0 and 0, the fallback below is used.
+                        if (digitalCount == addedCount && addedCount != 0)
+                        {
+                            XmlNode allNode = rangeNode.SelectSingleNode("SELECTED");
+                            string allValue = allNode.Attributes["ID"].Value;
+                            if (!hasIndexID)
+                            {
+                                XmlElement allElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                                allElement.SetAttribute("TypeID", "SELECTED");
+                                allElement.SetAttribute("CP", allValue);
+                                xmlElement.PrependChild(allElement);
+                            }
+                            else if (elementsByTagName[0].Name.Equals("SELECTED"))
+                            {
+                                XmlElement allIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
+                                allIdElement.SetAttribute("CP", allValue);
+                                xmlElement.PrependChild(allIdElement);
+                            }
+                        }
+                        if (addedCount != 0)
+                        {
+                            break;
+                        }
+                        XmlNode fallbackNode = rangeNode.SelectSingleNode(fallbackName);
+                        string fallbackValue = fallbackNode.Attributes["CP"].Value;
+                        if (!hasIndexID)
+                        {
+                            XmlElement fallbackElement = xdocDyn.CreateNode(XmlNodeType.Element, fallbackNode.Name, string.Empty) as XmlElement;
+                            fallbackElement.SetAttribute("TypeID", fallbackNode.Name);
+                            fallbackElement.SetAttribute("CP", fallbackValue);
+                            xmlElement.PrependChild(fallbackElement);
+                        }
+                        else if (elementsByTagName[0].Name == fallbackName)
+                        {
+                            XmlElement fallbackIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + fallbackValue, string.Empty) as XmlElement;
+                            fallbackIdElement.SetAttribute("CP", fallbackValue);
+                            xmlElement.PrependChild(fallbackIdElement);
+                        }
+                        break;
+                    }
+                    case "OTC_TXTMSGITEMID":
+                    case "OTC_TXTMSGITEM":
+                    {
+                        string text5 = string.Empty;
+                        // Unfiltered OTC text list: NONE plus every quick text, identified by
+                        // ListLetID.
+                        if (fldID.Equals("OTC_TXTMSGITEM") && listID == -1 && listLetID == -1)
+                        {
+                            XmlNode noneNode = xmlDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
+                            text5 = noneNode.Attributes["CP"].Value;
+                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                            noneElement.SetAttribute("TypeID", noneNode.Name);
+                            noneElement.SetAttribute("CP", text5);
+                            noneElement.InnerText = string.Empty;
+                            xmlElement.AppendChild(noneElement);
+                            EmphasisList messages = this.Parser_Handler.GetParser("QCK_TXT_MSG_DLL_TYPE");
+                            for (int num27 = 0; num27 < messages.GetCount(); num27++)
+                            {
+                                XmlNode message = messages.GetItem(num27);
+                                text5 = message.Attributes["ListLetID"].Value;
+                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
+                                aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
+                                aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
+                                xmlElement.AppendChild(aliasElement);
+                            }
+                            break;
+                        }
+                        string callType;
+                        this.GetSimpleValue("OTC_CALLTYPE", listID, listLetID, ref xdocEMSysIt, out callType);
+                        // For a call type other than QUICKTXT, the only choice is NONE.
+                        if (!callType.Equals("QUICKTXT"))
+                        {
+                            XmlNode emptyNode = xmlDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
+                            text5 = emptyNode.Attributes["CP"].Value;
+                            if (!hasIndexID)
+                            {
+                                XmlElement emptyElement = xdocDyn.CreateNode(XmlNodeType.Element, emptyNode.Name, string.Empty) as XmlElement;
+                                emptyElement.SetAttribute("TypeID", emptyNode.Name);
+                                emptyElement.SetAttribute("CP", text5);
+                                emptyElement.InnerText = string.Empty;
+                                xmlElement.AppendChild(emptyElement);
+                            }
+                            else
+                            {
+                                XmlElement emptyIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                emptyIdElement.SetAttribute("CP", text5);
+                                xmlElement.AppendChild(emptyIdElement);
+                            }
+                            break;
+                        }
+                        EmphasisList quickTexts = this.Parser_Handler.GetParser("QCK_TXT_MSG_DLL_TYPE");
+                        for (int num28 = 0; num28 < quickTexts.GetCount(); num28++)
+                        {
+                            XmlNode message = quickTexts.GetItem(num28);
+                            text5 = message.Attributes["ListLetID"].Value;
+                            if (!hasIndexID)
+                            {
+                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
+                                aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
+                                aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
+                                xmlElement.AppendChild(aliasElement);
+                            }
+                            else
+                            {
+                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
+                                idElement.SetAttribute("CP", text5);
+                                xmlElement.AppendChild(idElement);
+                            }
+                        }
+                        break;
+                    }
+                    case "OTC_UCLITEM":
+                    case "OTC_UCLITEMID":
+                    {
+                        string b = string.Empty;
+                        string text8 = string.Empty;
+                        for (int num29 = 0; num29 < elementsByTagName.Count; num29++)
+                        {
+                            text8 = elementsByTagName[num29].Name;
+                            if (text8.Equals("NONE"))
+                            {
+                                b = elementsByTagName[num29].Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", "NONE");
+                                    noneElement.SetAttribute("CP", b);
+                                    noneElement.InnerText = string.Empty;
+                                    xmlElement.AppendChild(noneElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", b);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                            else if (text8.Equals("DIGITAL_UCL_DLL_TYPE") || text8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            {
+                                bool digital = text8.Equals("DIGITAL_UCL_DLL_TYPE");
+                                bool flag8 = false;
+                                // Unfiltered requests allow both contact kinds. Filtered ones
+                                // require OTC_CALLMODETYPE to match: Capacity Plus contacts need
+                                // DGTLCONVCAPPLUS, and digital contacts need DGTLCONV6PT25 unless
+                                // the firmware is primary "0500".
+                                if (listID == -1 && listLetID == -1)
+                                {
+                                    flag8 = true;
+                                }
+                                else if (!digital)
+                                {
+                                    string callMode;
+                                    this.GetSimpleValue("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    if (callMode.Equals("DGTLCONVCAPPLUS"))
+                                    {
+                                        flag8 = true;
+                                    }
+                                }
+                                else if (carrierDataversion == 1 ? this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, carrierHandle, "0500") : this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0500"))
+                                {
+                                    flag8 = true;
+                                }
+                                else
+                                {
+                                    string callMode;
+                                    this.GetSimpleValue("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    if (callMode.Equals("DGTLCONV6PT25"))
+                                    {
+                                        flag8 = true;
+                                    }
+                                }
+                                if (flag8)
+                                {
+                                    EmphasisList contacts = this.Parser_Handler.GetParser(text8);
+                                    string aliasTag = digital ? "DU_CALLALIAS" : "CAPPLUSUCL_CALLALIAS";
+                                    for (int num30 = 0; num30 < contacts.GetCount(); num30++)
+                                    {
+                                        XmlNode contact = contacts.GetItem(num30);
+                                        int contactListId = Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int contactLetId = Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        b = contact.Attributes["ListLetID"].Value;
+                                        FeatureFlags status = this.CreateCCommStruct(digital ? CallNodeType.Digital : CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
+                                        bool add = false;
+                                        // Contacts whose status lies within Conventional are
+                                        // offered directly. Statuses made only of failure flags
+                                        // are offered only when at least one stored quick text
+                                        // exists.
+                                        if ((status & FeatureFlags.Conventional) == status)
+                                        {
+                                            add = true;
+                                        }
+                                        else if ((status & (FeatureFlags.Invalid | FeatureFlags.Unsupported | FeatureFlags.Restricted | FeatureFlags.Blocked | FeatureFlags.Reserved | FeatureFlags.Exception)) == status)
+                                        {
+                                            List<XmlNode> quickTexts = this.instanceStoreQuery.FindAll(this.projectDocument, "QCK_TXT_MSG_DLL_TYPE");
+                                            add = quickTexts.Count >= 1;
+                                        }
+                                        if (add)
+                                        {
+                                            if (!hasIndexID)
+                                            {
+                                                XmlNode aliasNode = contact[aliasTag];
+                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                aliasElement.SetAttribute("TypeID", text8);
+                                                aliasElement.SetAttribute("CP", b);
+                                                aliasElement.InnerText = aliasNode.InnerText;
+                                                xmlElement.AppendChild(aliasElement);
+                                            }
+                                            else
+                                            {
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", b);
+                                                xmlElement.AppendChild(idElement);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            else if (text8.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
+                            {
+                                bool flag10 = false;
+                                if (listID == -1 && listLetID == -1)
+                                {
+                                    flag10 = true;
+                                }
+                                else
+                                {
+                                    string callMode;
+                                    this.GetSimpleValue("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    if (callMode.Equals("PHONECALLMODE"))
+                                    {
+                                        flag10 = true;
+                                    }
+                                }
+                                if (flag10)
+                                {
+                                    EmphasisList phoneContacts = this.Parser_Handler.GetParser("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
+                                    for (int num31 = 0; num31 < phoneContacts.GetCount(); num31++)
+                                    {
+                                        XmlNode contact = phoneContacts.GetItem(num31);
+                                        // These conversions check only that the identifiers are
+                                        // numeric: a malformed ListID or ListLetID throws here,
+                                        // and the values are not used.
+                                        Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        b = contact.Attributes["ListLetID"].Value;
+                                        if (!hasIndexID)
+                                        {
+                                            XmlNode aliasNode = contact["PHNUCLELL_CALLALIAS"];
+                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            aliasElement.SetAttribute("TypeID", text8);
+                                            aliasElement.SetAttribute("CP", b);
+                                            aliasElement.InnerText = aliasNode.InnerText;
+                                            xmlElement.AppendChild(aliasElement);
+                                        }
+                                        else
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", b);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "PGK_UCLITEM":
+                    case "PGK_UCLITEMID":
+                    {
+                        string b = string.Empty;
+                        string text8 = string.Empty;
+                        for (int num32 = 0; num32 < elementsByTagName.Count; num32++)
+                        {
+                            text8 = elementsByTagName[num32].Name;
+                            if (text8.Equals("NONE"))
+                            {
+                                b = elementsByTagName[num32].Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", "NONE");
+                                    noneElement.SetAttribute("CP", b);
+                                    noneElement.InnerText = string.Empty;
+                                    xmlElement.AppendChild(noneElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", b);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                                continue;
+                            }
+                            // Each source kind maps to the PGK_KYMDTY value it requires. The USER_
+                            // kinds read typed-in entries instead of list items.
+                            string requiredMode;
+                            string aliasTag = null;
+                            string userType = null;
+                            CallNodeType callNodeType = CallNodeType.Digital;
+                            if (text8.Equals("DIGITAL_UCL_DLL_TYPE"))
+                            {
+                                requiredMode = "DGTLCONV6PT25";
+                                aliasTag = "DU_CALLALIAS";
+                            }
+                            else if (text8.Equals("USER_DIGITAL_UCL_DLL_TYPE"))
+                            {
+                                requiredMode = "DGTLCONV6PT25";
+                                userType = "USER_DIGITAL_UCL_DLL_TYPE";
+                            }
+                            else if (text8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            {
+                                requiredMode = "DGTLCONVCAPPLUS";
+                                aliasTag = "CAPPLUSUCL_CALLALIAS";
+                                callNodeType = CallNodeType.CapacityPlus;
+                            }
+                            else if (text8.Equals("USER_CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            {
+                                requiredMode = "DGTLCONVCAPPLUS";
+                                userType = "USER_CAPACITY_PLUS_UCL_DLL_TYPE";
+                            }
+                            else if (text8.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
+                            {
+                                requiredMode = "PHONECALLMODE";
+                                aliasTag = "PHNUCLELL_CALLALIAS";
+                            }
+                            else if (text8.Equals("USER_UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
+                            {
+                                requiredMode = "PHONECALLMODE";
+                                userType = "USER_UCL_GLB_PHONE_NUMBER_DLL_TYPE";
+                            }
+                            else
+                            {
+                                continue;
+                            }
+                            bool flag11 = false;
+                            bool modeChecked = false;
+                            if (listID == -1 && listLetID == -1)
+                            {
+                                flag11 = true;
+                            }
+                            else
+                            {
+                                string keyMode;
+                                this.GetSimpleValue("PGK_KYMDTY", listID, listLetID, ref xdocEMSysIt, out keyMode);
+                                if (keyMode.Equals(requiredMode))
+                                {
+                                    flag11 = true;
+                                    modeChecked = true;
+                                }
+                            }
+                            if (!flag11)
+                            {
+                                continue;
+                            }
+                            if (userType != null)
+                            {
+                                string itemType = string.Empty;
+                                if (modeChecked)
+                                {
+                                    this.GetSimpleValue("PGK_UCLITEMTYPE", listID, listLetID, ref xdocEMSysIt, out itemType);
+                                }
+                                // For a filtered item, user entries are offered only when the
+                                // item's stored PGK_UCLITEMTYPE is that user kind. Unfiltered
+                                // requests take every such entry.
+                                if (!modeChecked || itemType.Equals(userType))
+                                {
+                                    XmlNodeList userItems;
+                                    if (listID == -1)
+                                    {
+                                        userItems = this.projectDocument.SelectNodes("//PGK_UCLITEM[@TypeID=\"" + userType + "\"]");
+                                    }
+                                    else
+                                    {
+                                        // A filtered request limits user entries to those stored
+                                        // under the same ListID. The CP value is the entry's text
+                                        // itself.
+                                        userItems = this.projectDocument.SelectNodes("//PGK_UCLITEM[@TypeID=\"" + userType + "\" and @ListID=\"" + listID + "\"]");
+                                    }
+                                    foreach (XmlNode userItem in userItems)
+                                    {
+                                        Convert.ToInt32(userItem.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        string userValue = userItem.InnerText;
+                                        if (!hasIndexID)
+                                        {
+                                            XmlElement userElement = xdocDyn.CreateNode(XmlNodeType.Element, "USERDEFINED", string.Empty) as XmlElement;
+                                            userElement.SetAttribute("TypeID", text8);
+                                            userElement.SetAttribute("CP", userValue);
+                                            userElement.InnerText = string.Empty;
+                                            xmlElement.AppendChild(userElement);
+                                        }
+                                        else
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + userValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", userValue);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                    }
+                                }
+                                continue;
+                            }
+                            bool phone = text8.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
+                            EmphasisList contacts = this.Parser_Handler.GetParser(text8);
+                            for (int num33 = 0; num33 < contacts.GetCount(); num33++)
+                            {
+                                XmlNode contact = contacts.GetItem(num33);
+                                int contactListId = Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                int contactLetId = Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                b = contact.Attributes["ListLetID"].Value;
+                                // Phone contacts have no status check. Digital and Capacity Plus
+                                // contacts must pass the RadioOnly/Available/NotAssigned mask.
+                                if (!phone)
+                                {
+                                    FeatureFlags status = this.CreateCCommStruct(callNodeType, contactListId, contactLetId, xdocEMSysIt);
+                                    if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) != status)
+                                    {
+                                        continue;
+                                    }
+                                }
+                                if (!hasIndexID)
+                                {
+                                    XmlNode aliasNode = contact[aliasTag];
+                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                    aliasElement.SetAttribute("TypeID", text8);
+                                    aliasElement.SetAttribute("CP", b);
+                                    aliasElement.InnerText = aliasNode.InnerText;
+                                    xmlElement.AppendChild(aliasElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", b);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "SP_DSGTXMEM":
+                    case "SP_DSGTXMEMID":
+                    {
+                        string scanType = "CONVSCAN";
+                        // Only Plus carriers read the scan list type. All others are always
+                        // treated as CONVSCAN.
+                        if (this.GetCarrierChecker().IsPlusCarrier() && listID != -1)
+                        {
+                            this.GetSimpleValue("SP_SCLSTTYPE", Convert.ToInt32(listID, NumberFormatInfo.InvariantInfo), -1, ref xdocEMSysIt, out scanType);
+                        }
+                        string name9 = string.Empty;
+                        string cpValue = string.Empty;
+                        XmlNode xmlNode29 = null;
+                        for (int num34 = 0; num34 < elementsByTagName.Count; num34++)
+                        {
+                            xmlNode29 = elementsByTagName[num34];
+                            name9 = xmlNode29.Name;
+                            bool addZero;
+                            if (name9.Equals("SELECTED") || name9.Equals("LASTFREECH"))
+                            {
+                                addZero = true;
+                            }
+                            else if (name9.Equals("LASTACTIVECH") || name9.Equals("LASTVOTEDCHANNEL"))
+                            {
+                                // LASTACTIVECH is offered only for CONVSCAN, and LASTVOTEDCHANNEL
+                                // only for CONVVOTESCAN. Example: with CONVVOTESCAN, LASTACTIVECH
+                                // gives false.
+                                addZero = (scanType.Equals("CONVSCAN") || !name9.Equals("LASTACTIVECH")) && (scanType.Equals("CONVVOTESCAN") || !name9.Equals("LASTVOTEDCHANNEL"));
+                            }
+                            else if (name9.Equals("CNV_PER_CMP_TYPE"))
+                            {
+                                string fileName;
+                                bool flag;
+                                this.GetListName(name9, out fileName, out flag);
+                                EmphasisList channels = this.Parser_Handler.GetParser(fileName);
+                                for (int num35 = 0; num35 < channels.GetCount(); num35++)
+                                {
+                                    bool flag20 = false;
+                                    XmlNode channel = channels.GetItem(num35);
+                                    int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string rxOnly;
+                                    string persType;
+                                    this.GetSimpleValue("CP_RXONLYEN", channelId, -1, ref xdocEMSysIt, out rxOnly);
+                                    this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    // Voting scan members must be analog or Select 5. Other scans
+                                    // also allow DGTLCONV6PT25. In both cases the channel must not
+                                    // be receive-only.
+                                    if (scanType.Equals("CONVVOTESCAN"))
+                                    {
+                                        if ((persType.Equals("ANLGCONV") || persType.Equals("SELECT5")) && rxOnly.Equals("0"))
+                                        {
+                                            flag20 = true;
+                                        }
+                                    }
+                                    else if ((persType.Equals("ANLGCONV") || persType.Equals("SELECT5") || persType.Equals("DGTLCONV6PT25")) && rxOnly.Equals("0"))
+                                    {
+                                        flag20 = true;
+                                    }
+                                    if (flag20)
+                                    {
+                                        string innerText11 = channel.InnerText;
+                                        if (flag)
+                                        {
+                                            cpValue = channel.Attributes["ListLetID"].Value;
+                                        }
+                                        else
+                                        {
+                                            cpValue = channel.Attributes["ListID"].Value;
+                                        }
+                                        if (innerText11.Length != 0)
+                                        {
+                                            if (!hasIndexID)
+                                            {
+                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                aliasElement.SetAttribute("TypeID", name9);
+                                                aliasElement.SetAttribute("CP", cpValue);
+                                                aliasElement.InnerText = innerText11;
+                                                xmlElement.AppendChild(aliasElement);
+                                            }
+                                            else
+                                            {
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", cpValue);
+                                                xmlElement.AppendChild(idElement);
+                                            }
+                                        }
+                                    }
+                                }
+                                continue;
+                            }
+                            else
+                            {
+                                // An unexpected source kind for this field is reported as error
+                                // 1064.
+                                CCustomException ex4 = ErrorFactory.GetCustomException(1064u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                string errorMessage4 = string.Format("Type ID is out of range: {0}", name9);
+                                ex4.AddErrorMessage(errorMessage4);
+                                throw ex4;
+                            }
+                            if (addZero)
+                            {
+                                cpValue = "0";
+                                if (!hasIndexID)
+                                {
+                                    XmlElement zeroElement = xdocDyn.CreateNode(XmlNodeType.Element, name9, string.Empty) as XmlElement;
+                                    zeroElement.SetAttribute("TypeID", name9);
+                                    zeroElement.SetAttribute("CP", cpValue);
+                                    xmlElement.AppendChild(zeroElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "ACCY_DATARVTCHNL":
+                    case "ACCY_DATARVTCHNLID":
+                    case "ACCY_PREDATARVTCHNL":
+                    case "AU_RVRTPERS":
+                    case "AU_RVRTPERSID":
+                    {
+                        string a5 = string.Empty;
+                        string to = string.Empty;
+                        for (int num36 = 0; num36 < elementsByTagName.Count; num36++)
+                        {
+                            XmlNode xmlNode31 = elementsByTagName[num36];
+                            a5 = xmlNode31.Name;
+                            if (a5.Equals("NONE") || a5.Equals("SELECTED") || a5.Equals("LASTACTIVECH"))
+                            {
+                                to = xmlNode31.Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement fixedElement = xdocDyn.CreateNode(XmlNodeType.Element, a5, string.Empty) as XmlElement;
+                                    fixedElement.SetAttribute("TypeID", a5);
+                                    fixedElement.SetAttribute("CP", to);
+                                    xmlElement.AppendChild(fixedElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + to, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", to);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                            else if (a5.Equals("CNV_PER_CMP_TYPE"))
+                            {
+                                string fileName;
+                                bool flag2;
+                                this.GetListName(a5, out fileName, out flag2);
+                                EmphasisList channels = this.Parser_Handler.GetParser(fileName);
+                                for (int num37 = 0; num37 < channels.GetCount(); num37++)
+                                {
+                                    XmlNode channel = channels.GetItem(num37);
+                                    int num33 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int channelLetId = -1;
+                                    XmlNode persNode;
+                                    this.GetSimpleValue("CP_PERSTYPE", num33, -1, out persNode);
+                                    if (persNode.InnerText.Equals("ANLGCONV") || persNode.InnerText.Equals("SELECT5"))
+                                    {
+                                        // For the AU revert fields, Select 5 channels are left out
+                                        // and only analog channels are offered.
+                                        if (!persNode.InnerText.Equals("SELECT5") || (fldID != "AU_RVRTPERS" && fldID != "AU_RVRTPERSID"))
+                                        {
+                                            XmlNode rxOnlyNode;
+                                            this.GetItemNode("CP_RXONLYEN", num33, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
+                                            if (rxOnlyNode.InnerText.Equals("0"))
+                                            {
+                                                string innerText12 = channel.InnerText;
+                                                if (flag2)
+                                                {
+                                                    to = channel.Attributes["ListLetID"].Value;
+                                                }
+                                                else
+                                                {
+                                                    to = channel.Attributes["ListID"].Value;
+                                                }
+                                                if (innerText12.Length != 0)
+                                                {
+                                                    if (!hasIndexID)
+                                                    {
+                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        aliasElement.SetAttribute("TypeID", a5);
+                                                        aliasElement.SetAttribute("CP", to);
+                                                        aliasElement.InnerText = innerText12;
+                                                        xmlElement.AppendChild(aliasElement);
+                                                    }
+                                                    else
+                                                    {
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + to, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", to);
+                                                        xmlElement.AppendChild(idElement);
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "TEL_OTTRPIT":
+                    case "TEL_OTTRPITID":
+                    case "MBPTTCHANSELECTION_ITEM1":
+                    case "MBPTTCHANSELECTION_ITEM1ID":
+                    case "MBPTTCHANSELECTION_ITEM2":
+                    case "MBPTTCHANSELECTION_ITEM2ID":
+                    case "MBPTTCHANSELECTION_ITEM3":
+                    case "MBPTTCHANSELECTION_ITEM3ID":
+                    case "MBPTTCHANSELECTION_ITEM4":
+                    case "MBPTTCHANSELECTION_ITEM4ID":
+                    case "MBPTTCHANSELECTION_ITEM5":
+                    case "MBPTTCHANSELECTION_ITEM5ID":
+                    case "MBPTTCHANSELECTION_ITEM6":
+                    case "MBPTTCHANSELECTION_ITEM6ID":
+                    case "MBPTTCHANSELECTION_ITEM7":
+                    case "MBPTTCHANSELECTION_ITEM7ID":
+                    {
+                        bool trpiField = fldID == "TEL_OTTRPIT" || fldID == "TEL_OTTRPITID";
+                        string a6 = string.Empty;
+                        string txTrpi = string.Empty;
+                        for (int num38 = 0; num38 < elementsByTagName.Count; num38++)
+                        {
+                            XmlNode xmlNode33 = elementsByTagName[num38];
+                            a6 = xmlNode33.Name;
+                            if (a6 == "NONE")
+                            {
+                                txTrpi = xmlNode33.Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, a6, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", a6);
+                                    noneElement.SetAttribute("CP", txTrpi);
+                                    xmlElement.AppendChild(noneElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", txTrpi);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                            // This is a separate if and not an else-if, so NONE also reaches the
+                            // CNV_PER_CMP_TYPE check. It cannot match there, because the name is
+                            // already "NONE".
+                            if (a6.Equals("SELECTED"))
+                            {
+                                txTrpi = xmlNode33.Attributes["CP"].Value;
+                                if (!hasIndexID)
+                                {
+                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, a6, string.Empty) as XmlElement;
+                                    selectedElement.SetAttribute("TypeID", a6);
+                                    selectedElement.SetAttribute("CP", txTrpi);
+                                    xmlElement.AppendChild(selectedElement);
+                                }
+                                else
+                                {
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", txTrpi);
+                                    xmlElement.AppendChild(idElement);
+                                }
+                            }
+                            else if (a6.Equals("CNV_PER_CMP_TYPE"))
+                            {
+                                string fileName;
+                                bool flag3;
+                                this.GetListName(a6, out fileName, out flag3);
+                                EmphasisList channels = this.Parser_Handler.GetParser(fileName);
+                                for (int num39 = 0; num39 < channels.GetCount(); num39++)
+                                {
+                                    XmlNode channel = channels.GetItem(num39);
+                                    int listID2 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int listLetID2 = -1;
+                                    XmlNode persNode;
+                                    this.GetSimpleValue("CP_PERSTYPE", listID2, -1, out persNode);
+                                    if (persNode != null && persNode.InnerText.Equals("DGTLCONV6PT25"))
+                                    {
+                                        bool include;
+                                        string a7 = string.Empty;
+                                        this.GetSimpleValue("CP_RXONLYEN", listID2, listLetID2, ref xdocEMSysIt, out a7);
+                                        // TRPI fields need receive-only and trunk mode off. The
+                                        // multi-button PTT items instead need enhanced mode and
+                                        // the multi-site indicator off, and no scan list.
+                                        if (trpiField)
+                                        {
+                                            string a8 = string.Empty;
+                                            this.GetSimpleValue("CP_OBTRUNKMODE", listID2, listLetID2, ref xdocEMSysIt, out a8);
+                                            include = a7.Equals("0") && a8.Equals("0");
+                                        }
+                                        else
+                                        {
+                                            string a8 = string.Empty;
+                                            this.GetSimpleValue("CP_625EDMEN", listID2, listLetID2, ref xdocEMSysIt, out a8);
+                                            string a9 = string.Empty;
+                                            this.GetSimpleValue("CP_MLTSTPSNLTIND", listID2, listLetID2, ref xdocEMSysIt, out a9);
+                                            string a10 = string.Empty;
+                                            this.GetSimpleValue("CP_SCANPERSLISTITTYPE", listID2, listLetID2, ref xdocEMSysIt, out a10);
+                                            include = a7 == "0" && a8 == "0" && a9 == "0" && a10 == "NONE";
+                                        }
+                                        if (include)
+                                        {
+                                            string innerText13 = channel.InnerText;
+                                            if (flag3)
+                                            {
+                                                txTrpi = channel.Attributes["ListLetID"].Value;
+                                            }
+                                            else
+                                            {
+                                                txTrpi = channel.Attributes["ListID"].Value;
+                                            }
+                                            if (innerText13.Length != 0)
+                                            {
+                                                if (!hasIndexID)
+                                                {
+                                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                    aliasElement.SetAttribute("TypeID", a6);
+                                                    aliasElement.SetAttribute("CP", txTrpi);
+                                                    aliasElement.InnerText = innerText13;
+                                                    xmlElement.AppendChild(aliasElement);
+                                                }
+                                                else
+                                                {
+                                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
+                                                    idElement.SetAttribute("CP", txTrpi);
+                                                    xmlElement.AppendChild(idElement);
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "MDCSYS_MDCEMGCYPERSID":
+                    case "MDCSYS_MDCEMGCYPERS":
+                    {
+                        XmlNode xmlNode37 = xmlDocument.DocumentElement.SelectSingleNode("RANGE");
+                        // Unfiltered MDC emergency list: NONE, every channel whose transmit
+                        // signalling is MDC, then SELECTED taken from CP.
+                        if (fldID.Equals("MDCSYS_MDCEMGCYPERS") && listID == -1 && listLetID == -1)
+                        {
+                            XmlNode noneNode = xmlNode37.SelectSingleNode("NONE");
+                            string b3 = noneNode.Attributes["CP"].Value;
+                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                            noneElement.SetAttribute("TypeID", noneNode.Name);
+                            noneElement.SetAttribute("CP", b3);
+                            xmlElement.AppendChild(noneElement);
+                            EmphasisList channels = this.Parser_Handler.GetParser("CP_TXSIGSYSITTYPE");
+                            for (int num40 = 0; num40 < channels.GetCount(); num40++)
+                            {
+                                int channelId = Convert.ToInt32(channels.GetItem(num40).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                string signalingType;
+                                this.GetSimpleValue("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
+                                if (signalingType.Equals("MDC_SYS_CMP_TYPE"))
+                                {
+                                    b3 = channelId.ToString(NumberFormatInfo.InvariantInfo);
+                                    string alias;
+                                    this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                    aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
+                                    aliasElement.SetAttribute("CP", b3);
+                                    aliasElement.InnerText = alias;
+                                    xmlElement.AppendChild(aliasElement);
+                                }
+                            }
+                            XmlNode selectedNode = xmlNode37.SelectSingleNode("SELECTED");
+                            b3 = selectedNode.Attributes["CP"].Value;
+                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                            selectedElement.SetAttribute("TypeID", "SELECTED");
+                            selectedElement.SetAttribute("CP", b3);
+                            xmlElement.AppendChild(selectedElement);
+                            break;
+                        }
+                        string alarmType;
+                        this.GetSimpleValue("MDCSYS_EMGCYATYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
+                        if (alarmType.Equals("STR_DISABLED"))
+                        {
+                            XmlNode xmlNode38 = xmlNode37.SelectSingleNode("NONE");
+                            string value2 = xmlNode38.Attributes["CP"].Value;
+                            if (!hasIndexID)
+                            {
+                                XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, xmlNode38.Name, string.Empty) as XmlElement;
+                                disabledElement.SetAttribute("TypeID", xmlNode38.Name);
+                                disabledElement.SetAttribute("CP", value2);
+                                xmlElement.AppendChild(disabledElement);
+                            }
+                            else if (elementsByTagName[0].Name.Equals("NONE"))
+                            {
+                                XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value2, string.Empty) as XmlElement;
+                                disabledIdElement.SetAttribute("CP", value2);
+                                xmlElement.AppendChild(disabledIdElement);
+                            }
+                            break;
+                        }
+                        EmphasisList signalingChannels = this.Parser_Handler.GetParser("CP_TXSIGSYSITTYPE");
+                        SortedList excluded = new SortedList();
+                        // The first arrFields list whose first entry is a CNV_PER_CMP_TYPE entry
+                        // supplies the channels to leave out.
+                        if (arrFields != null)
+                        {
+                            for (int num41 = 0; num41 < arrFields.Count; num41++)
+                            {
+                                SortedList entries = (SortedList)arrFields[num41];
+                                if (entries.Count > 0 && ((ChannelEntry)entries.GetByIndex(0)).FieldId.Equals("CNV_PER_CMP_TYPE"))
+                                {
+                                    excluded = entries;
+                                    break;
+                                }
+                            }
+                        }
+                        int analogCount = 0;
+                        int mdcCount = 0;
+                        for (int num42 = 0; num42 < signalingChannels.GetCount(); num42++)
+                        {
+                            int channelId = Convert.ToInt32(signalingChannels.GetItem(num42).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            if (excluded.Count <= 0 || excluded[channelId] == null)
+                            {
+                                string cbChannel;
+                                this.GetItemDetail("CP_CBCHANNEL", channelId, -1, false, ref xdocEMSysIt, out cbChannel);
+                                // Channels with CP_CBCHANNEL set to "1" are neither counted nor
+                                // offered.
+                                if (string.IsNullOrEmpty(cbChannel) || !cbChannel.Equals("1"))
+                                {
+                                    string persType;
+                                    this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    if (persType.Equals("ANLGCONV"))
+                                    {
+                                        analogCount++;
+                                    }
+                                    string signalingType;
+                                    this.GetSimpleValue("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
+                                    if (signalingType.Equals("MDC_SYS_CMP_TYPE"))
+                                    {
+                                        mdcCount++;
+                                        string cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
+                                        string alias;
+                                        this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                        if (!hasIndexID)
+                                        {
+                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
+                                            aliasElement.SetAttribute("CP", cpValue);
+                                            aliasElement.InnerText = alias;
+                                            xmlElement.AppendChild(aliasElement);
+                                        }
+                                        else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        // SELECTED is offered only when every counted analog channel is also an
+                        // MDC channel. Example: 4 analog and 4 MDC adds it, and 4 and 3 do not.
+                        // Non-analog MDC channels still raise mdcCount.
+                        if (analogCount != mdcCount)
+                        {
+                            break;
+                        }
+                        XmlNode xmlNode39 = xmlNode37.SelectSingleNode("SELECTED");
+                        string allValue = xmlNode39.Attributes["CP"].Value;
+                        if (!hasIndexID)
+                        {
+                            XmlElement allElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                            allElement.SetAttribute("TypeID", "SELECTED");
+                            allElement.SetAttribute("CP", allValue);
+                            xmlElement.AppendChild(allElement);
+                        }
+                        else if (elementsByTagName[0].Name.Equals("SELECTED"))
+                        {
+                            XmlElement allIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
+                            allIdElement.SetAttribute("CP", allValue);
+                            xmlElement.AppendChild(allIdElement);
+                        }
+                        break;
+                    }
+                    case "AU_MDCSYS":
+                    case "AU_MDCSYSID":
+                    {
+                        this.BuildStandardRange(fldID, listID, listLetID, elementsByTagName, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
+                        SortedList htSys = this.FindEntryList(arrFields, "MDC_SYS_CMP_TYPE");
+                        if (htSys != null)
+                        {
+                            XmlNode xmlNode40 = xdocDyn.DocumentElement.SelectSingleNode("RANGE");
+                            // After the standard build, choices whose CP is listed in arrFields
+                            // under MDC_SYS_CMP_TYPE are removed. The index steps back one after
+                            // each removal so the next child is not skipped. Every child must have
+                            // a numeric CP here.
+                            for (int num40 = 0; num40 < xmlNode40.ChildNodes.Count; num40++)
+                            {
+                                if (htSys[Convert.ToInt32(xmlNode40.ChildNodes[num40].Attributes["CP"].Value, NumberFormatInfo.InvariantInfo)] != null)
+                                {
+                                    xmlNode40.RemoveChild(xmlNode40.ChildNodes[num40]);
+                                    num40--;
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "ZP_PERSIT":
+                    case "ZP_PERSITID":
+                    case "CP_SCANPERSLISTIT":
+                    case "CP_SCANPERSLISTITID":
+                    case "CP_EMSYSIT":
+                    case "CP_EMSYSITID":
+                    case "CP_TGLISTIT":
+                    case "CP_TGLISTITID":
+                    case "SP_CNVPERCOMP":
+                    case "SP_CNVPERCOMPID":
+                    case "RC_RDINHIBITPERSIT":
+                    case "RC_RDINHIBITPERSITID":
+                    case "CP_STSRCHLSTITID":
+                    case "CP_ENHCPRVCYIT":
+                    case "CP_ENHCPRVCYITID":
+                    case "SSP_CNVPERCOMP":
+                    case "SSP_CNVPERCOMPID":
+                    case "CP_DATAREVCHANLISTIT":
+                    case "CP_DATAREVCHANLISTITID":
+                    case "CP_TRUNKCHANLISTIT":
+                    case "CP_TRUNKCHANLISTITID":
+                    case "OTC_HMREVTITEM":
+                    case "OTC_HMREVTITEMID":
+                    case "QU_RVRTPERS":
+                    case "QU_RVRTPERSID":
+                    case "QU_QCIISYS":
+                    case "QU_QCIISYSID":
+                    case "CP_PHONESYSIT":
+                    case "CP_PHONESYSITID":
+                    case "CP_LCPSTLSTIT":
+                    case "CP_LCPSTLSTITID":
+                    case "LCPSTLST_VCLSTIT":
+                    case "LCPSTLST_VCLSTITID":
+                    case "LCPSTLST_DTLSTIT":
+                    case "LCPSTLST_DTLSTITID":
+                    case "LCPSTLST_RXGRPLSTIT":
+                    case "LCPSTLST_RXGRPLSTITID":
+                    case "CP_RASDATAITEM":
+                    case "CP_RASDATAITEMID":
+                    case "CP_MANDOWNPROFILEITEM":
+                    case "CP_MANDOWNPROFILEITEMID":
+                    case "CP_AESPRVCYIT":
+                    case "CP_AESPRVCYITID":
+                    case "RC_NCSISH":
+                    case "RC_NCSISHID":
+                    case "NCSB_NTPSERVERDNSISH":
+                    case "NCSB_NTPSERVERDNSISHID":
+                    case "NCSB_NTPSERVERDNSISH1":
+                    case "NCSB_NTPSERVERDNSISH1ID":
+                    case "BMSB_INTERMDIARYDNSISH":
+                    case "BMSB_INTERMDIARYDNSISHID":
+                    case "JTTDLL_OPTIONLISTIT":
+                    case "JTTDLL_OPTIONLISTITID":
+                    case "DESS_EMERGENCYGROUPITID":
+                    case "DESS_EMERGENCYGROUPIT":
+                    case "RC_HOMECHANNELITID":
+                    case "RC_HOMECHANNELIT":
+                    {
+                        ArrayList dependencyFields;
+                        // SSP_CNVPERCOMP is built only when it has a dependency. Otherwise the
+                        // method returns and the RANGE keeps the cleared or earlier content.
+                        if (!fldID.Equals("SSP_CNVPERCOMP") || this.Dynamic_Handler.HasDependency(fldID, out dependencyFields, true))
+                        {
+                            this.BuildStandardRange(fldID, listID, listLetID, elementsByTagName, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
+                            break;
+                        }
+                        return;
+                    }
+                    case "BR_WLRVRTCI":
+                    case "BR_WLRVRTCIID":
+                    {
+                        ArrayList dependencyFields;
+                        if (!this.Dynamic_Handler.HasDependency(fldID, out dependencyFields, true))
+                        {
+                            return;
+                        }
+                        XmlNode xmlNode41 = null;
+                        this.GetItemDetail("BR_WLREMCONMODE", listID, listLetID, true, ref xdocEMSysIt, out xmlNode41);
+                        string innerText15 = xmlNode41.InnerText;
+                        int maxItems = 0;
+                        // The number of revert channels offered depends on the remote control
+                        // mode: 5 for DC, 7 for TRC 7, and Trc15Frequencies for TRC 15. Any other
+                        // mode leaves 0, so only NONE is offered.
+                        switch (innerText15)
+                        {
+                            case "DC":
+                                maxItems = 5;
+                                break;
+                            case "TRC_15FREQUENCE":
+                                maxItems = DynamicRangeBuilder.Trc15Frequencies;
+                                break;
+                            case "TRC_7FREQUENCE":
+                                maxItems = 7;
+                                break;
+                        }
+                        if (xmlElement == null)
+                        {
+                            CCustomException customException = ErrorFactory.GetCustomException(1070u, base.GetType().ToString(), "GetItemRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                            throw customException;
+                        }
+                        for (int num42 = 0; num42 < elementsByTagName.Count; num42++)
+                        {
+                            XmlNode xmlNode42 = elementsByTagName[num42];
+                            if (xmlNode42.NodeType.Equals(XmlNodeType.Element))
+                            {
+                                string name10 = xmlNode42.Name;
+                                if (name10.Equals("NONE"))
+                                {
+                                    if (!hasIndexID)
+                                    {
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name10, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", name10);
+                                        // Outside index mode, NONE takes its CP from the
+                                        // definition's ID attribute. Index mode uses CP.
+                                        noneElement.SetAttribute("CP", xmlNode42.Attributes["ID"].Value);
+                                        xmlElement.AppendChild(noneElement);
+                                    }
+                                    else
+                                    {
+                                        string value3 = xmlNode42.Attributes["CP"].Value;
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value3, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", value3);
+                                        xmlElement.AppendChild(idElement);
+                                    }
+                                }
+                                else if (name10.Equals("CNV_PER_CMP_TYPE"))
+                                {
+                                    string fileName;
+                                    bool flag5;
+                                    this.GetListName(name10, out fileName, out flag5);
+                                    // Candidates are taken from ZP_PERSIT entries that point at
+                                    // channels, in stored order, and stop after maxItems.
+                                    List<XmlNode> revertChannels = this.FindInstances("ZP_PERSIT", "TypeID", name10);
+                                    int num43 = 0;
+                                    foreach (XmlNode xmlNode43 in revertChannels)
+                                    {
+                                        if (num43 >= maxItems)
+                                        {
+                                            break;
+                                        }
+                                        string innerText16 = xmlNode43.InnerText;
+                                        int num44 = Convert.ToInt32(innerText16, NumberFormatInfo.InvariantInfo);
+                                        XmlNode aliasNode;
+                                        this.GetItemNode(fileName, num44, -1, out aliasNode);
+                                        string innerText17 = aliasNode.InnerText;
+                                        if (!hasIndexID)
+                                        {
+                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            aliasElement.SetAttribute("TypeID", name10);
+                                            aliasElement.SetAttribute("CP", innerText16);
+                                            aliasElement.InnerText = innerText17;
+                                            xmlElement.AppendChild(aliasElement);
+                                        }
+                                        else
+                                        {
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + innerText16, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", innerText16);
+                                            xmlElement.AppendChild(idElement);
+                                        }
+                                        num43++;
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                    case "CP_RXSIGSYSIT":
+                    case "CP_RXSIGSYSITID":
+                    case "CP_TXSIGSYSIT":
+                    case "CP_TXSIGSYSITID":
+                    {
+                        // On legacy carriers the signalling choice depends on the channel type:
+                        // analog and Select 5 get NONE, MDC and QCII, and other channel types get
+                        // only digital signalling systems.
+                        if (this.CarrierChecker.IsLegacyCarrier())
+                        {
+                            if ((fldID.Equals("CP_RXSIGSYSIT") || fldID.Equals("CP_TXSIGSYSIT")) && listID == -1 && listLetID == -1)
+                            {
+                                for (int num45 = 0; num45 < elementsByTagName.Count; num45++)
+                                {
+                                    XmlNode xmlNode44 = elementsByTagName[num45];
+                                    if (xmlNode44.NodeType == XmlNodeType.Element)
+                                    {
+                                        string name11 = xmlNode44.Name;
+                                        if (name11.Equals("NONE"))
+                                        {
+                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name11, string.Empty) as XmlElement;
+                                            noneElement.SetAttribute("TypeID", name11);
+                                            noneElement.SetAttribute("CP", xmlNode44.Attributes["CP"].Value);
+                                            xmlElement.AppendChild(noneElement);
+                                        }
+                                        else if (name11.Equals("MDC_SYS_CMP_TYPE") || name11.Equals("DIGITAL_SIG_SYS_CMP_TYPE") || name11.Equals("QCII_SYS_CMP_TYPE"))
+                                        {
+                                            string fileName;
+                                            bool flag;
+                                            this.GetListName(name11, out fileName, out flag);
+                                            EmphasisList systems = this.Parser_Handler.GetParser(fileName);
+                                            for (int num46 = 0; num46 < systems.GetCount(); num46++)
+                                            {
+                                                XmlNode xmlNode45 = systems.GetItem(num46);
+                                                string innerText18 = xmlNode45.InnerText;
+                                                string systemId;
+                                                if (flag)
+                                                {
+                                                    systemId = xmlNode45.Attributes["ListLetID"].Value;
+                                                }
+                                                else
+                                                {
+                                                    systemId = xmlNode45.Attributes["ListID"].Value;
+                                                }
+                                                if (innerText18.Length != 0)
+                                                {
+                                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                    aliasElement.SetAttribute("TypeID", name11);
+                                                    aliasElement.SetAttribute("CP", systemId);
+                                                    aliasElement.InnerText = innerText18;
+                                                    xmlElement.AppendChild(aliasElement);
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                                break;
+                            }
+                            bool flag21 = true;
+                            string persType;
+                            this.GetSimpleValue("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out persType);
+                            if (!persType.Equals("ANLGCONV") && !persType.Equals("SELECT5"))
+                            {
+                                flag21 = false;
+                            }
+                            else
+                            {
+                                flag21 = true;
+                            }
+                            for (int num47 = 0; num47 < elementsByTagName.Count; num47++)
+                            {
+                                XmlNode xmlNode46 = elementsByTagName[num47];
+                                if (xmlNode46.NodeType == XmlNodeType.Element)
+                                {
+                                    string a11 = xmlNode46.Name;
+                                    if (a11.Equals("NONE"))
+                                    {
+                                        if (flag21)
+                                        {
+                                            if (!hasIndexID)
+                                            {
+                                                XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, a11, string.Empty) as XmlElement;
+                                                noneElement.SetAttribute("TypeID", a11);
+                                                noneElement.SetAttribute("CP", xmlNode46.Attributes["CP"].Value);
+                                                xmlElement.AppendChild(noneElement);
+                                            }
+                                            else
+                                            {
+                                                string noneValue = xmlNode46.Attributes["CP"].Value;
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", noneValue);
+                                                xmlElement.AppendChild(idElement);
+                                            }
+                                        }
+                                    }
+                                    else if ((a11.Equals("MDC_SYS_CMP_TYPE") && flag21) || (a11.Equals("DIGITAL_SIG_SYS_CMP_TYPE") && !flag21) || (a11.Equals("QCII_SYS_CMP_TYPE") && flag21))
+                                    {
+                                        string fileName2;
+                                        bool flag2;
+                                        this.GetListName(a11, out fileName2, out flag2);
+                                        EmphasisList systems = this.Parser_Handler.GetParser(fileName2);
+                                        for (int num48 = 0; num48 < systems.GetCount(); num48++)
+                                        {
+                                            XmlNode xmlNode47 = systems.GetItem(num48);
+                                            string innerText19 = xmlNode47.InnerText;
+                                            string systemId;
+                                            if (flag2)
+                                            {
+                                                systemId = xmlNode47.Attributes["ListLetID"].Value;
+                                            }
+                                            else
+                                            {
+                                                systemId = xmlNode47.Attributes["ListID"].Value;
+                                            }
+                                            if (innerText19.Length != 0)
+                                            {
+                                                if (!hasIndexID)
+                                                {
+                                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                    aliasElement.SetAttribute("TypeID", a11);
+                                                    aliasElement.SetAttribute("CP", systemId);
+                                                    aliasElement.InnerText = innerText19;
+                                                    xmlElement.AppendChild(aliasElement);
+                                                }
+                                                else
+                                                {
+                                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + systemId, string.Empty) as XmlElement;
+                                                    idElement.SetAttribute("CP", systemId);
+                                                    xmlElement.AppendChild(idElement);
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                        if (this.CarrierChecker.IsSignalingDisabled())
+                        {
+                            break;
+                        }
+                        // On other carriers there is a single digital signalling system, always
+                        // with CP "0". Index fields get just ID0.
+                        string a12 = "0";
+                        if (fldID.Equals("CP_RXSIGSYSITID") || fldID.Equals("CP_TXSIGSYSITID"))
+                        {
+                            XmlElement zeroIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + a12, string.Empty) as XmlElement;
+                            zeroIdElement.SetAttribute("CP", a12);
+                            xmlElement.AppendChild(zeroIdElement);
+                            break;
+                        }
+                        if (!fldID.Equals("CP_RXSIGSYSIT") && !fldID.Equals("CP_TXSIGSYSIT"))
+                        {
+                            break;
+                        }
+                        if (listID == -1 && listLetID == -1)
+                        {
+                            XmlElement xmlElement57 = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                            xmlElement57.SetAttribute("TypeID", "NONE");
+                            xmlElement57.SetAttribute("CP", a12);
+                            xmlElement.AppendChild(xmlElement57);
+                            XmlNode dssNode;
+                            this.GetSimpleValue("DSS_ALIAS", 0, -1, out dssNode);
+                            string a13 = "DIGITAL_SIG_SYS_CMP_TYPE";
+                            XmlElement xmlElement58 = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                            xmlElement58.SetAttribute("TypeID", a13);
+                            xmlElement58.SetAttribute("CP", a12);
+                            xmlElement58.InnerText = dssNode.InnerText;
+                            xmlElement.AppendChild(xmlElement58);
+                            break;
+                        }
+                        string channelType;
+                        this.GetSimpleValue("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
+                        // Analog channels get only NONE with CP "0". Other channel types get the
+                        // digital system alias.
+                        if (channelType.Equals("ANLGCONV"))
+                        {
+                            XmlElement xmlElement59 = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                            xmlElement59.SetAttribute("TypeID", "NONE");
+                            xmlElement59.SetAttribute("CP", a12);
+                            xmlElement.AppendChild(xmlElement59);
+                            break;
+                        }
+                        XmlNode digitalSystemNode;
+                        this.GetSimpleValue("DSS_ALIAS", 0, -1, out digitalSystemNode);
+                        string a14 = "DIGITAL_SIG_SYS_CMP_TYPE";
+                        XmlElement xmlElement60 = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                        xmlElement60.SetAttribute("TypeID", a14);
+                        xmlElement60.SetAttribute("CP", a12);
+                        if (digitalSystemNode != null)
+                        {
+                            xmlElement60.InnerText = digitalSystemNode.InnerText;
+                        }
+                        xmlElement.AppendChild(xmlElement60);
+                        break;
+                    }
+                    case "TP_PERSIT":
+                    case "TP_PERSITID":
+                    case "DATAREVERT_PERSIT":
+                    case "DATAREVERT_PERSITID":
+                    {
+                        ArrayList arrayList2;
+                        if (!this.Dynamic_Handler.HasDependency(fldID, out arrayList2, true))
+                        {
+                            break;
+                        }
+                        string text10 = string.Empty;
+                        for (int num49 = 0; num49 < elementsByTagName.Count; num49++)
+                        {
+                            XmlNode xmlNode48 = elementsByTagName[num49];
+                            if (xmlNode48.NodeType.Equals(XmlNodeType.Element))
+                            {
+                                string name12 = xmlNode48.Name;
+                                string fileName4;
+                                bool flag6;
+                                this.GetListName(name12, out fileName4, out flag6);
+                                EmphasisList channels = this.Parser_Handler.GetParser(fileName4);
+                                for (int num50 = 0; num50 < channels.GetCount(); num50++)
+                                {
+                                    XmlNode channel = channels.GetItem(num50);
+                                    int num51 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string text11 = string.Empty;
+                                    this.GetSimpleValue("CP_PERSTYPE", num51, -1, ref xdocEMSysIt, out text11);
+                                    bool flag22 = false;
+                                    // Transmit-power revert lists offer Capacity Plus voice
+                                    // channels. Data revert lists offer Capacity Plus data
+                                    // channels.
+                                    if (!fldID.Equals("TP_PERSIT") && !fldID.Equals("TP_PERSITID"))
+                                    {
+                                        if ((fldID.Equals("DATAREVERT_PERSIT") || fldID.Equals("DATAREVERT_PERSITID")) && text11.Equals("CAPPLUSDATACONV"))
+                                        {
+                                            flag22 = true;
+                                        }
+                                    }
+                                    else if (text11.Equals("CAPPLUSVOICECONV"))
+                                    {
+                                        flag22 = true;
+                                    }
+                                    if (flag22)
+                                    {
+                                        string innerText20 = channel.InnerText;
+                                        if (flag6)
+                                        {
+                                            text10 = channel.Attributes["ListLetID"].Value;
+                                        }
+                                        else
+                                        {
+                                            text10 = channel.Attributes["ListID"].Value;
+                                        }
+                                        if (innerText20.Length != 0)
+                                        {
+                                            if (!hasIndexID)
+                                            {
+                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                aliasElement.SetAttribute("TypeID", name12);
+                                                aliasElement.SetAttribute("CP", text10);
+                                                aliasElement.InnerText = innerText20;
+                                                xmlElement.AppendChild(aliasElement);
+                                            }
+                                            else
+                                            {
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text10, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", text10);
+                                                xmlElement.AppendChild(idElement);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                }
+                // Several sources can add "ID0", for example NONE and a zero-valued item. Only the
+                // first one is kept when the range is not per item.
+                if (hasIndexID && excludeOwnID && !constantInt)
+                {
+                    XmlNodeList xmlNodeList4 = xmlElement.SelectNodes("ID0");
+                    if (xmlNodeList4.Count > 1)
+                    {
+                        for (int count = 1; count < xmlNodeList4.Count; count++)
+                        {
+                            xmlElement.RemoveChild(xmlNodeList4[count]);
+                        }
+                    }
+                }
+            }
+            catch (CCustomException)
+            {
+                throw;
+            }
+            catch (NullReferenceException)
+            {
+                CCustomException ex5 = ErrorFactory.GetCustomException(1042u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                string errorMessage5 = string.Format("Not found. fldID: {0}, listID: {1}, listLetID: {2}", fldID, listID, listLetID);
+                ex5.AddErrorMessage(errorMessage5);
+                throw ex5;
+            }
+            catch (Exception ex6)
+            {
+                string errorMessage6 = string.Format("Not found. fldID: {0}, listID: {1}, listLetID: {2}", fldID, listID, listLetID);
+                CCustomException.AddOtherErrorMessage(errorMessage6, ex6);
+                ErrorFactory.HandleException(ex6);
+            }
+        }
+    }
+}

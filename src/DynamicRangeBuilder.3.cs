@@ -1,0 +1,1547 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using System.Globalization;
+using System.Diagnostics;
+using System.Xml;
+using CommonLib;
+using CommonLib.Controller;
+using CommonLib.CommonMmcError;
+using custom_exception;
+
+namespace cpservices
+{
+    internal partial class DynamicRangeBuilder : IDisposable
+    {
+        /// <summary>
+        /// Called after configuration items of one type are marked for deletion. Every setting that
+        /// still points at them is reset to its default or to a substitute, list counts are
+        /// adjusted, and each change is recorded in updates. Entries are keyed by id. On each
+        /// ChannelEntry, field a holds the type; c == -1 marks a whole-list deletion; d and e both
+        /// -1 mean no substitute was chosen, so field defaults are used.
+        /// </summary>
+        public void UpdateDependencies(SortedList entries, ArrayList relatedLists, ref XmlDocument updates)
+        {
+            XmlDocument scratchDocument = null;
+            bool primaryFlag = false;
+            bool secondaryFlag = false;
+            // At least one entry is required because the type is read from entry 0. An empty list
+            // raises error 1053.
+            if (entries.Count <= 0)
+            {
+                CCustomException emptyError = ErrorFactory.a(1053u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                throw emptyError;
+            }
+            // The caller may pass null. A document with an UPDATES root is then created and
+            // returned through the ref parameter, so every later write has a root element to
+            // attach to.
+            if (updates == null)
+            {
+                updates = new XmlDocument();
+                XmlNode root = updates.CreateNode(XmlNodeType.Element, "UPDATES", string.Empty);
+                updates.AppendChild(root);
+            }
+            // The first entry's type selects the handling. Every entry in one call is expected to
+            // share that type, because only entry 0 is inspected.
+            string key = ((ChannelEntry)entries.GetByIndex(0)).a;
+            // A type-specific handler, when registered, takes over completely and the built-in
+            // switch below is skipped.
+            ChannelAttributeBase handler = this.b7.a(HAVN.Dependency.e.f, key);
+            if (handler != null)
+            {
+                handler.bl(ref entries, ref relatedLists, ref updates);
+                return;
+            }
+            switch (key)
+            {
+                case "CNV_PER_CMP_TYPE":
+                    {
+                        if (this.bw.x())
+                        {
+                            bool isChannel = true;
+                            for (int i = 0; i < entries.Count; i++)
+                            {
+                                ChannelEntry entry = (ChannelEntry)entries.GetByIndex(i);
+                                // Each deleted channel is handled twice: once as an entry and once
+                                // by its type, list id and list-let id. This happens only when the
+                                // check passes.
+                                this.a(relatedLists, entry, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                                this.a(relatedLists, entry.a, entry.b, entry.c, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            }
+                        }
+                        // Revert handling runs only when both revert fields exist and
+                        // BR_WLRVTCHLNUM has a range. Otherwise the block is skipped entirely.
+                        XmlNode revertChannelNode = this.bs.a(this.bx, "BR_WLRVRTCI", 0, -1);
+                        XmlNode revertCountNode = this.bs.a(this.bx, "BR_WLRVTCHLNUM", 0, -1);
+                        ArrayList revertCountRange;
+                        if (revertChannelNode != null && revertCountNode != null && this.bz.b("BR_WLRVTCHLNUM", out revertCountRange, true))
+                        {
+                            int revertCount = Convert.ToInt32(revertCountNode.InnerText, NumberFormatInfo.InvariantInfo);
+                            // XPath position() is 1-based, so "< revertCount + 1" selects the
+                            // first revertCount zone members. These are the entries that currently
+                            // count as revert channels.
+                            string revertXpath = string.Concat("//ZN_PER_ASGN_DLL_TYPE[position()<", revertCount + 1, "]/ZP_PERSITID");
+                            XmlNodeList revertNodes = this.bx.SelectNodes(revertXpath);
+                            // Ids are de-duplicated so that one channel listed twice among the
+                            // revert slots is counted once below.
+                            List<string> revertIds = new List<string>();
+                            foreach (XmlNode revertNode in revertNodes)
+                            {
+                                if (!revertIds.Contains(revertNode.InnerText))
+                                {
+                                    revertIds.Add(revertNode.InnerText);
+                                }
+                            }
+                            bool isRevert = true;
+                            int removedCount = 0;
+                            for (int i = 0; i < entries.Count; i++)
+                            {
+                                ChannelEntry entry = (ChannelEntry)entries.GetByIndex(i);
+                                if (revertIds.Contains(entry.b.ToString(NumberFormatInfo.InvariantInfo)))
+                                {
+                                    removedCount++;
+                                }
+                                // Every entry is passed with the revert flag set, whether or not
+                                // it was counted, so that its dependent revert fields are
+                                // processed.
+                                this.a(relatedLists, entry, isRevert, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            }
+                            XmlNode updatedRevertNode = updates.SelectSingleNode("//BR_WLRVRTCI");
+                            // The count is adjusted only when no other step has already written
+                            // BR_WLRVRTCI to the updates. Otherwise that change has already
+                            // produced a consistent count.
+                            if (updatedRevertNode == null && revertCount > 0)
+                            {
+                                int remaining = revertCount - removedCount;
+                                // The count is clamped at zero. Example: a count of 2 with 3
+                                // matching deletions gives 0, not -1.
+                                if (remaining < 0)
+                                {
+                                    remaining = 0;
+                                }
+                                this.c("BR_WLRVTCHLNUM", remaining.ToString(), 0, -1, primaryFlag, ref updates, ref scratchDocument);
+                            }
+                        }
+                        ArrayList assignedLetIds = new ArrayList();
+                        List<XmlNode> zoneLists = this.bs.b(this.bx, "ZN_PER_ASGN_DLT_TYPE");
+                        for (int zoneIndex = 0; zoneIndex < zoneLists.Count; zoneIndex++)
+                        {
+                            ushort zoneCount = 0;
+                            XmlNode zoneList = zoneLists[zoneIndex];
+                            bool zoneDeleted = false;
+                            XmlNodeList zoneMembers = zoneList.SelectNodes("ZN_PER_ASGN_DLL_TYPE");
+                            for (int memberIndex = 0; memberIndex < zoneMembers.Count; memberIndex++)
+                            {
+                                string memberType = zoneMembers[memberIndex]["ZP_PERSITTYPE"].InnerText;
+                                string memberId = zoneMembers[memberIndex]["ZP_PERSITID"].InnerText;
+                                // The entries list is keyed by integer id, so a non-numeric
+                                // ZP_PERSITID would throw here rather than being skipped.
+                                if (entries[Convert.ToInt32(memberId, NumberFormatInfo.InvariantInfo)] != null)
+                                {
+                                    ChannelEntry member = (ChannelEntry)entries[Convert.ToInt32(memberId, NumberFormatInfo.InvariantInfo)];
+                                    // Only whole-channel deletions match, meaning the type and id
+                                    // agree and c is -1. A deletion of part of a channel leaves
+                                    // its zone membership untouched.
+                                    if (member.a.Equals(memberType) && member.b.ToString(NumberFormatInfo.InvariantInfo).Equals(memberId) && member.c == -1)
+                                    {
+                                        int listId = Convert.ToInt32(zoneMembers[memberIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int listLetId = Convert.ToInt32(zoneMembers[memberIndex].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        for (int relatedIndex = 0; relatedIndex < relatedLists.Count; relatedIndex++)
+                                        {
+                                            SortedList related = (SortedList)relatedLists[relatedIndex];
+                                            // Only related lists whose first entry is a zone-list
+                                            // deletion are searched to see whether this member's
+                                            // zone is itself going away.
+                                            if (((ChannelEntry)related.GetByIndex(0)).a.Equals("ZN_PER_ASGN_DLT_TYPE"))
+                                            {
+                                                ChannelEntry zoneEntry = (ChannelEntry)related[listId];
+                                                if (zoneEntry.a.Equals("ZN_PER_ASGN_DLT_TYPE") && zoneEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(listId.ToString(NumberFormatInfo.InvariantInfo)) && zoneEntry.c == -1)
+                                                {
+                                                    zoneDeleted = true;
+                                                    break;
+                                                }
+                                            }
+                                        }
+                                        if (!zoneDeleted)
+                                        {
+                                            zoneCount++;
+                                            assignedLetIds.Add(listLetId);
+                                            // The surviving member is removed from the zone, and
+                                            // its list-let id is remembered for the duplicate
+                                            // check below.
+                                            this.a(relatedLists, "ZN_PER_ASGN_DLL_TYPE", listId, listLetId, -1, -1);
+                                        }
+                                    }
+                                }
+                            }
+                            // Zones whose own list is also being deleted are skipped. Their
+                            // members go away with them, so no count update is recorded for them.
+                            if (!zoneDeleted)
+                            {
+                                int zoneListId = Convert.ToInt32(zoneList.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                string zoneXpath = RangeNodeOps.a("ZN_PER_ASGN_DLL_TYPE", zoneListId, -1);
+                                XmlNodeList updatedMembers = updates.DocumentElement.SelectNodes(zoneXpath);
+                                ushort newMembers = 0;
+                                for (int updatedIndex = 0; updatedIndex < updatedMembers.Count; updatedIndex++)
+                                {
+                                    int updatedListId = Convert.ToInt32(updatedMembers[updatedIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int updatedLetId = Convert.ToInt32(updatedMembers[updatedIndex].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                    // A member newly added by the updates must not reuse a
+                                    // list-let id that was just removed from this zone. If it
+                                    // does, the change set is inconsistent and error 1075 is
+                                    // raised.
+                                    if (assignedLetIds.Contains(updatedLetId))
+                                    {
+                                        CCustomException duplicateError = ErrorFactory.a(1075u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                        throw duplicateError;
+                                    }
+                                    XmlNode existingMember;
+                                    this.a("ZN_PER_ASGN_DLL_TYPE", updatedListId, updatedLetId, out existingMember);
+                                    if (existingMember == null)
+                                    {
+                                        newMembers++;
+                                    }
+                                }
+                                // Members first seen in the updates document are subtracted so the
+                                // count reflects only members that already existed in the
+                                // configuration. The result is stored as the zone's new count.
+                                zoneCount -= newMembers;
+                                this.a("ZN_PER_ASGN_DLL_TYPE", zoneListId, false, zoneCount);
+                            }
+                        }
+                        List<XmlNode> scanLists = this.bs.b(this.bx, "SCAN_PER_DLH_TYPE");
+                        for (int scanIndex = 0; scanIndex < scanLists.Count; scanIndex++)
+                        {
+                            int scanListId = Convert.ToInt32(scanLists[scanIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            XmlNode txMemberIdNode = scanLists[scanIndex]["SP_DSGTXMEMID"];
+                            XmlNode txMemberTypeNode = scanLists[scanIndex]["SP_DSGTXMEMTYPE"];
+                            if (entries[Convert.ToInt32(txMemberIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry txMember = (ChannelEntry)entries[Convert.ToInt32(txMemberIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                if (txMember.a.Equals(txMemberTypeNode.InnerText) && txMember.b.ToString(NumberFormatInfo.InvariantInfo).Equals(txMemberIdNode.InnerText) && txMember.c == -1)
+                                {
+                                    string txType;
+                                    string txId;
+                                    // With no substitute chosen, the designated transmit member
+                                    // falls back to the field defaults. Otherwise the deleted
+                                    // channel's replacement id d is used.
+                                    if (txMember.d == -1 && txMember.e == -1)
+                                    {
+                                        this.bz.a("SP_DSGTXMEMTYPE", out txType);
+                                        this.bz.a("SP_DSGTXMEMID", out txId);
+                                    }
+                                    else
+                                    {
+                                        txType = txMember.a;
+                                        txId = txMember.d.ToString(NumberFormatInfo.InvariantInfo);
+                                    }
+                                    this.c("SP_DSGTXMEMTYPE", txType, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("SP_DSGTXMEMID", txId, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    // The type field, the id field and the combined item are
+                                    // written together, so the three stay consistent in the
+                                    // updates.
+                                    this.a("SP_DSGTXMEM", txId, txType, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        List<XmlNode> analogContacts = this.bs.b(this.bx, "ANALOG_UCL_DLL_TYPE");
+                        for (int contactIndex = 0; contactIndex < analogContacts.Count; contactIndex++)
+                        {
+                            XmlNode revertIdNode = analogContacts[contactIndex]["AU_RVRTPERSID"];
+                            XmlNode revertTypeNode = analogContacts[contactIndex]["AU_RVRTPERSTYPE"];
+                            if (entries[Convert.ToInt32(revertIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry revertMember = (ChannelEntry)entries[Convert.ToInt32(revertIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                if (revertMember.a.Equals(revertTypeNode.InnerText) && revertMember.b.ToString(NumberFormatInfo.InvariantInfo).Equals(revertIdNode.InnerText) && revertMember.c == -1)
+                                {
+                                    string revertType;
+                                    string revertId;
+                                    // This follows the same substitute rule as for scan lists: use
+                                    // the defaults when d and e are both -1, otherwise the
+                                    // replacement id d.
+                                    if (revertMember.d == -1 && revertMember.e == -1)
+                                    {
+                                        this.bz.a("AU_RVRTPERSTYPE", out revertType);
+                                        this.bz.a("AU_RVRTPERSID", out revertId);
+                                    }
+                                    else
+                                    {
+                                        revertType = revertMember.a;
+                                        revertId = revertMember.d.ToString(NumberFormatInfo.InvariantInfo);
+                                    }
+                                    // Analog contacts are list-let items, so both ListID and
+                                    // ListLetID address the revert fields.
+                                    int id = Convert.ToInt32(analogContacts[contactIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int connecttableID = Convert.ToInt32(analogContacts[contactIndex].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                    this.c("AU_RVRTPERSTYPE", revertType, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("AU_RVRTPERSID", revertId, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
+                                    this.a("AU_RVRTPERS", revertId, revertType, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        // Digital contacts referenced by deleted channels are gathered only when
+                        // both checks pass.
+                        if (this.bw.ad() && this.bw.x())
+                        {
+                            ArrayList digitalContactIds = new ArrayList();
+                            for (int i = 0; i < entries.Count; i++)
+                            {
+                                ChannelEntry entry = (ChannelEntry)entries.GetByIndex(i);
+                                int listId = entry.b;
+                                int listLetId = entry.c;
+                                // Only channels deleted without a substitute can leave a contact
+                                // unreferenced. Channels being replaced keep their contact in use.
+                                if (entry.d == -1 && entry.e == -1)
+                                {
+                                    XmlNode personalityNode;
+                                    this.a("CP_UKPPERS", listId, listLetId, ref updates, out personalityNode);
+                                    string typeId = personalityNode.Attributes["TypeID"].Value;
+                                    string itemId = personalityNode.InnerText;
+                                    // Each digital contact id is collected once, even when several
+                                    // deleted channels point at it.
+                                    if (typeId.Equals("DIGITAL_UCL_DLL_TYPE") && !digitalContactIds.Contains(itemId))
+                                    {
+                                        digitalContactIds.Add(itemId);
+                                    }
+                                }
+                            }
+                            for (int i = 0; i < digitalContactIds.Count; i++)
+                            {
+                                int flagListId = 0;
+                                int contactId = Convert.ToInt32(digitalContactIds[i], NumberFormatInfo.InvariantInfo);
+                                string oneTouchFlag;
+                                this.b("DU_UKPOTCFLG", 0, contactId, ref updates, out oneTouchFlag);
+                                // Only contacts whose one-touch flag is currently on ("1") can
+                                // need it turned off.
+                                if (oneTouchFlag.Equals("1"))
+                                {
+                                    bool unused = true;
+                                    List<XmlNode> personalities = this.bs.b(this.bx, "CP_UKPPERS");
+                                    // Personalities belonging to channels in this delete batch are
+                                    // skipped, so a contact counts as used only when a surviving
+                                    // channel references it.
+                                    for (int j = 0; j < personalities.Count; j++)
+                                    {
+                                        int channelId = Convert.ToInt32(personalities[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        if (entries[channelId] != null)
+                                        {
+                                            ChannelEntry deletedChannel = (ChannelEntry)entries[channelId];
+                                            if (deletedChannel.a.Equals("CNV_PER_CMP_TYPE") && deletedChannel.b == channelId && deletedChannel.c == -1)
+                                            {
+                                                continue;
+                                            }
+                                        }
+                                        string typeId = personalities[j].Attributes["TypeID"].Value;
+                                        string itemId = personalities[j].InnerText;
+                                        if (typeId.Equals("DIGITAL_UCL_DLL_TYPE") && itemId.Equals(contactId.ToString(NumberFormatInfo.InvariantInfo)))
+                                        {
+                                            unused = false;
+                                            break;
+                                        }
+                                    }
+                                    // A contact still counts as used when any one-touch call item
+                                    // references it, even if no surviving channel does.
+                                    if (unused)
+                                    {
+                                        List<XmlNode> oneTouchItems = this.bs.b(this.bx, "OTC_UCLITEM");
+                                        for (int j = 0; j < oneTouchItems.Count; j++)
+                                        {
+                                            int oneTouchId = Convert.ToInt32(oneTouchItems[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            XmlNode oneTouchItem;
+                                            this.a("OTC_UCLITEM", oneTouchId, -1, ref updates, out oneTouchItem);
+                                            string typeId = oneTouchItem.Attributes["TypeID"].Value;
+                                            if (typeId.Equals("DIGITAL_UCL_DLL_TYPE") && oneTouchItem.InnerText.Equals(contactId.ToString(NumberFormatInfo.InvariantInfo)))
+                                            {
+                                                unused = false;
+                                                break;
+                                            }
+                                        }
+                                    }
+                                    if (unused)
+                                    {
+                                        // The flag is cleared only when neither a surviving
+                                        // channel nor a one-touch item references the contact. The
+                                        // flag lives in list 0 with the contact id as list-let id.
+                                        this.c("DU_UKPOTCFLG", "0", flagListId, contactId, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        XmlNodeList mdcSystems = this.bx.DocumentElement.SelectNodes("//MDC_SYS_CMP_TYPE");
+                        for (int mdcIndex = 0; mdcIndex < mdcSystems.Count; mdcIndex++)
+                        {
+                            int mdcId = Convert.ToInt32(mdcSystems[mdcIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            XmlNode emergencyNode;
+                            this.a("MDCSYS_EMGCYATYPE", mdcId, -1, ref updates, out emergencyNode);
+                            // Systems whose emergency setting is already Disabled need no action.
+                            if (!emergencyNode.Attributes["Applicable"].Value.Equals("Disabled"))
+                            {
+                                bool unreferenced = true;
+                                XmlNodeList channelNodes = this.bx.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE");
+                                for (int channelIndex = 0; channelIndex < channelNodes.Count; channelIndex++)
+                                {
+                                    int channelId = Convert.ToInt32(channelNodes[channelIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    // Deleted channels are skipped so that only surviving channels
+                                    // can keep the system referenced.
+                                    if (entries[channelId] != null)
+                                    {
+                                        ChannelEntry deletedChannel = (ChannelEntry)entries[channelId];
+                                        if (deletedChannel.a.Equals("CNV_PER_CMP_TYPE") && deletedChannel.b == channelId && deletedChannel.c == -1)
+                                        {
+                                            continue;
+                                        }
+                                    }
+                                    string signalingType;
+                                    string signalingId;
+                                    this.b("CP_TXSIGSYSITTYPE", channelId, -1, ref updates, out signalingType);
+                                    this.b("CP_TXSIGSYSITID", channelId, -1, ref updates, out signalingId);
+                                    if (signalingType.Equals("MDC_SYS_CMP_TYPE") && signalingId.Equals(mdcId.ToString(NumberFormatInfo.InvariantInfo)))
+                                    {
+                                        unreferenced = false;
+                                        break;
+                                    }
+                                }
+                                // When no surviving channel transmits on this system, emergency is
+                                // disabled. The value is written both in its text form and as its
+                                // Applicable state.
+                                if (unreferenced)
+                                {
+                                    this.c("MDCSYS_EMGCYATYPE", "STR_DISABLED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.a("MDCSYS_EMGCYATYPE", "Disabled", mdcId, -1, secondaryFlag, ref updates, ref scratchDocument);
+                                }
+                                else
+                                {
+                                    string emergencyType;
+                                    this.b("MDCSYS_EMGCYATYPE", mdcId, -1, ref updates, out emergencyType);
+                                    // The emergency channel is examined only while emergency is
+                                    // enabled.
+                                    if (!emergencyType.Equals("STR_DISABLED"))
+                                    {
+                                        string emergencyChannelType;
+                                        string emergencyChannelId;
+                                        this.b("MDCSYS_MDCEMGCYPERSTYPE", mdcId, -1, ref updates, out emergencyChannelType);
+                                        this.b("MDCSYS_MDCEMGCYPERSID", mdcId, -1, ref updates, out emergencyChannelId);
+                                        bool emergencyChannelDeleted = false;
+                                        if (entries[Convert.ToInt32(emergencyChannelId, NumberFormatInfo.InvariantInfo)] != null)
+                                        {
+                                            ChannelEntry emergencyEntry = (ChannelEntry)entries[Convert.ToInt32(emergencyChannelId, NumberFormatInfo.InvariantInfo)];
+                                            if (emergencyEntry.a.Equals(emergencyChannelType) && emergencyEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(emergencyChannelId) && emergencyEntry.c == -1)
+                                            {
+                                                emergencyChannelDeleted = true;
+                                            }
+                                            if (emergencyChannelDeleted)
+                                            {
+                                                if (emergencyEntry.d == -1 && emergencyEntry.e == -1)
+                                                {
+                                                    // A fresh range of allowed emergency channels is
+                                                    // built for this system and read from its RANGE
+                                                    // child.
+                                                    XmlDocument rangeDocument = null;
+                                                    this.BuildDynamicRange("MDCSYS_MDCEMGCYPERSID", mdcId, -1, false, ref rangeDocument, ref updates, null);
+                                                    XmlNode range = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
+                                                    bool allInRange = true;
+                                                    XmlNodeList candidateNodes = this.bx.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE");
+                                                    for (int candidateIndex = 0; candidateIndex < candidateNodes.Count; candidateIndex++)
+                                                    {
+                                                        int candidateId = Convert.ToInt32(candidateNodes[candidateIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                                        if (entries[candidateId] != null)
+                                                        {
+                                                            ChannelEntry deletedCandidate = (ChannelEntry)entries[candidateId];
+                                                            if (deletedCandidate.a.Equals("CNV_PER_CMP_TYPE") && deletedCandidate.b == candidateId && deletedCandidate.c == -1)
+                                                            {
+                                                                continue;
+                                                            }
+                                                        }
+                                                        string personalityType;
+                                                        this.b("CP_PERSTYPE", candidateId, -1, ref updates, out personalityType);
+                                                        // An analog channel that survives but is missing
+                                                        // from the range means the range does not cover all
+                                                        // analog channels. The "selected channel" option is
+                                                        // then not chosen.
+                                                        if (personalityType.Equals("ANLGCONV") && range["ID" + candidateId.ToString(NumberFormatInfo.InvariantInfo)] == null)
+                                                        {
+                                                            allInRange = false;
+                                                            break;
+                                                        }
+                                                    }
+                                                    if (allInRange)
+                                                    {
+                                                        // When every surviving analog channel is in range,
+                                                        // the emergency channel becomes the selected
+                                                        // channel, written as id 65535 with type SELECTED.
+                                                        this.c("MDCSYS_MDCEMGCYPERSID", "65535", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                        this.c("MDCSYS_MDCEMGCYPERSTYPE", "SELECTED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                        this.a("MDCSYS_MDCEMGCYPERS", "65535", "SELECTED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                        continue;
+                                                    }
+                                                    bool replaced = false;
+                                                    for (int rangeIndex = 0; rangeIndex < range.ChildNodes.Count; rangeIndex++)
+                                                    {
+                                                        string rangeName = range.ChildNodes[rangeIndex].Name;
+                                                        // Range child names are "ID" followed by the channel
+                                                        // id. Example: "ID7" gives 7 after the two-character
+                                                        // prefix is removed.
+                                                        int rangeChannelId = Convert.ToInt32(rangeName.Substring(2, rangeName.Length - 2), NumberFormatInfo.InvariantInfo);
+                                                        bool rangeChannelDeleted = false;
+                                                        if (entries[rangeChannelId] != null)
+                                                        {
+                                                            ChannelEntry rangeEntry = (ChannelEntry)entries[rangeChannelId];
+                                                            rangeChannelDeleted = rangeEntry.a.Equals("CNV_PER_CMP_TYPE") && rangeEntry.b == rangeChannelId && rangeEntry.c == -1;
+                                                        }
+                                                        // The first range channel that is not being deleted
+                                                        // becomes the new emergency channel.
+                                                        if (!rangeChannelDeleted)
+                                                        {
+                                                            replaced = true;
+                                                            this.c("MDCSYS_MDCEMGCYPERSID", rangeChannelId.ToString(NumberFormatInfo.InvariantInfo), mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                            this.c("MDCSYS_MDCEMGCYPERSTYPE", "CNV_PER_CMP_TYPE", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                            this.a("MDCSYS_MDCEMGCYPERS", rangeChannelId.ToString(NumberFormatInfo.InvariantInfo), "CNV_PER_CMP_TYPE", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                            break;
+                                                        }
+                                                    }
+                                                    if (replaced)
+                                                    {
+                                                        continue;
+                                                    }
+                                                    // If every channel in the range is being deleted, no
+                                                    // replacement exists and error 1086 is raised.
+                                                    CCustomException noChannelError = ErrorFactory.a(1086u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                                    throw noChannelError;
+                                                }
+                                                // When a substitute was chosen for the deleted
+                                                // emergency channel, its replacement id d is used
+                                                // directly.
+                                                string newType = emergencyEntry.a;
+                                                string newId = emergencyEntry.d.ToString(NumberFormatInfo.InvariantInfo);
+                                                this.c("MDCSYS_MDCEMGCYPERSID", newId, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                this.c("MDCSYS_MDCEMGCYPERSTYPE", newType, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                this.a("MDCSYS_MDCEMGCYPERS", newId, newType, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        // This runs after all per-field resets above, so it sees their changes in
+                        // updates.
+                        this.a(primaryFlag, secondaryFlag, ref updates, ref scratchDocument, relatedLists, entries);
+                        List<XmlNode> accessoryChannels = this.bs.b(this.bx, "ACCY_DATARVTCHNL");
+                        for (int accessoryIndex = 0; accessoryIndex < accessoryChannels.Count; accessoryIndex++)
+                        {
+                            XmlNode accessoryNode = accessoryChannels[accessoryIndex];
+                            string accessoryTypeId = accessoryNode.Attributes["TypeID"].Value;
+                            string accessoryItemId = accessoryNode.InnerText;
+                            if (entries[Convert.ToInt32(accessoryItemId, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry accessoryEntry = (ChannelEntry)entries[Convert.ToInt32(accessoryItemId, NumberFormatInfo.InvariantInfo)];
+                                if (accessoryEntry.a.Equals(accessoryTypeId) && accessoryEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(accessoryItemId) && accessoryEntry.c == -1)
+                                {
+                                    string newType;
+                                    string newId;
+                                    // Accessory revert channels use the defaults when there is no
+                                    // substitute, otherwise the replacement id d.
+                                    if (accessoryEntry.d == -1 && accessoryEntry.e == -1)
+                                    {
+                                        this.bz.a("ACCY_DATARVTCHNLTYPE", out newType);
+                                        this.bz.a("ACCY_DATARVTCHNLID", out newId);
+                                    }
+                                    else
+                                    {
+                                        newType = accessoryEntry.a;
+                                        newId = accessoryEntry.d.ToString(NumberFormatInfo.InvariantInfo);
+                                    }
+                                    int listId = Convert.ToInt32(accessoryNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    this.c("ACCY_DATARVTCHNLTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("ACCY_DATARVTCHNLID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.a("ACCY_DATARVTCHNL", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        // Telemetry revert items are handled only on configurations that pass one
+                        // of these version or feature checks.
+                        if (this.bw.f(ConfigKeys.ChannelAttributeKind.a, "0900") || this.bw.f(ConfigKeys.ChannelAttributeKind.b, "0200") || this.bw.g8())
+                        {
+                            XmlNodeList telemetryItems = this.bx.SelectNodes("//TEL_OTTRPIT");
+                            for (int telemetryIndex = 0; telemetryIndex < telemetryItems.Count; telemetryIndex++)
+                            {
+                                XmlNode telemetryNode = telemetryItems[telemetryIndex];
+                                string telemetryTypeId = telemetryNode.Attributes["TypeID"].Value;
+                                string telemetryItemId = telemetryNode.InnerText;
+                                if (entries[Convert.ToInt32(telemetryItemId, NumberFormatInfo.InvariantInfo)] != null)
+                                {
+                                    ChannelEntry telemetryEntry = (ChannelEntry)entries[Convert.ToInt32(telemetryItemId, NumberFormatInfo.InvariantInfo)];
+                                    if (telemetryEntry.a.Equals(telemetryTypeId) && telemetryEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(telemetryItemId) && telemetryEntry.c == -1)
+                                    {
+                                        string newType;
+                                        string newId;
+                                        if (telemetryEntry.d == -1 && telemetryEntry.e == -1)
+                                        {
+                                            this.bz.a("TEL_OTTRPITTYPE", out newType);
+                                            this.bz.a("TEL_OTTRPITID", out newId);
+                                        }
+                                        else
+                                        {
+                                            newType = telemetryEntry.a;
+                                            newId = telemetryEntry.d.ToString(NumberFormatInfo.InvariantInfo);
+                                        }
+                                        int listId = Convert.ToInt32(telemetryNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        this.c("TEL_OTTRPITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("TEL_OTTRPITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.a("TEL_OTTRPIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        XmlNode parentNode = null;
+                        // A null parent and -1 ids are passed. The call is given the whole entry
+                        // set.
+                        this.a(ref parentNode, -1, -1, entries, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                        // This extra synchronisation runs only when g0 is set.
+                        if (this.af().g0())
+                        {
+                            this.a(entries, relatedLists, updates);
+                        }
+                        break;
+                    }
+                case "ZN_PER_ASGN_DLT_TYPE":
+                    {
+                        // The member count of every deleted zone is totalled and reported once,
+                        // before the members themselves are removed.
+                        int memberTotal = 0;
+                        for (int i = 0; i < entries.Count; i++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                            int zoneId = item.b;
+                            XmlNode zoneNode;
+                            this.b("ZN_PER_ASGN_DLT_TYPE", zoneId, -1, out zoneNode);
+                            if (zoneNode != null)
+                            {
+                                XmlNodeList zoneMembers = zoneNode.SelectNodes("ZN_PER_ASGN_DLL_TYPE");
+                                memberTotal += zoneMembers.Count;
+                            }
+                        }
+                        this.a("CNV_PER_CMP_TYPE", -1, false, (ushort)memberTotal);
+                        for (int k = 0; k < entries.Count; k++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(k);
+                            int zoneId = item.b;
+                            XmlNode zoneNode;
+                            this.b("ZN_PER_ASGN_DLT_TYPE", zoneId, -1, out zoneNode);
+                            if (zoneNode != null)
+                            {
+                                XmlNodeList zoneMembers = zoneNode.SelectNodes("ZN_PER_ASGN_DLL_TYPE");
+                                for (int l = 0; l < zoneMembers.Count; l++)
+                                {
+                                    XmlNode typeNode = zoneMembers[l].SelectSingleNode("ZP_PERSITTYPE");
+                                    XmlNode idNode = zoneMembers[l].SelectSingleNode("ZP_PERSITID");
+                                    if (typeNode != null && idNode != null)
+                                    {
+                                        // Zones may hold only conventional channels. Any other
+                                        // member type means corrupt data, and error 1064 is
+                                        // raised.
+                                        if (!typeNode.InnerText.Equals("CNV_PER_CMP_TYPE"))
+                                        {
+                                            CCustomException typeError = ErrorFactory.a(1064u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                            string message = string.Format("Channel type is not CNV_PER_CMP_TYPE: {0}", typeNode);
+                                            typeError.AddErrorMessage(message);
+                                            throw typeError;
+                                        }
+                                        int channelId = Convert.ToInt32(idNode.InnerText, NumberFormatInfo.InvariantInfo);
+                                        // Each member channel is removed together with its zone,
+                                        // carrying over the zone entry's d and e values.
+                                        this.a(relatedLists, typeNode.InnerText, channelId, -1, item.d, item.e);
+                                    }
+                                    else
+                                    {
+                                        // A member without both a type and an id field cannot be
+                                        // processed and raises error 1042.
+                                        CCustomException fieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                        throw fieldError;
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "MDC_SYS_CMP_TYPE":
+                    {
+                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        for (int i = 0; i < channels.Count; i++)
+                        {
+                            XmlNode txTypeNode = channels[i].SelectSingleNode("CP_TXSIGSYSITTYPE");
+                            XmlNode txIdNode = channels[i].SelectSingleNode("CP_TXSIGSYSITID");
+                            // Both transmit signalling fields must exist on every channel. A
+                            // missing field raises error 1042 before any change is made for that
+                            // channel.
+                            if (txTypeNode == null || txIdNode == null)
+                            {
+                                CCustomException txFieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                throw txFieldError;
+                            }
+                            if (entries[Convert.ToInt32(txIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry txEntry = (ChannelEntry)entries[Convert.ToInt32(txIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                if (txEntry.a.Equals(txTypeNode.InnerText) && txEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(txIdNode.InnerText) && txEntry.c == -1)
+                                {
+                                    int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string txType;
+                                    string txId;
+                                    this.bz.a("CP_TXSIGSYSITTYPE", out txType);
+                                    this.bz.a("CP_TXSIGSYSITID", out txId);
+                                    // The combined transmit signalling item is reset to defaults
+                                    // before its type and id fields are written.
+                                    this.a("CP_TXSIGSYSIT", txId, txType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("CP_TXSIGSYSITTYPE", txType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("CP_TXSIGSYSITID", txId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                            // Receive signalling is processed only when both receive fields are
+                            // present in the field definitions.
+                            if (this.bz.j("CP_RXSIGSYSITTYPE") && this.bz.j("CP_RXSIGSYSITID"))
+                            {
+                                XmlNode rxTypeNode = channels[i].SelectSingleNode("CP_RXSIGSYSITTYPE");
+                                XmlNode rxIdNode = channels[i].SelectSingleNode("CP_RXSIGSYSITID");
+                                if (rxTypeNode == null || rxIdNode == null)
+                                {
+                                    CCustomException rxFieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                    string message = "Fields are not found: CP_RXSIGSYSITTYPE or CP_RXSIGSYSITID, or neither.";
+                                    rxFieldError.AddErrorMessage(message);
+                                    throw rxFieldError;
+                                }
+                                if (entries[Convert.ToInt32(rxIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                                {
+                                    ChannelEntry rxEntry = (ChannelEntry)entries[Convert.ToInt32(rxIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                    if (rxEntry.a.Equals(rxTypeNode.InnerText) && rxEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(rxIdNode.InnerText) && rxEntry.c == -1)
+                                    {
+                                        int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        string rxType;
+                                        string rxId;
+                                        this.bz.a("CP_RXSIGSYSITTYPE", out rxType);
+                                        this.bz.a("CP_RXSIGSYSITID", out rxId);
+                                        this.a("CP_RXSIGSYSIT", rxId, rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("CP_RXSIGSYSITTYPE", rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("CP_RXSIGSYSITID", rxId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        List<XmlNode> analogContacts = this.bs.b(this.bx, "ANALOG_UCL_DLL_TYPE");
+                        for (int i = 0; i < analogContacts.Count; i++)
+                        {
+                            XmlNode systemTypeNode = analogContacts[i].SelectSingleNode("AU_MDCSYSTYPE");
+                            XmlNode systemIdNode = analogContacts[i].SelectSingleNode("AU_MDCSYSID");
+                            if (systemTypeNode == null || systemIdNode == null)
+                            {
+                                CCustomException systemFieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                throw systemFieldError;
+                            }
+                            if (entries[Convert.ToInt32(systemIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry systemEntry = (ChannelEntry)entries[Convert.ToInt32(systemIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                if (systemEntry.a.Equals(systemTypeNode.InnerText) && systemEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(systemIdNode.InnerText) && systemEntry.c == -1)
+                                {
+                                    int listId = Convert.ToInt32(analogContacts[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int listLetId = Convert.ToInt32(analogContacts[i].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string newType;
+                                    string newId;
+                                    // The replacement system for an analog contact is chosen by
+                                    // this call and may take the related lists into account.
+                                    this.b(listId, listLetId, out newType, out newId, ref updates, relatedLists);
+                                    this.c("AU_MDCSYSID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("AU_MDCSYSTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.a("AU_MDCSYS", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        // Status and message list memberships are synchronised only when both
+                        // checks pass.
+                        if (this.af().g0() && this.af().ag())
+                        {
+                            MdcSystemSync systemSync = new MdcSystemSync(this, "MDC_SYS_CMP_TYPE");
+                            StatusGroupFilter groupFilter = new StatusGroupFilter("MDCSTSLST_MDCSYSASITEM", ModeKind.Secondary, "APP_PARTITION/MDC_STATUS_CMP_TYPE_GRP");
+                            systemSync.a(groupFilter);
+                            groupFilter = new StatusGroupFilter("MDCMSGLST_MDCSYSASITEM", ModeKind.Secondary, "APP_PARTITION/MDC_MESSAGE_CMP_TYPE_GRP");
+                            systemSync.a(groupFilter);
+                            systemSync.a(entries, relatedLists, updates);
+                        }
+                        break;
+                    }
+                case "DIGITAL_ESS_CMP_TYPE":
+                    {
+                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        for (int i = 0; i < channels.Count; i++)
+                        {
+                            int channelId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            string emergencyId;
+                            string emergencyType;
+                            this.b("CP_EMSYSITID", channelId, -1, ref updates, out emergencyId);
+                            this.b("CP_EMSYSITTYPE", channelId, -1, ref updates, out emergencyType);
+                            // A channel's emergency system is reset to defaults only when the
+                            // exact deleted system, with matching type and id and c == -1, is
+                            // referenced.
+                            if (entries[Convert.ToInt32(emergencyId, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry emergencyEntry = (ChannelEntry)entries[Convert.ToInt32(emergencyId, NumberFormatInfo.InvariantInfo)];
+                                if (emergencyEntry.a.Equals(emergencyType) && emergencyEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(emergencyId) && emergencyEntry.c == -1)
+                                {
+                                    int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string newType;
+                                    string newId;
+                                    this.bz.a("CP_EMSYSITTYPE", out newType);
+                                    this.bz.a("CP_EMSYSITID", out newId);
+                                    this.a("CP_EMSYSIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("CP_EMSYSITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("CP_EMSYSITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "QCK_TXT_MSG_DLL_TYPE":
+                    {
+                        List<XmlNode> oneTouchCalls = this.bs.b(this.bx, "ONE_TCH_CALL_CMP_TYPE");
+                        for (int i = 0; i < oneTouchCalls.Count; i++)
+                        {
+                            int listId = Convert.ToInt32(oneTouchCalls[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            int listLetId = -1;
+                            string messageType;
+                            string messageId;
+                            this.b("OTC_TXTMSGITEMTYPE", listId, -1, ref updates, out messageType);
+                            this.b("OTC_TXTMSGITEMID", listId, -1, ref updates, out messageId);
+                            // The type must also be a quick text message, because ids on their own
+                            // may collide with other item types.
+                            if (entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)] != null && messageType.Equals("QCK_TXT_MSG_DLL_TYPE"))
+                            {
+                                ChannelEntry messageEntry = (ChannelEntry)entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)];
+                                // Quick text messages are matched with b == 0 and c equal to the
+                                // referenced id. Messages are list-let items of list 0, unlike the
+                                // channel-style entries matched on b with c == -1.
+                                if (messageEntry.a.Equals(messageType) && messageEntry.b == 0 && messageEntry.c == Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo))
+                                {
+                                    XmlNode contactNode;
+                                    this.a("OTC_UCLITEM", listId, listLetId, ref updates, out contactNode);
+                                    string contactType = contactNode.Attributes["TypeID"].Value;
+                                    string contactId = contactNode.InnerText;
+                                    if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                    {
+                                        FeatureFlags digitalFlags = this.a(CallNodeType.Digital, 0, Convert.ToInt32(contactId, NumberFormatInfo.InvariantInfo), updates);
+                                        // The mask test is true when every bit in the returned
+                                        // flags is one of e..j, including when no bit is set. Only
+                                        // then is the one-touch contact cleared to "NONE"/"0".
+                                        if ((digitalFlags & (FeatureFlags.e | FeatureFlags.f | FeatureFlags.g | FeatureFlags.h | FeatureFlags.i | FeatureFlags.j)) == digitalFlags)
+                                        {
+                                            this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.c("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        }
+                                    }
+                                    else if (contactType.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                    {
+                                        FeatureFlags capacityFlags = this.a(CallNodeType.CapacityPlus, 0, Convert.ToInt32(contactId, NumberFormatInfo.InvariantInfo), updates);
+                                        if ((capacityFlags & (FeatureFlags.e | FeatureFlags.f | FeatureFlags.g | FeatureFlags.h | FeatureFlags.i | FeatureFlags.j)) == capacityFlags)
+                                        {
+                                            this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.c("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        }
+                                    }
+                                    string callType;
+                                    this.b("OTC_CALLTYPE", listId, listLetId, ref updates, out callType);
+                                    // The call type is re-read after the contact may have been
+                                    // cleared above. A quick-text call then derives its call type
+                                    // from the contact that is now current in the updates, not the
+                                    // original one.
+                                    if (callType.Equals("QUICKTXT"))
+                                    {
+                                        XmlNode callContactNode;
+                                        this.a("OTC_UCLITEM", listId, listLetId, ref updates, out callContactNode);
+                                        if (callContactNode.Attributes["TypeID"].Value.Equals("DIGITAL_UCL_DLL_TYPE") || callContactNode.Attributes["TypeID"].Value.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                        {
+                                            string callContactId = callContactNode.InnerText;
+                                            FeatureFlags callFlags = FeatureFlags.a;
+                                            if (callContactNode.Attributes["TypeID"].Value.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                            {
+                                                callFlags = this.a(CallNodeType.Digital, 0, Convert.ToInt32(callContactId, NumberFormatInfo.InvariantInfo), updates);
+                                            }
+                                            else if (callContactNode.Attributes["TypeID"].Value.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                            {
+                                                callFlags = this.a(CallNodeType.CapacityPlus, 0, Convert.ToInt32(callContactId, NumberFormatInfo.InvariantInfo), updates);
+                                            }
+                                            // This mask also admits c. When the remaining flags
+                                            // fit within it, the call falls back to a group call;
+                                            // only the exact value b switches it to a private
+                                            // call. Any other combination leaves the call type
+                                            // unchanged.
+                                            if ((callFlags & (FeatureFlags.c | FeatureFlags.e | FeatureFlags.f | FeatureFlags.g | FeatureFlags.h | FeatureFlags.i | FeatureFlags.j)) == callFlags)
+                                            {
+                                                this.c("OTC_CALLTYPE", "GRPCALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            }
+                                            else if (callFlags == FeatureFlags.b)
+                                            {
+                                                this.c("OTC_CALLTYPE", "PRICALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            }
+                                        }
+                                        else if (callContactNode.Attributes["TypeID"].Value.Equals("NONE"))
+                                        {
+                                            this.c("OTC_CALLTYPE", "GRPCALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        }
+                                    }
+                                    string defaultType;
+                                    bool isDynamic;
+                                    XmlDocument rangeDocument;
+                                    this.bz.a("OTC_TXTMSGITEMTYPE", out defaultType, out isDynamic, out rangeDocument);
+                                    XmlNode range = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
+                                    // The replacement id for the cleared text message is read from
+                                    // the CP attribute of the NONE element in the field's range.
+                                    // It is not taken from a hard-coded value.
+                                    string noneValue = range.SelectSingleNode("NONE").Attributes["CP"].Value;
+                                    this.a("OTC_TXTMSGITEM", noneValue, "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("OTC_TXTMSGITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("OTC_TXTMSGITEMID", noneValue, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        List<XmlNode> telemetryLists = this.bs.b(this.bx, "TEL_CMP_TYPE");
+                        for (int i = 0; i < telemetryLists.Count; i++)
+                        {
+                            int listId = Convert.ToInt32(telemetryLists[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            int listLetId = -1;
+                            string messageId;
+                            this.b("TEL_QTXTMSGITEMID", listId, -1, ref updates, out messageId);
+                            if (entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry messageEntry = (ChannelEntry)entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)];
+                                if (messageEntry.a.Equals("QCK_TXT_MSG_DLL_TYPE") && messageEntry.b == 0 && messageEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(messageId))
+                                {
+                                    string newType;
+                                    string newId;
+                                    this.bz.a("TEL_QTXTMSGITEMTYPE", out newType);
+                                    this.bz.a("TEL_QTXTMSGITEMID", out newId);
+                                    this.a("TEL_QTXTMSGITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("TEL_QTXTMSGITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("TEL_QTXTMSGITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "qqq":
+                    {
+                        CCustomException unhandledError = ErrorFactory.a(1063u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                        string message = string.Format("No dependency handling on Type {0}.", key);
+                        unhandledError.AddErrorMessage(message);
+                        throw unhandledError;
+                    }
+                case "SCAN_PER_DLL_TYPE":
+                    {
+                        for (int i = 0; i < entries.Count; i++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                            int listId = item.b;
+                            int listLetId = item.c;
+                            XmlNode priority1IdNode;
+                            XmlNode priority1TypeNode;
+                            XmlNode priority2IdNode;
+                            XmlNode priority2TypeNode;
+                            this.b("SP_PR1MEMID", listId, -1, out priority1IdNode);
+                            this.b("SP_PR1MEMTYPE", listId, -1, out priority1TypeNode);
+                            this.b("SP_PR2MEMID", listId, -1, out priority2IdNode);
+                            this.b("SP_PR2MEMTYPE", listId, -1, out priority2TypeNode);
+                            // The scan list's first priority member is checked first. Priority 2
+                            // is examined only when priority 1 does not match.
+                            if (priority1IdNode.InnerText.Equals(listLetId.ToString(NumberFormatInfo.InvariantInfo)) && priority1TypeNode.InnerText.Equals(key))
+                            {
+                                int scanListId = Convert.ToInt32(priority1IdNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                int scanListLetId = -1;
+                                string newType;
+                                string newId;
+                                if (item.d == -1 && item.e == -1)
+                                {
+                                    this.bz.a("SP_PR1MEMTYPE", out newType);
+                                    this.bz.a("SP_PR1MEMID", out newId);
+                                }
+                                else
+                                {
+                                    newType = item.a;
+                                    // For priority members the substitute id comes from e, not d.
+                                    newId = item.e.ToString(NumberFormatInfo.InvariantInfo);
+                                }
+                                this.c("SP_PR1MEMTYPE", newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                this.c("SP_PR1MEMID", newId, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                this.a("SP_PR1MEM", newId, newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                            }
+                            else
+                            {
+                                if (priority2IdNode.InnerText.Equals(listLetId.ToString(NumberFormatInfo.InvariantInfo)) && priority2TypeNode.InnerText.Equals(key))
+                                {
+                                    int scanListId = Convert.ToInt32(priority2IdNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int scanListLetId = -1;
+                                    string newType;
+                                    string newId;
+                                    if (item.d == -1 && item.e == -1)
+                                    {
+                                        this.bz.a("SP_PR2MEMTYPE", out newType);
+                                        this.bz.a("SP_PR2MEMID", out newId);
+                                    }
+                                    else
+                                    {
+                                        newType = item.a;
+                                        newId = item.e.ToString(NumberFormatInfo.InvariantInfo);
+                                    }
+                                    this.c("SP_PR2MEMTYPE", newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("SP_PR2MEMID", newId, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.a("SP_PR2MEM", newId, newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "SCAN_PER_DLT_TYPE":
+                    {
+                        // The choice of path depends on configuration version and variant: XPath
+                        // queries by personality type on one side, per-channel scan fields on the
+                        // other.
+                        if (!this.bw.i(ConfigKeys.ChannelAttributeKind.a, "0400") && (!this.bw.f(ConfigKeys.ChannelAttributeKind.a, "0700") || !this.bw.y().Equals("Reskin")))
+                        {
+                            StringBuilder stringBuilder = new StringBuilder();
+                            string xpath = "";
+                            XmlNodeList xmlNodeList = null;
+                            for (int i = 0; i < entries.Count; i++)
+                            {
+                                ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                                string scanListId = item.b.ToString(NumberFormatInfo.InvariantInfo);
+                                stringBuilder.Remove(0, stringBuilder.Length);
+                                stringBuilder.Append("//");
+                                stringBuilder.Append("CNV_PER_CMP_TYPE");
+                                stringBuilder.Append("[(CP_PERSTYPE");
+                                stringBuilder.Append("=\"DGTLCONV12PT5\"");
+                                stringBuilder.Append(" or CP_PERSTYPE=");
+                                stringBuilder.Append("\"DGTLCONV6PT25\")");
+                                stringBuilder.Append(" and ");
+                                stringBuilder.Append("CP_SCNROAMLISTIT[@TypeID");
+                                stringBuilder.Append("=\"SCAN_PER_DLH_TYPE");
+                                stringBuilder.Append("\" and .");
+                                // The scan list id is inserted into the query as a quoted literal,
+                                // so it must be numeric text with no quote characters.
+                                stringBuilder.Append("=\"" + scanListId + "\"]");
+                                stringBuilder.Append("]");
+                                xpath = stringBuilder.ToString();
+                                xmlNodeList = this.bx.SelectNodes(xpath);
+                                for (int j = 0; j < xmlNodeList.Count; j++)
+                                {
+                                    int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    // Matching digital channels have their roaming list reset to
+                                    // "NONE" with id "0".
+                                    this.a(xmlNodeList[j], "CP_SCNROAMLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                                stringBuilder.Remove(0, stringBuilder.Length);
+                                stringBuilder.Append("//");
+                                stringBuilder.Append("CNV_PER_CMP_TYPE");
+                                stringBuilder.Append("[CP_PERSTYPE");
+                                stringBuilder.Append("=\"ANLGCONV\"");
+                                stringBuilder.Append(" and ");
+                                stringBuilder.Append("CP_SCANPERSLISTIT[@TypeID");
+                                stringBuilder.Append("=\"SCAN_PER_DLH_TYPE");
+                                stringBuilder.Append("\" and .");
+                                stringBuilder.Append("=\"" + scanListId + "\"]");
+                                stringBuilder.Append("]");
+                                xpath = stringBuilder.ToString();
+                                xmlNodeList = this.bx.SelectNodes(xpath);
+                                for (int j = 0; j < xmlNodeList.Count; j++)
+                                {
+                                    int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    this.a(xmlNodeList[j], "CP_SCANPERSLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                                stringBuilder.Remove(0, stringBuilder.Length);
+                                stringBuilder.Append("//");
+                                stringBuilder.Append("CNV_PER_CMP_TYPE");
+                                stringBuilder.Append("[CP_PERSTYPE");
+                                stringBuilder.Append("=\"SELECT5\"");
+                                stringBuilder.Append(" and ");
+                                stringBuilder.Append("CP_SCANPERSLISTIT[@TypeID");
+                                stringBuilder.Append("=\"SCAN_PER_DLH_TYPE");
+                                stringBuilder.Append("\" and .");
+                                stringBuilder.Append("=\"" + scanListId + "\"]");
+                                stringBuilder.Append("]");
+                                xpath = stringBuilder.ToString();
+                                xmlNodeList = this.bx.SelectNodes(xpath);
+                                for (int j = 0; j < xmlNodeList.Count; j++)
+                                {
+                                    int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    this.a(xmlNodeList[j], "CP_SCANPERSLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                            for (int i = 0; i < channels.Count; i++)
+                            {
+                                XmlNode scanIdNode = channels[i]["CP_SCANPERSLISTITID"];
+                                XmlNode scanTypeNode = channels[i]["CP_SCANPERSLISTITTYPE"];
+                                if (entries[Convert.ToInt32(scanIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                                {
+                                    ChannelEntry scanEntry = (ChannelEntry)entries[Convert.ToInt32(scanIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                    // The entry type is passed through b before comparison,
+                                    // because the channel's stored type name may differ from the
+                                    // deletion key.
+                                    if (b(scanEntry.a).Equals(scanTypeNode.InnerText) && scanEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(scanIdNode.InnerText) && scanEntry.c == -1)
+                                    {
+                                        int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        string newType;
+                                        string newId;
+                                        if (scanEntry.d == -1 && scanEntry.e == -1)
+                                        {
+                                            this.bz.a("CP_SCANPERSLISTITTYPE", out newType);
+                                            this.bz.a("CP_SCANPERSLISTITID", out newId);
+                                        }
+                                        else
+                                        {
+                                            newType = scanEntry.a;
+                                            newId = scanEntry.d.ToString(NumberFormatInfo.InvariantInfo);
+                                        }
+                                        this.a("CP_SCANPERSLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("CP_SCANPERSLISTITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("CP_SCANPERSLISTITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "ST_SRCH_DLT_TYPE":
+                    {
+                        ArrayList roamRange;
+                        // Site search deletions are processed only when the roaming list field has
+                        // a dynamic range.
+                        if (this.bz.b("CP_SCNROAMLISTIT", out roamRange, true))
+                        {
+                            for (int i = 0; i < entries.Count; i++)
+                            {
+                                ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                                string siteListId = item.b.ToString(NumberFormatInfo.InvariantInfo);
+                                List<XmlNode> roamItems = this.a("CP_SCNROAMLISTIT", "TypeID", "ST_SRCH_DLH_TYPE", siteListId);
+                                for (int j = 0; j < roamItems.Count; j++)
+                                {
+                                    int listId = Convert.ToInt32(roamItems[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    // The reset is applied to the parent channel of each matching
+                                    // roaming item.
+                                    this.a(roamItems[j].ParentNode, "CP_SCNROAMLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "TRUNK_PER_LIST_DLT_TYPE":
+                case "DATA_REVERT_PER_LIST_DLT_TYPE":
+                case "CAPPLUS_RX_TG_LIST_DLT_TYPE":
+                case "CAPACITY_PLUS_UCL_DLL_TYPE":
+                case "CAPACITY_PLUS_ESS_CMP_TYPE":
+                case "LCP_STLST_DLT_TYPE":
+                    {
+                        // Capacity Plus contacts are processed with the list flag off; every other
+                        // type in this group is processed with it on.
+                        bool flag = true;
+                        if (key.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                        {
+                            flag = false;
+                        }
+                        for (int i = 0; i < entries.Count; i++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                            this.a(relatedLists, item, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.a(relatedLists, item.a, item.b, item.c, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                        }
+                        break;
+                    }
+                case "QCII_SYS_CMP_TYPE":
+                case "CNV_SYS_CMP_TYPE":
+                case "RASDATA_CMP_TYPE":
+                case "JOBTICKET_TEMPLATE_OPTION_LIST_DLT_TYPE":
+                    {
+                        if (!this.bw.x())
+                        {
+                            break;
+                        }
+                        bool isList = true;
+                        for (int i = 0; i < entries.Count; i++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                        }
+                        // Template option lists are reset to defaults only on this version, and
+                        // only when the check on updates returns false.
+                        if (this.bw.f(ConfigKeys.ChannelAttributeKind.b, "0601") && !this.a(ref updates, relatedLists))
+                        {
+                            List<XmlNode> templateTypes;
+                            this.a("JTTDLL_TEMPALTEITEMTYPE", -1, -1, out templateTypes);
+                            if (templateTypes != null)
+                            {
+                                foreach (XmlNode templateType in templateTypes)
+                                {
+                                    // Only template items whose type is OPTION_LIST are reset.
+                                    if (templateType.InnerText.Equals("OPTION_LIST"))
+                                    {
+                                        int listId = Convert.ToInt32(templateType.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int listLetId = Convert.ToInt32(templateType.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        string defaultValue;
+                                        this.z().a("JTTDLL_TEMPALTEITEMTYPE", out defaultValue);
+                                        this.c("JTTDLL_TEMPALTEITEMTYPE", defaultValue, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "UCL_GLB_PHONE_NUMBER_DLL_TYPE":
+                    {
+                        if (!this.bw.x())
+                        {
+                            break;
+                        }
+                        bool isList = false;
+                        for (int i = 0; i < entries.Count; i++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                        }
+                        break;
+                    }
+                case "AESPRI_CMP_TYPE":
+                    {
+                        if (!this.bw.x())
+                        {
+                            break;
+                        }
+                        bool isList = true;
+                        for (int i = 0; i < entries.Count; i++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                        }
+                        break;
+                    }
+                case "DIGITAL_UCL_DLL_TYPE":
+                    {
+                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        for (int i = 0; i < channels.Count; i++)
+                        {
+                            XmlNode contactIdNode = channels[i]["CP_UKPPERSID"];
+                            XmlNode contactTypeNode = channels[i]["CP_UKPPERSTYPE"];
+                            if (entries[Convert.ToInt32(contactIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry contactEntry = (ChannelEntry)entries[Convert.ToInt32(contactIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                // Contact entries are matched on field c, not on b. For these
+                                // list-let items the contact's id is the list-let id, and b is the
+                                // parent list.
+                                if (contactEntry.a.Equals(contactTypeNode.InnerText) && contactEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(contactIdNode.InnerText))
+                                {
+                                    int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int listLetId = -1;
+                                    string newType;
+                                    string newId;
+                                    if (contactEntry.d == -1 && contactEntry.e == -1)
+                                    {
+                                        this.bz.a("CP_UKPPERSTYPE", out newType);
+                                        this.bz.a("CP_UKPPERSID", out newId);
+                                    }
+                                    else
+                                    {
+                                        newType = contactEntry.a;
+                                        newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
+                                    }
+                                    this.c("CP_UKPPERSTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("CP_UKPPERSID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.a("CP_UKPPERS", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        List<XmlNode> rxGroupLists = this.bs.b(this.bx, "RX_TG_LIST_DLT_TYPE");
+                        for (int i = 0; i < rxGroupLists.Count; i++)
+                        {
+                            XmlNode rxGroupList = rxGroupLists[i];
+                            XmlNodeList rxGroupMembers = rxGroupList.SelectNodes("RX_TG_LIST_DLL_TYPE");
+                            ushort removedMembers = 0;
+                            for (int j = 0; j < rxGroupMembers.Count; j++)
+                            {
+                                XmlNode memberIdNode = rxGroupMembers[j]["RXTG_DGUCLCOMPID"];
+                                XmlNode memberTypeNode = rxGroupMembers[j]["RXTG_DGUCLCOMPTYPE"];
+                                if (entries[Convert.ToInt32(memberIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                                {
+                                    ChannelEntry memberEntry = (ChannelEntry)entries[Convert.ToInt32(memberIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                    if (memberEntry.a.Equals(memberTypeNode.InnerText) && memberEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(memberIdNode.InnerText))
+                                    {
+                                        int listId = Convert.ToInt32(rxGroupMembers[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int listLetId = Convert.ToInt32(rxGroupMembers[j].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        // The running count is incremented before it is passed, so
+                                        // the first removal from a group list reports 1, the
+                                        // second 2, and so on. It resets to zero for each group
+                                        // list.
+                                        this.a("RX_TG_LIST_DLL_TYPE", listId, false, removedMembers += 1);
+                                        this.a(relatedLists, "RX_TG_LIST_DLL_TYPE", listId, listLetId, -1, -1);
+                                    }
+                                }
+                            }
+                        }
+                        List<XmlNode> oneTouchCalls = this.bs.b(this.bx, "ONE_TCH_CALL_CMP_TYPE");
+                        for (int i = 0; i < oneTouchCalls.Count; i++)
+                        {
+                            int listId = Convert.ToInt32(oneTouchCalls[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            int listLetId = -1;
+                            XmlNode contactNode;
+                            this.a("OTC_UCLITEM", listId, -1, ref updates, out contactNode);
+                            if (entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry contactEntry = (ChannelEntry)entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                if (contactEntry.a.Equals(contactNode.Attributes["TypeID"].Value) && contactEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(contactNode.InnerText))
+                                {
+                                    // With no substitute, the one-touch contact is cleared to
+                                    // "NONE"/"0"; otherwise it points at the replacement id e.
+                                    if (contactEntry.d == -1 && contactEntry.e == -1)
+                                    {
+                                        this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                    else
+                                    {
+                                        string newType = contactEntry.a;
+                                        string newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
+                                        this.c("OTC_UCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("OTC_UCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.a("OTC_UCLITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        List<XmlNode> telemetryLists = this.bs.b(this.bx, "TEL_CMP_TYPE");
+                        for (int i = 0; i < telemetryLists.Count; i++)
+                        {
+                            int listId = Convert.ToInt32(telemetryLists[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            int listLetId = -1;
+                            XmlNode contactNode;
+                            this.a("TEL_DUCLITEM", listId, -1, ref updates, out contactNode);
+                            if (entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry contactEntry = (ChannelEntry)entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)];
+                                // Besides matching c against the referenced id, the parent list id
+                                // b must be 0. Only contacts in list 0 can be referenced from the
+                                // telemetry item.
+                                if (contactEntry.a.Equals(contactNode.Attributes["TypeID"].Value) && contactEntry.b == 0 && contactEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(contactNode.InnerText))
+                                {
+                                    if (contactEntry.d == -1 && contactEntry.e == -1)
+                                    {
+                                        this.c("TEL_DUCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("TEL_DUCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.a("TEL_DUCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                    else
+                                    {
+                                        string newType = contactEntry.a;
+                                        string newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
+                                        this.c("TEL_DUCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.c("TEL_DUCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.a("TEL_DUCLITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        // After every reference is cleared, each deleted contact is processed as a
+                        // single item.
+                        bool isList = false;
+                        for (int i = 0; i < entries.Count; i++)
+                        {
+                            ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                        }
+                        break;
+                    }
+                case "RX_TG_LIST_DLT_TYPE":
+                    {
+                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        for (int i = 0; i < channels.Count; i++)
+                        {
+                            int channelId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            string groupListId;
+                            string groupListType;
+                            this.b("CP_TGLISTITID", channelId, -1, ref updates, out groupListId);
+                            this.b("CP_TGLISTITTYPE", channelId, -1, ref updates, out groupListType);
+                            if (entries[Convert.ToInt32(groupListId, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry groupListEntry = (ChannelEntry)entries[Convert.ToInt32(groupListId, NumberFormatInfo.InvariantInfo)];
+                                // A channel's talkgroup list is reset only when it references a
+                                // deleted whole list with a matching id.
+                                if (groupListEntry.a.Equals("RX_TG_LIST_DLT_TYPE") && groupListEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(groupListId) && groupListEntry.c == -1)
+                                {
+                                    int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string newType;
+                                    string newId;
+                                    this.bz.a("CP_TGLISTITTYPE", out newType);
+                                    this.bz.a("CP_TGLISTITID", out newId);
+                                    this.a("CP_TGLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("CP_TGLISTITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("CP_TGLISTITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "NET_CFG_SET_CMP_TYPE":
+                    {
+                        List<XmlNode> radioConfigs = this.bs.b(this.bx, "RAD_CFG_CMP_TYPE");
+                        for (int i = 0; i < radioConfigs.Count; i++)
+                        {
+                            int configId = Convert.ToInt32(radioConfigs[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            string settingId;
+                            string settingType;
+                            this.b("RC_NCSISHID", configId, -1, ref updates, out settingId);
+                            this.b("RC_NCSISHTYPE", configId, -1, ref updates, out settingType);
+                            if (entries[Convert.ToInt32(settingId, NumberFormatInfo.InvariantInfo)] != null)
+                            {
+                                ChannelEntry settingEntry = (ChannelEntry)entries[Convert.ToInt32(settingId, NumberFormatInfo.InvariantInfo)];
+                                if (settingEntry.a.Equals("NET_CFG_SET_CMP_TYPE") && settingEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(settingId) && settingEntry.c == -1)
+                                {
+                                    int listId = Convert.ToInt32(radioConfigs[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string newId;
+                                    bool isSet;
+                                    string newType;
+                                    // A substitute network setting is chosen for each affected
+                                    // radio configuration before its fields are written.
+                                    this.a("RC_NCSISH", listId, out newId, out isSet, out newType, ref updates, relatedLists);
+                                    this.a("RC_NCSISH", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("RC_NCSISHTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.c("RC_NCSISHID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "GCAI_MAP_CONNECTOR_CMP_TYPE":
+                    {
+                        XmlNode connectorNode;
+                        this.b("GCAI_MAP_CONNECTOR_CMP_TYPE", 0, -1, out connectorNode);
+                        // The connector singleton must exist; if it is absent, error 1060 is
+                        // raised along with the field and ids.
+                        if (connectorNode == null)
+                        {
+                            CCustomException missingError = ErrorFactory.a(1060u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                            string message = string.Format("fieldID: {0}, listID: {1}, listLetID: {2}", "GCAI_MAP_CONNECTOR_CMP_TYPE", 0, -1);
+                            missingError.AddErrorMessage(message);
+                            throw missingError;
+                        }
+                        XmlNode audioTypeNode = connectorNode.SelectSingleNode("BR_RPTRAUDIOTYPE");
+                        // Emphasis is enabled on every channel only when the connector has a
+                        // repeater audio type field.
+                        if (audioTypeNode != null)
+                        {
+                            EmphasisList emphasisList = this.b4.a("CP_EMPHASEL");
+                            for (int i = 0; i < emphasisList.a(); i++)
+                            {
+                                int listId = Convert.ToInt32(emphasisList.a(i).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                this.a("CP_EMPHASEL", "Enabled", listId, -1, secondaryFlag, ref updates, ref scratchDocument);
+                            }
+                        }
+                        break;
+                    }
+                case "ENHPRI_CMP_TYPE":
+                    {
+                        XmlNode privacyNode;
+                        this.b("FD_ENHPRVCPB", 0, -1, ref updates, out privacyNode);
+                        // When updates holds no value for the privacy flag, it is read from the
+                        // stored configuration instead.
+                        if (privacyNode == null)
+                        {
+                            this.a("FD_ENHPRVCPB", 0, -1, out privacyNode);
+                        }
+                        // Privacy references are replaced only while enhanced privacy is on ("1").
+                        if (privacyNode != null && privacyNode.InnerText == "1")
+                        {
+                            string privacyId = "";
+                            int listId = -1;
+                            for (int i = 0; i < entries.Count; i++)
+                            {
+                                ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                                string itemId = item.b.ToString(NumberFormatInfo.InvariantInfo);
+                                List<XmlNode> privacyItems = this.a("CP_ENHCPRVCYIT", "TypeID", "ENHPRI_CMP_TYPE", itemId);
+                                for (int j = 0; j < privacyItems.Count; j++)
+                                {
+                                    XmlNode channel = privacyItems[j].ParentNode;
+                                    // Only digital and Capacity Plus personalities carry an
+                                    // enhanced privacy item that can be replaced.
+                                    if (channel["CP_PERSTYPE"].InnerText.Equals("DGTLCONV12PT5") || channel["CP_PERSTYPE"].InnerText.Equals("DGTLCONV6PT25") || channel["CP_PERSTYPE"].InnerText.Equals("CAPPLUSSYSCONV") || channel["CP_PERSTYPE"].InnerText.Equals("LINKEDCAPPLUSSYSCONV"))
+                                    {
+                                        listId = Convert.ToInt32(privacyItems[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        // A replacement privacy id is computed once and reused for
+                                        // every affected channel in this batch.
+                                        if (string.IsNullOrEmpty(privacyId))
+                                        {
+                                            this.e(listId, out privacyId, ref updates, relatedLists);
+                                        }
+                                        this.a(channel, "CP_ENHCPRVCYIT", privacyId, "ENHPRI_CMP_TYPE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.a(channel, "CP_ENHCPRVCYITTYPE", "ENHPRI_CMP_TYPE", false, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.a(channel, "CP_ENHCPRVCYITID", privacyId, false, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case "LCP_RPTR_NBST_CMP_TYPE":
+                    {
+                        // Neighbour links are cleared only when this device feature is off.
+                        if (!DeviceFeatures.c())
+                        {
+                            int listLetId = -1;
+                            // All deleted station ids are collected before any neighbour is
+                            // cleared. This lets the later membership test treat links between two
+                            // deleted repeaters as part of one batch.
+                            ArrayList repeaterIds = new ArrayList(entries.Count);
+                            for (int i = 0; i < entries.Count; i++)
+                            {
+                                ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
+                                string deletedRepeaterId;
+                                this.b("LRNS_LCPRPTRSTID", item.b, listLetId, ref updates, out deletedRepeaterId);
+                                repeaterIds.Add(deletedRepeaterId);
+                            }
+                            int neighborCount;
+                            // Six neighbour slots are scanned on the configurations selected by
+                            // this check and four on all others. Slots above the count are never
+                            // examined, so a raised slot limit must be reflected here.
+                            if (this.bw.f(ConfigKeys.ChannelAttributeKind.a, "1200") || this.bw.a0())
+                            {
+                                neighborCount = 6;
+                            }
+                            else
+                            {
+                                neighborCount = 4;
+                            }
+                            foreach (string repeaterId in repeaterIds)
+                            {
+                                for (int slot = 1; slot <= neighborCount; slot++)
+                                {
+                                    foreach (XmlNode neighborNode in this.bx.SelectNodes("//LRNS_LCPRPTNBSTID" + slot))
+                                    {
+                                        // Neighbour slots store the repeater as "ID" plus the
+                                        // station id. For example, station 12 is referenced as
+                                        // "ID12", so the comparison adds the same prefix.
+                                        if (neighborNode.InnerText.Equals("ID" + repeaterId))
+                                        {
+                                            int listId = Convert.ToInt32(neighborNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            string neighborRepeaterId;
+                                            this.b("LRNS_LCPRPTRSTID", listId, listLetId, ref updates, out neighborRepeaterId);
+                                            if (!repeaterIds.Contains(neighborRepeaterId))
+                                            {
+                                                this.c(neighborNode.Name, "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+            }
+        }
+    }
+}
