@@ -214,7 +214,25 @@ namespace cpservices
         /// Equals Bit5 | Bit6 | Bit7 | Bit8 (0x20 + 0x40 + 0x80 + 0x100 = 0x1e0), so it is the
         /// union of Mask2 and Mask3; keep that relation if either mask changes.
         /// </summary>
-        Mask4 = 0x1e0
+        Mask4 = 0x1e0,
+        General = Bit0,
+        Priority = Bit1,
+        AllUnit = Bit3,
+        Selective = Bit4,
+        Scan = Bit5,
+        SCTFunction = Bit6,
+        SCTTalkGroup = Bit7,
+        WindowsGroup = Bit8,
+        RadioOnly = Bit0,
+        Available = Bit1,
+        NotAssigned = Bit2,
+        Invalid = Bit3,
+        Unsupported = Bit4,
+        Restricted = Bit5,
+        Blocked = Bit6,
+        Reserved = Bit7,
+        Exception = Bit8,
+        Conventional = Mask1
     }
     /// <summary>
     /// Id, Version and Length are ushort, so each holds 0 to 65535. Length is stored apart from
