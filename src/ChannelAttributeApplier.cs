@@ -60,10 +60,10 @@ namespace cpservices
 
             string blnPLRSSIEncOn = "0";
 
-            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "1000") && fx.af().u().Equals("Bandit") ||
-                fx.af().a2())
+            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1000") && fx.GetRadioFeatures().GetModelFamily().Equals("Bandit") ||
+                fx.GetRadioFeatures().a2())
             {
-                fx.b("BR_ANLGRXOLEN", 0, -1, ref in_nonCProotdoc, out blnPLRSSIEncOn);
+                fx.GetFieldText("BR_ANLGRXOLEN", 0, -1, ref in_nonCProotdoc, out blnPLRSSIEncOn);
 
                 if (blnPLRSSIEncOn.Equals("1"))
                 {
@@ -71,10 +71,10 @@ namespace cpservices
                 }
             }
 
-            if (!_bSQLEnabled && fx.af().ah() && fx.z().b("BR_DVSR", out lComponentCount, true))
+            if (!_bSQLEnabled && fx.GetRadioFeatures().ah() && fx.GetFieldTables().FieldExists("BR_DVSR", out lComponentCount, true))
             {
                 string ldvsrEn;
-                fx.b("BR_DVSR", 0, -1, ref in_nonCProotdoc, out ldvsrEn);
+                fx.GetFieldText("BR_DVSR", 0, -1, ref in_nonCProotdoc, out ldvsrEn);
                 if (ldvsrEn == "1")
                 {
                     _bSQLEnabled = true;
@@ -89,52 +89,52 @@ namespace cpservices
                         {
                             case "CSQ":
                                 {
-                                    fx.z().a("CP_RXTPLFREQ", out lfld);
+                                    fx.GetFieldTables().a("CP_RXTPLFREQ", out lfld);
                                     fx.b(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_RXDPLCD", out lfld);
+                                    fx.GetFieldTables().a("CP_RXDPLCD", out lfld);
                                     fx.b(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_RXDPLINV", out lfld);
+                                    fx.GetFieldTables().a("CP_RXDPLINV", out lfld);
                                     fx.b(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_UNMUTETYPE", out lfld);
+                                    fx.GetFieldTables().a("CP_UNMUTETYPE", out lfld);
                                     fx.b(lParentNode, "CP_UNMUTETYPE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_RXTPLCODE", out lfld);
+                                    fx.GetFieldTables().a("CP_RXTPLCODE", out lfld);
                                     fx.b(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    if (fx.z().j(VTags.cCP_TXINHXPLEN))
+                                    if (fx.GetFieldTables().j(VTags.cCP_TXINHXPLEN))
                                     {
-                                        fx.b("CP_TXINHXPLEN", lCompID, lSysLetID, ref in_nonCProotdoc, out blnPLRSSIEncOn);
+                                        fx.GetFieldText("CP_TXINHXPLEN", lCompID, lSysLetID, ref in_nonCProotdoc, out blnPLRSSIEncOn);
 
                                         if (!fx.a("CP_TXINHXPLEN", blnPLRSSIEncOn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            fx.z().a("CP_TXINHXPLEN", out lfld);
+                                            fx.GetFieldTables().a("CP_TXINHXPLEN", out lfld);
                                             fx.a(lParentNode, "CP_TXINHXPLEN", lfld, false,
                                                     lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
 
-                                    if (fx.z().j("CP_PLREQDATA"))
+                                    if (fx.GetFieldTables().j("CP_PLREQDATA"))
                                     {
-                                        fx.z().a("CP_PLREQDATA", out lfld);
+                                        fx.GetFieldTables().a("CP_PLREQDATA", out lfld);
                                         fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
                                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
 
-                                    if (fx.af().g0())
+                                    if (fx.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        fx.b("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        fx.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
 
                                         if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            fx.z().a("CP_SQUELCHMODE", out lfld);
+                                            fx.GetFieldTables().a("CP_SQUELCHMODE", out lfld);
                                             fx.a(lParentNode, "CP_SQUELCHMODE", lfld,
                                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
@@ -145,11 +145,11 @@ namespace cpservices
 
                             case "DPL":
                                 {
-                                    fx.z().a("CP_RXTPLFREQ", out lfld);
+                                    fx.GetFieldTables().a("CP_RXTPLFREQ", out lfld);
                                     fx.b(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_RXTPLCODE", out lfld);
+                                    fx.GetFieldTables().a("CP_RXTPLCODE", out lfld);
                                     fx.b(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
@@ -166,9 +166,9 @@ namespace cpservices
 
                                     }
 
-                                    if (fx.z().j("CP_RXSIGSYSITTYPE"))
+                                    if (fx.GetFieldTables().j("CP_RXSIGSYSITTYPE"))
                                     {
-                                        fx.b("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+                                        fx.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
 
                                         if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
                                         {
@@ -185,9 +185,9 @@ namespace cpservices
                                         }
                                     }
 
-                                    if (fx.af().g0())
+                                    if (fx.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        fx.b("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        fx.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
 
                                         if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
@@ -202,11 +202,11 @@ namespace cpservices
 
                             case "TPL":
                                 {
-                                    fx.z().a("CP_RXDPLCD", out lfld);
+                                    fx.GetFieldTables().a("CP_RXDPLCD", out lfld);
                                     fx.b(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_RXDPLINV", out lfld);
+                                    fx.GetFieldTables().a("CP_RXDPLINV", out lfld);
                                     fx.b(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
@@ -222,9 +222,9 @@ namespace cpservices
                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
 
-                                    if (fx.z().j("CP_RXSIGSYSITTYPE"))
+                                    if (fx.GetFieldTables().j("CP_RXSIGSYSITTYPE"))
                                     {
-                                        fx.b("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+                                        fx.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
 
                                         if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
                                         {
@@ -241,9 +241,9 @@ namespace cpservices
                                         }
                                     }
 
-                                    if (fx.af().g0())
+                                    if (fx.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        fx.b("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        fx.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
 
                                         if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
@@ -257,7 +257,7 @@ namespace cpservices
 
                             default:
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
                                         "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
@@ -272,26 +272,26 @@ namespace cpservices
                         {
                             case "CSQ":
                                 {
-                                    fx.z().a("CP_TXTDPLCD", out lfld);
+                                    fx.GetFieldTables().a("CP_TXTDPLCD", out lfld);
                                     fx.b(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_TXDPLINV", out lfld);
+                                    fx.GetFieldTables().a("CP_TXDPLINV", out lfld);
                                     fx.b(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     fx.b(lParentNode, "CP_TOCEN", "1", "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_TXTTPLFREQ", out lfld);
+                                    fx.GetFieldTables().a("CP_TXTTPLFREQ", out lfld);
                                     fx.b(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_TXTPLCODE", out lfld);
+                                    fx.GetFieldTables().a("CP_TXTPLCODE", out lfld);
                                     fx.b(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_REVBURST", out lfld);
+                                    fx.GetFieldTables().a("CP_REVBURST", out lfld);
                                     fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled",
                                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
@@ -300,19 +300,19 @@ namespace cpservices
 
                             case "DPL":
                                 {
-                                    fx.z().a("CP_TXTTPLFREQ", out lfld);
+                                    fx.GetFieldTables().a("CP_TXTTPLFREQ", out lfld);
                                     fx.b(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_TXTPLCODE", out lfld);
+                                    fx.GetFieldTables().a("CP_TXTPLCODE", out lfld);
                                     fx.b(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_REVBURST", out lfld);
+                                    fx.GetFieldTables().a("CP_REVBURST", out lfld);
                                     fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled",
                                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    bool _isClientBandit = fx.bw.a0();
+                                    bool _isClientBandit = fx.radioInfo.a0();
 
                                     if (_isClientBandit)
                                     {
@@ -320,7 +320,7 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        fx.a("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
+                                        fx.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
                                         _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
                                     }
 
@@ -341,18 +341,18 @@ namespace cpservices
 
                             case "TPL":
                                 {
-                                    fx.z().a("CP_TXTDPLCD", out lfld);
+                                    fx.GetFieldTables().a("CP_TXTDPLCD", out lfld);
                                     fx.b(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.z().a("CP_TXDPLINV", out lfld);
+                                    fx.GetFieldTables().a("CP_TXDPLINV", out lfld);
                                     fx.b(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     fx.b(lParentNode, "CP_TOCEN", "1", "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    bool _isClientBandit = fx.bw.a0();
+                                    bool _isClientBandit = fx.radioInfo.a0();
 
                                     if (_isClientBandit)
                                     {
@@ -360,7 +360,7 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        fx.a("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
+                                        fx.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
                                         _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
                                     }
 
@@ -381,7 +381,7 @@ namespace cpservices
                                 }
                             default:
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
                                         "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
@@ -400,12 +400,12 @@ namespace cpservices
 
                         if (lstTagValue.Equals("1") && in_nonCProotdoc != null)
                         {
-                            fx.a("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lncplStarMod);
+                            fx.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lncplStarMod);
                             if (lncplStarMod.InnerText.Equals("ANLGCONV"))
                             {
                                 this.FChkPvtCallID("AU_RVRTPERS", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                if (fx.af().g0())
+                                if (fx.GetRadioFeatures().IsLegacyPlatform())
                                 {
                                     this.FChkPvtCallID("MDCSTSLST_RVTPERITEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                     this.FChkPvtCallID("MDCMSGLST_RVTPERITEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -417,12 +417,12 @@ namespace cpservices
                             }
 
                             this.FChkPvtCallID("SP_DSGTXMEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0900") || fx.bw.f(ConfigKeys.ChannelAttributeKind.b, "0200") || fx.bw.g8())
+                            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0900") || fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0200") || fx.radioInfo.IsNextGeneration())
                             {
                                 fx.a("TEL_OTTRPIT", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
-                            if (fx.z().a("MBPTTCHANSELECTION_CMP_TYPE", out lComponentCount, true))
+                            if (fx.GetFieldTables().a("MBPTTCHANSELECTION_CMP_TYPE", out lComponentCount, true))
                             {
                                 fx.a("MBPTTCHANSELECTION_ITEM1", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 fx.a("MBPTTCHANSELECTION_ITEM2", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -440,11 +440,11 @@ namespace cpservices
                 case "CP_TOT":
                     {
 
-                        if (in_transtate == 1 && fx.bw.x())
+                        if (in_transtate == 1 && fx.radioInfo.x())
                         {
                             bool isTOTRekeyDelayApplicable = true;
 
-                            fx.b("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tempString);
+                            fx.GetFieldText("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tempString);
 
                             if (!lstTagValue.Equals("0") && _tempString.Equals("0"))
                             {
@@ -466,13 +466,13 @@ namespace cpservices
                             }
                         }
 
-                        if (fx.af().g0())
+                        if (fx.GetRadioFeatures().IsLegacyPlatform())
                         {
-                            fx.b("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out _strTemp1);
+                            fx.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out _strTemp1);
 
                             if (_strTemp1.Equals("SELECT5"))
                             {
-                                fx.b("CP_RXONLYEN", lCompID, -1, ref in_nonCProotdoc, out _tempString);
+                                fx.GetFieldText("CP_RXONLYEN", lCompID, -1, ref in_nonCProotdoc, out _tempString);
 
                                 if (_tempString.Equals("1"))
                                 {
@@ -503,7 +503,7 @@ namespace cpservices
                     {
                         if (in_transtate == 1 && lstTagValue.Length > 0)
                         {
-                            fx.z().b("CP_TXTPLCODE", lstTagValue, out _strTemp);
+                            fx.GetFieldTables().b("CP_TXTPLCODE", lstTagValue, out _strTemp);
 
                             fx.a(lParentNode, "CP_TXTTPLFREQ", _strTemp,
                                                 false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -524,7 +524,7 @@ namespace cpservices
                                 _bStatus = true;
                             }
 
-                            fx.z().a("CP_TXTPLCODE", lstTagValue, ref _bStatus, out strCallTyp);
+                            fx.GetFieldTables().a("CP_TXTPLCODE", lstTagValue, ref _bStatus, out strCallTyp);
 
                             fx.a(lParentNode, "CP_TXTPLCODE", strCallTyp,
                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -546,7 +546,7 @@ namespace cpservices
                         }
                         catch (System.Exception ex)
                         {
-                            ErrorFactory.a(ex);
+                            ErrorFactory.Handle(ex);
                         }
 
                         break;
@@ -556,7 +556,7 @@ namespace cpservices
                     {
                         if (in_transtate == 1 && lstTagValue.Length > 0)
                         {
-                            fx.z().b("CP_RXTPLCODE", lstTagValue, out _strTemp);
+                            fx.GetFieldTables().b("CP_RXTPLCODE", lstTagValue, out _strTemp);
 
                             fx.a(lParentNode, "CP_RXTPLFREQ", _strTemp,
                                                 false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -579,7 +579,7 @@ namespace cpservices
                                 _bStatus = true;
                             }
 
-                            fx.z().a("CP_RXTPLCODE", lstTagValue, ref _bStatus, out _strTemp);
+                            fx.GetFieldTables().a("CP_RXTPLCODE", lstTagValue, ref _bStatus, out _strTemp);
 
                             fx.a(lParentNode, "CP_RXTPLCODE", _strTemp,
                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -603,7 +603,7 @@ namespace cpservices
                         }
                         catch (System.Exception ex)
                         {
-                            ErrorFactory.a(ex);
+                            ErrorFactory.Handle(ex);
                         }
 
                         break;
@@ -614,7 +614,7 @@ namespace cpservices
                         string _strTempEnBatt;
                         XmlNode ctmpN1, ctmpN2, ctmpN4, ctmpN5;
 
-                        fx.a("CP_CBCHANNEL", lCompID, lSysLetID, false, ref in_nonCProotdoc, out _strTempEnBatt);
+                        fx.FindFieldText("CP_CBCHANNEL", lCompID, lSysLetID, false, ref in_nonCProotdoc, out _strTempEnBatt);
                         if (!string.IsNullOrEmpty(_strTempEnBatt) && _strTempEnBatt.Equals("1"))
                         {
                             break;
@@ -632,8 +632,8 @@ namespace cpservices
                         {
                             if (in_valflag)
                             {
-                                fx.a("CP_TXSIGSYSIT", lCompID, lSysLetID, out ctmpN1);
-                                fx.a("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN2);
+                                fx.FindFieldNode("CP_TXSIGSYSIT", lCompID, lSysLetID, out ctmpN1);
+                                fx.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN2);
 
                                 if (ctmpN1 != null && ctmpN2 != null)
                                 {
@@ -643,7 +643,7 @@ namespace cpservices
                                 {
                                     if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                                     {
-                                        _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                        _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                                         fx.a("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                 }
@@ -666,23 +666,23 @@ namespace cpservices
 
                             if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                             {
-                                _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
 
                                 fx.a("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                fx.a("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, ref lPreviousSigValueType);
+                                fx.ReadFieldValue("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, ref lPreviousSigValueType);
 
-                                fx.a("CP_TXSIGSYSITID", lCompID, lSysLetID, ref lPreviouSigValueID);
+                                fx.ReadFieldValue("CP_TXSIGSYSITID", lCompID, lSysLetID, ref lPreviouSigValueID);
 
-                                if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intCnt.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat)))
+                                if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intCnt.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
                                 {
                                     _bCommonExecPath = true;
                                 }
                             }
                             else
                             {
-                                fx.a("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, out ctmpN4);
-                                fx.a("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN5);
+                                fx.FindFieldNode("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, out ctmpN4);
+                                fx.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN5);
 
                                 if (ctmpN4 != null && ctmpN5 != null)
                                 {
@@ -701,19 +701,19 @@ namespace cpservices
 
                             if (_bCommonExecPath)
                             {
-                                List<XmlNode> lErlNode = fx.bs.b(fx.bx, "CP_TXSIGSYSIT");
+                                List<XmlNode> lErlNode = fx.nodeFinder.FindNodes(fx.codeplugData, "CP_TXSIGSYSIT");
                                 _bStatus = false;
 
                                 for (lIndx = 0; lIndx < lErlNode.Count; lIndx++)
                                 {
-                                    _intOutCnt = Convert.ToInt32(lErlNode[lIndx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                    _intOutCnt = Convert.ToInt32(lErlNode[lIndx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
 
                                     if (_intOutCnt != lCompID)
                                     {
                                         string lOtherSigValueType;
                                         string lOtherSigValueID;
-                                        fx.b("CP_TXSIGSYSITTYPE", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueType);
-                                        fx.b("CP_TXSIGSYSITID", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueID);
+                                        fx.GetFieldText("CP_TXSIGSYSITTYPE", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueType);
+                                        fx.GetFieldText("CP_TXSIGSYSITID", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueID);
 
                                         if (lOtherSigValueID.Equals(lPreviouSigValueID) && lOtherSigValueType.Equals("MDC_SYS_CMP_TYPE"))
                                         {
@@ -726,7 +726,7 @@ namespace cpservices
                                 if (!(_bStatus))
                                 {
                                     fx.b("MDCSYS_EMGCYATYPE", "STR_DISABLED", "Disabled",
-                                                Convert.ToInt32(lPreviouSigValueID, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                                Convert.ToInt32(lPreviouSigValueID, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
 
@@ -734,9 +734,9 @@ namespace cpservices
 
                         if (in_nonCProotdoc != null && lTempBoolean)
                         {
-                            DynamicRangeBuilder.EmphasisList _sCPPtr = fx.b4.a("MDC_SYS_CMP_TYPE");
+                            DynamicRangeBuilder.EmphasisList _sCPPtr = fx.legacyTables.GetTable("MDC_SYS_CMP_TYPE");
 
-                            for (lComp = 0; lComp < _sCPPtr.a(); lComp++)
+                            for (lComp = 0; lComp < _sCPPtr.GetCount(); lComp++)
                             {
                                 string sCPMdcsystemType;
                                 string lPRecTmrReceive;
@@ -744,14 +744,14 @@ namespace cpservices
                                 string _strTemp2;
                                 string _strTemp3;
 
-                                _intCnt = Convert.ToInt32(_sCPPtr.a(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
-                                fx.b("MDCSYS_EMGCYATYPE", _intCnt, -1, ref in_nonCProotdoc, out sCPMdcsystemType);
+                                _intCnt = Convert.ToInt32(_sCPPtr.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                fx.GetFieldText("MDCSYS_EMGCYATYPE", _intCnt, -1, ref in_nonCProotdoc, out sCPMdcsystemType);
 
                                 if (!sCPMdcsystemType.Equals("STR_DISABLED"))
                                 {
-                                    fx.b("MDCSYS_MDCEMGCYPERSTYPE", _intCnt, -1, ref in_nonCProotdoc, out lPRecTmrReceive);
+                                    fx.GetFieldText("MDCSYS_MDCEMGCYPERSTYPE", _intCnt, -1, ref in_nonCProotdoc, out lPRecTmrReceive);
 
-                                    fx.b("MDCSYS_MDCEMGCYPERSID", _intCnt, -1, ref in_nonCProotdoc, out sCPPLRecSysSi);
+                                    fx.GetFieldText("MDCSYS_MDCEMGCYPERSID", _intCnt, -1, ref in_nonCProotdoc, out sCPPLRecSysSi);
 
                                     if (lPRecTmrReceive.Equals("SELECTED"))
                                     {
@@ -782,12 +782,12 @@ namespace cpservices
                                         }
                                         if (!lBlnConEnabled)
                                         {
-                                            custom_exception.CCustomException exObj = ErrorFactory.a(1086u, fx.GetType().ToString(),
-                                      "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, fx.GetType().ToString(),
+                                      "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                             throw exObj;
                                         }
                                     }
-                                    else if (lPRecTmrReceive.Equals("CNV_PER_CMP_TYPE") && sCPPLRecSysSi.Equals(lCompID.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat)))
+                                    else if (lPRecTmrReceive.Equals("CNV_PER_CMP_TYPE") && sCPPLRecSysSi.Equals(lCompID.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
                                     {
                                         XmlDocument _tmpDocument1 = null;
 
@@ -815,8 +815,8 @@ namespace cpservices
                                         }
                                         if (!lBlnConEnabled1)
                                         {
-                                            custom_exception.CCustomException exObj = ErrorFactory.a(1086u, fx.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                             throw exObj;
                                         }
 
@@ -834,7 +834,7 @@ namespace cpservices
 
                         if (lRxTypeID.Equals("NONE"))
                         {
-                            fx.z().a("CP_PLREQDATA", out lfld);
+                            fx.GetFieldTables().a("CP_PLREQDATA", out lfld);
                             fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             break;
@@ -846,11 +846,11 @@ namespace cpservices
                         }
 
                         string lRxSquelchType;
-                        fx.b("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSquelchType);
+                        fx.GetFieldText("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSquelchType);
 
                         if (!lRxSquelchType.Equals("DPL") && !lRxSquelchType.Equals("TPL"))
                         {
-                            fx.z().a("CP_PLREQDATA", out lfld);
+                            fx.GetFieldTables().a("CP_PLREQDATA", out lfld);
                             fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             break;
@@ -867,23 +867,23 @@ namespace cpservices
 
                         if (lUkpTypeID.Equals("DIGITAL_UCL_DLL_TYPE"))
                         {
-                            FeatureFlags lDigitalFlag = fx.a(CallNodeType.Digital, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_nonCProotdoc);
-                            if (lDigitalFlag == FeatureFlags.b && fx.af().ad())
+                            FeatureFlags lDigitalFlag = fx.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
+                            if (lDigitalFlag == FeatureFlags.General && fx.GetRadioFeatures().ad())
                             {
-                                fx.c("DU_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.c("DU_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
                         else if (lUkpTypeID.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                         {
-                            FeatureFlags lCapPlusFlag = fx.a(CallNodeType.CapacityPlus, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_nonCProotdoc);
-                            if (lCapPlusFlag == FeatureFlags.b && fx.af().ad())
+                            FeatureFlags lCapPlusFlag = fx.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
+                            if (lCapPlusFlag == FeatureFlags.General && fx.GetRadioFeatures().ad())
                             {
-                                fx.c("CAPPLUSUCL_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                fx.c("CAPPLUSUCL_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
                         XmlNode lPrevUkpNode;
-                        fx.a("CP_UKPPERS", lCompID, lSysLetID, out lPrevUkpNode);
+                        fx.FindFieldNode("CP_UKPPERS", lCompID, lSysLetID, out lPrevUkpNode);
 
                         if (lPrevUkpNode != null)
                         {
@@ -899,9 +899,9 @@ namespace cpservices
 
                             if (lPrevUkpTypeID == "DIGITAL_UCL_DLL_TYPE")
                             {
-                                int lPrevUkpID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                int lPrevUkpID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                                 string lOtcFlag;
-                                fx.b("DU_UKPOTCFLG", 0, lPrevUkpID, ref in_nonCProotdoc, out lOtcFlag);
+                                fx.GetFieldText("DU_UKPOTCFLG", 0, lPrevUkpID, ref in_nonCProotdoc, out lOtcFlag);
                                 if (lOtcFlag.Equals("1"))
                                 {
                                     fx.b(0, lPrevUkpID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -909,9 +909,9 @@ namespace cpservices
                             }
                             else if (lPrevUkpTypeID == "CAPACITY_PLUS_UCL_DLL_TYPE")
                             {
-                                int lPrevCapPlusID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                int lPrevCapPlusID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                                 string lCapPlusOtcFlag;
-                                fx.b("CAPPLUSUCL_UKPOTCFLG", 0, lPrevCapPlusID, ref in_nonCProotdoc, out lCapPlusOtcFlag);
+                                fx.GetFieldText("CAPPLUSUCL_UKPOTCFLG", 0, lPrevCapPlusID, ref in_nonCProotdoc, out lCapPlusOtcFlag);
                                 if (lCapPlusOtcFlag.Equals("1"))
                                 {
                                     fx.c(0, lPrevCapPlusID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -945,7 +945,7 @@ namespace cpservices
 
                         if (lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("CAPPLUSVOICECONV"))
                         {
-                            if (fx.af().f(ConfigKeys.ChannelAttributeKind.a, "0500") && fx.af().ai() || fx.af().a0())
+                            if (fx.GetRadioFeatures().IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0500") && fx.GetRadioFeatures().ai() || fx.GetRadioFeatures().a0())
                             {
                                 ArrayList lCapPlusTypes = new ArrayList();
                                 lCapPlusTypes.Add("CAPPLUSDATACONV");
@@ -958,8 +958,8 @@ namespace cpservices
                                     XmlNodeList lPersNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lXPath);
                                     if (lPersNodes.Count > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.a(1179u, fx.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                         throw exObj;
                                     }
                                 }
@@ -968,12 +968,12 @@ namespace cpservices
                                 {
                                     int lCapPlusCount = 0;
                                     lXPath = fx.b2.b("CP_PERSTYPE", lCapPlusTypes);
-                                    XmlNodeList lTemplateNodes = fx.bx.DocumentElement.SelectNodes(lXPath);
+                                    XmlNodeList lTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lXPath);
                                     bool lSelfFound = false;
 
                                     for (lIdx = 0; lIdx < lTemplateNodes.Count; lIdx++)
                                     {
-                                        int lChanID = Convert.ToInt32(lTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                        int lChanID = Convert.ToInt32(lTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                                         if (lChanID == lCompID)
                                         {
                                             lCapPlusCount++;
@@ -982,7 +982,7 @@ namespace cpservices
                                         else
                                         {
                                             XmlNode lPersNode;
-                                            fx.a("CP_PERSTYPE", lChanID, -1, false, ref in_nonCProotdoc, out lPersNode);
+                                            fx.FindFieldNode("CP_PERSTYPE", lChanID, -1, false, ref in_nonCProotdoc, out lPersNode);
                                             if (lPersNode != null)
                                             {
                                                 if (lPersNode.InnerText.Equals("CAPPLUSVOICECONV") || lPersNode.InnerText.Equals("CAPPLUSDATACONV"))
@@ -1004,8 +1004,8 @@ namespace cpservices
 
                                     if (lCapPlusCount > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.a(1179u, fx.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                         throw exObj;
                                     }
                                 }
@@ -1015,11 +1015,11 @@ namespace cpservices
                                     lTypeList.Add("CAPPLUSDATACONV");
                                     lTypeList.Add("CAPPLUSVOICECONV");
                                     lXPath = fx.b2.b("CP_PERSTYPE", lTypeList);
-                                    XmlNodeList lTemplateNodes = fx.bx.DocumentElement.SelectNodes(lXPath);
+                                    XmlNodeList lTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lXPath);
                                     if (lTemplateNodes.Count > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                         throw exObj;
                                     }
                                 }
@@ -1039,8 +1039,8 @@ namespace cpservices
                                 XmlNodeList lLinkedNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lLinkedXPath);
                                 if (lLinkedNodes.Count > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.a(1235u, fx.GetType().ToString(),
-                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, fx.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
                             }
@@ -1049,12 +1049,12 @@ namespace cpservices
                             {
                                 int lLinkedCount = 0;
                                 lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypes);
-                                XmlNodeList lLinkedTemplateNodes = fx.bx.DocumentElement.SelectNodes(lLinkedXPath);
+                                XmlNodeList lLinkedTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lLinkedXPath);
                                 bool lLinkedSelfFound = false;
 
                                 for (lIdx = 0; lIdx < lLinkedTemplateNodes.Count; lIdx++)
                                 {
-                                    int lLinkedChanID = Convert.ToInt32(lLinkedTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                                    int lLinkedChanID = Convert.ToInt32(lLinkedTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                                     if (lLinkedChanID == lCompID)
                                     {
                                         lLinkedCount++;
@@ -1063,7 +1063,7 @@ namespace cpservices
                                     else
                                     {
                                         XmlNode lLinkedPersNode;
-                                        fx.a("CP_PERSTYPE", lLinkedChanID, -1, false, ref in_nonCProotdoc, out lLinkedPersNode);
+                                        fx.FindFieldNode("CP_PERSTYPE", lLinkedChanID, -1, false, ref in_nonCProotdoc, out lLinkedPersNode);
                                         if (lLinkedPersNode != null)
                                         {
                                             if (lLinkedPersNode.InnerText.Equals("LINKEDCAPPLUSVOICECONV") || lLinkedPersNode.InnerText.Equals("LINKEDCAPPLUSDATACONV"))
@@ -1085,8 +1085,8 @@ namespace cpservices
 
                                 if (lLinkedCount > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.a(1235u, fx.GetType().ToString(),
-                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, fx.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
                             }
@@ -1096,11 +1096,11 @@ namespace cpservices
                                 lLinkedTypeList.Add("LINKEDCAPPLUSDATACONV");
                                 lLinkedTypeList.Add("LINKEDCAPPLUSVOICECONV");
                                 lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypeList);
-                                XmlNodeList lLinkedTemplateNodes = fx.bx.DocumentElement.SelectNodes(lLinkedXPath);
+                                XmlNodeList lLinkedTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lLinkedXPath);
                                 if (lLinkedTemplateNodes.Count > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.a(1089u, fx.GetType().ToString(),
-                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantInfo.NumberFormat));
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
                             }
@@ -1110,7 +1110,7 @@ namespace cpservices
                         {
                             if (in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
                             {
-                                if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "1300") && fx.bw.ai() || fx.bw.a0())
+                                if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1300") && fx.radioInfo.ai() || fx.radioInfo.a0())
                                 {
                                     SystemControllerInfo lSysCtrlInfo = fx.c<SystemControllerInfo>(ref in_nonCProotdoc);
                                     if (lSysCtrlInfo.l() && !lSysCtrlInfo.a())
@@ -1130,10 +1130,10 @@ namespace cpservices
                         {
                             if (lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("CAPPLUSVOICECONV") || lstTagValue.Equals("CAPPLUSSYSCONV") || lstTagValue.Equals("LINKEDCAPPLUSSYSCONV"))
                             {
-                                if (fx.bw.g0() || fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0500"))
+                                if (fx.radioInfo.IsLegacyPlatform() || fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0500"))
                                 {
                                     XmlNode lPrevPersNode;
-                                    fx.a("CP_PERSTYPE", lCompID, lSysLetID, out lPrevPersNode);
+                                    fx.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, out lPrevPersNode);
                                     if (lPrevPersNode != null)
                                     {
                                         if (lPrevPersNode.InnerText.Equals("ANLGCONV") || lPrevPersNode.InnerText.Equals("DGTLCONV6PT25"))
@@ -1145,7 +1145,7 @@ namespace cpservices
                             }
                         }
 
-                        if (!fx.bw.a0())
+                        if (!fx.radioInfo.a0())
                         {
                             if (lstTagValue.Equals("DGTLCONV6PT25") || lstTagValue.Equals("CAPPLUSSYSCONV") || lstTagValue.Equals("CAPPLUSVOICECONV") || lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("DMM") || lstTagValue.Equals("LINKEDCAPPLUSSYSCONV") || lstTagValue.Equals("LINKEDCAPPLUSVOICECONV") || lstTagValue.Equals("LINKEDCAPPLUSDATACONV"))
                             {
@@ -1161,9 +1161,9 @@ namespace cpservices
                             }
                         }
 
-                        if (fx.bw.g0() || fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0400"))
+                        if (fx.radioInfo.IsLegacyPlatform() || fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0400"))
                         {
-                            if (fx.af().x())
+                            if (fx.GetRadioFeatures().x())
                             {
                                 fx.b0.b(in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 fx.b0.a(in_changedFldNode, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1171,7 +1171,7 @@ namespace cpservices
                             }
                         }
 
-                        if (fx.af().ai())
+                        if (fx.GetRadioFeatures().ai())
                         {
                             fx.a(lParentNode, "CP_PERSTYPERADWIDE", lstTagValue, false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
@@ -1182,7 +1182,7 @@ namespace cpservices
                         }
 
                         XmlNode lCurPersNode;
-                        fx.a("CP_PERSTYPE", lCompID, lSysLetID, out lCurPersNode);
+                        fx.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, out lCurPersNode);
                         if (lCurPersNode == null)
                         {
                             break;
@@ -1218,7 +1218,7 @@ namespace cpservices
                             for (lIndx = 0; lIndx < lEntries.Count; lIndx++)
                             {
                                 ChannelEntry lEntry = (ChannelEntry)lEntries.GetByIndex(lIndx);
-                                fx.by.a(lEntry.a, lEntry.b, lEntry.c, fx.bx, fx.bs);
+                                fx.by.a(lEntry.FieldId, lEntry.ListId, lEntry.ListLetId, fx.codeplugData, fx.nodeFinder);
                             }
                         }
 
@@ -1227,7 +1227,7 @@ namespace cpservices
 
                 case "CP_PERSTYPERADWIDE":
                     {
-                        if (!fx.af().ai())
+                        if (!fx.GetRadioFeatures().ai())
                         {
                             break;
                         }
@@ -1254,7 +1254,7 @@ namespace cpservices
 
                             fx.a("BR_CWIDT2TMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0200"))
+                            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0200"))
                             {
                                 fx.a("BR_RPTGNMTPLFTR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 fx.a("BR_EXTTXCTRLMODE", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1273,7 +1273,7 @@ namespace cpservices
                         }
 
                         string lCwid;
-                        fx.b("BR_CWID", 0, -1, ref in_nonCProotdoc, out lCwid);
+                        fx.GetFieldText("BR_CWID", 0, -1, ref in_nonCProotdoc, out lCwid);
                         if (!string.IsNullOrEmpty(lCwid))
                         {
                             if (in_nonCProotdoc != null)
@@ -1293,7 +1293,7 @@ namespace cpservices
                         }
 
                         string lCwidValue = string.Empty;
-                        fx.a("BR_CWID", 0, -1, ref lCwidValue);
+                        fx.ReadFieldValue("BR_CWID", 0, -1, ref lCwidValue);
                         if (lCwidValue.Length > 0)
                         {
                             if (in_nonCProotdoc != null)
@@ -1320,7 +1320,7 @@ namespace cpservices
                             fx.b(lParentNode, "CP_TXSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             fx.b(lParentNode, "CP_XSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                            if (fx.bw.f(ConfigKeys.ChannelAttributeKind.a, "0200"))
+                            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0200"))
                             {
                                 fx.a("BR_RPTGNMTPLFTR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 fx.e("BR_EXTTXCTRLMODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1329,7 +1329,7 @@ namespace cpservices
                         }
 
                         XmlNode lExtTxNode;
-                        fx.a("BR_EXTTXCTRLMODE", 0, -1, out lExtTxNode);
+                        fx.FindFieldNode("BR_EXTTXCTRLMODE", 0, -1, out lExtTxNode);
                         if (lExtTxNode != null)
                         {
                             if (lExtTxNode.InnerText.Equals("1"))
@@ -1343,7 +1343,7 @@ namespace cpservices
                         }
 
                         XmlNode lAudioTypeNode;
-                        fx.a("BR_RPTRAUDIOTYPE", 0, -1, out lAudioTypeNode);
+                        fx.FindFieldNode("BR_RPTRAUDIOTYPE", 0, -1, out lAudioTypeNode);
                         if (lAudioTypeNode != null)
                         {
                             DynamicRangeBuilder.EmphasisList lEmphList;
@@ -1351,34 +1351,34 @@ namespace cpservices
 
                             if (lAudioTypeNode.InnerText.Equals("FLATUA"))
                             {
-                                lEmphList = fx.b4.a("CP_EMPHASEL");
-                                for (lIdx = 0; lIdx < lEmphList.a(); lIdx++)
+                                lEmphList = fx.legacyTables.GetTable("CP_EMPHASEL");
+                                for (lIdx = 0; lIdx < lEmphList.GetCount(); lIdx++)
                                 {
-                                    lEmphID = Convert.ToInt32(lEmphList.a(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
-                                    fx.b(lEmphList.a(lIdx).ParentNode, "CP_EMPHASEL", "Disabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                    fx.b(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Disabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                                 fx.e("BR_ACCAUDIOEMPS", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (in_nonCProotdoc != null)
                             {
-                                lEmphList = fx.b4.a("CP_EMPHASEL");
-                                for (lIdx = 0; lIdx < lEmphList.a(); lIdx++)
+                                lEmphList = fx.legacyTables.GetTable("CP_EMPHASEL");
+                                for (lIdx = 0; lIdx < lEmphList.GetCount(); lIdx++)
                                 {
-                                    lEmphID = Convert.ToInt32(lEmphList.a(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
-                                    fx.b(lEmphList.a(lIdx).ParentNode, "CP_EMPHASEL", "Enabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                    fx.b(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Enabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                                 fx.e("BR_ACCAUDIOEMPS", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
-                        DynamicRangeBuilder.EmphasisList lConvList = fx.b4.a("CNV_PER_CMP_TYPE");
-                        for (lComp = 0; lComp < lConvList.a(); lComp++)
+                        DynamicRangeBuilder.EmphasisList lConvList = fx.legacyTables.GetTable("CNV_PER_CMP_TYPE");
+                        for (lComp = 0; lComp < lConvList.GetCount(); lComp++)
                         {
-                            int lConvID = Convert.ToInt32(lConvList.a(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantInfo.NumberFormat);
+                            int lConvID = Convert.ToInt32(lConvList.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                             string lTxSqType;
                             string lRxSqType;
 
-                            fx.b("CP_TXSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lTxSqType);
+                            fx.GetFieldText("CP_TXSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lTxSqType);
                             if (lTxSqType.Equals("CSQ"))
                             {
                                 fx.b(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1386,7 +1386,7 @@ namespace cpservices
                                 fx.b(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 fx.b(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 fx.b(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.z().a("CP_REVBURST", out lfld);
+                                fx.GetFieldTables().a("CP_REVBURST", out lfld);
                                 fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
@@ -1400,7 +1400,7 @@ namespace cpservices
                                 }
                                 fx.b(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 fx.b(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.z().a("CP_REVBURST", out lfld);
+                                fx.GetFieldTables().a("CP_REVBURST", out lfld);
                                 fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (lTxSqType.Equals("TPL"))
@@ -1416,7 +1416,7 @@ namespace cpservices
                                 }
                             }
 
-                            fx.b("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSqType);
+                            fx.GetFieldText("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSqType);
                             if (lRxSqType.Equals("CSQ"))
                             {
                                 fx.b(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1479,11 +1479,11 @@ namespace cpservices
                 case "CP_CHNLBWDTH":
                     {
 
-                        if (fx.bw.u().Equals("Bandit") || fx.bw.a1())
+                        if (fx.radioInfo.GetModelFamily().Equals("Bandit") || fx.radioInfo.IsRepeaterTypeC())
                         {
                             string strResSysItSrc = string.Empty;
 
-                            strResSysItSrc = fx.t();
+                            strResSysItSrc = fx.GetBandName();
 
                             if (strResSysItSrc.Equals("VHF"))
                             {
@@ -1536,13 +1536,13 @@ namespace cpservices
                         }
 
                         XmlNode lDisLedNode;
-                        fx.b("RC_DISENLED", 0, -1, ref in_nonCProotdoc, out lDisLedNode);
+                        fx.GetFieldNode("RC_DISENLED", 0, -1, ref in_nonCProotdoc, out lDisLedNode);
                         if (lDisLedNode != null)
                         {
                             break;
                         }
 
-                        fx.a("RC_DISENLED", 0, -1, out lDisLedNode);
+                        fx.FindFieldNode("RC_DISENLED", 0, -1, out lDisLedNode);
                         if (lDisLedNode == null)
                         {
                             break;
@@ -1580,7 +1580,7 @@ namespace cpservices
                         if (lstTagValue.Equals("1"))
                         {
                             string lPersType;
-                            fx.b("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lPersType);
+                            fx.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lPersType);
                             if (lPersType.Equals("DGTLCONV6PT25"))
                             {
                                 fx.a(ref in_changedFldNode, lCompID, lSysLetID, null, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1593,7 +1593,7 @@ namespace cpservices
                     break;
             }
 
-            if (in_transtate == 1 && fx.af().x())
+            if (in_transtate == 1 && fx.GetRadioFeatures().x())
             {
                 switch (lstTagName)
                 {

@@ -9,6 +9,7 @@ using CommonError;
 using custom_exception;
 using common_interface;
 using CommonLib;
+using ChannelAttributeKind = cpservices.ConfigKeys.ChannelAttributeKind;
 
 namespace cpservices
 {
@@ -34,7 +35,7 @@ namespace cpservices
                 string text2 = fldID;
                 short carrierDataversion;
                 string carrierHandle;
-                this.CarrierChecker.GetCarrierDataversionAndHandle(out carrierDataversion, out carrierHandle);
+                this.radioInfo.GetVersionInfo(out carrierDataversion, out carrierHandle);
                 // xmlElement is the RANGE node that every later branch appends to. Some cache
                 // branches replace it in the document and then repoint this variable.
                 XmlElement xmlElement = xdocDyn.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
@@ -49,7 +50,7 @@ namespace cpservices
                     // field name must end in "ID" here, or Substring cuts off the wrong
                     // characters.
                     text = fldID.Substring(0, fldID.Length - "ID".Length) + "type".ToUpper(CultureInfo.InvariantCulture);
-                    this.GetSimpleValue(text, listID, listLetID, ref xdocEMSysIt, out id);
+                    this.GetFieldText(text, listID, listLetID, ref xdocEMSysIt, out id);
                     // The key becomes, for example, "CP_UKPPERSID@DIGITAL_UCL_DLL_TYPE", so each
                     // type value has its own cache entry.
                     text2 = text2 + "@" + id;
@@ -71,7 +72,7 @@ namespace cpservices
                 // xmlDocument, returned here, is the dependency definition whose RANGE children
                 // are the candidate source kinds (NONE, SELECTED, list type names) that the switch
                 // walks.
-                this.Dynamic_Handler.GetDependency(text, out text3, out itemDependent, out xmlDocument);
+                this.fieldTables.GetFieldDefinition(text, out text3, out itemDependent, out xmlDocument);
                 // When the dependency is "false" or "special", the type field's own range is built
                 // into xmlDocument first, so the RANGE children read below are already resolved.
                 // The recursion passes excludeOwnID in the hasIndexID position and a fresh, empty
@@ -99,7 +100,7 @@ namespace cpservices
                 {
                     string ownDependency;
                     XmlDocument ownDocument;
-                    this.Dynamic_Handler.GetDependency(fldID, out ownDependency, out constantInt, out ownDocument);
+                    this.fieldTables.GetFieldDefinition(fldID, out ownDependency, out constantInt, out ownDocument);
                 }
                 string xpath = string.Empty;
                 // In index mode with excludeOwnID, and only when the dependency is not per item,
@@ -125,7 +126,7 @@ namespace cpservices
                 // No field is ever returned with a bare RANGE from this point on.
                 if (elementsByTagName.Count == 0)
                 {
-                    CCustomException ex = ErrorFactory.GetCustomException(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                    CCustomException ex = ErrorFactory.Create(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                     string errorMessage = string.Format("Field: {0} List ID {1} List Let ID {2} cannot get the dynamic range.", fldID, listID, listLetID);
                     ex.AddErrorMessage(errorMessage);
                     throw ex;
@@ -171,8 +172,8 @@ namespace cpservices
                                     {
                                         string fileName;
                                         bool flag;
-                                        this.GetListName(name, out fileName, out flag);
-                                        EmphasisList list = this.Parser_Handler.GetParser(fileName);
+                                        this.GetTableInfo(name, out fileName, out flag);
+                                        EmphasisList list = this.legacyTables.GetTable(fileName);
                                         for (int j = 0; j < list.GetCount(); j++)
                                         {
                                             CallNodeType callNodeType;
@@ -194,7 +195,7 @@ namespace cpservices
                                             XmlNode item = list.GetItem(j);
                                             int num = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             int num2 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                            FeatureFlags status = this.CreateCCommStruct(callNodeType, num, num2, xdocEMSysIt);
+                                            FeatureFlags status = this.GetCallFeatures(callNodeType, num, num2, xdocEMSysIt);
                                             // A contact passes only when its status holds no flag
                                             // outside RadioOnly, Available and NotAssigned. A
                                             // status of zero also passes, because 0 & mask == 0.
@@ -241,7 +242,7 @@ namespace cpservices
                         }
                         // On the primary "0500" version, only digital contacts are offered, and
                         // this branch is the one that uses the per-call cache.
-                        if (this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0500"))
+                        if (this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
                         {
                             for (int k = 0; k < elementsByTagName.Count; k++)
                             {
@@ -287,14 +288,14 @@ namespace cpservices
                                     {
                                         string fileName2;
                                         bool flag2;
-                                        this.GetListName(name2, out fileName2, out flag2);
-                                        EmphasisList list2 = this.Parser_Handler.GetParser(fileName2);
+                                        this.GetTableInfo(name2, out fileName2, out flag2);
+                                        EmphasisList list2 = this.legacyTables.GetTable(fileName2);
                                         for (int l = 0; l < list2.GetCount(); l++)
                                         {
                                             XmlNode item = list2.GetItem(l);
                                             int num5 = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             int num6 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                            FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, num5, num6, xdocEMSysIt);
+                                            FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, num5, num6, xdocEMSysIt);
                                             if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
                                             {
                                                 string innerText3 = item.InnerText;
@@ -353,14 +354,14 @@ namespace cpservices
                         // Below "0500", and for carriers that are not Plus, filtered CP_UKPPERS
                         // choices are left empty: nothing is added beyond what earlier steps put
                         // in.
-                        if (!this.CarrierChecker.IsPlusCarrier() && !this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
+                        if (!this.radioInfo.IsLegacyPlatform() && !this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
                         {
                             break;
                         }
                         string channelType;
                         // The channel type is read with listLetID -1, so it comes from the channel
                         // itself and not from a sub-item.
-                        this.GetSimpleValue("CP_PERSTYPE", listID, -1, ref xdocEMSysIt, out channelType);
+                        this.GetFieldText("CP_PERSTYPE", listID, -1, ref xdocEMSysIt, out channelType);
                         // Both Capacity Plus channel types offer only Capacity Plus contacts.
                         // Other channels offer digital contacts only when the type is
                         // DGTLCONV6PT25.
@@ -404,14 +405,14 @@ namespace cpservices
                                 }
                                 string fileName3;
                                 bool flag3;
-                                this.GetListName(name3, out fileName3, out flag3);
-                                EmphasisList list3 = this.Parser_Handler.GetParser(fileName3);
+                                this.GetTableInfo(name3, out fileName3, out flag3);
+                                EmphasisList list3 = this.legacyTables.GetTable(fileName3);
                                 for (int n = 0; n < list3.GetCount(); n++)
                                 {
                                     XmlNode item = list3.GetItem(n);
                                     int num7 = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int num8 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                    FeatureFlags status = this.CreateCCommStruct(callNodeType, num7, num8, xdocEMSysIt);
+                                    FeatureFlags status = this.GetCallFeatures(callNodeType, num7, num8, xdocEMSysIt);
                                     if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
                                     {
                                         string innerText4 = item.InnerText;
@@ -487,13 +488,13 @@ namespace cpservices
                                 {
                                     string fileName;
                                     bool flag;
-                                    this.GetListName(name4, out fileName, out flag);
-                                    EmphasisList list = this.Parser_Handler.GetParser(fileName);
+                                    this.GetTableInfo(name4, out fileName, out flag);
+                                    EmphasisList list = this.legacyTables.GetTable(fileName);
                                     for (int num13 = 0; num13 < list.GetCount(); num13++)
                                     {
                                         int num14 = Convert.ToInt32(list.GetItem(num13).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         string alias;
-                                        this.GetSimpleValue(fileName, num14, -1, ref xdocEMSysIt, out alias);
+                                        this.GetFieldText(fileName, num14, -1, ref xdocEMSysIt, out alias);
                                         if (flag)
                                         {
                                             anyCarrierErrTone = list.GetItem(num13).Attributes["ListLetID"].Value;
@@ -524,7 +525,7 @@ namespace cpservices
                         // over xdocEMSysIt below uses it to avoid adding the same alias twice.
                         ArrayList addedAliases = new ArrayList();
                         string channelType;
-                        this.GetSimpleValue("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
+                        this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
                         for (int num15 = 0; num15 < elementsByTagName.Count; num15++)
                         {
                             XmlNode xmlNode11 = elementsByTagName[num15];
@@ -551,7 +552,7 @@ namespace cpservices
                                 else if (name5.Equals("SELECTED"))
                                 {
                                     string rxOnly;
-                                    this.GetSimpleValue("CP_RXONLYEN", listID, listLetID, ref xdocEMSysIt, out rxOnly);
+                                    this.GetFieldText("CP_RXONLYEN", listID, listLetID, ref xdocEMSysIt, out rxOnly);
                                     // SELECTED is offered only when the current channel is not
                                     // receive-only.
                                     if (rxOnly.Equals("0"))
@@ -578,7 +579,7 @@ namespace cpservices
                                     // CNV_PER_CMP_TYPE is treated as a definition error.
                                     if (!name5.Equals("CNV_PER_CMP_TYPE"))
                                     {
-                                        CCustomException ex = ErrorFactory.GetCustomException(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                        CCustomException ex = ErrorFactory.Create(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                         string errorMessage = string.Format("Field: {0} List ID {1} List Let ID {2} cannot get the dynamic range.", fldID, listID, listLetID);
                                         ex.AddErrorMessage(errorMessage);
                                         throw ex;
@@ -597,14 +598,14 @@ namespace cpservices
                                     {
                                         string fileName2;
                                         bool flag2;
-                                        this.GetListName(name5, out fileName2, out flag2);
-                                        EmphasisList list2 = this.Parser_Handler.GetParser(fileName2);
+                                        this.GetTableInfo(name5, out fileName2, out flag2);
+                                        EmphasisList list2 = this.legacyTables.GetTable(fileName2);
                                         for (int num16 = 0; num16 < list2.GetCount(); num16++)
                                         {
                                             int channelId = Convert.ToInt32(list2.GetItem(num16).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             int channelLetId = -1;
                                             string persType;
-                                            this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                            this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
                                             // A candidate revert channel must be a digital
                                             // conventional channel (6.25 or 12.5) that is not
                                             // receive-only. On versions that have the enhanced
@@ -612,28 +613,28 @@ namespace cpservices
                                             if (persType.Equals("DGTLCONV6PT25") || persType.Equals("DGTLCONV12PT5"))
                                             {
                                                 XmlNode rxOnlyNode;
-                                                this.GetItemNode("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
+                                                this.FindFieldNode("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
                                                 string enhancedMode = string.Empty;
-                                                if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0300") || this.CarrierChecker.IsSpecialCarrier())
+                                                if (this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0300") || this.radioInfo.IsNextGeneration())
                                                 {
-                                                    this.GetSimpleValue("CP_625EDMEN", channelId, channelLetId, ref xdocEMSysIt, out enhancedMode);
+                                                    this.GetFieldText("CP_625EDMEN", channelId, channelLetId, ref xdocEMSysIt, out enhancedMode);
                                                 }
                                                 if (rxOnlyNode.InnerText.Equals("0") && !enhancedMode.Equals("1"))
                                                 {
                                                     // Where the carrier has trunk mode (Plus carrier or
                                                     // primary "0600" and later), channels with trunk
                                                     // mode on are left out.
-                                                    if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                                    if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
                                                     {
                                                         XmlNode trunkNode;
-                                                        this.GetItemNode("CP_OBTRUNKMODE", channelId, channelLetId, ref xdocEMSysIt, out trunkNode);
+                                                        this.FindFieldNode("CP_OBTRUNKMODE", channelId, channelLetId, ref xdocEMSysIt, out trunkNode);
                                                         if (trunkNode.InnerText.Equals("1"))
                                                         {
                                                             continue;
                                                         }
                                                     }
                                                     string alias;
-                                                    this.GetSimpleValue(fileName2, channelId, channelLetId, ref xdocEMSysIt, out alias);
+                                                    this.GetFieldText(fileName2, channelId, channelLetId, ref xdocEMSysIt, out alias);
                                                     // The alias is recorded before the empty-text check,
                                                     // so a channel with an empty alias is still marked
                                                     // as seen.
@@ -733,7 +734,7 @@ namespace cpservices
                             XmlNode channel = digitalChannels[num17];
                             int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             XmlNode storedNode;
-                            this.GetItemNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
+                            this.FindFieldNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
                             // A channel already in the stored project was handled by the loop
                             // above. Only channels that exist solely in xdocEMSysIt are added
                             // here.
@@ -741,23 +742,23 @@ namespace cpservices
                             {
                                 string aliasField;
                                 bool useListLetId;
-                                this.GetListName("CNV_PER_CMP_TYPE", out aliasField, out useListLetId);
+                                this.GetTableInfo("CNV_PER_CMP_TYPE", out aliasField, out useListLetId);
                                 // An unsaved channel that lacks its alias, type or receive-only
                                 // node is reported as error 1092 and is not skipped.
                                 if (channel[aliasField] == null || channel["CP_PERSTYPE"] == null || channel["CP_RXONLYEN"] == null)
                                 {
-                                    CCustomException ex2 = ErrorFactory.GetCustomException(1092u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                    CCustomException ex2 = ErrorFactory.Create(1092u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                     throw ex2;
                                 }
                                 if (!addedAliases.Contains(channel[aliasField].InnerText))
                                 {
                                     bool trunkModeOff = true;
                                     bool enhancedModeOff = true;
-                                    if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                    if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
                                     {
                                         trunkModeOff = channel["CP_OBTRUNKMODE"].InnerText.Equals("0");
                                     }
-                                    if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0300") || this.CarrierChecker.IsSpecialCarrier())
+                                    if (this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0300") || this.radioInfo.IsNextGeneration())
                                     {
                                         enhancedModeOff = channel["CP_625EDMEN"].InnerText.Equals("0");
                                     }
@@ -830,7 +831,7 @@ namespace cpservices
                             {
                                 // Quick text messages are identified by ListLetID. Every message
                                 // is offered, with no status filter.
-                                EmphasisList messages = this.Parser_Handler.GetParser("QCK_TXT_MSG_DLL_TYPE");
+                                EmphasisList messages = this.legacyTables.GetTable("QCK_TXT_MSG_DLL_TYPE");
                                 for (int num17 = 0; num17 < messages.GetCount(); num17++)
                                 {
                                     XmlNode message = messages.GetItem(num17);
@@ -881,11 +882,11 @@ namespace cpservices
                                     {
                                         string fileName4;
                                         bool flag6;
-                                        this.GetListName(name7, out fileName4, out flag6);
+                                        this.GetTableInfo(name7, out fileName4, out flag6);
                                         // Digital contacts here come from the stored project
                                         // document through instanceStoreQuery, not from the parser
                                         // list, so unsaved contacts are not offered.
-                                        List<XmlNode> list2 = this.instanceStoreQuery.FindAll(this.projectDocument, fileName4);
+                                        List<XmlNode> list2 = this.nodeFinder.FindNodes(this.codeplugData, fileName4);
                                         for (int num19 = 0; num19 < list2.Count; num19++)
                                         {
                                             XmlNode item = list2[num19];
@@ -910,9 +911,9 @@ namespace cpservices
                                     }
                                     else if (name7.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                                     {
-                                        if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
+                                        if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
                                         {
-                                            EmphasisList parser = this.Parser_Handler.GetParser("CAPACITY_PLUS_UCL_DLL_TYPE");
+                                            EmphasisList parser = this.legacyTables.GetTable("CAPACITY_PLUS_UCL_DLL_TYPE");
                                             for (int num20 = 0; num20 < parser.GetCount(); num20++)
                                             {
                                                 XmlNode item = parser.GetItem(num20);
@@ -920,7 +921,7 @@ namespace cpservices
                                                 int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                                 telCheckSum = item.Attributes["ListLetID"].Value;
                                                 string callType;
-                                                this.GetSimpleValue("CAPPLUSUCL_CALLTYPE", contactListId, contactLetId, ref xdocEMSysIt, out callType);
+                                                this.GetFieldText("CAPPLUSUCL_CALLTYPE", contactListId, contactLetId, ref xdocEMSysIt, out callType);
                                                 if (callType.Equals("CAPPLUSGRPCALL") || callType.Equals("CAPPLUSPC") || callType.Equals("CAPPLUSPRIVCALL"))
                                                 {
                                                     if (!hasIndexID)
@@ -979,14 +980,14 @@ namespace cpservices
                                 // except that the unfiltered case always passes.
                                 if (carrierDataversion == 1)
                                 {
-                                    if (this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, carrierHandle, "0500"))
+                                    if (this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, carrierHandle, "0500"))
                                     {
                                         flag5 = true;
                                     }
                                     else
                                     {
                                         string modeType;
-                                        this.GetSimpleValue("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                        this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
                                         if (!modeType.Equals("DGTLCONV6PT25") && !modeType.Equals("NONE"))
                                         {
                                             // On a Capacity Plus telemetry channel, digital
@@ -994,10 +995,10 @@ namespace cpservices
                                             // it, and only when the TRPI item points at a
                                             // conventional channel (stored TypeID in version 1
                                             // data, TEL_OTTRPITTYPE not SELECTED otherwise).
-                                            if ((this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0900") || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0200") || this.CarrierChecker.IsSpecialCarrier()) && modeType.Equals("DGTLCONVCAPPLUS"))
+                                            if ((this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0900") || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0200") || this.radioInfo.IsNextGeneration()) && modeType.Equals("DGTLCONVCAPPLUS"))
                                             {
                                                 XmlNode trpiNode;
-                                                this.GetItemNode("TEL_OTTRPIT", listID, listLetID, out trpiNode);
+                                                this.FindFieldNode("TEL_OTTRPIT", listID, listLetID, out trpiNode);
                                                 if (trpiNode.Attributes["TypeID"].Value.Equals("CNV_PER_CMP_TYPE"))
                                                 {
                                                     flag5 = true;
@@ -1010,7 +1011,7 @@ namespace cpservices
                                         }
                                     }
                                 }
-                                else if (this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0500"))
+                                else if (this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
                                 {
                                     flag5 = true;
                                 }
@@ -1021,13 +1022,13 @@ namespace cpservices
                                 else
                                 {
                                     string modeType;
-                                    this.GetSimpleValue("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                    this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
                                     if (!modeType.Equals("DGTLCONV6PT25") && !modeType.Equals("NONE"))
                                     {
-                                        if ((this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0900") || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0200") || this.CarrierChecker.IsSpecialCarrier()) && modeType.Equals("DGTLCONVCAPPLUS"))
+                                        if ((this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0900") || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0200") || this.radioInfo.IsNextGeneration()) && modeType.Equals("DGTLCONVCAPPLUS"))
                                         {
                                             string trpiType;
-                                            this.GetSimpleValue("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
+                                            this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
                                             if (!trpiType.Equals("SELECTED"))
                                             {
                                                 flag5 = true;
@@ -1042,16 +1043,16 @@ namespace cpservices
                                 if (flag5)
                                 {
                                     string ioConfig;
-                                    this.GetSimpleValue("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
+                                    this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
                                     string fileName4;
                                     bool flag6;
-                                    this.GetListName(name8, out fileName4, out flag6);
-                                    List<XmlNode> list2 = this.instanceStoreQuery.FindAll(this.projectDocument, fileName4);
+                                    this.GetTableInfo(name8, out fileName4, out flag6);
+                                    List<XmlNode> list2 = this.nodeFinder.FindNodes(this.codeplugData, fileName4);
                                     for (int num22 = 0; num22 < list2.Count; num22++)
                                     {
                                         int contactListId = Convert.ToInt32(list2[num22].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(list2[num22].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                        FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, contactListId, contactLetId, xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, contactListId, contactLetId, xdocEMSysIt);
                                         // QUERYSTATUS accepts only contacts whose status is
                                         // exactly RadioOnly. The status output modes reject
                                         // NotAssigned and Invalid. Any other I/O config ends the
@@ -1107,7 +1108,7 @@ namespace cpservices
                             else if (name8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                             {
                                 bool flag7 = false;
-                                if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
+                                if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
                                 {
                                     if (listID == -1 && listLetID == -1)
                                     {
@@ -1116,8 +1117,8 @@ namespace cpservices
                                     else
                                     {
                                         string modeType;
-                                        this.GetSimpleValue("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
-                                        if (!this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0900") && !this.CarrierChecker.IsVersion(ChannelAttributeKind.Secondary, "0200"))
+                                        this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                        if (!this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0900") && !this.radioInfo.MatchesVersion(ChannelAttributeKind.Secondary, "0200"))
                                         {
                                             if (modeType.Equals("DGTLCONVCAPPLUS"))
                                             {
@@ -1125,14 +1126,14 @@ namespace cpservices
                                                 // Capacity Plus mode alone allows the contacts. On
                                                 // newer firmware, TEL_OTTRPITTYPE must also be
                                                 // SELECTED.
-                                                if (!string.IsNullOrEmpty(carrierHandle) && !this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, carrierHandle, "0900") && !this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, carrierHandle, "0200") && !this.CarrierChecker.IsSpecialCarrier())
+                                                if (!string.IsNullOrEmpty(carrierHandle) && !this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, carrierHandle, "0900") && !this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, carrierHandle, "0200") && !this.radioInfo.IsNextGeneration())
                                                 {
                                                     flag7 = true;
                                                 }
                                                 else
                                                 {
                                                     string trpiType;
-                                                    this.GetSimpleValue("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
+                                                    this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
                                                     if (trpiType.Equals("SELECTED"))
                                                     {
                                                         flag7 = true;
@@ -1153,14 +1154,14 @@ namespace cpservices
                                 if (flag7)
                                 {
                                     string ioConfig;
-                                    this.GetSimpleValue("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
-                                    EmphasisList parser = this.Parser_Handler.GetParser("CAPACITY_PLUS_UCL_DLL_TYPE");
+                                    this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
+                                    EmphasisList parser = this.legacyTables.GetTable("CAPACITY_PLUS_UCL_DLL_TYPE");
                                     for (int num23 = 0; num23 < parser.GetCount(); num23++)
                                     {
                                         XmlNode item = parser.GetItem(num23);
                                         int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                        FeatureFlags status = this.CreateCCommStruct(CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
                                         telCheckSum = item.Attributes["ListLetID"].Value;
                                         bool statusOutput = ioConfig.Equals("PINVOLTHIGH") || ioConfig.Equals("PINVOLTLOW") || ioConfig.Equals("TGLVOLTLVL") || ioConfig.Equals("PULSE") || ioConfig.Equals("ANNCVIOSSTAT") || ioConfig.Equals("ANNCSTATTXT");
                                         // QUERYSTATUS again requires exactly RadioOnly. The status
@@ -1205,12 +1206,12 @@ namespace cpservices
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", noneValue);
                             xmlElement.AppendChild(noneElement);
-                            List<XmlNode> channels = this.instanceStoreQuery.FindAll(this.projectDocument, "CP_EMSYSITTYPE");
+                            List<XmlNode> channels = this.nodeFinder.FindNodes(this.codeplugData, "CP_EMSYSITTYPE");
                             for (int num24 = 0; num24 < channels.Count; num24++)
                             {
                                 int channelId = Convert.ToInt32(channels[num24].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 string alias;
-                                this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                 aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                 aliasElement.SetAttribute("CP", channelId.ToString(NumberFormatInfo.InvariantInfo));
@@ -1226,12 +1227,12 @@ namespace cpservices
                             break;
                         }
                         string alarmType;
-                        this.GetSimpleValue("DESS_EMGCYALRMTYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
+                        this.GetFieldText("DESS_EMGCYALRMTYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
                         if (alarmType.Equals("STR_DISABLED"))
                         {
                             // A disabled alarm gives a single choice: NONE below secondary "0800",
                             // or SELECTED placed first from "0800" on.
-                            if (!this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                            if (!this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
                             {
                                 XmlNode disabledNode = rangeNode.SelectSingleNode("NONE");
                                 string disabledValue = disabledNode.Attributes["CP"].Value;
@@ -1269,7 +1270,7 @@ namespace cpservices
                         }
                         // The fallback is used only when no channel qualifies.
                         string fallbackName = string.Empty;
-                        if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                        if (this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
                         {
                             fallbackName = "SELECTED";
                         }
@@ -1277,13 +1278,13 @@ namespace cpservices
                         {
                             fallbackName = "NONE";
                         }
-                        List<XmlNode> storedChannels = this.instanceStoreQuery.FindAll(this.projectDocument, "CP_EMSYSITTYPE");
+                        List<XmlNode> storedChannels = this.nodeFinder.FindNodes(this.codeplugData, "CP_EMSYSITTYPE");
                         int digitalCount = 0;
                         int addedCount = 0;
                         // Channels listed in arrFields under CNV_PER_CMP_TYPE (with listLetID -1)
                         // are left out, for example channels already taken by the field being
                         // edited.
-                        SortedList excluded = this.FindEntryList(arrFields, "CNV_PER_CMP_TYPE");
+                        SortedList excluded = this.GetAliasInfo(arrFields, "CNV_PER_CMP_TYPE");
                         for (int num25 = 0; num25 < storedChannels.Count; num25++)
                         {
                             int channelId = Convert.ToInt32(storedChannels[num25].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -1296,7 +1297,7 @@ namespace cpservices
                                 }
                             }
                             string persType;
-                            this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                            this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
                             // digitalCount counts every candidate digital channel and addedCount
                             // counts the ones offered. SELECTED, meaning all channels, is offered
                             // only when the two are equal.
@@ -1305,29 +1306,29 @@ namespace cpservices
                                 digitalCount++;
                                 bool include = false;
                                 XmlNode contactNode;
-                                this.GetItemNode("CP_UKPPERS", channelId, -1, ref xdocEMSysIt, out contactNode);
+                                this.FindFieldNode("CP_UKPPERS", channelId, -1, ref xdocEMSysIt, out contactNode);
                                 string contactType = contactNode.Attributes["TypeID"].Value;
                                 string contactValue = contactNode.InnerText;
                                 // From secondary "0800" every digital channel qualifies. Before
                                 // that, only channels whose contact is a digital contact with
                                 // status exactly Available qualify. The contact is looked up by
                                 // its ListLetID, with ListID 0.
-                                if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                                if (this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
                                 {
                                     include = true;
                                 }
                                 else if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
                                 {
-                                    FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
+                                    FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
                                     if (status == FeatureFlags.Available)
                                     {
                                         include = true;
                                     }
                                 }
-                                if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
                                 {
                                     XmlNode trunkNode;
-                                    this.GetItemNode("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkNode);
+                                    this.FindFieldNode("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkNode);
                                     if (trunkNode.InnerText.Equals("1"))
                                     {
                                         include = false;
@@ -1340,7 +1341,7 @@ namespace cpservices
                                     if (!hasIndexID)
                                     {
                                         string alias;
-                                        this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                        this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
                                         XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                         aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                         aliasElement.SetAttribute("CP", cpValue);
@@ -1364,7 +1365,7 @@ namespace cpservices
                                 XmlNode channel = newChannels[num26];
                                 int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 XmlNode storedNode;
-                                this.GetItemNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
+                                this.FindFieldNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
                                 // An unsaved channel is counted only when it is not yet in the
                                 // stored project and is DGTLCONV6PT25. This keeps the stored loop
                                 // and this loop from counting the same channel twice.
@@ -1375,13 +1376,13 @@ namespace cpservices
                                     string contactType = contactNode.Attributes["TypeID"].Value;
                                     string contactValue = contactNode.InnerText;
                                     bool include = false;
-                                    if (this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
+                                    if (this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0800"))
                                     {
                                         include = true;
                                     }
                                     else if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
                                     {
-                                        FeatureFlags status = this.CreateCCommStruct(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
                                         if (status == FeatureFlags.Available)
                                         {
                                             include = true;
@@ -1389,10 +1390,10 @@ namespace cpservices
                                     }
                                     if (include)
                                     {
-                                        if (this.CarrierChecker.IsPlusCarrier() || this.CarrierChecker.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
+                                        if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
                                         {
                                             string trunkMode;
-                                            this.GetSimpleValue("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkMode);
+                                            this.GetFieldText("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkMode);
                                             if (trunkMode.Equals("1"))
                                             {
                                                 // A trunk-mode channel is skipped after digitalCount
@@ -1478,7 +1479,7 @@ namespace cpservices
                             noneElement.SetAttribute("CP", text5);
                             noneElement.InnerText = string.Empty;
                             xmlElement.AppendChild(noneElement);
-                            EmphasisList messages = this.Parser_Handler.GetParser("QCK_TXT_MSG_DLL_TYPE");
+                            EmphasisList messages = this.legacyTables.GetTable("QCK_TXT_MSG_DLL_TYPE");
                             for (int num27 = 0; num27 < messages.GetCount(); num27++)
                             {
                                 XmlNode message = messages.GetItem(num27);
@@ -1492,7 +1493,7 @@ namespace cpservices
                             break;
                         }
                         string callType;
-                        this.GetSimpleValue("OTC_CALLTYPE", listID, listLetID, ref xdocEMSysIt, out callType);
+                        this.GetFieldText("OTC_CALLTYPE", listID, listLetID, ref xdocEMSysIt, out callType);
                         // For a call type other than QUICKTXT, the only choice is NONE.
                         if (!callType.Equals("QUICKTXT"))
                         {
@@ -1514,7 +1515,7 @@ namespace cpservices
                             }
                             break;
                         }
-                        EmphasisList quickTexts = this.Parser_Handler.GetParser("QCK_TXT_MSG_DLL_TYPE");
+                        EmphasisList quickTexts = this.legacyTables.GetTable("QCK_TXT_MSG_DLL_TYPE");
                         for (int num28 = 0; num28 < quickTexts.GetCount(); num28++)
                         {
                             XmlNode message = quickTexts.GetItem(num28);
@@ -1577,20 +1578,20 @@ namespace cpservices
                                 else if (!digital)
                                 {
                                     string callMode;
-                                    this.GetSimpleValue("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
                                     if (callMode.Equals("DGTLCONVCAPPLUS"))
                                     {
                                         flag8 = true;
                                     }
                                 }
-                                else if (carrierDataversion == 1 ? this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, carrierHandle, "0500") : this.CarrierChecker.IsVersion(ChannelAttributeKind.Primary, "0500"))
+                                else if (carrierDataversion == 1 ? this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, carrierHandle, "0500") : this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
                                 {
                                     flag8 = true;
                                 }
                                 else
                                 {
                                     string callMode;
-                                    this.GetSimpleValue("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
                                     if (callMode.Equals("DGTLCONV6PT25"))
                                     {
                                         flag8 = true;
@@ -1598,7 +1599,7 @@ namespace cpservices
                                 }
                                 if (flag8)
                                 {
-                                    EmphasisList contacts = this.Parser_Handler.GetParser(text8);
+                                    EmphasisList contacts = this.legacyTables.GetTable(text8);
                                     string aliasTag = digital ? "DU_CALLALIAS" : "CAPPLUSUCL_CALLALIAS";
                                     for (int num30 = 0; num30 < contacts.GetCount(); num30++)
                                     {
@@ -1606,7 +1607,7 @@ namespace cpservices
                                         int contactListId = Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                         b = contact.Attributes["ListLetID"].Value;
-                                        FeatureFlags status = this.CreateCCommStruct(digital ? CallNodeType.Digital : CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(digital ? CallNodeType.Digital : CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
                                         bool add = false;
                                         // Contacts whose status lies within Conventional are
                                         // offered directly. Statuses made only of failure flags
@@ -1618,7 +1619,7 @@ namespace cpservices
                                         }
                                         else if ((status & (FeatureFlags.Invalid | FeatureFlags.Unsupported | FeatureFlags.Restricted | FeatureFlags.Blocked | FeatureFlags.Reserved | FeatureFlags.Exception)) == status)
                                         {
-                                            List<XmlNode> quickTexts = this.instanceStoreQuery.FindAll(this.projectDocument, "QCK_TXT_MSG_DLL_TYPE");
+                                            List<XmlNode> quickTexts = this.nodeFinder.FindNodes(this.codeplugData, "QCK_TXT_MSG_DLL_TYPE");
                                             add = quickTexts.Count >= 1;
                                         }
                                         if (add)
@@ -1652,7 +1653,7 @@ namespace cpservices
                                 else
                                 {
                                     string callMode;
-                                    this.GetSimpleValue("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
                                     if (callMode.Equals("PHONECALLMODE"))
                                     {
                                         flag10 = true;
@@ -1660,7 +1661,7 @@ namespace cpservices
                                 }
                                 if (flag10)
                                 {
-                                    EmphasisList phoneContacts = this.Parser_Handler.GetParser("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
+                                    EmphasisList phoneContacts = this.legacyTables.GetTable("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
                                     for (int num31 = 0; num31 < phoneContacts.GetCount(); num31++)
                                     {
                                         XmlNode contact = phoneContacts.GetItem(num31);
@@ -1768,7 +1769,7 @@ namespace cpservices
                             else
                             {
                                 string keyMode;
-                                this.GetSimpleValue("PGK_KYMDTY", listID, listLetID, ref xdocEMSysIt, out keyMode);
+                                this.GetFieldText("PGK_KYMDTY", listID, listLetID, ref xdocEMSysIt, out keyMode);
                                 if (keyMode.Equals(requiredMode))
                                 {
                                     flag11 = true;
@@ -1784,7 +1785,7 @@ namespace cpservices
                                 string itemType = string.Empty;
                                 if (modeChecked)
                                 {
-                                    this.GetSimpleValue("PGK_UCLITEMTYPE", listID, listLetID, ref xdocEMSysIt, out itemType);
+                                    this.GetFieldText("PGK_UCLITEMTYPE", listID, listLetID, ref xdocEMSysIt, out itemType);
                                 }
                                 // For a filtered item, user entries are offered only when the
                                 // item's stored PGK_UCLITEMTYPE is that user kind. Unfiltered
@@ -1794,14 +1795,14 @@ namespace cpservices
                                     XmlNodeList userItems;
                                     if (listID == -1)
                                     {
-                                        userItems = this.projectDocument.SelectNodes("//PGK_UCLITEM[@TypeID=\"" + userType + "\"]");
+                                        userItems = this.codeplugData.SelectNodes("//PGK_UCLITEM[@TypeID=\"" + userType + "\"]");
                                     }
                                     else
                                     {
                                         // A filtered request limits user entries to those stored
                                         // under the same ListID. The CP value is the entry's text
                                         // itself.
-                                        userItems = this.projectDocument.SelectNodes("//PGK_UCLITEM[@TypeID=\"" + userType + "\" and @ListID=\"" + listID + "\"]");
+                                        userItems = this.codeplugData.SelectNodes("//PGK_UCLITEM[@TypeID=\"" + userType + "\" and @ListID=\"" + listID + "\"]");
                                     }
                                     foreach (XmlNode userItem in userItems)
                                     {
@@ -1826,7 +1827,7 @@ namespace cpservices
                                 continue;
                             }
                             bool phone = text8.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
-                            EmphasisList contacts = this.Parser_Handler.GetParser(text8);
+                            EmphasisList contacts = this.legacyTables.GetTable(text8);
                             for (int num33 = 0; num33 < contacts.GetCount(); num33++)
                             {
                                 XmlNode contact = contacts.GetItem(num33);
@@ -1837,7 +1838,7 @@ namespace cpservices
                                 // contacts must pass the RadioOnly/Available/NotAssigned mask.
                                 if (!phone)
                                 {
-                                    FeatureFlags status = this.CreateCCommStruct(callNodeType, contactListId, contactLetId, xdocEMSysIt);
+                                    FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, xdocEMSysIt);
                                     if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) != status)
                                     {
                                         continue;
@@ -1868,9 +1869,9 @@ namespace cpservices
                         string scanType = "CONVSCAN";
                         // Only Plus carriers read the scan list type. All others are always
                         // treated as CONVSCAN.
-                        if (this.GetCarrierChecker().IsPlusCarrier() && listID != -1)
+                        if (this.GetRadioFeatures().IsLegacyPlatform() && listID != -1)
                         {
-                            this.GetSimpleValue("SP_SCLSTTYPE", Convert.ToInt32(listID, NumberFormatInfo.InvariantInfo), -1, ref xdocEMSysIt, out scanType);
+                            this.GetFieldText("SP_SCLSTTYPE", Convert.ToInt32(listID, NumberFormatInfo.InvariantInfo), -1, ref xdocEMSysIt, out scanType);
                         }
                         string name9 = string.Empty;
                         string cpValue = string.Empty;
@@ -1895,8 +1896,8 @@ namespace cpservices
                             {
                                 string fileName;
                                 bool flag;
-                                this.GetListName(name9, out fileName, out flag);
-                                EmphasisList channels = this.Parser_Handler.GetParser(fileName);
+                                this.GetTableInfo(name9, out fileName, out flag);
+                                EmphasisList channels = this.legacyTables.GetTable(fileName);
                                 for (int num35 = 0; num35 < channels.GetCount(); num35++)
                                 {
                                     bool flag20 = false;
@@ -1904,8 +1905,8 @@ namespace cpservices
                                     int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string rxOnly;
                                     string persType;
-                                    this.GetSimpleValue("CP_RXONLYEN", channelId, -1, ref xdocEMSysIt, out rxOnly);
-                                    this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    this.GetFieldText("CP_RXONLYEN", channelId, -1, ref xdocEMSysIt, out rxOnly);
+                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
                                     // Voting scan members must be analog or Select 5. Other scans
                                     // also allow DGTLCONV6PT25. In both cases the channel must not
                                     // be receive-only.
@@ -1956,7 +1957,7 @@ namespace cpservices
                             {
                                 // An unexpected source kind for this field is reported as error
                                 // 1064.
-                                CCustomException ex4 = ErrorFactory.GetCustomException(1064u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                CCustomException ex4 = ErrorFactory.Create(1064u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                 string errorMessage4 = string.Format("Type ID is out of range: {0}", name9);
                                 ex4.AddErrorMessage(errorMessage4);
                                 throw ex4;
@@ -2014,15 +2015,15 @@ namespace cpservices
                             {
                                 string fileName;
                                 bool flag2;
-                                this.GetListName(a5, out fileName, out flag2);
-                                EmphasisList channels = this.Parser_Handler.GetParser(fileName);
+                                this.GetTableInfo(a5, out fileName, out flag2);
+                                EmphasisList channels = this.legacyTables.GetTable(fileName);
                                 for (int num37 = 0; num37 < channels.GetCount(); num37++)
                                 {
                                     XmlNode channel = channels.GetItem(num37);
                                     int num33 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int channelLetId = -1;
                                     XmlNode persNode;
-                                    this.GetSimpleValue("CP_PERSTYPE", num33, -1, out persNode);
+                                    this.GetListNode("CP_PERSTYPE", num33, -1, out persNode);
                                     if (persNode.InnerText.Equals("ANLGCONV") || persNode.InnerText.Equals("SELECT5"))
                                     {
                                         // For the AU revert fields, Select 5 channels are left out
@@ -2030,7 +2031,7 @@ namespace cpservices
                                         if (!persNode.InnerText.Equals("SELECT5") || (fldID != "AU_RVRTPERS" && fldID != "AU_RVRTPERSID"))
                                         {
                                             XmlNode rxOnlyNode;
-                                            this.GetItemNode("CP_RXONLYEN", num33, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
+                                            this.FindFieldNode("CP_RXONLYEN", num33, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
                                             if (rxOnlyNode.InnerText.Equals("0"))
                                             {
                                                 string innerText12 = channel.InnerText;
@@ -2132,37 +2133,37 @@ namespace cpservices
                             {
                                 string fileName;
                                 bool flag3;
-                                this.GetListName(a6, out fileName, out flag3);
-                                EmphasisList channels = this.Parser_Handler.GetParser(fileName);
+                                this.GetTableInfo(a6, out fileName, out flag3);
+                                EmphasisList channels = this.legacyTables.GetTable(fileName);
                                 for (int num39 = 0; num39 < channels.GetCount(); num39++)
                                 {
                                     XmlNode channel = channels.GetItem(num39);
                                     int listID2 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int listLetID2 = -1;
                                     XmlNode persNode;
-                                    this.GetSimpleValue("CP_PERSTYPE", listID2, -1, out persNode);
+                                    this.GetListNode("CP_PERSTYPE", listID2, -1, out persNode);
                                     if (persNode != null && persNode.InnerText.Equals("DGTLCONV6PT25"))
                                     {
                                         bool include;
                                         string a7 = string.Empty;
-                                        this.GetSimpleValue("CP_RXONLYEN", listID2, listLetID2, ref xdocEMSysIt, out a7);
+                                        this.GetFieldText("CP_RXONLYEN", listID2, listLetID2, ref xdocEMSysIt, out a7);
                                         // TRPI fields need receive-only and trunk mode off. The
                                         // multi-button PTT items instead need enhanced mode and
                                         // the multi-site indicator off, and no scan list.
                                         if (trpiField)
                                         {
                                             string a8 = string.Empty;
-                                            this.GetSimpleValue("CP_OBTRUNKMODE", listID2, listLetID2, ref xdocEMSysIt, out a8);
+                                            this.GetFieldText("CP_OBTRUNKMODE", listID2, listLetID2, ref xdocEMSysIt, out a8);
                                             include = a7.Equals("0") && a8.Equals("0");
                                         }
                                         else
                                         {
                                             string a8 = string.Empty;
-                                            this.GetSimpleValue("CP_625EDMEN", listID2, listLetID2, ref xdocEMSysIt, out a8);
+                                            this.GetFieldText("CP_625EDMEN", listID2, listLetID2, ref xdocEMSysIt, out a8);
                                             string a9 = string.Empty;
-                                            this.GetSimpleValue("CP_MLTSTPSNLTIND", listID2, listLetID2, ref xdocEMSysIt, out a9);
+                                            this.GetFieldText("CP_MLTSTPSNLTIND", listID2, listLetID2, ref xdocEMSysIt, out a9);
                                             string a10 = string.Empty;
-                                            this.GetSimpleValue("CP_SCANPERSLISTITTYPE", listID2, listLetID2, ref xdocEMSysIt, out a10);
+                                            this.GetFieldText("CP_SCANPERSLISTITTYPE", listID2, listLetID2, ref xdocEMSysIt, out a10);
                                             include = a7 == "0" && a8 == "0" && a9 == "0" && a10 == "NONE";
                                         }
                                         if (include)
@@ -2214,17 +2215,17 @@ namespace cpservices
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", b3);
                             xmlElement.AppendChild(noneElement);
-                            EmphasisList channels = this.Parser_Handler.GetParser("CP_TXSIGSYSITTYPE");
+                            EmphasisList channels = this.legacyTables.GetTable("CP_TXSIGSYSITTYPE");
                             for (int num40 = 0; num40 < channels.GetCount(); num40++)
                             {
                                 int channelId = Convert.ToInt32(channels.GetItem(num40).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 string signalingType;
-                                this.GetSimpleValue("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
+                                this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
                                 if (signalingType.Equals("MDC_SYS_CMP_TYPE"))
                                 {
                                     b3 = channelId.ToString(NumberFormatInfo.InvariantInfo);
                                     string alias;
-                                    this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                    this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
                                     XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                     aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                     aliasElement.SetAttribute("CP", b3);
@@ -2241,7 +2242,7 @@ namespace cpservices
                             break;
                         }
                         string alarmType;
-                        this.GetSimpleValue("MDCSYS_EMGCYATYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
+                        this.GetFieldText("MDCSYS_EMGCYATYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
                         if (alarmType.Equals("STR_DISABLED"))
                         {
                             XmlNode xmlNode38 = xmlNode37.SelectSingleNode("NONE");
@@ -2261,7 +2262,7 @@ namespace cpservices
                             }
                             break;
                         }
-                        EmphasisList signalingChannels = this.Parser_Handler.GetParser("CP_TXSIGSYSITTYPE");
+                        EmphasisList signalingChannels = this.legacyTables.GetTable("CP_TXSIGSYSITTYPE");
                         SortedList excluded = new SortedList();
                         // The first arrFields list whose first entry is a CNV_PER_CMP_TYPE entry
                         // supplies the channels to leave out.
@@ -2285,25 +2286,25 @@ namespace cpservices
                             if (excluded.Count <= 0 || excluded[channelId] == null)
                             {
                                 string cbChannel;
-                                this.GetItemDetail("CP_CBCHANNEL", channelId, -1, false, ref xdocEMSysIt, out cbChannel);
+                                this.FindFieldText("CP_CBCHANNEL", channelId, -1, false, ref xdocEMSysIt, out cbChannel);
                                 // Channels with CP_CBCHANNEL set to "1" are neither counted nor
                                 // offered.
                                 if (string.IsNullOrEmpty(cbChannel) || !cbChannel.Equals("1"))
                                 {
                                     string persType;
-                                    this.GetSimpleValue("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
                                     if (persType.Equals("ANLGCONV"))
                                     {
                                         analogCount++;
                                     }
                                     string signalingType;
-                                    this.GetSimpleValue("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
+                                    this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
                                     if (signalingType.Equals("MDC_SYS_CMP_TYPE"))
                                     {
                                         mdcCount++;
                                         string cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
                                         string alias;
-                                        this.GetSimpleValue("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                        this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
                                         if (!hasIndexID)
                                         {
                                             XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
@@ -2350,7 +2351,7 @@ namespace cpservices
                     case "AU_MDCSYSID":
                     {
                         this.BuildStandardRange(fldID, listID, listLetID, elementsByTagName, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
-                        SortedList htSys = this.FindEntryList(arrFields, "MDC_SYS_CMP_TYPE");
+                        SortedList htSys = this.GetAliasInfo(arrFields, "MDC_SYS_CMP_TYPE");
                         if (htSys != null)
                         {
                             XmlNode xmlNode40 = xdocDyn.DocumentElement.SelectSingleNode("RANGE");
@@ -2430,7 +2431,7 @@ namespace cpservices
                         ArrayList dependencyFields;
                         // SSP_CNVPERCOMP is built only when it has a dependency. Otherwise the
                         // method returns and the RANGE keeps the cleared or earlier content.
-                        if (!fldID.Equals("SSP_CNVPERCOMP") || this.Dynamic_Handler.HasDependency(fldID, out dependencyFields, true))
+                        if (!fldID.Equals("SSP_CNVPERCOMP") || this.fieldTables.FieldExists(fldID, out dependencyFields, true))
                         {
                             this.BuildStandardRange(fldID, listID, listLetID, elementsByTagName, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
                             break;
@@ -2441,12 +2442,12 @@ namespace cpservices
                     case "BR_WLRVRTCIID":
                     {
                         ArrayList dependencyFields;
-                        if (!this.Dynamic_Handler.HasDependency(fldID, out dependencyFields, true))
+                        if (!this.fieldTables.FieldExists(fldID, out dependencyFields, true))
                         {
                             return;
                         }
                         XmlNode xmlNode41 = null;
-                        this.GetItemDetail("BR_WLREMCONMODE", listID, listLetID, true, ref xdocEMSysIt, out xmlNode41);
+                        this.FindFieldNode("BR_WLREMCONMODE", listID, listLetID, true, ref xdocEMSysIt, out xmlNode41);
                         string innerText15 = xmlNode41.InnerText;
                         int maxItems = 0;
                         // The number of revert channels offered depends on the remote control
@@ -2466,7 +2467,7 @@ namespace cpservices
                         }
                         if (xmlElement == null)
                         {
-                            CCustomException customException = ErrorFactory.GetCustomException(1070u, base.GetType().ToString(), "GetItemRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                            CCustomException customException = ErrorFactory.Create(1070u, base.GetType().ToString(), "GetItemRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                             throw customException;
                         }
                         for (int num42 = 0; num42 < elementsByTagName.Count; num42++)
@@ -2498,7 +2499,7 @@ namespace cpservices
                                 {
                                     string fileName;
                                     bool flag5;
-                                    this.GetListName(name10, out fileName, out flag5);
+                                    this.GetTableInfo(name10, out fileName, out flag5);
                                     // Candidates are taken from ZP_PERSIT entries that point at
                                     // channels, in stored order, and stop after maxItems.
                                     List<XmlNode> revertChannels = this.FindInstances("ZP_PERSIT", "TypeID", name10);
@@ -2512,7 +2513,7 @@ namespace cpservices
                                         string innerText16 = xmlNode43.InnerText;
                                         int num44 = Convert.ToInt32(innerText16, NumberFormatInfo.InvariantInfo);
                                         XmlNode aliasNode;
-                                        this.GetItemNode(fileName, num44, -1, out aliasNode);
+                                        this.FindFieldNode(fileName, num44, -1, out aliasNode);
                                         string innerText17 = aliasNode.InnerText;
                                         if (!hasIndexID)
                                         {
@@ -2543,7 +2544,7 @@ namespace cpservices
                         // On legacy carriers the signalling choice depends on the channel type:
                         // analog and Select 5 get NONE, MDC and QCII, and other channel types get
                         // only digital signalling systems.
-                        if (this.CarrierChecker.IsLegacyCarrier())
+                        if (this.radioInfo.IsLegacyCarrier())
                         {
                             if ((fldID.Equals("CP_RXSIGSYSIT") || fldID.Equals("CP_TXSIGSYSIT")) && listID == -1 && listLetID == -1)
                             {
@@ -2564,8 +2565,8 @@ namespace cpservices
                                         {
                                             string fileName;
                                             bool flag;
-                                            this.GetListName(name11, out fileName, out flag);
-                                            EmphasisList systems = this.Parser_Handler.GetParser(fileName);
+                                            this.GetTableInfo(name11, out fileName, out flag);
+                                            EmphasisList systems = this.legacyTables.GetTable(fileName);
                                             for (int num46 = 0; num46 < systems.GetCount(); num46++)
                                             {
                                                 XmlNode xmlNode45 = systems.GetItem(num46);
@@ -2595,7 +2596,7 @@ namespace cpservices
                             }
                             bool flag21 = true;
                             string persType;
-                            this.GetSimpleValue("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out persType);
+                            this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out persType);
                             if (!persType.Equals("ANLGCONV") && !persType.Equals("SELECT5"))
                             {
                                 flag21 = false;
@@ -2634,8 +2635,8 @@ namespace cpservices
                                     {
                                         string fileName2;
                                         bool flag2;
-                                        this.GetListName(a11, out fileName2, out flag2);
-                                        EmphasisList systems = this.Parser_Handler.GetParser(fileName2);
+                                        this.GetTableInfo(a11, out fileName2, out flag2);
+                                        EmphasisList systems = this.legacyTables.GetTable(fileName2);
                                         for (int num48 = 0; num48 < systems.GetCount(); num48++)
                                         {
                                             XmlNode xmlNode47 = systems.GetItem(num48);
@@ -2672,7 +2673,7 @@ namespace cpservices
                             }
                             break;
                         }
-                        if (this.CarrierChecker.IsSignalingDisabled())
+                        if (this.radioInfo.IsSignalingDisabled())
                         {
                             break;
                         }
@@ -2697,7 +2698,7 @@ namespace cpservices
                             xmlElement57.SetAttribute("CP", a12);
                             xmlElement.AppendChild(xmlElement57);
                             XmlNode dssNode;
-                            this.GetSimpleValue("DSS_ALIAS", 0, -1, out dssNode);
+                            this.GetListNode("DSS_ALIAS", 0, -1, out dssNode);
                             string a13 = "DIGITAL_SIG_SYS_CMP_TYPE";
                             XmlElement xmlElement58 = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                             xmlElement58.SetAttribute("TypeID", a13);
@@ -2707,7 +2708,7 @@ namespace cpservices
                             break;
                         }
                         string channelType;
-                        this.GetSimpleValue("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
+                        this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
                         // Analog channels get only NONE with CP "0". Other channel types get the
                         // digital system alias.
                         if (channelType.Equals("ANLGCONV"))
@@ -2719,7 +2720,7 @@ namespace cpservices
                             break;
                         }
                         XmlNode digitalSystemNode;
-                        this.GetSimpleValue("DSS_ALIAS", 0, -1, out digitalSystemNode);
+                        this.GetListNode("DSS_ALIAS", 0, -1, out digitalSystemNode);
                         string a14 = "DIGITAL_SIG_SYS_CMP_TYPE";
                         XmlElement xmlElement60 = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                         xmlElement60.SetAttribute("TypeID", a14);
@@ -2737,7 +2738,7 @@ namespace cpservices
                     case "DATAREVERT_PERSITID":
                     {
                         ArrayList arrayList2;
-                        if (!this.Dynamic_Handler.HasDependency(fldID, out arrayList2, true))
+                        if (!this.fieldTables.FieldExists(fldID, out arrayList2, true))
                         {
                             break;
                         }
@@ -2750,14 +2751,14 @@ namespace cpservices
                                 string name12 = xmlNode48.Name;
                                 string fileName4;
                                 bool flag6;
-                                this.GetListName(name12, out fileName4, out flag6);
-                                EmphasisList channels = this.Parser_Handler.GetParser(fileName4);
+                                this.GetTableInfo(name12, out fileName4, out flag6);
+                                EmphasisList channels = this.legacyTables.GetTable(fileName4);
                                 for (int num50 = 0; num50 < channels.GetCount(); num50++)
                                 {
                                     XmlNode channel = channels.GetItem(num50);
                                     int num51 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string text11 = string.Empty;
-                                    this.GetSimpleValue("CP_PERSTYPE", num51, -1, ref xdocEMSysIt, out text11);
+                                    this.GetFieldText("CP_PERSTYPE", num51, -1, ref xdocEMSysIt, out text11);
                                     bool flag22 = false;
                                     // Transmit-power revert lists offer Capacity Plus voice
                                     // channels. Data revert lists offer Capacity Plus data
@@ -2828,7 +2829,7 @@ namespace cpservices
             }
             catch (NullReferenceException)
             {
-                CCustomException ex5 = ErrorFactory.GetCustomException(1042u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                CCustomException ex5 = ErrorFactory.Create(1042u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                 string errorMessage5 = string.Format("Not found. fldID: {0}, listID: {1}, listLetID: {2}", fldID, listID, listLetID);
                 ex5.AddErrorMessage(errorMessage5);
                 throw ex5;
@@ -2837,7 +2838,7 @@ namespace cpservices
             {
                 string errorMessage6 = string.Format("Not found. fldID: {0}, listID: {1}, listLetID: {2}", fldID, listID, listLetID);
                 CCustomException.AddOtherErrorMessage(errorMessage6, ex6);
-                ErrorFactory.HandleException(ex6);
+                ErrorFactory.Handle(ex6);
             }
         }
     }

@@ -30,7 +30,7 @@ namespace cpservices
             // raises error 1053.
             if (entries.Count <= 0)
             {
-                CCustomException emptyError = ErrorFactory.a(1053u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                CCustomException emptyError = ErrorFactory.Create(1053u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                 throw emptyError;
             }
             // The caller may pass null. A document with an UPDATES root is then created and
@@ -44,10 +44,10 @@ namespace cpservices
             }
             // The first entry's type selects the handling. Every entry in one call is expected to
             // share that type, because only entry 0 is inspected.
-            string key = ((ChannelEntry)entries.GetByIndex(0)).a;
+            string key = ((ChannelEntry)entries.GetByIndex(0)).FieldId;
             // A type-specific handler, when registered, takes over completely and the built-in
             // switch below is skipped.
-            ChannelAttributeBase handler = this.b7.a(HAVN.Dependency.e.f, key);
+            ChannelAttributeBase handler = this.attributeHandlers.Find(HAVN.Dependency.e.f, key);
             if (handler != null)
             {
                 handler.bl(ref entries, ref relatedLists, ref updates);
@@ -57,7 +57,7 @@ namespace cpservices
             {
                 case "CNV_PER_CMP_TYPE":
                     {
-                        if (this.bw.x())
+                        if (this.radioInfo.x())
                         {
                             bool isChannel = true;
                             for (int i = 0; i < entries.Count; i++)
@@ -67,22 +67,22 @@ namespace cpservices
                                 // by its type, list id and list-let id. This happens only when the
                                 // check passes.
                                 this.a(relatedLists, entry, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
-                                this.a(relatedLists, entry.a, entry.b, entry.c, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                                this.a(relatedLists, entry.FieldId, entry.ListId, entry.ListLetId, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                             }
                         }
                         // Revert handling runs only when both revert fields exist and
                         // BR_WLRVTCHLNUM has a range. Otherwise the block is skipped entirely.
-                        XmlNode revertChannelNode = this.bs.a(this.bx, "BR_WLRVRTCI", 0, -1);
-                        XmlNode revertCountNode = this.bs.a(this.bx, "BR_WLRVTCHLNUM", 0, -1);
+                        XmlNode revertChannelNode = this.nodeFinder.a(this.codeplugData, "BR_WLRVRTCI", 0, -1);
+                        XmlNode revertCountNode = this.nodeFinder.a(this.codeplugData, "BR_WLRVTCHLNUM", 0, -1);
                         ArrayList revertCountRange;
-                        if (revertChannelNode != null && revertCountNode != null && this.bz.b("BR_WLRVTCHLNUM", out revertCountRange, true))
+                        if (revertChannelNode != null && revertCountNode != null && this.fieldTables.FieldExists("BR_WLRVTCHLNUM", out revertCountRange, true))
                         {
                             int revertCount = Convert.ToInt32(revertCountNode.InnerText, NumberFormatInfo.InvariantInfo);
                             // XPath position() is 1-based, so "< revertCount + 1" selects the
                             // first revertCount zone members. These are the entries that currently
                             // count as revert channels.
                             string revertXpath = string.Concat("//ZN_PER_ASGN_DLL_TYPE[position()<", revertCount + 1, "]/ZP_PERSITID");
-                            XmlNodeList revertNodes = this.bx.SelectNodes(revertXpath);
+                            XmlNodeList revertNodes = this.codeplugData.SelectNodes(revertXpath);
                             // Ids are de-duplicated so that one channel listed twice among the
                             // revert slots is counted once below.
                             List<string> revertIds = new List<string>();
@@ -98,7 +98,7 @@ namespace cpservices
                             for (int i = 0; i < entries.Count; i++)
                             {
                                 ChannelEntry entry = (ChannelEntry)entries.GetByIndex(i);
-                                if (revertIds.Contains(entry.b.ToString(NumberFormatInfo.InvariantInfo)))
+                                if (revertIds.Contains(entry.ListId.ToString(NumberFormatInfo.InvariantInfo)))
                                 {
                                     removedCount++;
                                 }
@@ -124,7 +124,7 @@ namespace cpservices
                             }
                         }
                         ArrayList assignedLetIds = new ArrayList();
-                        List<XmlNode> zoneLists = this.bs.b(this.bx, "ZN_PER_ASGN_DLT_TYPE");
+                        List<XmlNode> zoneLists = this.nodeFinder.FindNodes(this.codeplugData, "ZN_PER_ASGN_DLT_TYPE");
                         for (int zoneIndex = 0; zoneIndex < zoneLists.Count; zoneIndex++)
                         {
                             ushort zoneCount = 0;
@@ -143,7 +143,7 @@ namespace cpservices
                                     // Only whole-channel deletions match, meaning the type and id
                                     // agree and c is -1. A deletion of part of a channel leaves
                                     // its zone membership untouched.
-                                    if (member.a.Equals(memberType) && member.b.ToString(NumberFormatInfo.InvariantInfo).Equals(memberId) && member.c == -1)
+                                    if (member.FieldId.Equals(memberType) && member.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(memberId) && member.ListLetId == -1)
                                     {
                                         int listId = Convert.ToInt32(zoneMembers[memberIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int listLetId = Convert.ToInt32(zoneMembers[memberIndex].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
@@ -153,10 +153,10 @@ namespace cpservices
                                             // Only related lists whose first entry is a zone-list
                                             // deletion are searched to see whether this member's
                                             // zone is itself going away.
-                                            if (((ChannelEntry)related.GetByIndex(0)).a.Equals("ZN_PER_ASGN_DLT_TYPE"))
+                                            if (((ChannelEntry)related.GetByIndex(0)).FieldId.Equals("ZN_PER_ASGN_DLT_TYPE"))
                                             {
                                                 ChannelEntry zoneEntry = (ChannelEntry)related[listId];
-                                                if (zoneEntry.a.Equals("ZN_PER_ASGN_DLT_TYPE") && zoneEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(listId.ToString(NumberFormatInfo.InvariantInfo)) && zoneEntry.c == -1)
+                                                if (zoneEntry.FieldId.Equals("ZN_PER_ASGN_DLT_TYPE") && zoneEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(listId.ToString(NumberFormatInfo.InvariantInfo)) && zoneEntry.ListLetId == -1)
                                                 {
                                                     zoneDeleted = true;
                                                     break;
@@ -193,11 +193,11 @@ namespace cpservices
                                     // raised.
                                     if (assignedLetIds.Contains(updatedLetId))
                                     {
-                                        CCustomException duplicateError = ErrorFactory.a(1075u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                        CCustomException duplicateError = ErrorFactory.Create(1075u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                         throw duplicateError;
                                     }
                                     XmlNode existingMember;
-                                    this.a("ZN_PER_ASGN_DLL_TYPE", updatedListId, updatedLetId, out existingMember);
+                                    this.FindFieldNode("ZN_PER_ASGN_DLL_TYPE", updatedListId, updatedLetId, out existingMember);
                                     if (existingMember == null)
                                     {
                                         newMembers++;
@@ -210,7 +210,7 @@ namespace cpservices
                                 this.a("ZN_PER_ASGN_DLL_TYPE", zoneListId, false, zoneCount);
                             }
                         }
-                        List<XmlNode> scanLists = this.bs.b(this.bx, "SCAN_PER_DLH_TYPE");
+                        List<XmlNode> scanLists = this.nodeFinder.FindNodes(this.codeplugData, "SCAN_PER_DLH_TYPE");
                         for (int scanIndex = 0; scanIndex < scanLists.Count; scanIndex++)
                         {
                             int scanListId = Convert.ToInt32(scanLists[scanIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -219,7 +219,7 @@ namespace cpservices
                             if (entries[Convert.ToInt32(txMemberIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry txMember = (ChannelEntry)entries[Convert.ToInt32(txMemberIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                if (txMember.a.Equals(txMemberTypeNode.InnerText) && txMember.b.ToString(NumberFormatInfo.InvariantInfo).Equals(txMemberIdNode.InnerText) && txMember.c == -1)
+                                if (txMember.FieldId.Equals(txMemberTypeNode.InnerText) && txMember.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(txMemberIdNode.InnerText) && txMember.ListLetId == -1)
                                 {
                                     string txType;
                                     string txId;
@@ -228,12 +228,12 @@ namespace cpservices
                                     // channel's replacement id d is used.
                                     if (txMember.d == -1 && txMember.e == -1)
                                     {
-                                        this.bz.a("SP_DSGTXMEMTYPE", out txType);
-                                        this.bz.a("SP_DSGTXMEMID", out txId);
+                                        this.fieldTables.a("SP_DSGTXMEMTYPE", out txType);
+                                        this.fieldTables.a("SP_DSGTXMEMID", out txId);
                                     }
                                     else
                                     {
-                                        txType = txMember.a;
+                                        txType = txMember.FieldId;
                                         txId = txMember.d.ToString(NumberFormatInfo.InvariantInfo);
                                     }
                                     this.c("SP_DSGTXMEMTYPE", txType, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
@@ -245,7 +245,7 @@ namespace cpservices
                                 }
                             }
                         }
-                        List<XmlNode> analogContacts = this.bs.b(this.bx, "ANALOG_UCL_DLL_TYPE");
+                        List<XmlNode> analogContacts = this.nodeFinder.FindNodes(this.codeplugData, "ANALOG_UCL_DLL_TYPE");
                         for (int contactIndex = 0; contactIndex < analogContacts.Count; contactIndex++)
                         {
                             XmlNode revertIdNode = analogContacts[contactIndex]["AU_RVRTPERSID"];
@@ -253,7 +253,7 @@ namespace cpservices
                             if (entries[Convert.ToInt32(revertIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry revertMember = (ChannelEntry)entries[Convert.ToInt32(revertIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                if (revertMember.a.Equals(revertTypeNode.InnerText) && revertMember.b.ToString(NumberFormatInfo.InvariantInfo).Equals(revertIdNode.InnerText) && revertMember.c == -1)
+                                if (revertMember.FieldId.Equals(revertTypeNode.InnerText) && revertMember.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(revertIdNode.InnerText) && revertMember.ListLetId == -1)
                                 {
                                     string revertType;
                                     string revertId;
@@ -262,12 +262,12 @@ namespace cpservices
                                     // replacement id d.
                                     if (revertMember.d == -1 && revertMember.e == -1)
                                     {
-                                        this.bz.a("AU_RVRTPERSTYPE", out revertType);
-                                        this.bz.a("AU_RVRTPERSID", out revertId);
+                                        this.fieldTables.a("AU_RVRTPERSTYPE", out revertType);
+                                        this.fieldTables.a("AU_RVRTPERSID", out revertId);
                                     }
                                     else
                                     {
-                                        revertType = revertMember.a;
+                                        revertType = revertMember.FieldId;
                                         revertId = revertMember.d.ToString(NumberFormatInfo.InvariantInfo);
                                     }
                                     // Analog contacts are list-let items, so both ListID and
@@ -282,20 +282,20 @@ namespace cpservices
                         }
                         // Digital contacts referenced by deleted channels are gathered only when
                         // both checks pass.
-                        if (this.bw.ad() && this.bw.x())
+                        if (this.radioInfo.ad() && this.radioInfo.x())
                         {
                             ArrayList digitalContactIds = new ArrayList();
                             for (int i = 0; i < entries.Count; i++)
                             {
                                 ChannelEntry entry = (ChannelEntry)entries.GetByIndex(i);
-                                int listId = entry.b;
-                                int listLetId = entry.c;
+                                int listId = entry.ListId;
+                                int listLetId = entry.ListLetId;
                                 // Only channels deleted without a substitute can leave a contact
                                 // unreferenced. Channels being replaced keep their contact in use.
                                 if (entry.d == -1 && entry.e == -1)
                                 {
                                     XmlNode personalityNode;
-                                    this.a("CP_UKPPERS", listId, listLetId, ref updates, out personalityNode);
+                                    this.FindFieldNode("CP_UKPPERS", listId, listLetId, ref updates, out personalityNode);
                                     string typeId = personalityNode.Attributes["TypeID"].Value;
                                     string itemId = personalityNode.InnerText;
                                     // Each digital contact id is collected once, even when several
@@ -311,13 +311,13 @@ namespace cpservices
                                 int flagListId = 0;
                                 int contactId = Convert.ToInt32(digitalContactIds[i], NumberFormatInfo.InvariantInfo);
                                 string oneTouchFlag;
-                                this.b("DU_UKPOTCFLG", 0, contactId, ref updates, out oneTouchFlag);
+                                this.GetFieldText("DU_UKPOTCFLG", 0, contactId, ref updates, out oneTouchFlag);
                                 // Only contacts whose one-touch flag is currently on ("1") can
                                 // need it turned off.
                                 if (oneTouchFlag.Equals("1"))
                                 {
                                     bool unused = true;
-                                    List<XmlNode> personalities = this.bs.b(this.bx, "CP_UKPPERS");
+                                    List<XmlNode> personalities = this.nodeFinder.FindNodes(this.codeplugData, "CP_UKPPERS");
                                     // Personalities belonging to channels in this delete batch are
                                     // skipped, so a contact counts as used only when a surviving
                                     // channel references it.
@@ -327,7 +327,7 @@ namespace cpservices
                                         if (entries[channelId] != null)
                                         {
                                             ChannelEntry deletedChannel = (ChannelEntry)entries[channelId];
-                                            if (deletedChannel.a.Equals("CNV_PER_CMP_TYPE") && deletedChannel.b == channelId && deletedChannel.c == -1)
+                                            if (deletedChannel.FieldId.Equals("CNV_PER_CMP_TYPE") && deletedChannel.ListId == channelId && deletedChannel.ListLetId == -1)
                                             {
                                                 continue;
                                             }
@@ -344,12 +344,12 @@ namespace cpservices
                                     // references it, even if no surviving channel does.
                                     if (unused)
                                     {
-                                        List<XmlNode> oneTouchItems = this.bs.b(this.bx, "OTC_UCLITEM");
+                                        List<XmlNode> oneTouchItems = this.nodeFinder.FindNodes(this.codeplugData, "OTC_UCLITEM");
                                         for (int j = 0; j < oneTouchItems.Count; j++)
                                         {
                                             int oneTouchId = Convert.ToInt32(oneTouchItems[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             XmlNode oneTouchItem;
-                                            this.a("OTC_UCLITEM", oneTouchId, -1, ref updates, out oneTouchItem);
+                                            this.FindFieldNode("OTC_UCLITEM", oneTouchId, -1, ref updates, out oneTouchItem);
                                             string typeId = oneTouchItem.Attributes["TypeID"].Value;
                                             if (typeId.Equals("DIGITAL_UCL_DLL_TYPE") && oneTouchItem.InnerText.Equals(contactId.ToString(NumberFormatInfo.InvariantInfo)))
                                             {
@@ -368,17 +368,17 @@ namespace cpservices
                                 }
                             }
                         }
-                        XmlNodeList mdcSystems = this.bx.DocumentElement.SelectNodes("//MDC_SYS_CMP_TYPE");
+                        XmlNodeList mdcSystems = this.codeplugData.DocumentElement.SelectNodes("//MDC_SYS_CMP_TYPE");
                         for (int mdcIndex = 0; mdcIndex < mdcSystems.Count; mdcIndex++)
                         {
                             int mdcId = Convert.ToInt32(mdcSystems[mdcIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             XmlNode emergencyNode;
-                            this.a("MDCSYS_EMGCYATYPE", mdcId, -1, ref updates, out emergencyNode);
+                            this.FindFieldNode("MDCSYS_EMGCYATYPE", mdcId, -1, ref updates, out emergencyNode);
                             // Systems whose emergency setting is already Disabled need no action.
                             if (!emergencyNode.Attributes["Applicable"].Value.Equals("Disabled"))
                             {
                                 bool unreferenced = true;
-                                XmlNodeList channelNodes = this.bx.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE");
+                                XmlNodeList channelNodes = this.codeplugData.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE");
                                 for (int channelIndex = 0; channelIndex < channelNodes.Count; channelIndex++)
                                 {
                                     int channelId = Convert.ToInt32(channelNodes[channelIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -387,15 +387,15 @@ namespace cpservices
                                     if (entries[channelId] != null)
                                     {
                                         ChannelEntry deletedChannel = (ChannelEntry)entries[channelId];
-                                        if (deletedChannel.a.Equals("CNV_PER_CMP_TYPE") && deletedChannel.b == channelId && deletedChannel.c == -1)
+                                        if (deletedChannel.FieldId.Equals("CNV_PER_CMP_TYPE") && deletedChannel.ListId == channelId && deletedChannel.ListLetId == -1)
                                         {
                                             continue;
                                         }
                                     }
                                     string signalingType;
                                     string signalingId;
-                                    this.b("CP_TXSIGSYSITTYPE", channelId, -1, ref updates, out signalingType);
-                                    this.b("CP_TXSIGSYSITID", channelId, -1, ref updates, out signalingId);
+                                    this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref updates, out signalingType);
+                                    this.GetFieldText("CP_TXSIGSYSITID", channelId, -1, ref updates, out signalingId);
                                     if (signalingType.Equals("MDC_SYS_CMP_TYPE") && signalingId.Equals(mdcId.ToString(NumberFormatInfo.InvariantInfo)))
                                     {
                                         unreferenced = false;
@@ -413,20 +413,20 @@ namespace cpservices
                                 else
                                 {
                                     string emergencyType;
-                                    this.b("MDCSYS_EMGCYATYPE", mdcId, -1, ref updates, out emergencyType);
+                                    this.GetFieldText("MDCSYS_EMGCYATYPE", mdcId, -1, ref updates, out emergencyType);
                                     // The emergency channel is examined only while emergency is
                                     // enabled.
                                     if (!emergencyType.Equals("STR_DISABLED"))
                                     {
                                         string emergencyChannelType;
                                         string emergencyChannelId;
-                                        this.b("MDCSYS_MDCEMGCYPERSTYPE", mdcId, -1, ref updates, out emergencyChannelType);
-                                        this.b("MDCSYS_MDCEMGCYPERSID", mdcId, -1, ref updates, out emergencyChannelId);
+                                        this.GetFieldText("MDCSYS_MDCEMGCYPERSTYPE", mdcId, -1, ref updates, out emergencyChannelType);
+                                        this.GetFieldText("MDCSYS_MDCEMGCYPERSID", mdcId, -1, ref updates, out emergencyChannelId);
                                         bool emergencyChannelDeleted = false;
                                         if (entries[Convert.ToInt32(emergencyChannelId, NumberFormatInfo.InvariantInfo)] != null)
                                         {
                                             ChannelEntry emergencyEntry = (ChannelEntry)entries[Convert.ToInt32(emergencyChannelId, NumberFormatInfo.InvariantInfo)];
-                                            if (emergencyEntry.a.Equals(emergencyChannelType) && emergencyEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(emergencyChannelId) && emergencyEntry.c == -1)
+                                            if (emergencyEntry.FieldId.Equals(emergencyChannelType) && emergencyEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(emergencyChannelId) && emergencyEntry.ListLetId == -1)
                                             {
                                                 emergencyChannelDeleted = true;
                                             }
@@ -441,20 +441,20 @@ namespace cpservices
                                                     this.BuildDynamicRange("MDCSYS_MDCEMGCYPERSID", mdcId, -1, false, ref rangeDocument, ref updates, null);
                                                     XmlNode range = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
                                                     bool allInRange = true;
-                                                    XmlNodeList candidateNodes = this.bx.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE");
+                                                    XmlNodeList candidateNodes = this.codeplugData.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE");
                                                     for (int candidateIndex = 0; candidateIndex < candidateNodes.Count; candidateIndex++)
                                                     {
                                                         int candidateId = Convert.ToInt32(candidateNodes[candidateIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                                         if (entries[candidateId] != null)
                                                         {
                                                             ChannelEntry deletedCandidate = (ChannelEntry)entries[candidateId];
-                                                            if (deletedCandidate.a.Equals("CNV_PER_CMP_TYPE") && deletedCandidate.b == candidateId && deletedCandidate.c == -1)
+                                                            if (deletedCandidate.FieldId.Equals("CNV_PER_CMP_TYPE") && deletedCandidate.ListId == candidateId && deletedCandidate.ListLetId == -1)
                                                             {
                                                                 continue;
                                                             }
                                                         }
                                                         string personalityType;
-                                                        this.b("CP_PERSTYPE", candidateId, -1, ref updates, out personalityType);
+                                                        this.GetFieldText("CP_PERSTYPE", candidateId, -1, ref updates, out personalityType);
                                                         // An analog channel that survives but is missing
                                                         // from the range means the range does not cover all
                                                         // analog channels. The "selected channel" option is
@@ -487,7 +487,7 @@ namespace cpservices
                                                         if (entries[rangeChannelId] != null)
                                                         {
                                                             ChannelEntry rangeEntry = (ChannelEntry)entries[rangeChannelId];
-                                                            rangeChannelDeleted = rangeEntry.a.Equals("CNV_PER_CMP_TYPE") && rangeEntry.b == rangeChannelId && rangeEntry.c == -1;
+                                                            rangeChannelDeleted = rangeEntry.FieldId.Equals("CNV_PER_CMP_TYPE") && rangeEntry.ListId == rangeChannelId && rangeEntry.ListLetId == -1;
                                                         }
                                                         // The first range channel that is not being deleted
                                                         // becomes the new emergency channel.
@@ -506,13 +506,13 @@ namespace cpservices
                                                     }
                                                     // If every channel in the range is being deleted, no
                                                     // replacement exists and error 1086 is raised.
-                                                    CCustomException noChannelError = ErrorFactory.a(1086u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                                    CCustomException noChannelError = ErrorFactory.Create(1086u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                                     throw noChannelError;
                                                 }
                                                 // When a substitute was chosen for the deleted
                                                 // emergency channel, its replacement id d is used
                                                 // directly.
-                                                string newType = emergencyEntry.a;
+                                                string newType = emergencyEntry.FieldId;
                                                 string newId = emergencyEntry.d.ToString(NumberFormatInfo.InvariantInfo);
                                                 this.c("MDCSYS_MDCEMGCYPERSID", newId, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
                                                 this.c("MDCSYS_MDCEMGCYPERSTYPE", newType, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
@@ -526,7 +526,7 @@ namespace cpservices
                         // This runs after all per-field resets above, so it sees their changes in
                         // updates.
                         this.a(primaryFlag, secondaryFlag, ref updates, ref scratchDocument, relatedLists, entries);
-                        List<XmlNode> accessoryChannels = this.bs.b(this.bx, "ACCY_DATARVTCHNL");
+                        List<XmlNode> accessoryChannels = this.nodeFinder.FindNodes(this.codeplugData, "ACCY_DATARVTCHNL");
                         for (int accessoryIndex = 0; accessoryIndex < accessoryChannels.Count; accessoryIndex++)
                         {
                             XmlNode accessoryNode = accessoryChannels[accessoryIndex];
@@ -535,7 +535,7 @@ namespace cpservices
                             if (entries[Convert.ToInt32(accessoryItemId, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry accessoryEntry = (ChannelEntry)entries[Convert.ToInt32(accessoryItemId, NumberFormatInfo.InvariantInfo)];
-                                if (accessoryEntry.a.Equals(accessoryTypeId) && accessoryEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(accessoryItemId) && accessoryEntry.c == -1)
+                                if (accessoryEntry.FieldId.Equals(accessoryTypeId) && accessoryEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(accessoryItemId) && accessoryEntry.ListLetId == -1)
                                 {
                                     string newType;
                                     string newId;
@@ -543,12 +543,12 @@ namespace cpservices
                                     // substitute, otherwise the replacement id d.
                                     if (accessoryEntry.d == -1 && accessoryEntry.e == -1)
                                     {
-                                        this.bz.a("ACCY_DATARVTCHNLTYPE", out newType);
-                                        this.bz.a("ACCY_DATARVTCHNLID", out newId);
+                                        this.fieldTables.a("ACCY_DATARVTCHNLTYPE", out newType);
+                                        this.fieldTables.a("ACCY_DATARVTCHNLID", out newId);
                                     }
                                     else
                                     {
-                                        newType = accessoryEntry.a;
+                                        newType = accessoryEntry.FieldId;
                                         newId = accessoryEntry.d.ToString(NumberFormatInfo.InvariantInfo);
                                     }
                                     int listId = Convert.ToInt32(accessoryNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -560,9 +560,9 @@ namespace cpservices
                         }
                         // Telemetry revert items are handled only on configurations that pass one
                         // of these version or feature checks.
-                        if (this.bw.f(ConfigKeys.ChannelAttributeKind.a, "0900") || this.bw.f(ConfigKeys.ChannelAttributeKind.b, "0200") || this.bw.g8())
+                        if (this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0900") || this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0200") || this.radioInfo.IsNextGeneration())
                         {
-                            XmlNodeList telemetryItems = this.bx.SelectNodes("//TEL_OTTRPIT");
+                            XmlNodeList telemetryItems = this.codeplugData.SelectNodes("//TEL_OTTRPIT");
                             for (int telemetryIndex = 0; telemetryIndex < telemetryItems.Count; telemetryIndex++)
                             {
                                 XmlNode telemetryNode = telemetryItems[telemetryIndex];
@@ -571,18 +571,18 @@ namespace cpservices
                                 if (entries[Convert.ToInt32(telemetryItemId, NumberFormatInfo.InvariantInfo)] != null)
                                 {
                                     ChannelEntry telemetryEntry = (ChannelEntry)entries[Convert.ToInt32(telemetryItemId, NumberFormatInfo.InvariantInfo)];
-                                    if (telemetryEntry.a.Equals(telemetryTypeId) && telemetryEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(telemetryItemId) && telemetryEntry.c == -1)
+                                    if (telemetryEntry.FieldId.Equals(telemetryTypeId) && telemetryEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(telemetryItemId) && telemetryEntry.ListLetId == -1)
                                     {
                                         string newType;
                                         string newId;
                                         if (telemetryEntry.d == -1 && telemetryEntry.e == -1)
                                         {
-                                            this.bz.a("TEL_OTTRPITTYPE", out newType);
-                                            this.bz.a("TEL_OTTRPITID", out newId);
+                                            this.fieldTables.a("TEL_OTTRPITTYPE", out newType);
+                                            this.fieldTables.a("TEL_OTTRPITID", out newId);
                                         }
                                         else
                                         {
-                                            newType = telemetryEntry.a;
+                                            newType = telemetryEntry.FieldId;
                                             newId = telemetryEntry.d.ToString(NumberFormatInfo.InvariantInfo);
                                         }
                                         int listId = Convert.ToInt32(telemetryNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -598,7 +598,7 @@ namespace cpservices
                         // set.
                         this.a(ref parentNode, -1, -1, entries, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         // This extra synchronisation runs only when g0 is set.
-                        if (this.af().g0())
+                        if (this.GetRadioFeatures().IsLegacyPlatform())
                         {
                             this.a(entries, relatedLists, updates);
                         }
@@ -612,9 +612,9 @@ namespace cpservices
                         for (int i = 0; i < entries.Count; i++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                            int zoneId = item.b;
+                            int zoneId = item.ListId;
                             XmlNode zoneNode;
-                            this.b("ZN_PER_ASGN_DLT_TYPE", zoneId, -1, out zoneNode);
+                            this.GetListNode("ZN_PER_ASGN_DLT_TYPE", zoneId, -1, out zoneNode);
                             if (zoneNode != null)
                             {
                                 XmlNodeList zoneMembers = zoneNode.SelectNodes("ZN_PER_ASGN_DLL_TYPE");
@@ -625,9 +625,9 @@ namespace cpservices
                         for (int k = 0; k < entries.Count; k++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(k);
-                            int zoneId = item.b;
+                            int zoneId = item.ListId;
                             XmlNode zoneNode;
-                            this.b("ZN_PER_ASGN_DLT_TYPE", zoneId, -1, out zoneNode);
+                            this.GetListNode("ZN_PER_ASGN_DLT_TYPE", zoneId, -1, out zoneNode);
                             if (zoneNode != null)
                             {
                                 XmlNodeList zoneMembers = zoneNode.SelectNodes("ZN_PER_ASGN_DLL_TYPE");
@@ -642,7 +642,7 @@ namespace cpservices
                                         // raised.
                                         if (!typeNode.InnerText.Equals("CNV_PER_CMP_TYPE"))
                                         {
-                                            CCustomException typeError = ErrorFactory.a(1064u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                            CCustomException typeError = ErrorFactory.Create(1064u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                             string message = string.Format("Channel type is not CNV_PER_CMP_TYPE: {0}", typeNode);
                                             typeError.AddErrorMessage(message);
                                             throw typeError;
@@ -656,7 +656,7 @@ namespace cpservices
                                     {
                                         // A member without both a type and an id field cannot be
                                         // processed and raises error 1042.
-                                        CCustomException fieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                        CCustomException fieldError = ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                         throw fieldError;
                                     }
                                 }
@@ -666,7 +666,7 @@ namespace cpservices
                     }
                 case "MDC_SYS_CMP_TYPE":
                     {
-                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        List<XmlNode> channels = this.nodeFinder.FindNodes(this.codeplugData, "CNV_PER_CMP_TYPE");
                         for (int i = 0; i < channels.Count; i++)
                         {
                             XmlNode txTypeNode = channels[i].SelectSingleNode("CP_TXSIGSYSITTYPE");
@@ -676,19 +676,19 @@ namespace cpservices
                             // channel.
                             if (txTypeNode == null || txIdNode == null)
                             {
-                                CCustomException txFieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                CCustomException txFieldError = ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                 throw txFieldError;
                             }
                             if (entries[Convert.ToInt32(txIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry txEntry = (ChannelEntry)entries[Convert.ToInt32(txIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                if (txEntry.a.Equals(txTypeNode.InnerText) && txEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(txIdNode.InnerText) && txEntry.c == -1)
+                                if (txEntry.FieldId.Equals(txTypeNode.InnerText) && txEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(txIdNode.InnerText) && txEntry.ListLetId == -1)
                                 {
                                     int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string txType;
                                     string txId;
-                                    this.bz.a("CP_TXSIGSYSITTYPE", out txType);
-                                    this.bz.a("CP_TXSIGSYSITID", out txId);
+                                    this.fieldTables.a("CP_TXSIGSYSITTYPE", out txType);
+                                    this.fieldTables.a("CP_TXSIGSYSITID", out txId);
                                     // The combined transmit signalling item is reset to defaults
                                     // before its type and id fields are written.
                                     this.a("CP_TXSIGSYSIT", txId, txType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
@@ -698,13 +698,13 @@ namespace cpservices
                             }
                             // Receive signalling is processed only when both receive fields are
                             // present in the field definitions.
-                            if (this.bz.j("CP_RXSIGSYSITTYPE") && this.bz.j("CP_RXSIGSYSITID"))
+                            if (this.fieldTables.j("CP_RXSIGSYSITTYPE") && this.fieldTables.j("CP_RXSIGSYSITID"))
                             {
                                 XmlNode rxTypeNode = channels[i].SelectSingleNode("CP_RXSIGSYSITTYPE");
                                 XmlNode rxIdNode = channels[i].SelectSingleNode("CP_RXSIGSYSITID");
                                 if (rxTypeNode == null || rxIdNode == null)
                                 {
-                                    CCustomException rxFieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                    CCustomException rxFieldError = ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                     string message = "Fields are not found: CP_RXSIGSYSITTYPE or CP_RXSIGSYSITID, or neither.";
                                     rxFieldError.AddErrorMessage(message);
                                     throw rxFieldError;
@@ -712,13 +712,13 @@ namespace cpservices
                                 if (entries[Convert.ToInt32(rxIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                                 {
                                     ChannelEntry rxEntry = (ChannelEntry)entries[Convert.ToInt32(rxIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                    if (rxEntry.a.Equals(rxTypeNode.InnerText) && rxEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(rxIdNode.InnerText) && rxEntry.c == -1)
+                                    if (rxEntry.FieldId.Equals(rxTypeNode.InnerText) && rxEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(rxIdNode.InnerText) && rxEntry.ListLetId == -1)
                                     {
                                         int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         string rxType;
                                         string rxId;
-                                        this.bz.a("CP_RXSIGSYSITTYPE", out rxType);
-                                        this.bz.a("CP_RXSIGSYSITID", out rxId);
+                                        this.fieldTables.a("CP_RXSIGSYSITTYPE", out rxType);
+                                        this.fieldTables.a("CP_RXSIGSYSITID", out rxId);
                                         this.a("CP_RXSIGSYSIT", rxId, rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                         this.c("CP_RXSIGSYSITTYPE", rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                         this.c("CP_RXSIGSYSITID", rxId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
@@ -726,20 +726,20 @@ namespace cpservices
                                 }
                             }
                         }
-                        List<XmlNode> analogContacts = this.bs.b(this.bx, "ANALOG_UCL_DLL_TYPE");
+                        List<XmlNode> analogContacts = this.nodeFinder.FindNodes(this.codeplugData, "ANALOG_UCL_DLL_TYPE");
                         for (int i = 0; i < analogContacts.Count; i++)
                         {
                             XmlNode systemTypeNode = analogContacts[i].SelectSingleNode("AU_MDCSYSTYPE");
                             XmlNode systemIdNode = analogContacts[i].SelectSingleNode("AU_MDCSYSID");
                             if (systemTypeNode == null || systemIdNode == null)
                             {
-                                CCustomException systemFieldError = ErrorFactory.a(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                                CCustomException systemFieldError = ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                 throw systemFieldError;
                             }
                             if (entries[Convert.ToInt32(systemIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry systemEntry = (ChannelEntry)entries[Convert.ToInt32(systemIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                if (systemEntry.a.Equals(systemTypeNode.InnerText) && systemEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(systemIdNode.InnerText) && systemEntry.c == -1)
+                                if (systemEntry.FieldId.Equals(systemTypeNode.InnerText) && systemEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(systemIdNode.InnerText) && systemEntry.ListLetId == -1)
                                 {
                                     int listId = Convert.ToInt32(analogContacts[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int listLetId = Convert.ToInt32(analogContacts[i].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
@@ -756,7 +756,7 @@ namespace cpservices
                         }
                         // Status and message list memberships are synchronised only when both
                         // checks pass.
-                        if (this.af().g0() && this.af().ag())
+                        if (this.GetRadioFeatures().IsLegacyPlatform() && this.GetRadioFeatures().ag())
                         {
                             MdcSystemSync systemSync = new MdcSystemSync(this, "MDC_SYS_CMP_TYPE");
                             StatusGroupFilter groupFilter = new StatusGroupFilter("MDCSTSLST_MDCSYSASITEM", ModeKind.Secondary, "APP_PARTITION/MDC_STATUS_CMP_TYPE_GRP");
@@ -769,27 +769,27 @@ namespace cpservices
                     }
                 case "DIGITAL_ESS_CMP_TYPE":
                     {
-                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        List<XmlNode> channels = this.nodeFinder.FindNodes(this.codeplugData, "CNV_PER_CMP_TYPE");
                         for (int i = 0; i < channels.Count; i++)
                         {
                             int channelId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             string emergencyId;
                             string emergencyType;
-                            this.b("CP_EMSYSITID", channelId, -1, ref updates, out emergencyId);
-                            this.b("CP_EMSYSITTYPE", channelId, -1, ref updates, out emergencyType);
+                            this.GetFieldText("CP_EMSYSITID", channelId, -1, ref updates, out emergencyId);
+                            this.GetFieldText("CP_EMSYSITTYPE", channelId, -1, ref updates, out emergencyType);
                             // A channel's emergency system is reset to defaults only when the
                             // exact deleted system, with matching type and id and c == -1, is
                             // referenced.
                             if (entries[Convert.ToInt32(emergencyId, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry emergencyEntry = (ChannelEntry)entries[Convert.ToInt32(emergencyId, NumberFormatInfo.InvariantInfo)];
-                                if (emergencyEntry.a.Equals(emergencyType) && emergencyEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(emergencyId) && emergencyEntry.c == -1)
+                                if (emergencyEntry.FieldId.Equals(emergencyType) && emergencyEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(emergencyId) && emergencyEntry.ListLetId == -1)
                                 {
                                     int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string newType;
                                     string newId;
-                                    this.bz.a("CP_EMSYSITTYPE", out newType);
-                                    this.bz.a("CP_EMSYSITID", out newId);
+                                    this.fieldTables.a("CP_EMSYSITTYPE", out newType);
+                                    this.fieldTables.a("CP_EMSYSITID", out newId);
                                     this.a("CP_EMSYSIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     this.c("CP_EMSYSITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     this.c("CP_EMSYSITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
@@ -800,15 +800,15 @@ namespace cpservices
                     }
                 case "QCK_TXT_MSG_DLL_TYPE":
                     {
-                        List<XmlNode> oneTouchCalls = this.bs.b(this.bx, "ONE_TCH_CALL_CMP_TYPE");
+                        List<XmlNode> oneTouchCalls = this.nodeFinder.FindNodes(this.codeplugData, "ONE_TCH_CALL_CMP_TYPE");
                         for (int i = 0; i < oneTouchCalls.Count; i++)
                         {
                             int listId = Convert.ToInt32(oneTouchCalls[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             int listLetId = -1;
                             string messageType;
                             string messageId;
-                            this.b("OTC_TXTMSGITEMTYPE", listId, -1, ref updates, out messageType);
-                            this.b("OTC_TXTMSGITEMID", listId, -1, ref updates, out messageId);
+                            this.GetFieldText("OTC_TXTMSGITEMTYPE", listId, -1, ref updates, out messageType);
+                            this.GetFieldText("OTC_TXTMSGITEMID", listId, -1, ref updates, out messageId);
                             // The type must also be a quick text message, because ids on their own
                             // may collide with other item types.
                             if (entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)] != null && messageType.Equals("QCK_TXT_MSG_DLL_TYPE"))
@@ -817,19 +817,19 @@ namespace cpservices
                                 // Quick text messages are matched with b == 0 and c equal to the
                                 // referenced id. Messages are list-let items of list 0, unlike the
                                 // channel-style entries matched on b with c == -1.
-                                if (messageEntry.a.Equals(messageType) && messageEntry.b == 0 && messageEntry.c == Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo))
+                                if (messageEntry.FieldId.Equals(messageType) && messageEntry.ListId == 0 && messageEntry.ListLetId == Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo))
                                 {
                                     XmlNode contactNode;
-                                    this.a("OTC_UCLITEM", listId, listLetId, ref updates, out contactNode);
+                                    this.FindFieldNode("OTC_UCLITEM", listId, listLetId, ref updates, out contactNode);
                                     string contactType = contactNode.Attributes["TypeID"].Value;
                                     string contactId = contactNode.InnerText;
                                     if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
                                     {
-                                        FeatureFlags digitalFlags = this.a(CallNodeType.Digital, 0, Convert.ToInt32(contactId, NumberFormatInfo.InvariantInfo), updates);
+                                        FeatureFlags digitalFlags = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(contactId, NumberFormatInfo.InvariantInfo), updates);
                                         // The mask test is true when every bit in the returned
                                         // flags is one of e..j, including when no bit is set. Only
                                         // then is the one-touch contact cleared to "NONE"/"0".
-                                        if ((digitalFlags & (FeatureFlags.e | FeatureFlags.f | FeatureFlags.g | FeatureFlags.h | FeatureFlags.i | FeatureFlags.j)) == digitalFlags)
+                                        if ((digitalFlags & (FeatureFlags.AllUnit | FeatureFlags.Selective | FeatureFlags.Scan | FeatureFlags.SCTFunction | FeatureFlags.SCTTalkGroup | FeatureFlags.WindowsGroup)) == digitalFlags)
                                         {
                                             this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                             this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
@@ -838,8 +838,8 @@ namespace cpservices
                                     }
                                     else if (contactType.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                                     {
-                                        FeatureFlags capacityFlags = this.a(CallNodeType.CapacityPlus, 0, Convert.ToInt32(contactId, NumberFormatInfo.InvariantInfo), updates);
-                                        if ((capacityFlags & (FeatureFlags.e | FeatureFlags.f | FeatureFlags.g | FeatureFlags.h | FeatureFlags.i | FeatureFlags.j)) == capacityFlags)
+                                        FeatureFlags capacityFlags = this.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(contactId, NumberFormatInfo.InvariantInfo), updates);
+                                        if ((capacityFlags & (FeatureFlags.AllUnit | FeatureFlags.Selective | FeatureFlags.Scan | FeatureFlags.SCTFunction | FeatureFlags.SCTTalkGroup | FeatureFlags.WindowsGroup)) == capacityFlags)
                                         {
                                             this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                             this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
@@ -847,7 +847,7 @@ namespace cpservices
                                         }
                                     }
                                     string callType;
-                                    this.b("OTC_CALLTYPE", listId, listLetId, ref updates, out callType);
+                                    this.GetFieldText("OTC_CALLTYPE", listId, listLetId, ref updates, out callType);
                                     // The call type is re-read after the contact may have been
                                     // cleared above. A quick-text call then derives its call type
                                     // from the contact that is now current in the updates, not the
@@ -855,29 +855,29 @@ namespace cpservices
                                     if (callType.Equals("QUICKTXT"))
                                     {
                                         XmlNode callContactNode;
-                                        this.a("OTC_UCLITEM", listId, listLetId, ref updates, out callContactNode);
+                                        this.FindFieldNode("OTC_UCLITEM", listId, listLetId, ref updates, out callContactNode);
                                         if (callContactNode.Attributes["TypeID"].Value.Equals("DIGITAL_UCL_DLL_TYPE") || callContactNode.Attributes["TypeID"].Value.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                                         {
                                             string callContactId = callContactNode.InnerText;
-                                            FeatureFlags callFlags = FeatureFlags.a;
+                                            FeatureFlags callFlags = FeatureFlags.None;
                                             if (callContactNode.Attributes["TypeID"].Value.Equals("DIGITAL_UCL_DLL_TYPE"))
                                             {
-                                                callFlags = this.a(CallNodeType.Digital, 0, Convert.ToInt32(callContactId, NumberFormatInfo.InvariantInfo), updates);
+                                                callFlags = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(callContactId, NumberFormatInfo.InvariantInfo), updates);
                                             }
                                             else if (callContactNode.Attributes["TypeID"].Value.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                                             {
-                                                callFlags = this.a(CallNodeType.CapacityPlus, 0, Convert.ToInt32(callContactId, NumberFormatInfo.InvariantInfo), updates);
+                                                callFlags = this.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(callContactId, NumberFormatInfo.InvariantInfo), updates);
                                             }
                                             // This mask also admits c. When the remaining flags
                                             // fit within it, the call falls back to a group call;
                                             // only the exact value b switches it to a private
                                             // call. Any other combination leaves the call type
                                             // unchanged.
-                                            if ((callFlags & (FeatureFlags.c | FeatureFlags.e | FeatureFlags.f | FeatureFlags.g | FeatureFlags.h | FeatureFlags.i | FeatureFlags.j)) == callFlags)
+                                            if ((callFlags & (FeatureFlags.Priority | FeatureFlags.AllUnit | FeatureFlags.Selective | FeatureFlags.Scan | FeatureFlags.SCTFunction | FeatureFlags.SCTTalkGroup | FeatureFlags.WindowsGroup)) == callFlags)
                                             {
                                                 this.c("OTC_CALLTYPE", "GRPCALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                             }
-                                            else if (callFlags == FeatureFlags.b)
+                                            else if (callFlags == FeatureFlags.General)
                                             {
                                                 this.c("OTC_CALLTYPE", "PRICALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                             }
@@ -890,7 +890,7 @@ namespace cpservices
                                     string defaultType;
                                     bool isDynamic;
                                     XmlDocument rangeDocument;
-                                    this.bz.a("OTC_TXTMSGITEMTYPE", out defaultType, out isDynamic, out rangeDocument);
+                                    this.fieldTables.GetFieldDefinition("OTC_TXTMSGITEMTYPE", out defaultType, out isDynamic, out rangeDocument);
                                     XmlNode range = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
                                     // The replacement id for the cleared text message is read from
                                     // the CP attribute of the NONE element in the field's range.
@@ -902,22 +902,22 @@ namespace cpservices
                                 }
                             }
                         }
-                        List<XmlNode> telemetryLists = this.bs.b(this.bx, "TEL_CMP_TYPE");
+                        List<XmlNode> telemetryLists = this.nodeFinder.FindNodes(this.codeplugData, "TEL_CMP_TYPE");
                         for (int i = 0; i < telemetryLists.Count; i++)
                         {
                             int listId = Convert.ToInt32(telemetryLists[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             int listLetId = -1;
                             string messageId;
-                            this.b("TEL_QTXTMSGITEMID", listId, -1, ref updates, out messageId);
+                            this.GetFieldText("TEL_QTXTMSGITEMID", listId, -1, ref updates, out messageId);
                             if (entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry messageEntry = (ChannelEntry)entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)];
-                                if (messageEntry.a.Equals("QCK_TXT_MSG_DLL_TYPE") && messageEntry.b == 0 && messageEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(messageId))
+                                if (messageEntry.FieldId.Equals("QCK_TXT_MSG_DLL_TYPE") && messageEntry.ListId == 0 && messageEntry.ListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals(messageId))
                                 {
                                     string newType;
                                     string newId;
-                                    this.bz.a("TEL_QTXTMSGITEMTYPE", out newType);
-                                    this.bz.a("TEL_QTXTMSGITEMID", out newId);
+                                    this.fieldTables.a("TEL_QTXTMSGITEMTYPE", out newType);
+                                    this.fieldTables.a("TEL_QTXTMSGITEMID", out newId);
                                     this.a("TEL_QTXTMSGITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     this.c("TEL_QTXTMSGITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     this.c("TEL_QTXTMSGITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
@@ -928,7 +928,7 @@ namespace cpservices
                     }
                 case "qqq":
                     {
-                        CCustomException unhandledError = ErrorFactory.a(1063u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                        CCustomException unhandledError = ErrorFactory.Create(1063u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                         string message = string.Format("No dependency handling on Type {0}.", key);
                         unhandledError.AddErrorMessage(message);
                         throw unhandledError;
@@ -938,16 +938,16 @@ namespace cpservices
                         for (int i = 0; i < entries.Count; i++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                            int listId = item.b;
-                            int listLetId = item.c;
+                            int listId = item.ListId;
+                            int listLetId = item.ListLetId;
                             XmlNode priority1IdNode;
                             XmlNode priority1TypeNode;
                             XmlNode priority2IdNode;
                             XmlNode priority2TypeNode;
-                            this.b("SP_PR1MEMID", listId, -1, out priority1IdNode);
-                            this.b("SP_PR1MEMTYPE", listId, -1, out priority1TypeNode);
-                            this.b("SP_PR2MEMID", listId, -1, out priority2IdNode);
-                            this.b("SP_PR2MEMTYPE", listId, -1, out priority2TypeNode);
+                            this.GetListNode("SP_PR1MEMID", listId, -1, out priority1IdNode);
+                            this.GetListNode("SP_PR1MEMTYPE", listId, -1, out priority1TypeNode);
+                            this.GetListNode("SP_PR2MEMID", listId, -1, out priority2IdNode);
+                            this.GetListNode("SP_PR2MEMTYPE", listId, -1, out priority2TypeNode);
                             // The scan list's first priority member is checked first. Priority 2
                             // is examined only when priority 1 does not match.
                             if (priority1IdNode.InnerText.Equals(listLetId.ToString(NumberFormatInfo.InvariantInfo)) && priority1TypeNode.InnerText.Equals(key))
@@ -958,12 +958,12 @@ namespace cpservices
                                 string newId;
                                 if (item.d == -1 && item.e == -1)
                                 {
-                                    this.bz.a("SP_PR1MEMTYPE", out newType);
-                                    this.bz.a("SP_PR1MEMID", out newId);
+                                    this.fieldTables.a("SP_PR1MEMTYPE", out newType);
+                                    this.fieldTables.a("SP_PR1MEMID", out newId);
                                 }
                                 else
                                 {
-                                    newType = item.a;
+                                    newType = item.FieldId;
                                     // For priority members the substitute id comes from e, not d.
                                     newId = item.e.ToString(NumberFormatInfo.InvariantInfo);
                                 }
@@ -981,12 +981,12 @@ namespace cpservices
                                     string newId;
                                     if (item.d == -1 && item.e == -1)
                                     {
-                                        this.bz.a("SP_PR2MEMTYPE", out newType);
-                                        this.bz.a("SP_PR2MEMID", out newId);
+                                        this.fieldTables.a("SP_PR2MEMTYPE", out newType);
+                                        this.fieldTables.a("SP_PR2MEMID", out newId);
                                     }
                                     else
                                     {
-                                        newType = item.a;
+                                        newType = item.FieldId;
                                         newId = item.e.ToString(NumberFormatInfo.InvariantInfo);
                                     }
                                     this.c("SP_PR2MEMTYPE", newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
@@ -1002,7 +1002,7 @@ namespace cpservices
                         // The choice of path depends on configuration version and variant: XPath
                         // queries by personality type on one side, per-channel scan fields on the
                         // other.
-                        if (!this.bw.i(ConfigKeys.ChannelAttributeKind.a, "0400") && (!this.bw.f(ConfigKeys.ChannelAttributeKind.a, "0700") || !this.bw.y().Equals("Reskin")))
+                        if (!this.radioInfo.MatchesVersion(ConfigKeys.ChannelAttributeKind.Primary, "0400") && (!this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0700") || !this.radioInfo.y().Equals("Reskin")))
                         {
                             StringBuilder stringBuilder = new StringBuilder();
                             string xpath = "";
@@ -1010,7 +1010,7 @@ namespace cpservices
                             for (int i = 0; i < entries.Count; i++)
                             {
                                 ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                                string scanListId = item.b.ToString(NumberFormatInfo.InvariantInfo);
+                                string scanListId = item.ListId.ToString(NumberFormatInfo.InvariantInfo);
                                 stringBuilder.Remove(0, stringBuilder.Length);
                                 stringBuilder.Append("//");
                                 stringBuilder.Append("CNV_PER_CMP_TYPE");
@@ -1027,7 +1027,7 @@ namespace cpservices
                                 stringBuilder.Append("=\"" + scanListId + "\"]");
                                 stringBuilder.Append("]");
                                 xpath = stringBuilder.ToString();
-                                xmlNodeList = this.bx.SelectNodes(xpath);
+                                xmlNodeList = this.codeplugData.SelectNodes(xpath);
                                 for (int j = 0; j < xmlNodeList.Count; j++)
                                 {
                                     int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -1047,7 +1047,7 @@ namespace cpservices
                                 stringBuilder.Append("=\"" + scanListId + "\"]");
                                 stringBuilder.Append("]");
                                 xpath = stringBuilder.ToString();
-                                xmlNodeList = this.bx.SelectNodes(xpath);
+                                xmlNodeList = this.codeplugData.SelectNodes(xpath);
                                 for (int j = 0; j < xmlNodeList.Count; j++)
                                 {
                                     int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -1065,7 +1065,7 @@ namespace cpservices
                                 stringBuilder.Append("=\"" + scanListId + "\"]");
                                 stringBuilder.Append("]");
                                 xpath = stringBuilder.ToString();
-                                xmlNodeList = this.bx.SelectNodes(xpath);
+                                xmlNodeList = this.codeplugData.SelectNodes(xpath);
                                 for (int j = 0; j < xmlNodeList.Count; j++)
                                 {
                                     int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -1075,7 +1075,7 @@ namespace cpservices
                         }
                         else
                         {
-                            List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                            List<XmlNode> channels = this.nodeFinder.FindNodes(this.codeplugData, "CNV_PER_CMP_TYPE");
                             for (int i = 0; i < channels.Count; i++)
                             {
                                 XmlNode scanIdNode = channels[i]["CP_SCANPERSLISTITID"];
@@ -1086,19 +1086,19 @@ namespace cpservices
                                     // The entry type is passed through b before comparison,
                                     // because the channel's stored type name may differ from the
                                     // deletion key.
-                                    if (b(scanEntry.a).Equals(scanTypeNode.InnerText) && scanEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(scanIdNode.InnerText) && scanEntry.c == -1)
+                                    if (b(scanEntry.FieldId).Equals(scanTypeNode.InnerText) && scanEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(scanIdNode.InnerText) && scanEntry.ListLetId == -1)
                                     {
                                         int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         string newType;
                                         string newId;
                                         if (scanEntry.d == -1 && scanEntry.e == -1)
                                         {
-                                            this.bz.a("CP_SCANPERSLISTITTYPE", out newType);
-                                            this.bz.a("CP_SCANPERSLISTITID", out newId);
+                                            this.fieldTables.a("CP_SCANPERSLISTITTYPE", out newType);
+                                            this.fieldTables.a("CP_SCANPERSLISTITID", out newId);
                                         }
                                         else
                                         {
-                                            newType = scanEntry.a;
+                                            newType = scanEntry.FieldId;
                                             newId = scanEntry.d.ToString(NumberFormatInfo.InvariantInfo);
                                         }
                                         this.a("CP_SCANPERSLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
@@ -1115,12 +1115,12 @@ namespace cpservices
                         ArrayList roamRange;
                         // Site search deletions are processed only when the roaming list field has
                         // a dynamic range.
-                        if (this.bz.b("CP_SCNROAMLISTIT", out roamRange, true))
+                        if (this.fieldTables.FieldExists("CP_SCNROAMLISTIT", out roamRange, true))
                         {
                             for (int i = 0; i < entries.Count; i++)
                             {
                                 ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                                string siteListId = item.b.ToString(NumberFormatInfo.InvariantInfo);
+                                string siteListId = item.ListId.ToString(NumberFormatInfo.InvariantInfo);
                                 List<XmlNode> roamItems = this.a("CP_SCNROAMLISTIT", "TypeID", "ST_SRCH_DLH_TYPE", siteListId);
                                 for (int j = 0; j < roamItems.Count; j++)
                                 {
@@ -1151,7 +1151,7 @@ namespace cpservices
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
                             this.a(relatedLists, item, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
-                            this.a(relatedLists, item.a, item.b, item.c, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.a(relatedLists, item.FieldId, item.ListId, item.ListLetId, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         }
                         break;
                     }
@@ -1160,7 +1160,7 @@ namespace cpservices
                 case "RASDATA_CMP_TYPE":
                 case "JOBTICKET_TEMPLATE_OPTION_LIST_DLT_TYPE":
                     {
-                        if (!this.bw.x())
+                        if (!this.radioInfo.x())
                         {
                             break;
                         }
@@ -1172,7 +1172,7 @@ namespace cpservices
                         }
                         // Template option lists are reset to defaults only on this version, and
                         // only when the check on updates returns false.
-                        if (this.bw.f(ConfigKeys.ChannelAttributeKind.b, "0601") && !this.a(ref updates, relatedLists))
+                        if (this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0601") && !this.a(ref updates, relatedLists))
                         {
                             List<XmlNode> templateTypes;
                             this.a("JTTDLL_TEMPALTEITEMTYPE", -1, -1, out templateTypes);
@@ -1186,7 +1186,7 @@ namespace cpservices
                                         int listId = Convert.ToInt32(templateType.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int listLetId = Convert.ToInt32(templateType.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                         string defaultValue;
-                                        this.z().a("JTTDLL_TEMPALTEITEMTYPE", out defaultValue);
+                                        this.GetFieldTables().a("JTTDLL_TEMPALTEITEMTYPE", out defaultValue);
                                         this.c("JTTDLL_TEMPALTEITEMTYPE", defaultValue, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
@@ -1196,7 +1196,7 @@ namespace cpservices
                     }
                 case "UCL_GLB_PHONE_NUMBER_DLL_TYPE":
                     {
-                        if (!this.bw.x())
+                        if (!this.radioInfo.x())
                         {
                             break;
                         }
@@ -1210,7 +1210,7 @@ namespace cpservices
                     }
                 case "AESPRI_CMP_TYPE":
                     {
-                        if (!this.bw.x())
+                        if (!this.radioInfo.x())
                         {
                             break;
                         }
@@ -1224,7 +1224,7 @@ namespace cpservices
                     }
                 case "DIGITAL_UCL_DLL_TYPE":
                     {
-                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        List<XmlNode> channels = this.nodeFinder.FindNodes(this.codeplugData, "CNV_PER_CMP_TYPE");
                         for (int i = 0; i < channels.Count; i++)
                         {
                             XmlNode contactIdNode = channels[i]["CP_UKPPERSID"];
@@ -1235,7 +1235,7 @@ namespace cpservices
                                 // Contact entries are matched on field c, not on b. For these
                                 // list-let items the contact's id is the list-let id, and b is the
                                 // parent list.
-                                if (contactEntry.a.Equals(contactTypeNode.InnerText) && contactEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(contactIdNode.InnerText))
+                                if (contactEntry.FieldId.Equals(contactTypeNode.InnerText) && contactEntry.ListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals(contactIdNode.InnerText))
                                 {
                                     int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int listLetId = -1;
@@ -1243,12 +1243,12 @@ namespace cpservices
                                     string newId;
                                     if (contactEntry.d == -1 && contactEntry.e == -1)
                                     {
-                                        this.bz.a("CP_UKPPERSTYPE", out newType);
-                                        this.bz.a("CP_UKPPERSID", out newId);
+                                        this.fieldTables.a("CP_UKPPERSTYPE", out newType);
+                                        this.fieldTables.a("CP_UKPPERSID", out newId);
                                     }
                                     else
                                     {
-                                        newType = contactEntry.a;
+                                        newType = contactEntry.FieldId;
                                         newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
                                     }
                                     this.c("CP_UKPPERSTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
@@ -1257,7 +1257,7 @@ namespace cpservices
                                 }
                             }
                         }
-                        List<XmlNode> rxGroupLists = this.bs.b(this.bx, "RX_TG_LIST_DLT_TYPE");
+                        List<XmlNode> rxGroupLists = this.nodeFinder.FindNodes(this.codeplugData, "RX_TG_LIST_DLT_TYPE");
                         for (int i = 0; i < rxGroupLists.Count; i++)
                         {
                             XmlNode rxGroupList = rxGroupLists[i];
@@ -1270,7 +1270,7 @@ namespace cpservices
                                 if (entries[Convert.ToInt32(memberIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                                 {
                                     ChannelEntry memberEntry = (ChannelEntry)entries[Convert.ToInt32(memberIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                    if (memberEntry.a.Equals(memberTypeNode.InnerText) && memberEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(memberIdNode.InnerText))
+                                    if (memberEntry.FieldId.Equals(memberTypeNode.InnerText) && memberEntry.ListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals(memberIdNode.InnerText))
                                     {
                                         int listId = Convert.ToInt32(rxGroupMembers[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int listLetId = Convert.ToInt32(rxGroupMembers[j].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
@@ -1284,17 +1284,17 @@ namespace cpservices
                                 }
                             }
                         }
-                        List<XmlNode> oneTouchCalls = this.bs.b(this.bx, "ONE_TCH_CALL_CMP_TYPE");
+                        List<XmlNode> oneTouchCalls = this.nodeFinder.FindNodes(this.codeplugData, "ONE_TCH_CALL_CMP_TYPE");
                         for (int i = 0; i < oneTouchCalls.Count; i++)
                         {
                             int listId = Convert.ToInt32(oneTouchCalls[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             int listLetId = -1;
                             XmlNode contactNode;
-                            this.a("OTC_UCLITEM", listId, -1, ref updates, out contactNode);
+                            this.FindFieldNode("OTC_UCLITEM", listId, -1, ref updates, out contactNode);
                             if (entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry contactEntry = (ChannelEntry)entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                if (contactEntry.a.Equals(contactNode.Attributes["TypeID"].Value) && contactEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(contactNode.InnerText))
+                                if (contactEntry.FieldId.Equals(contactNode.Attributes["TypeID"].Value) && contactEntry.ListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals(contactNode.InnerText))
                                 {
                                     // With no substitute, the one-touch contact is cleared to
                                     // "NONE"/"0"; otherwise it points at the replacement id e.
@@ -1306,7 +1306,7 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        string newType = contactEntry.a;
+                                        string newType = contactEntry.FieldId;
                                         string newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
                                         this.c("OTC_UCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                         this.c("OTC_UCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
@@ -1315,20 +1315,20 @@ namespace cpservices
                                 }
                             }
                         }
-                        List<XmlNode> telemetryLists = this.bs.b(this.bx, "TEL_CMP_TYPE");
+                        List<XmlNode> telemetryLists = this.nodeFinder.FindNodes(this.codeplugData, "TEL_CMP_TYPE");
                         for (int i = 0; i < telemetryLists.Count; i++)
                         {
                             int listId = Convert.ToInt32(telemetryLists[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             int listLetId = -1;
                             XmlNode contactNode;
-                            this.a("TEL_DUCLITEM", listId, -1, ref updates, out contactNode);
+                            this.FindFieldNode("TEL_DUCLITEM", listId, -1, ref updates, out contactNode);
                             if (entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry contactEntry = (ChannelEntry)entries[Convert.ToInt32(contactNode.InnerText, NumberFormatInfo.InvariantInfo)];
                                 // Besides matching c against the referenced id, the parent list id
                                 // b must be 0. Only contacts in list 0 can be referenced from the
                                 // telemetry item.
-                                if (contactEntry.a.Equals(contactNode.Attributes["TypeID"].Value) && contactEntry.b == 0 && contactEntry.c.ToString(NumberFormatInfo.InvariantInfo).Equals(contactNode.InnerText))
+                                if (contactEntry.FieldId.Equals(contactNode.Attributes["TypeID"].Value) && contactEntry.ListId == 0 && contactEntry.ListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals(contactNode.InnerText))
                                 {
                                     if (contactEntry.d == -1 && contactEntry.e == -1)
                                     {
@@ -1338,7 +1338,7 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        string newType = contactEntry.a;
+                                        string newType = contactEntry.FieldId;
                                         string newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
                                         this.c("TEL_DUCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                         this.c("TEL_DUCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
@@ -1359,26 +1359,26 @@ namespace cpservices
                     }
                 case "RX_TG_LIST_DLT_TYPE":
                     {
-                        List<XmlNode> channels = this.bs.b(this.bx, "CNV_PER_CMP_TYPE");
+                        List<XmlNode> channels = this.nodeFinder.FindNodes(this.codeplugData, "CNV_PER_CMP_TYPE");
                         for (int i = 0; i < channels.Count; i++)
                         {
                             int channelId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             string groupListId;
                             string groupListType;
-                            this.b("CP_TGLISTITID", channelId, -1, ref updates, out groupListId);
-                            this.b("CP_TGLISTITTYPE", channelId, -1, ref updates, out groupListType);
+                            this.GetFieldText("CP_TGLISTITID", channelId, -1, ref updates, out groupListId);
+                            this.GetFieldText("CP_TGLISTITTYPE", channelId, -1, ref updates, out groupListType);
                             if (entries[Convert.ToInt32(groupListId, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry groupListEntry = (ChannelEntry)entries[Convert.ToInt32(groupListId, NumberFormatInfo.InvariantInfo)];
                                 // A channel's talkgroup list is reset only when it references a
                                 // deleted whole list with a matching id.
-                                if (groupListEntry.a.Equals("RX_TG_LIST_DLT_TYPE") && groupListEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(groupListId) && groupListEntry.c == -1)
+                                if (groupListEntry.FieldId.Equals("RX_TG_LIST_DLT_TYPE") && groupListEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(groupListId) && groupListEntry.ListLetId == -1)
                                 {
                                     int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string newType;
                                     string newId;
-                                    this.bz.a("CP_TGLISTITTYPE", out newType);
-                                    this.bz.a("CP_TGLISTITID", out newId);
+                                    this.fieldTables.a("CP_TGLISTITTYPE", out newType);
+                                    this.fieldTables.a("CP_TGLISTITID", out newId);
                                     this.a("CP_TGLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     this.c("CP_TGLISTITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     this.c("CP_TGLISTITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
@@ -1389,18 +1389,18 @@ namespace cpservices
                     }
                 case "NET_CFG_SET_CMP_TYPE":
                     {
-                        List<XmlNode> radioConfigs = this.bs.b(this.bx, "RAD_CFG_CMP_TYPE");
+                        List<XmlNode> radioConfigs = this.nodeFinder.FindNodes(this.codeplugData, "RAD_CFG_CMP_TYPE");
                         for (int i = 0; i < radioConfigs.Count; i++)
                         {
                             int configId = Convert.ToInt32(radioConfigs[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             string settingId;
                             string settingType;
-                            this.b("RC_NCSISHID", configId, -1, ref updates, out settingId);
-                            this.b("RC_NCSISHTYPE", configId, -1, ref updates, out settingType);
+                            this.GetFieldText("RC_NCSISHID", configId, -1, ref updates, out settingId);
+                            this.GetFieldText("RC_NCSISHTYPE", configId, -1, ref updates, out settingType);
                             if (entries[Convert.ToInt32(settingId, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry settingEntry = (ChannelEntry)entries[Convert.ToInt32(settingId, NumberFormatInfo.InvariantInfo)];
-                                if (settingEntry.a.Equals("NET_CFG_SET_CMP_TYPE") && settingEntry.b.ToString(NumberFormatInfo.InvariantInfo).Equals(settingId) && settingEntry.c == -1)
+                                if (settingEntry.FieldId.Equals("NET_CFG_SET_CMP_TYPE") && settingEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(settingId) && settingEntry.ListLetId == -1)
                                 {
                                     int listId = Convert.ToInt32(radioConfigs[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string newId;
@@ -1420,12 +1420,12 @@ namespace cpservices
                 case "GCAI_MAP_CONNECTOR_CMP_TYPE":
                     {
                         XmlNode connectorNode;
-                        this.b("GCAI_MAP_CONNECTOR_CMP_TYPE", 0, -1, out connectorNode);
+                        this.GetListNode("GCAI_MAP_CONNECTOR_CMP_TYPE", 0, -1, out connectorNode);
                         // The connector singleton must exist; if it is absent, error 1060 is
                         // raised along with the field and ids.
                         if (connectorNode == null)
                         {
-                            CCustomException missingError = ErrorFactory.a(1060u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
+                            CCustomException missingError = ErrorFactory.Create(1060u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                             string message = string.Format("fieldID: {0}, listID: {1}, listLetID: {2}", "GCAI_MAP_CONNECTOR_CMP_TYPE", 0, -1);
                             missingError.AddErrorMessage(message);
                             throw missingError;
@@ -1435,10 +1435,10 @@ namespace cpservices
                         // repeater audio type field.
                         if (audioTypeNode != null)
                         {
-                            EmphasisList emphasisList = this.b4.a("CP_EMPHASEL");
-                            for (int i = 0; i < emphasisList.a(); i++)
+                            EmphasisList emphasisList = this.legacyTables.GetTable("CP_EMPHASEL");
+                            for (int i = 0; i < emphasisList.GetCount(); i++)
                             {
-                                int listId = Convert.ToInt32(emphasisList.a(i).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                int listId = Convert.ToInt32(emphasisList.GetItem(i).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 this.a("CP_EMPHASEL", "Enabled", listId, -1, secondaryFlag, ref updates, ref scratchDocument);
                             }
                         }
@@ -1447,12 +1447,12 @@ namespace cpservices
                 case "ENHPRI_CMP_TYPE":
                     {
                         XmlNode privacyNode;
-                        this.b("FD_ENHPRVCPB", 0, -1, ref updates, out privacyNode);
+                        this.GetFieldNode("FD_ENHPRVCPB", 0, -1, ref updates, out privacyNode);
                         // When updates holds no value for the privacy flag, it is read from the
                         // stored configuration instead.
                         if (privacyNode == null)
                         {
-                            this.a("FD_ENHPRVCPB", 0, -1, out privacyNode);
+                            this.FindFieldNode("FD_ENHPRVCPB", 0, -1, out privacyNode);
                         }
                         // Privacy references are replaced only while enhanced privacy is on ("1").
                         if (privacyNode != null && privacyNode.InnerText == "1")
@@ -1462,7 +1462,7 @@ namespace cpservices
                             for (int i = 0; i < entries.Count; i++)
                             {
                                 ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                                string itemId = item.b.ToString(NumberFormatInfo.InvariantInfo);
+                                string itemId = item.ListId.ToString(NumberFormatInfo.InvariantInfo);
                                 List<XmlNode> privacyItems = this.a("CP_ENHCPRVCYIT", "TypeID", "ENHPRI_CMP_TYPE", itemId);
                                 for (int j = 0; j < privacyItems.Count; j++)
                                 {
@@ -1501,14 +1501,14 @@ namespace cpservices
                             {
                                 ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
                                 string deletedRepeaterId;
-                                this.b("LRNS_LCPRPTRSTID", item.b, listLetId, ref updates, out deletedRepeaterId);
+                                this.GetFieldText("LRNS_LCPRPTRSTID", item.ListId, listLetId, ref updates, out deletedRepeaterId);
                                 repeaterIds.Add(deletedRepeaterId);
                             }
                             int neighborCount;
                             // Six neighbour slots are scanned on the configurations selected by
                             // this check and four on all others. Slots above the count are never
                             // examined, so a raised slot limit must be reflected here.
-                            if (this.bw.f(ConfigKeys.ChannelAttributeKind.a, "1200") || this.bw.a0())
+                            if (this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1200") || this.radioInfo.a0())
                             {
                                 neighborCount = 6;
                             }
@@ -1520,7 +1520,7 @@ namespace cpservices
                             {
                                 for (int slot = 1; slot <= neighborCount; slot++)
                                 {
-                                    foreach (XmlNode neighborNode in this.bx.SelectNodes("//LRNS_LCPRPTNBSTID" + slot))
+                                    foreach (XmlNode neighborNode in this.codeplugData.SelectNodes("//LRNS_LCPRPTNBSTID" + slot))
                                     {
                                         // Neighbour slots store the repeater as "ID" plus the
                                         // station id. For example, station 12 is referenced as
@@ -1529,7 +1529,7 @@ namespace cpservices
                                         {
                                             int listId = Convert.ToInt32(neighborNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             string neighborRepeaterId;
-                                            this.b("LRNS_LCPRPTRSTID", listId, listLetId, ref updates, out neighborRepeaterId);
+                                            this.GetFieldText("LRNS_LCPRPTRSTID", listId, listLetId, ref updates, out neighborRepeaterId);
                                             if (!repeaterIds.Contains(neighborRepeaterId))
                                             {
                                                 this.c(neighborNode.Name, "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);

@@ -36,6 +36,7 @@ namespace cpservices
             legacyTables = new LegacyTables(codeplug);
             radioInfo = new RadioInfo(radioProfile);
             DeviceFeatures.Radio = radioInfo;
+            new ChannelAttributeApplier(this).Register(attributeHandlers);
         }
 
         public void Dispose()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
@@ -81,6 +82,53 @@ namespace modelhandler
         {
             XmlElement field = Field(tag);
             value = field == null ? string.Empty : field.GetAttribute("DEFAULT");
+        }
+
+        /// <summary>The definition elements that the XPath selects under FIELDS.</summary>
+        internal XmlNodeList Select(string xpath)
+        {
+            return definitions.DocumentElement.SelectNodes(xpath);
+        }
+
+        /// <summary>True when a LIST of that type is defined; items lists its child elements. The flag is passed on unread.</summary>
+        public bool a(string listType, out ArrayList items, bool withRange)
+        {
+            items = new ArrayList();
+            XmlElement list = List(listType);
+            if (list == null)
+            {
+                return false;
+            }
+            foreach (XmlNode child in list.ChildNodes)
+            {
+                items.Add(child.Name);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The TPL code of the frequency, from the TPL elements (CODE, FREQ) of the code field's
+        /// definition; error 1064 when none matches. The flag is passed on unread.
+        /// </summary>
+        public void a(string codeTag, string frequency, ref bool flag, out string code)
+        {
+            code = Tpl(codeTag, "FREQ", frequency).GetAttribute("CODE");
+        }
+
+        /// <summary>The frequency of the TPL code; error 1064 when none matches.</summary>
+        public void b(string codeTag, string code, out string frequency)
+        {
+            frequency = Tpl(codeTag, "CODE", code).GetAttribute("FREQ");
+        }
+
+        private XmlElement Tpl(string codeTag, string attribute, string value)
+        {
+            XmlElement tpl = definitions.DocumentElement.SelectSingleNode("FIELD[@TAG='" + codeTag + "']/TPL[@" + attribute + "='" + value + "']") as XmlElement;
+            if (tpl == null)
+            {
+                throw ErrorFactory.Create(1064u, GetType().ToString(), "GetTplValue", Environment.StackTrace);
+            }
+            return tpl;
         }
     }
 
