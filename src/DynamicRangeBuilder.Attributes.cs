@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
+using custom_exception;
 using modelhandler;
 
 namespace cpservices
@@ -53,11 +54,24 @@ namespace cpservices
             return info;
         }
 
-        /// <summary>True when the field's dynamic range for the item still offers the value.</summary>
+        /// <summary>
+        /// True when the field's dynamic range for the item still offers the value. A field with no
+        /// dynamic rules (error 1063) offers its static range; one with no definition is not checked.
+        /// </summary>
         internal bool a(string tag, string value, int listID, int listLetID, ref XmlDocument fieldDocument, ArrayList aliasFilter)
         {
             XmlDocument rangeDocument = null;
-            BuildDynamicRange(tag, listID, listLetID, false, ref rangeDocument, ref fieldDocument, aliasFilter);
+            try
+            {
+                BuildDynamicRange(tag, listID, listLetID, false, ref rangeDocument, ref fieldDocument, aliasFilter);
+            }
+            catch (CCustomException ex) when (ex.Code == 1063u)
+            {
+                if (rangeDocument == null)
+                {
+                    return true;
+                }
+            }
             foreach (XmlNode choice in rangeDocument.DocumentElement.SelectSingleNode("RANGE").ChildNodes)
             {
                 if (choice.Name == value)

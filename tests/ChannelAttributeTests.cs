@@ -18,6 +18,7 @@ namespace cpservices.Tests
             "<FIELD TAG='CP_TXTPLCODE'><TPL CODE='XZ' FREQ='67.0'/><TPL CODE='XA' FREQ='71.9'/></FIELD>" +
             "<FIELD TAG='SP_DSGTXMEMTYPE' DEFAULT='NONE'/><FIELD TAG='SP_DSGTXMEMID' DEFAULT='0'/>" +
             "<FIELD TAG='CP_RSSITHRESH' DEFAULT='-120'/>" +
+            "<FIELD TAG='CP_SQUELCHMODE' DEFAULT='PL'><RANGE type='choice'><PL/><DPL/></RANGE></FIELD>" +
             "<RULE NAME='DPD_RSSI_Threshold' TARGET='CP_RSSITHRESH' VALUES='ONCORRCTPL'/>" +
             "<RULE NAME='DPD_CP_MYCALLADCRTR' TARGET='CP_MYCALLADCRTR' VALUES='NONE'/>" +
             "</FIELDS>";
@@ -76,6 +77,14 @@ namespace cpservices.Tests
             Assert.Equal("/Disabled", Field(doc, "CP_RXTPLCODE", 1));
             // Carrier squelch takes "on correct PL" out of the transmit inhibit range.
             Assert.Equal("NONE/", Field(doc, "CP_TXINHXPLEN", 1));
+        }
+
+        [Fact]
+        public void SquelchModeWithNoDynamicRulesIsCheckedAgainstItsStaticRange()
+        {
+            string legacy = "<RADIO PRIMARY='0900' SECONDARY='0100'><FEATURE>LEGACYPLATFORM</FEATURE></RADIO>";
+            XmlDocument doc = Change("CP_XSQCHTY", 1, "TPL", Codeplug("<CP_SQUELCHMODE ListID='1'>STD</CP_SQUELCHMODE>"), legacy);
+            Assert.Equal("PL/", Field(doc, "CP_SQUELCHMODE", 1));
         }
 
         [Fact]
