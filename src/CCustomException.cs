@@ -19,16 +19,13 @@ namespace custom_exception
             Code = code;
             TypeName = typeName;
             Method = method;
-            StackTraceText = stackTrace;
         }
 
         internal uint Code { get; }
 
-        internal string TypeName { get; }
+        private string TypeName { get; }
 
-        internal string Method { get; }
-
-        internal string StackTraceText { get; }
+        private string Method { get; }
 
         public override string Message
         {

@@ -56,7 +56,7 @@ namespace modelhandler
             XmlNode range = field == null ? null : field["RANGE"];
             if (range == null)
             {
-                return field != null && !withRange;
+                return false;
             }
             foreach (XmlNode choice in range.ChildNodes)
             {
