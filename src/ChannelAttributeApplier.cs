@@ -1378,7 +1378,7 @@ namespace cpservices
                             string lTxSqType;
                             string lRxSqType;
 
-                            fx.GetFieldText("CP_TXSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lTxSqType);
+                            fx.GetFieldText("CP_TXSQCHTY", lConvID, -1, ref in_nonCProotdoc, out lTxSqType);
                             if (lTxSqType.Equals("CSQ"))
                             {
                                 fx.b(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1416,7 +1416,7 @@ namespace cpservices
                                 }
                             }
 
-                            fx.GetFieldText("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSqType);
+                            fx.GetFieldText("CP_XSQCHTY", lConvID, -1, ref in_nonCProotdoc, out lRxSqType);
                             if (lRxSqType.Equals("CSQ"))
                             {
                                 fx.b(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);

@@ -713,9 +713,10 @@ namespace cpservices
                                 }
                             }
                         }
-                        // Without an edit document there are no unsaved channels to merge, so the
+                        // Without an edit document there are no unsaved channels to merge, and
+                        // without the filtered list only NONE and SELECTED are offered, so the
                         // list ends here.
-                        if (xdocEMSysIt == null)
+                        if (xdocEMSysIt == null || !(revertSupported && channelType.Equals("DGTLCONV6PT25")))
                         {
                             break;
                         }
@@ -1448,7 +1449,7 @@ namespace cpservices
                             break;
                         }
                         XmlNode fallbackNode = rangeNode.SelectSingleNode(fallbackName);
-                        string fallbackValue = fallbackNode.Attributes["CP"].Value;
+                        string fallbackValue = fallbackNode.Attributes[fallbackName.Equals("SELECTED") ? "ID" : "CP"].Value;
                         if (!hasIndexID)
                         {
                             XmlElement fallbackElement = xdocDyn.CreateNode(XmlNodeType.Element, fallbackNode.Name, string.Empty) as XmlElement;

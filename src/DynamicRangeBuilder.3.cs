@@ -123,10 +123,10 @@ namespace cpservices
                                 this.c("BR_WLRVTCHLNUM", remaining.ToString(), 0, -1, primaryFlag, ref updates, ref scratchDocument);
                             }
                         }
-                        ArrayList assignedLetIds = new ArrayList();
                         List<XmlNode> zoneLists = this.nodeFinder.FindNodes(this.codeplugData, "ZN_PER_ASGN_DLT_TYPE");
                         for (int zoneIndex = 0; zoneIndex < zoneLists.Count; zoneIndex++)
                         {
+                            ArrayList assignedLetIds = new ArrayList();
                             ushort zoneCount = 0;
                             XmlNode zoneList = zoneLists[zoneIndex];
                             bool zoneDeleted = false;
@@ -156,7 +156,7 @@ namespace cpservices
                                             if (((ChannelEntry)related.GetByIndex(0)).FieldId.Equals("ZN_PER_ASGN_DLT_TYPE"))
                                             {
                                                 ChannelEntry zoneEntry = (ChannelEntry)related[listId];
-                                                if (zoneEntry.FieldId.Equals("ZN_PER_ASGN_DLT_TYPE") && zoneEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(listId.ToString(NumberFormatInfo.InvariantInfo)) && zoneEntry.ListLetId == -1)
+                                                if (zoneEntry != null && zoneEntry.FieldId.Equals("ZN_PER_ASGN_DLT_TYPE") && zoneEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(listId.ToString(NumberFormatInfo.InvariantInfo)) && zoneEntry.ListLetId == -1)
                                                 {
                                                     zoneDeleted = true;
                                                     break;
@@ -643,7 +643,7 @@ namespace cpservices
                                         if (!typeNode.InnerText.Equals("CNV_PER_CMP_TYPE"))
                                         {
                                             CCustomException typeError = ErrorFactory.Create(1064u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                            string message = string.Format("Channel type is not CNV_PER_CMP_TYPE: {0}", typeNode);
+                                            string message = string.Format("Channel type is not CNV_PER_CMP_TYPE: {0}", typeNode.InnerText);
                                             typeError.AddErrorMessage(message);
                                             throw typeError;
                                         }

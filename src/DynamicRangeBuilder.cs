@@ -1333,7 +1333,7 @@ namespace cpservices
 
                         XmlNode channelBWRange = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
                         // Radios without the 20 kHz capability lose the 20 kHz choice.
-                        if (cpaCpb20KHzBW.InnerText.Equals("0"))
+                        if (cpaCpb20KHzBW != null && cpaCpb20KHzBW.InnerText.Equals("0"))
                         {
                             RangeNodeOps.RemoveChoices(channelBWRange, "STR_20KHZ");
                         }

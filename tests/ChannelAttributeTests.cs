@@ -134,6 +134,20 @@ namespace cpservices.Tests
         }
 
         [Fact]
+        public void RadioWidePersonalityTypeAppliesEachChannelsOwnSquelchTypes()
+        {
+            string codeplug = "<CODEPLUG><CNV_PER_CMP_TYPE ListID='1'><CP_PERSTYPERADWIDE ListID='1'>DGTLCONV6PT25</CP_PERSTYPERADWIDE>" +
+                "<CP_TXSQCHTY ListID='1'>DPL</CP_TXSQCHTY><CP_XSQCHTY ListID='1'>TPL</CP_XSQCHTY></CNV_PER_CMP_TYPE>" +
+                "<CNV_PER_CMP_TYPE ListID='2'><CP_TXSQCHTY ListID='2'>CSQ</CP_TXSQCHTY><CP_XSQCHTY ListID='2'>CSQ</CP_XSQCHTY></CNV_PER_CMP_TYPE></CODEPLUG>";
+            string radio = "<RADIO KIND='REPEATER' PRIMARY='0900' SECONDARY='0100'><FEATURE>ai</FEATURE></RADIO>";
+            XmlDocument doc = Change("CP_PERSTYPERADWIDE", 1, "ANLGCONV", codeplug, radio);
+            Assert.Equal("/Enabled", Field(doc, "CP_TXTDPLCD", 1));
+            Assert.Equal("/Enabled", Field(doc, "CP_RXTPLFREQ", 1));
+            Assert.Equal("/Disabled", Field(doc, "CP_TXTDPLCD", 2));
+            Assert.Equal("/Disabled", Field(doc, "CP_RXTPLFREQ", 2));
+        }
+
+        [Fact]
         public void SecondCapacityPlusChannelIsError1179()
         {
             Assert.Equal(1179u, Assert.Throws<CCustomException>(() => Change("CP_PERSTYPE", 1, "CAPPLUSVOICECONV", radio: RadioA0)).Code);

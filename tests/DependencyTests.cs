@@ -79,6 +79,31 @@ namespace cpservices.Tests
         }
 
         [Fact]
+        public void ZoneMemberStaysCountedUnlessItsOwnZoneIsDeletedToo()
+        {
+            DynamicRangeBuilder builder = Builder.Create(ZoneAndScan, Fields, Radio);
+            Run(builder, new ArrayList { Entries(Entry("ZN_PER_ASGN_DLT_TYPE", 5)) }, Entry("CNV_PER_CMP_TYPE", 2));
+            Assert.Equal((ushort)1, builder.removedCounts["ZN_PER_ASGN_DLL_TYPE/3"]);
+
+            builder = Builder.Create(ZoneAndScan, Fields, Radio);
+            Run(builder, new ArrayList { Entries(Entry("ZN_PER_ASGN_DLT_TYPE", 3)) }, Entry("CNV_PER_CMP_TYPE", 2));
+            Assert.False(builder.removedCounts.ContainsKey("ZN_PER_ASGN_DLL_TYPE/3"));
+        }
+
+        [Fact]
+        public void RemovedListLetIdMayNotBeReusedInTheSameZoneOnly()
+        {
+            string codeplug = ZoneAndScan.Replace("</CODEPLUG>", "<ZN_PER_ASGN_DLT_TYPE ListID='4'>" + Member(4, 2, 9) + "</ZN_PER_ASGN_DLT_TYPE></CODEPLUG>");
+            XmlDocument sameZone = Builder.Xml("<UPDATES><ZN_PER_ASGN_DLL_TYPE ListID='3' ListLetID='1'/></UPDATES>");
+            CCustomException error = Assert.Throws<CCustomException>(() => Builder.Create(codeplug, Fields, Radio).UpdateDependencies(Entries(Entry("CNV_PER_CMP_TYPE", 2)), new ArrayList(), ref sameZone));
+            Assert.Equal(1075u, error.Code);
+
+            XmlDocument otherZone = Builder.Xml("<UPDATES><ZN_PER_ASGN_DLL_TYPE ListID='4' ListLetID='1'/></UPDATES>");
+            Builder.Create(codeplug, Fields, Radio).UpdateDependencies(Entries(Entry("CNV_PER_CMP_TYPE", 2)), new ArrayList(), ref otherZone);
+            Assert.Equal("NONE", Text(otherZone, "SP_DSGTXMEMTYPE"));
+        }
+
+        [Fact]
         public void SubstituteIsUsedWhenGiven()
         {
             XmlDocument updates = Run(Builder.Create(ZoneAndScan, Fields, Radio), new ArrayList(), Entry("CNV_PER_CMP_TYPE", 2, d: 5));

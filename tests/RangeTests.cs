@@ -22,6 +22,11 @@ namespace cpservices.Tests
             "<FIELD TAG='DU_CALLTYPE'><RANGE type='choice'><PRVCALL FLAGS='Available'/><ALLCALL FLAGS='AllUnit'/></RANGE></FIELD>" +
             "<FIELD TAG='RD_LASTSELPERSITID'><RANGE type='choice'><ID9 CP='9'/></RANGE></FIELD>" +
             "<FIELD TAG='RD_LASTSELPERSITTYPE'><RANGE type='choice'><NONE CP='0'/><CNV_PER_CMP_TYPE/></RANGE></FIELD>" +
+            "<FIELD TAG='DESS_DIGITEMRVRTPERSIT'><RANGE type='choice'/></FIELD>" +
+            "<FIELD TAG='DESS_DIGITEMRVRTPERSITTYPE'><RANGE type='choice'><NONE CP='0'/><SELECTED ID='65535'/><CNV_PER_CMP_TYPE/></RANGE></FIELD>" +
+            "<FIELD TAG='CP_GPSRVRTPERSIT'><RANGE type='choice'/></FIELD>" +
+            "<FIELD TAG='CP_GPSRVRTPERSITTYPE'><RANGE type='choice'><NONE CP='0'/><SELECTED/><CNV_PER_CMP_TYPE/></RANGE></FIELD>" +
+            "<FIELD TAG='CP_CHNLBWDTH'><RANGE type='choice'><STR_12PT5KHZ/><STR_20KHZ/><STR_25KHZ/><STR_12PT5_15_KHZ/><STR_25_30_KHZ/></RANGE></FIELD>" +
             "<LIST TYPE='CNV_PER_CMP_TYPE' ALIAS='CP_CNVPERSALIAS' LETTERED='false'/>" +
             "<LIST TYPE='DIGITAL_UCL_DLL_TYPE' ALIAS='DU_CALLALIAS' LETTERED='true'/>" +
             "</FIELDS>";
@@ -35,19 +40,20 @@ namespace cpservices.Tests
             "<DIGITAL_UCL_DLL_TYPE ListID='0' ListLetID='4'><DU_CALLALIAS ListID='0' ListLetID='4'>Bob</DU_CALLALIAS><DU_CALLTYPE ListID='0' ListLetID='4'>PRVCALL</DU_CALLTYPE></DIGITAL_UCL_DLL_TYPE>" +
             "<DIGITAL_UCL_DLL_TYPE ListID='0' ListLetID='5'><DU_CALLALIAS ListID='0' ListLetID='5'>All</DU_CALLALIAS><DU_CALLTYPE ListID='0' ListLetID='5'>ALLCALL</DU_CALLTYPE></DIGITAL_UCL_DLL_TYPE>" +
             "<RD_LASTSELPERSITTYPE ListID='0'>CNV_PER_CMP_TYPE</RD_LASTSELPERSITTYPE>" +
+            "<DIGITAL_ESS_CMP_TYPE ListID='1'><DESS_EMGCYALRMTYPE ListID='1'>STR_ENABLED</DESS_EMGCYALRMTYPE></DIGITAL_ESS_CMP_TYPE>" +
             "</CODEPLUG>";
 
-        private static string Radio(string primary)
+        private static string Radio(string primary, string secondary)
         {
-            return "<RADIO KIND='PORTABLE' PRIMARY='" + primary + "' SECONDARY='0200' SCALE='0' CODE=''/>";
+            return "<RADIO KIND='PORTABLE' PRIMARY='" + primary + "' SECONDARY='" + secondary + "' SCALE='0' CODE=''/>";
         }
 
         /// <summary>The range's choices, one "Name TypeID CP text" a choice.</summary>
-        private static string Range(string tag, int listID, int listLetID, bool extendedMode = false, ArrayList aliasFilter = null, string primary = "0900")
+        private static string Range(string tag, int listID, int listLetID, bool extendedMode = false, ArrayList aliasFilter = null, string primary = "0900",
+            string secondary = "0200", XmlDocument fieldDocument = null)
         {
-            DynamicRangeBuilder builder = Builder.Create(Codeplug, Fields, Radio(primary));
+            DynamicRangeBuilder builder = Builder.Create(Codeplug, Fields, Radio(primary, secondary));
             XmlDocument range = null;
-            XmlDocument fieldDocument = null;
             builder.BuildDynamicRange(tag, listID, listLetID, extendedMode, ref range, ref fieldDocument, aliasFilter);
             return string.Join(";", range.DocumentElement["RANGE"].ChildNodes.Cast<XmlElement>()
                 .Select(c => string.Join(" ", new[] { c.Name, c.GetAttribute("TypeID"), c.GetAttribute("CP"), c.InnerText }.Where(s => s.Length > 0))));
@@ -63,6 +69,12 @@ namespace cpservices.Tests
         {
             Assert.Equal("MONITOR", Range("TEL_IOCONFIG", 0, -1));
             Assert.Equal("CPBLEMAKEPULSE;CPBLESETPINVLT;CPBLETGLPINVLT;ANNCVIOSSTAT;ANNCSTATTXT;MONITOR", Range("TEL_IOCONFIG", 3, -1));
+        }
+
+        [Fact]
+        public void FieldRange_BandwidthKeeps20KHzWhenTheCapabilityFieldIsAbsent()
+        {
+            Assert.Equal("STR_12PT5KHZ;STR_20KHZ;STR_25KHZ", Range("CP_CHNLBWDTH", 1, -1));
         }
 
         [Fact]
@@ -100,6 +112,24 @@ namespace cpservices.Tests
             Assert.Equal("NONE NONE 0;ALIAS DIGITAL_UCL_DLL_TYPE 4 Bob", Range("CP_UKPPERS", 1, -1));
             // Below primary 0500 on a platform that is not legacy nothing is offered.
             Assert.Equal(string.Empty, Range("CP_UKPPERS", 1, -1, primary: "0400"));
+        }
+
+        [Fact]
+        public void RevertRange_EmergencyFallsBackToTheSelectedIdWhenNoDigitalChannelQualifies()
+        {
+            // The only digital channel is being changed to analog in the field document.
+            XmlDocument edits = Builder.Xml("<UPDATES><CNV_PER_CMP_TYPE ListID='1'><CP_PERSTYPE ListID='1'>ANLGCONV</CP_PERSTYPE></CNV_PER_CMP_TYPE></UPDATES>");
+            Assert.Equal("SELECTED SELECTED 65535", Range("DESS_DIGITEMRVRTPERSIT", 1, -1, secondary: "0800", fieldDocument: edits));
+            Assert.Equal("NONE NONE 0", Range("DESS_DIGITEMRVRTPERSIT", 1, -1, fieldDocument: edits));
+        }
+
+        [Fact]
+        public void RevertRange_GpsWithoutTheFilteredListOffersNoUnsavedChannels()
+        {
+            XmlDocument edits = Builder.Xml("<UPDATES><CNV_PER_CMP_TYPE ListID='7'><CP_CNVPERSALIAS ListID='7'>New</CP_CNVPERSALIAS>" +
+                "<CP_PERSTYPE ListID='7'>DGTLCONV6PT25</CP_PERSTYPE><CP_RXONLYEN ListID='7'>0</CP_RXONLYEN><CP_OBTRUNKMODE ListID='7'>0</CP_OBTRUNKMODE>" +
+                "<CP_625EDMEN ListID='7'>0</CP_625EDMEN></CNV_PER_CMP_TYPE></UPDATES>");
+            Assert.Equal("NONE NONE 0;SELECTED SELECTED 0", Range("CP_GPSRVRTPERSIT", 1, -1, fieldDocument: edits));
         }
 
         [Theory]
