@@ -64,7 +64,7 @@ namespace cpservices
         }
 
         /// <summary>The code of a coded error.</summary>
-        public static uint a(CCustomException ex)
+        public static uint GetCode(CCustomException ex)
         {
             return ex.Code;
         }

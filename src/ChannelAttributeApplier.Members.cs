@@ -59,9 +59,9 @@ namespace cpservices
             else if (fieldDocument != null)
             {
                 SetApplicable(TxFields, "Enabled", changedField.ParentNode, listID, listLetID, adminDeactCheck, ref fieldDocument, ref rootDocument);
-                if (fx.GetFieldTables().j("CP_TXSQCHTY"))
+                if (builder.GetFieldTables().IsDefined("CP_TXSQCHTY"))
                 {
-                    fx.GetFieldNode("CP_TXSQCHTY", listID, listLetID, ref fieldDocument, out XmlNode txSquelch);
+                    builder.GetFieldNode("CP_TXSQCHTY", listID, listLetID, ref fieldDocument, out XmlNode txSquelch);
                     ChkFldAttribute(ref txSquelch, xpdFlag, adminDeactCheck, false, 0, ref fieldDocument, ref rootDocument);
                 }
             }
@@ -72,9 +72,9 @@ namespace cpservices
         {
             foreach (string tag in tags)
             {
-                if (fx.GetFieldTables().j(tag))
+                if (builder.GetFieldTables().IsDefined(tag))
                 {
-                    fx.a(channel, tag, applicable, listID, listLetID, adminDeactCheck, ref fieldDocument, ref rootDocument);
+                    builder.SetApplicable(channel, tag, applicable, listID, listLetID, adminDeactCheck, ref fieldDocument, ref rootDocument);
                 }
             }
         }
@@ -85,13 +85,13 @@ namespace cpservices
         /// </summary>
         private void FrmlPvtCallAlias(int listID, int listLetID, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {
-            fx.perTimeCache.Clear();
+            builder.perTimeCache.Clear();
         }
 
         /// <summary>Resets every fieldTag item that references the channel, which has left that field's range.</summary>
         private void FChkPvtCallID(string fieldTag, int channelListID, bool xpdFlag, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {
-            fx.a(fieldTag, "CNV_PER_CMP_TYPE", channelListID.ToString(CultureInfo.InvariantCulture), xpdFlag, false, ref fieldDocument, ref rootDocument);
+            builder.ResetReferencesTo(fieldTag, "CNV_PER_CMP_TYPE", channelListID.ToString(CultureInfo.InvariantCulture), xpdFlag, false, ref fieldDocument, ref rootDocument);
         }
 
         /// <summary>
@@ -102,16 +102,16 @@ namespace cpservices
         {
             int listID = DynamicRangeBuilder.IdOf(changedField, "ListID");
             int listLetID = DynamicRangeBuilder.IdOf(changedField, "ListLetID");
-            foreach (XmlElement field in fx.GetFieldTables().Select("FIELD[@PERSTYPES]"))
+            foreach (XmlElement field in builder.GetFieldTables().Select("FIELD[@PERSTYPES]"))
             {
                 string tag = field.GetAttribute("TAG");
                 if (!DynamicRangeBuilder.IsListed(field.GetAttribute("PERSTYPES"), changedField.InnerText))
                 {
-                    fx.b(changedField.ParentNode, tag, field.GetAttribute("DEFAULT"), "Disabled", listID, listLetID, xpdFlag, adminDeactCheck, ref fieldDocument, ref rootDocument);
+                    builder.SetValueAndApplicable(changedField.ParentNode, tag, field.GetAttribute("DEFAULT"), "Disabled", listID, listLetID, xpdFlag, adminDeactCheck, ref fieldDocument, ref rootDocument);
                 }
                 else if (fieldDocument != null)
                 {
-                    fx.a(changedField.ParentNode, tag, "Enabled", listID, listLetID, adminDeactCheck, ref fieldDocument, ref rootDocument);
+                    builder.SetApplicable(changedField.ParentNode, tag, "Enabled", listID, listLetID, adminDeactCheck, ref fieldDocument, ref rootDocument);
                 }
             }
         }

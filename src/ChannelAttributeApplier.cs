@@ -60,10 +60,10 @@ namespace cpservices
 
             string blnPLRSSIEncOn = "0";
 
-            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1000") && fx.GetRadioFeatures().GetModelFamily().Equals("Bandit") ||
-                fx.GetRadioFeatures().a2())
+            if (builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1000") && builder.GetRadioFeatures().GetModelFamily().Equals("Bandit") ||
+                builder.GetRadioFeatures().a2())
             {
-                fx.GetFieldText("BR_ANLGRXOLEN", 0, -1, ref in_nonCProotdoc, out blnPLRSSIEncOn);
+                builder.GetFieldText("BR_ANLGRXOLEN", 0, -1, ref in_nonCProotdoc, out blnPLRSSIEncOn);
 
                 if (blnPLRSSIEncOn.Equals("1"))
                 {
@@ -71,10 +71,10 @@ namespace cpservices
                 }
             }
 
-            if (!_bSQLEnabled && fx.GetRadioFeatures().ah() && fx.GetFieldTables().FieldExists("BR_DVSR", out lComponentCount, true))
+            if (!_bSQLEnabled && builder.GetRadioFeatures().ah() && builder.GetFieldTables().FieldExists("BR_DVSR", out lComponentCount, true))
             {
                 string ldvsrEn;
-                fx.GetFieldText("BR_DVSR", 0, -1, ref in_nonCProotdoc, out ldvsrEn);
+                builder.GetFieldText("BR_DVSR", 0, -1, ref in_nonCProotdoc, out ldvsrEn);
                 if (ldvsrEn == "1")
                 {
                     _bSQLEnabled = true;
@@ -89,53 +89,53 @@ namespace cpservices
                         {
                             case "CSQ":
                                 {
-                                    fx.GetFieldTables().a("CP_RXTPLFREQ", out lfld);
-                                    fx.b(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLFREQ", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_RXDPLCD", out lfld);
-                                    fx.b(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLCD", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_RXDPLINV", out lfld);
-                                    fx.b(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLINV", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_UNMUTETYPE", out lfld);
-                                    fx.b(lParentNode, "CP_UNMUTETYPE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_UNMUTETYPE", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_UNMUTETYPE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_RXTPLCODE", out lfld);
-                                    fx.b(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLCODE", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    if (fx.GetFieldTables().j(VTags.cCP_TXINHXPLEN))
+                                    if (builder.GetFieldTables().IsDefined(VTags.cCP_TXINHXPLEN))
                                     {
-                                        fx.GetFieldText("CP_TXINHXPLEN", lCompID, lSysLetID, ref in_nonCProotdoc, out blnPLRSSIEncOn);
+                                        builder.GetFieldText("CP_TXINHXPLEN", lCompID, lSysLetID, ref in_nonCProotdoc, out blnPLRSSIEncOn);
 
-                                        if (!fx.a("CP_TXINHXPLEN", blnPLRSSIEncOn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        if (!builder.IsInRange("CP_TXINHXPLEN", blnPLRSSIEncOn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            fx.GetFieldTables().a("CP_TXINHXPLEN", out lfld);
-                                            fx.a(lParentNode, "CP_TXINHXPLEN", lfld, false,
+                                            builder.GetFieldTables().GetDefault("CP_TXINHXPLEN", out lfld);
+                                            builder.SetFieldValue(lParentNode, "CP_TXINHXPLEN", lfld, false,
                                                     lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
 
-                                    if (fx.GetFieldTables().j("CP_PLREQDATA"))
+                                    if (builder.GetFieldTables().IsDefined("CP_PLREQDATA"))
                                     {
-                                        fx.GetFieldTables().a("CP_PLREQDATA", out lfld);
-                                        fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                                        builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lfld);
+                                        builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
                                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
 
-                                    if (fx.GetRadioFeatures().IsLegacyPlatform())
+                                    if (builder.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        fx.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
 
-                                        if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        if (!builder.IsInRange("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            fx.GetFieldTables().a("CP_SQUELCHMODE", out lfld);
-                                            fx.a(lParentNode, "CP_SQUELCHMODE", lfld,
+                                            builder.GetFieldTables().GetDefault("CP_SQUELCHMODE", out lfld);
+                                            builder.SetFieldValue(lParentNode, "CP_SQUELCHMODE", lfld,
                                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
@@ -145,53 +145,53 @@ namespace cpservices
 
                             case "DPL":
                                 {
-                                    fx.GetFieldTables().a("CP_RXTPLFREQ", out lfld);
-                                    fx.b(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLFREQ", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_RXTPLCODE", out lfld);
-                                    fx.b(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLCODE", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     if (in_nonCProotdoc != null)
                                     {
-                                        fx.a(lParentNode, "CP_RXDPLCD", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_RXDPLCD", "Enabled",
                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_RXDPLINV", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_RXDPLINV", "Enabled",
                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_UNMUTETYPE", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_UNMUTETYPE", "Enabled",
                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     }
 
-                                    if (fx.GetFieldTables().j("CP_RXSIGSYSITTYPE"))
+                                    if (builder.GetFieldTables().IsDefined("CP_RXSIGSYSITTYPE"))
                                     {
-                                        fx.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+                                        builder.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
 
                                         if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
                                         {
-                                            fx.a(lParentNode, "CP_PLREQDATA", "Disabled",
+                                            builder.SetApplicable(lParentNode, "CP_PLREQDATA", "Disabled",
                                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                         else
                                         {
                                             if (in_nonCProotdoc != null)
                                             {
-                                                fx.a(lParentNode, "CP_PLREQDATA", "Enabled",
+                                                builder.SetApplicable(lParentNode, "CP_PLREQDATA", "Enabled",
                                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                             }
                                         }
                                     }
 
-                                    if (fx.GetRadioFeatures().IsLegacyPlatform())
+                                    if (builder.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        fx.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
 
-                                        if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        if (!builder.IsInRange("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            fx.a(lParentNode, "CP_SQUELCHMODE", "PL",
+                                            builder.SetFieldValue(lParentNode, "CP_SQUELCHMODE", "PL",
                                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
@@ -202,52 +202,52 @@ namespace cpservices
 
                             case "TPL":
                                 {
-                                    fx.GetFieldTables().a("CP_RXDPLCD", out lfld);
-                                    fx.b(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLCD", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_RXDPLINV", out lfld);
-                                    fx.b(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLINV", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     if (in_nonCProotdoc != null)
                                     {
-                                        fx.a(lParentNode, "CP_RXTPLFREQ", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_RXTPLFREQ", "Enabled",
                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_RXTPLCODE", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_RXTPLCODE", "Enabled",
                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_UNMUTETYPE", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_UNMUTETYPE", "Enabled",
                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
 
-                                    if (fx.GetFieldTables().j("CP_RXSIGSYSITTYPE"))
+                                    if (builder.GetFieldTables().IsDefined("CP_RXSIGSYSITTYPE"))
                                     {
-                                        fx.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+                                        builder.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
 
                                         if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
                                         {
-                                            fx.a(lParentNode, "CP_PLREQDATA", "Disabled",
+                                            builder.SetApplicable(lParentNode, "CP_PLREQDATA", "Disabled",
                                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                         else
                                         {
                                             if (in_nonCProotdoc != null)
                                             {
-                                                fx.a(lParentNode, "CP_PLREQDATA", "Enabled",
+                                                builder.SetApplicable(lParentNode, "CP_PLREQDATA", "Enabled",
                                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                             }
                                         }
                                     }
 
-                                    if (fx.GetRadioFeatures().IsLegacyPlatform())
+                                    if (builder.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        fx.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
 
-                                        if (!fx.a("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        if (!builder.IsInRange("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            fx.a(lParentNode, "CP_SQUELCHMODE", "PL",
+                                            builder.SetFieldValue(lParentNode, "CP_SQUELCHMODE", "PL",
                                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
@@ -257,7 +257,7 @@ namespace cpservices
 
                             default:
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
                                         "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
@@ -272,27 +272,27 @@ namespace cpservices
                         {
                             case "CSQ":
                                 {
-                                    fx.GetFieldTables().a("CP_TXTDPLCD", out lfld);
-                                    fx.b(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTDPLCD", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_TXDPLINV", out lfld);
-                                    fx.b(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXDPLINV", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.b(lParentNode, "CP_TOCEN", "1", "Disabled",
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TOCEN", "1", "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_TXTTPLFREQ", out lfld);
-                                    fx.b(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTTPLFREQ", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_TXTPLCODE", out lfld);
-                                    fx.b(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTPLCODE", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_REVBURST", out lfld);
-                                    fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled",
                                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     break;
@@ -300,19 +300,19 @@ namespace cpservices
 
                             case "DPL":
                                 {
-                                    fx.GetFieldTables().a("CP_TXTTPLFREQ", out lfld);
-                                    fx.b(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTTPLFREQ", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_TXTPLCODE", out lfld);
-                                    fx.b(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTPLCODE", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_REVBURST", out lfld);
-                                    fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled",
                                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    bool _isClientBandit = fx.radioInfo.a0();
+                                    bool _isClientBandit = builder.radioInfo.IsClientBandit();
 
                                     if (_isClientBandit)
                                     {
@@ -320,19 +320,19 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        fx.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
+                                        builder.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
                                         _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
                                     }
 
                                     if (!_bValid && in_nonCProotdoc != null)
                                     {
-                                        fx.a(lParentNode, "CP_TOCEN", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_TOCEN", "Enabled",
                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_TXTDPLCD", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_TXTDPLCD", "Enabled",
                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_TXDPLINV", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_TXDPLINV", "Enabled",
                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
 
@@ -341,18 +341,18 @@ namespace cpservices
 
                             case "TPL":
                                 {
-                                    fx.GetFieldTables().a("CP_TXTDPLCD", out lfld);
-                                    fx.b(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTDPLCD", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.GetFieldTables().a("CP_TXDPLINV", out lfld);
-                                    fx.b(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXDPLINV", out lfld);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    fx.b(lParentNode, "CP_TOCEN", "1", "Disabled",
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TOCEN", "1", "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    bool _isClientBandit = fx.radioInfo.a0();
+                                    bool _isClientBandit = builder.radioInfo.IsClientBandit();
 
                                     if (_isClientBandit)
                                     {
@@ -360,19 +360,19 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        fx.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
+                                        builder.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
                                         _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
                                     }
 
                                     if (!_bValid && in_nonCProotdoc != null)
                                     {
-                                        fx.a(lParentNode, "CP_TXTTPLFREQ", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_TXTTPLFREQ", "Enabled",
                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_TXTPLCODE", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_TXTPLCODE", "Enabled",
                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                        fx.a(lParentNode, "CP_REVBURST", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_REVBURST", "Enabled",
                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     }
@@ -381,7 +381,7 @@ namespace cpservices
                                 }
                             default:
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
                                         "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
@@ -394,18 +394,18 @@ namespace cpservices
                     {
                         this.ChkRxOnlyFldAttribute(ref in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                        fx.a(ref in_changedFldNode, lCompID, lSysLetID, null, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.RevalidateGpsRevertChannels(ref in_changedFldNode, lCompID, lSysLetID, null, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                         this.FrmlPvtCallAlias(lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                         if (lstTagValue.Equals("1") && in_nonCProotdoc != null)
                         {
-                            fx.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lncplStarMod);
+                            builder.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lncplStarMod);
                             if (lncplStarMod.InnerText.Equals("ANLGCONV"))
                             {
                                 this.FChkPvtCallID("AU_RVRTPERS", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                if (fx.GetRadioFeatures().IsLegacyPlatform())
+                                if (builder.GetRadioFeatures().IsLegacyPlatform())
                                 {
                                     this.FChkPvtCallID("MDCSTSLST_RVTPERITEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                     this.FChkPvtCallID("MDCMSGLST_RVTPERITEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -417,20 +417,20 @@ namespace cpservices
                             }
 
                             this.FChkPvtCallID("SP_DSGTXMEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0900") || fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0200") || fx.radioInfo.IsNextGeneration())
+                            if (builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0900") || builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0200") || builder.radioInfo.IsNextGeneration())
                             {
-                                fx.a("TEL_OTTRPIT", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("TEL_OTTRPIT", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
-                            if (fx.GetFieldTables().a("MBPTTCHANSELECTION_CMP_TYPE", out lComponentCount, true))
+                            if (builder.GetFieldTables().ListExists("MBPTTCHANSELECTION_CMP_TYPE", out lComponentCount, true))
                             {
-                                fx.a("MBPTTCHANSELECTION_ITEM1", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("MBPTTCHANSELECTION_ITEM2", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("MBPTTCHANSELECTION_ITEM3", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("MBPTTCHANSELECTION_ITEM4", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("MBPTTCHANSELECTION_ITEM5", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("MBPTTCHANSELECTION_ITEM6", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("MBPTTCHANSELECTION_ITEM7", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("MBPTTCHANSELECTION_ITEM1", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("MBPTTCHANSELECTION_ITEM2", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("MBPTTCHANSELECTION_ITEM3", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("MBPTTCHANSELECTION_ITEM4", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("MBPTTCHANSELECTION_ITEM5", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("MBPTTCHANSELECTION_ITEM6", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.ResetReferencesTo("MBPTTCHANSELECTION_ITEM7", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
@@ -440,11 +440,11 @@ namespace cpservices
                 case "CP_TOT":
                     {
 
-                        if (in_transtate == 1 && fx.radioInfo.x())
+                        if (in_transtate == 1 && builder.radioInfo.x())
                         {
                             bool isTOTRekeyDelayApplicable = true;
 
-                            fx.GetFieldText("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tempString);
+                            builder.GetFieldText("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tempString);
 
                             if (!lstTagValue.Equals("0") && _tempString.Equals("0"))
                             {
@@ -455,28 +455,28 @@ namespace cpservices
                             {
                                 if (in_nonCProotdoc != null)
                                 {
-                                    fx.a(lParentNode, "CP_TOTREKEYDELAY", "Enabled",
+                                    builder.SetApplicable(lParentNode, "CP_TOTREKEYDELAY", "Enabled",
                                             lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
                             else
                             {
-                                fx.a(lParentNode, "CP_TOTREKEYDELAY", "Disabled",
+                                builder.SetApplicable(lParentNode, "CP_TOTREKEYDELAY", "Disabled",
                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
-                        if (fx.GetRadioFeatures().IsLegacyPlatform())
+                        if (builder.GetRadioFeatures().IsLegacyPlatform())
                         {
-                            fx.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out _strTemp1);
+                            builder.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out _strTemp1);
 
                             if (_strTemp1.Equals("SELECT5"))
                             {
-                                fx.GetFieldText("CP_RXONLYEN", lCompID, -1, ref in_nonCProotdoc, out _tempString);
+                                builder.GetFieldText("CP_RXONLYEN", lCompID, -1, ref in_nonCProotdoc, out _tempString);
 
                                 if (_tempString.Equals("1"))
                                 {
-                                    fx.a(lParentNode, "CP_CTOTTYPE", "Disabled",
+                                    builder.SetApplicable(lParentNode, "CP_CTOTTYPE", "Disabled",
                                             lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                 }
@@ -484,12 +484,12 @@ namespace cpservices
                                 {
                                     if (lstTagValue.Equals("0"))
                                     {
-                                        fx.a(lParentNode, "CP_CTOTTYPE", "Disabled",
+                                        builder.SetApplicable(lParentNode, "CP_CTOTTYPE", "Disabled",
                                                             lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                     else
                                     {
-                                        fx.a(lParentNode, "CP_CTOTTYPE", "Enabled",
+                                        builder.SetApplicable(lParentNode, "CP_CTOTTYPE", "Enabled",
                                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                 }
@@ -503,9 +503,9 @@ namespace cpservices
                     {
                         if (in_transtate == 1 && lstTagValue.Length > 0)
                         {
-                            fx.GetFieldTables().b("CP_TXTPLCODE", lstTagValue, out _strTemp);
+                            builder.GetFieldTables().GetTplFrequency("CP_TXTPLCODE", lstTagValue, out _strTemp);
 
-                            fx.a(lParentNode, "CP_TXTTPLFREQ", _strTemp,
+                            builder.SetFieldValue(lParentNode, "CP_TXTTPLFREQ", _strTemp,
                                                 false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         break;
@@ -524,14 +524,14 @@ namespace cpservices
                                 _bStatus = true;
                             }
 
-                            fx.GetFieldTables().a("CP_TXTPLCODE", lstTagValue, ref _bStatus, out strCallTyp);
+                            builder.GetFieldTables().GetTplCode("CP_TXTPLCODE", lstTagValue, ref _bStatus, out strCallTyp);
 
-                            fx.a(lParentNode, "CP_TXTPLCODE", strCallTyp,
+                            builder.SetFieldValue(lParentNode, "CP_TXTPLCODE", strCallTyp,
                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         catch (custom_exception.CCustomException exObj)
                         {
-                            errorCode = ErrorFactory.a(exObj);
+                            errorCode = ErrorFactory.GetCode(exObj);
 
                             if (!errorCode.Equals(1064u))
                             {
@@ -539,7 +539,7 @@ namespace cpservices
                             }
                             else
                             {
-                                fx.c("CP_TXTPLCODE", String.Empty, lCompID,
+                                builder.SetFieldValue("CP_TXTPLCODE", String.Empty, lCompID,
                                     lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
@@ -556,9 +556,9 @@ namespace cpservices
                     {
                         if (in_transtate == 1 && lstTagValue.Length > 0)
                         {
-                            fx.GetFieldTables().b("CP_RXTPLCODE", lstTagValue, out _strTemp);
+                            builder.GetFieldTables().GetTplFrequency("CP_RXTPLCODE", lstTagValue, out _strTemp);
 
-                            fx.a(lParentNode, "CP_RXTPLFREQ", _strTemp,
+                            builder.SetFieldValue(lParentNode, "CP_RXTPLFREQ", _strTemp,
                                                 false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
                         }
@@ -579,15 +579,15 @@ namespace cpservices
                                 _bStatus = true;
                             }
 
-                            fx.GetFieldTables().a("CP_RXTPLCODE", lstTagValue, ref _bStatus, out _strTemp);
+                            builder.GetFieldTables().GetTplCode("CP_RXTPLCODE", lstTagValue, ref _bStatus, out _strTemp);
 
-                            fx.a(lParentNode, "CP_RXTPLCODE", _strTemp,
+                            builder.SetFieldValue(lParentNode, "CP_RXTPLCODE", _strTemp,
                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
                         }
                         catch (custom_exception.CCustomException exObj)
                         {
-                            errorCode = ErrorFactory.a(exObj);
+                            errorCode = ErrorFactory.GetCode(exObj);
 
                             if (!errorCode.Equals(1064u))
                             {
@@ -595,7 +595,7 @@ namespace cpservices
                             }
                             else
                             {
-                                fx.c("CP_RXTPLCODE", String.Empty, lCompID,
+                                builder.SetFieldValue("CP_RXTPLCODE", String.Empty, lCompID,
                                     lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
@@ -614,7 +614,7 @@ namespace cpservices
                         string _strTempEnBatt;
                         XmlNode ctmpN1, ctmpN2, ctmpN4, ctmpN5;
 
-                        fx.FindFieldText("CP_CBCHANNEL", lCompID, lSysLetID, false, ref in_nonCProotdoc, out _strTempEnBatt);
+                        builder.FindFieldText("CP_CBCHANNEL", lCompID, lSysLetID, false, ref in_nonCProotdoc, out _strTempEnBatt);
                         if (!string.IsNullOrEmpty(_strTempEnBatt) && _strTempEnBatt.Equals("1"))
                         {
                             break;
@@ -632,8 +632,8 @@ namespace cpservices
                         {
                             if (in_valflag)
                             {
-                                fx.FindFieldNode("CP_TXSIGSYSIT", lCompID, lSysLetID, out ctmpN1);
-                                fx.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN2);
+                                builder.FindFieldNode("CP_TXSIGSYSIT", lCompID, lSysLetID, out ctmpN1);
+                                builder.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN2);
 
                                 if (ctmpN1 != null && ctmpN2 != null)
                                 {
@@ -644,7 +644,7 @@ namespace cpservices
                                     if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                                     {
                                         _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
-                                        fx.a("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                        builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                 }
                             }
@@ -668,11 +668,11 @@ namespace cpservices
                             {
                                 _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
 
-                                fx.a("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                fx.ReadFieldValue("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, ref lPreviousSigValueType);
+                                builder.ReadFieldValue("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, ref lPreviousSigValueType);
 
-                                fx.ReadFieldValue("CP_TXSIGSYSITID", lCompID, lSysLetID, ref lPreviouSigValueID);
+                                builder.ReadFieldValue("CP_TXSIGSYSITID", lCompID, lSysLetID, ref lPreviouSigValueID);
 
                                 if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intCnt.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
                                 {
@@ -681,8 +681,8 @@ namespace cpservices
                             }
                             else
                             {
-                                fx.FindFieldNode("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, out ctmpN4);
-                                fx.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN5);
+                                builder.FindFieldNode("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, out ctmpN4);
+                                builder.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN5);
 
                                 if (ctmpN4 != null && ctmpN5 != null)
                                 {
@@ -701,7 +701,7 @@ namespace cpservices
 
                             if (_bCommonExecPath)
                             {
-                                List<XmlNode> lErlNode = fx.nodeFinder.FindNodes(fx.codeplugData, "CP_TXSIGSYSIT");
+                                List<XmlNode> lErlNode = builder.nodeFinder.FindNodes(builder.codeplugData, "CP_TXSIGSYSIT");
                                 _bStatus = false;
 
                                 for (lIndx = 0; lIndx < lErlNode.Count; lIndx++)
@@ -712,8 +712,8 @@ namespace cpservices
                                     {
                                         string lOtherSigValueType;
                                         string lOtherSigValueID;
-                                        fx.GetFieldText("CP_TXSIGSYSITTYPE", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueType);
-                                        fx.GetFieldText("CP_TXSIGSYSITID", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueID);
+                                        builder.GetFieldText("CP_TXSIGSYSITTYPE", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueType);
+                                        builder.GetFieldText("CP_TXSIGSYSITID", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueID);
 
                                         if (lOtherSigValueID.Equals(lPreviouSigValueID) && lOtherSigValueType.Equals("MDC_SYS_CMP_TYPE"))
                                         {
@@ -725,7 +725,7 @@ namespace cpservices
 
                                 if (!(_bStatus))
                                 {
-                                    fx.b("MDCSYS_EMGCYATYPE", "STR_DISABLED", "Disabled",
+                                    builder.SetValueAndApplicable("MDCSYS_EMGCYATYPE", "STR_DISABLED", "Disabled",
                                                 Convert.ToInt32(lPreviouSigValueID, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
@@ -734,7 +734,7 @@ namespace cpservices
 
                         if (in_nonCProotdoc != null && lTempBoolean)
                         {
-                            DynamicRangeBuilder.EmphasisList _sCPPtr = fx.legacyTables.GetTable("MDC_SYS_CMP_TYPE");
+                            DynamicRangeBuilder.EmphasisList _sCPPtr = builder.legacyTables.GetTable("MDC_SYS_CMP_TYPE");
 
                             for (lComp = 0; lComp < _sCPPtr.GetCount(); lComp++)
                             {
@@ -745,19 +745,19 @@ namespace cpservices
                                 string _strTemp3;
 
                                 _intCnt = Convert.ToInt32(_sCPPtr.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
-                                fx.GetFieldText("MDCSYS_EMGCYATYPE", _intCnt, -1, ref in_nonCProotdoc, out sCPMdcsystemType);
+                                builder.GetFieldText("MDCSYS_EMGCYATYPE", _intCnt, -1, ref in_nonCProotdoc, out sCPMdcsystemType);
 
                                 if (!sCPMdcsystemType.Equals("STR_DISABLED"))
                                 {
-                                    fx.GetFieldText("MDCSYS_MDCEMGCYPERSTYPE", _intCnt, -1, ref in_nonCProotdoc, out lPRecTmrReceive);
+                                    builder.GetFieldText("MDCSYS_MDCEMGCYPERSTYPE", _intCnt, -1, ref in_nonCProotdoc, out lPRecTmrReceive);
 
-                                    fx.GetFieldText("MDCSYS_MDCEMGCYPERSID", _intCnt, -1, ref in_nonCProotdoc, out sCPPLRecSysSi);
+                                    builder.GetFieldText("MDCSYS_MDCEMGCYPERSID", _intCnt, -1, ref in_nonCProotdoc, out sCPPLRecSysSi);
 
                                     if (lPRecTmrReceive.Equals("SELECTED"))
                                     {
                                         XmlDocument _tmpDocument = null;
 
-                                        fx.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument,
+                                        builder.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument,
                                                                                 ref in_nonCProotdoc, null);
 
                                         XmlNode _nodeEnabled = _tmpDocument.DocumentElement.SelectSingleNode("RANGE");
@@ -772,17 +772,17 @@ namespace cpservices
                                                 _strTemp2 = "CNV_PER_CMP_TYPE";
                                                 _strTemp3 = _nodeEnabled.ChildNodes[lIdx].Attributes["CP"].Value;
 
-                                                fx.c("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                                fx.c("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                                fx.a("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetReference("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                                 break;
 
                                             }
                                         }
                                         if (!lBlnConEnabled)
                                         {
-                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, fx.GetType().ToString(),
+                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, builder.GetType().ToString(),
                                       "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                             throw exObj;
                                         }
@@ -791,7 +791,7 @@ namespace cpservices
                                     {
                                         XmlDocument _tmpDocument1 = null;
 
-                                        fx.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument1,
+                                        builder.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument1,
                                                                                 ref in_nonCProotdoc, null);
 
                                         XmlNode _nodeEnabled1 = _tmpDocument1.DocumentElement.SelectSingleNode("RANGE");
@@ -806,16 +806,16 @@ namespace cpservices
                                                 _strTemp2 = "CNV_PER_CMP_TYPE";
                                                 _strTemp3 = _nodeEnabled1.ChildNodes[lIdx].Attributes["CP"].Value;
 
-                                                fx.c("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                                fx.c("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                                fx.a("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetReference("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                                 break;
                                             }
                                         }
                                         if (!lBlnConEnabled1)
                                         {
-                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, fx.GetType().ToString(),
+                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, builder.GetType().ToString(),
                                             "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                             throw exObj;
                                         }
@@ -834,8 +834,8 @@ namespace cpservices
 
                         if (lRxTypeID.Equals("NONE"))
                         {
-                            fx.GetFieldTables().a("CP_PLREQDATA", out lfld);
-                            fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                            builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lfld);
+                            builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             break;
                         }
@@ -846,17 +846,17 @@ namespace cpservices
                         }
 
                         string lRxSquelchType;
-                        fx.GetFieldText("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSquelchType);
+                        builder.GetFieldText("CP_XSQCHTY", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSquelchType);
 
                         if (!lRxSquelchType.Equals("DPL") && !lRxSquelchType.Equals("TPL"))
                         {
-                            fx.GetFieldTables().a("CP_PLREQDATA", out lfld);
-                            fx.b(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                            builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lfld);
+                            builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             break;
                         }
 
-                        fx.a(lParentNode, "CP_PLREQDATA", "Enabled",
+                        builder.SetApplicable(lParentNode, "CP_PLREQDATA", "Enabled",
                                         lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         break;
                     }
@@ -867,23 +867,23 @@ namespace cpservices
 
                         if (lUkpTypeID.Equals("DIGITAL_UCL_DLL_TYPE"))
                         {
-                            FeatureFlags lDigitalFlag = fx.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
-                            if (lDigitalFlag == FeatureFlags.General && fx.GetRadioFeatures().ad())
+                            FeatureFlags lDigitalFlag = builder.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
+                            if (lDigitalFlag == FeatureFlags.General && builder.GetRadioFeatures().ad())
                             {
-                                fx.c("DU_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetFieldValue("DU_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
                         else if (lUkpTypeID.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                         {
-                            FeatureFlags lCapPlusFlag = fx.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
-                            if (lCapPlusFlag == FeatureFlags.General && fx.GetRadioFeatures().ad())
+                            FeatureFlags lCapPlusFlag = builder.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
+                            if (lCapPlusFlag == FeatureFlags.General && builder.GetRadioFeatures().ad())
                             {
-                                fx.c("CAPPLUSUCL_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetFieldValue("CAPPLUSUCL_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
                         XmlNode lPrevUkpNode;
-                        fx.FindFieldNode("CP_UKPPERS", lCompID, lSysLetID, out lPrevUkpNode);
+                        builder.FindFieldNode("CP_UKPPERS", lCompID, lSysLetID, out lPrevUkpNode);
 
                         if (lPrevUkpNode != null)
                         {
@@ -895,32 +895,32 @@ namespace cpservices
                                 break;
                             }
 
-                            fx.a(in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                            builder.RevalidateEmergencyRevertChannels(in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
 
                             if (lPrevUkpTypeID == "DIGITAL_UCL_DLL_TYPE")
                             {
                                 int lPrevUkpID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                                 string lOtcFlag;
-                                fx.GetFieldText("DU_UKPOTCFLG", 0, lPrevUkpID, ref in_nonCProotdoc, out lOtcFlag);
+                                builder.GetFieldText("DU_UKPOTCFLG", 0, lPrevUkpID, ref in_nonCProotdoc, out lOtcFlag);
                                 if (lOtcFlag.Equals("1"))
                                 {
-                                    fx.b(0, lPrevUkpID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.ClearDigitalOneTouchFlag(0, lPrevUkpID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
                             else if (lPrevUkpTypeID == "CAPACITY_PLUS_UCL_DLL_TYPE")
                             {
                                 int lPrevCapPlusID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                                 string lCapPlusOtcFlag;
-                                fx.GetFieldText("CAPPLUSUCL_UKPOTCFLG", 0, lPrevCapPlusID, ref in_nonCProotdoc, out lCapPlusOtcFlag);
+                                builder.GetFieldText("CAPPLUSUCL_UKPOTCFLG", 0, lPrevCapPlusID, ref in_nonCProotdoc, out lCapPlusOtcFlag);
                                 if (lCapPlusOtcFlag.Equals("1"))
                                 {
-                                    fx.c(0, lPrevCapPlusID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.ClearCapacityPlusOneTouchFlag(0, lPrevCapPlusID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
                             break;
                         }
 
-                        fx.a(in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                        builder.RevalidateEmergencyRevertChannels(in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
                         break;
                     }
 
@@ -928,15 +928,15 @@ namespace cpservices
                     {
                         if (lstTagValue.Equals("SELECT5"))
                         {
-                            fx.a(lParentNode, "CP_SELECT5CHAN", "1", true, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetFieldValue(lParentNode, "CP_SELECT5CHAN", "1", true, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             ChkPersTypeFldAttribute(ref in_changedFldNode, in_xpdflag, in_admindeactcheck, in_transtate, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_PERSTYPE", "SELECT5", true, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_TXSIGSYSIT", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_TXSIGSYSITTYPE", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_TXSIGSYSITID", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_RXSIGSYSIT", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_RXSIGSYSITTYPE", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_RXSIGSYSITID", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetFieldValue(lParentNode, "CP_PERSTYPE", "SELECT5", true, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable(lParentNode, "CP_TXSIGSYSIT", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable(lParentNode, "CP_TXSIGSYSITTYPE", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable(lParentNode, "CP_TXSIGSYSITID", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable(lParentNode, "CP_RXSIGSYSIT", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable(lParentNode, "CP_RXSIGSYSITTYPE", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable(lParentNode, "CP_RXSIGSYSITID", "NA", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         else
                         {
@@ -945,7 +945,7 @@ namespace cpservices
 
                         if (lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("CAPPLUSVOICECONV"))
                         {
-                            if (fx.GetRadioFeatures().IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0500") && fx.GetRadioFeatures().ai() || fx.GetRadioFeatures().a0())
+                            if (builder.GetRadioFeatures().IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0500") && builder.GetRadioFeatures().ai() || builder.GetRadioFeatures().IsClientBandit())
                             {
                                 ArrayList lCapPlusTypes = new ArrayList();
                                 lCapPlusTypes.Add("CAPPLUSDATACONV");
@@ -954,11 +954,11 @@ namespace cpservices
 
                                 if (in_nonCProotdoc != null)
                                 {
-                                    lXPath = fx.b2.b("CP_PERSTYPE", lCapPlusTypes);
+                                    lXPath = builder.valueXPath.Build("CP_PERSTYPE", lCapPlusTypes);
                                     XmlNodeList lPersNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lXPath);
                                     if (lPersNodes.Count > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, fx.GetType().ToString(),
+                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, builder.GetType().ToString(),
                                             "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                         throw exObj;
                                     }
@@ -967,8 +967,8 @@ namespace cpservices
                                 if (in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
                                 {
                                     int lCapPlusCount = 0;
-                                    lXPath = fx.b2.b("CP_PERSTYPE", lCapPlusTypes);
-                                    XmlNodeList lTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lXPath);
+                                    lXPath = builder.valueXPath.Build("CP_PERSTYPE", lCapPlusTypes);
+                                    XmlNodeList lTemplateNodes = builder.codeplugData.DocumentElement.SelectNodes(lXPath);
                                     bool lSelfFound = false;
 
                                     for (lIdx = 0; lIdx < lTemplateNodes.Count; lIdx++)
@@ -982,7 +982,7 @@ namespace cpservices
                                         else
                                         {
                                             XmlNode lPersNode;
-                                            fx.FindFieldNode("CP_PERSTYPE", lChanID, -1, false, ref in_nonCProotdoc, out lPersNode);
+                                            builder.FindFieldNode("CP_PERSTYPE", lChanID, -1, false, ref in_nonCProotdoc, out lPersNode);
                                             if (lPersNode != null)
                                             {
                                                 if (lPersNode.InnerText.Equals("CAPPLUSVOICECONV") || lPersNode.InnerText.Equals("CAPPLUSDATACONV"))
@@ -1004,7 +1004,7 @@ namespace cpservices
 
                                     if (lCapPlusCount > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, fx.GetType().ToString(),
+                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, builder.GetType().ToString(),
                                             "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                         throw exObj;
                                     }
@@ -1014,11 +1014,11 @@ namespace cpservices
                                     ArrayList lTypeList = new ArrayList();
                                     lTypeList.Add("CAPPLUSDATACONV");
                                     lTypeList.Add("CAPPLUSVOICECONV");
-                                    lXPath = fx.b2.b("CP_PERSTYPE", lTypeList);
-                                    XmlNodeList lTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lXPath);
+                                    lXPath = builder.valueXPath.Build("CP_PERSTYPE", lTypeList);
+                                    XmlNodeList lTemplateNodes = builder.codeplugData.DocumentElement.SelectNodes(lXPath);
                                     if (lTemplateNodes.Count > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
+                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
                                             "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                         throw exObj;
                                     }
@@ -1035,11 +1035,11 @@ namespace cpservices
 
                             if (in_nonCProotdoc != null)
                             {
-                                lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypes);
+                                lLinkedXPath = builder.valueXPath.Build("CP_PERSTYPE", lLinkedTypes);
                                 XmlNodeList lLinkedNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lLinkedXPath);
                                 if (lLinkedNodes.Count > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, fx.GetType().ToString(),
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, builder.GetType().ToString(),
                                         "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
@@ -1048,8 +1048,8 @@ namespace cpservices
                             if (in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
                             {
                                 int lLinkedCount = 0;
-                                lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypes);
-                                XmlNodeList lLinkedTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lLinkedXPath);
+                                lLinkedXPath = builder.valueXPath.Build("CP_PERSTYPE", lLinkedTypes);
+                                XmlNodeList lLinkedTemplateNodes = builder.codeplugData.DocumentElement.SelectNodes(lLinkedXPath);
                                 bool lLinkedSelfFound = false;
 
                                 for (lIdx = 0; lIdx < lLinkedTemplateNodes.Count; lIdx++)
@@ -1063,7 +1063,7 @@ namespace cpservices
                                     else
                                     {
                                         XmlNode lLinkedPersNode;
-                                        fx.FindFieldNode("CP_PERSTYPE", lLinkedChanID, -1, false, ref in_nonCProotdoc, out lLinkedPersNode);
+                                        builder.FindFieldNode("CP_PERSTYPE", lLinkedChanID, -1, false, ref in_nonCProotdoc, out lLinkedPersNode);
                                         if (lLinkedPersNode != null)
                                         {
                                             if (lLinkedPersNode.InnerText.Equals("LINKEDCAPPLUSVOICECONV") || lLinkedPersNode.InnerText.Equals("LINKEDCAPPLUSDATACONV"))
@@ -1085,7 +1085,7 @@ namespace cpservices
 
                                 if (lLinkedCount > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, fx.GetType().ToString(),
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, builder.GetType().ToString(),
                                         "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
@@ -1095,11 +1095,11 @@ namespace cpservices
                                 ArrayList lLinkedTypeList = new ArrayList();
                                 lLinkedTypeList.Add("LINKEDCAPPLUSDATACONV");
                                 lLinkedTypeList.Add("LINKEDCAPPLUSVOICECONV");
-                                lLinkedXPath = fx.b2.b("CP_PERSTYPE", lLinkedTypeList);
-                                XmlNodeList lLinkedTemplateNodes = fx.codeplugData.DocumentElement.SelectNodes(lLinkedXPath);
+                                lLinkedXPath = builder.valueXPath.Build("CP_PERSTYPE", lLinkedTypeList);
+                                XmlNodeList lLinkedTemplateNodes = builder.codeplugData.DocumentElement.SelectNodes(lLinkedXPath);
                                 if (lLinkedTemplateNodes.Count > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, fx.GetType().ToString(),
+                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
                                         "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                                     throw exObj;
                                 }
@@ -1110,17 +1110,17 @@ namespace cpservices
                         {
                             if (in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
                             {
-                                if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1300") && fx.radioInfo.ai() || fx.radioInfo.a0())
+                                if (builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1300") && builder.radioInfo.ai() || builder.radioInfo.IsClientBandit())
                                 {
-                                    SystemControllerInfo lSysCtrlInfo = fx.c<SystemControllerInfo>(ref in_nonCProotdoc);
-                                    if (lSysCtrlInfo.l() && !lSysCtrlInfo.a())
+                                    SystemControllerInfo lSysCtrlInfo = builder.ReadInfo<SystemControllerInfo>(ref in_nonCProotdoc);
+                                    if (lSysCtrlInfo.IsLinked() && !lSysCtrlInfo.IsMaster())
                                     {
-                                        fx.c("CP_SYSTEMCONTROLLERMODE", "0", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                        fx.a("CP_SYSTEMCONTROLLERMODE", "Disabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                        builder.SetFieldValue("CP_SYSTEMCONTROLLERMODE", "0", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                        builder.SetApplicable("CP_SYSTEMCONTROLLERMODE", "Disabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                     else
                                     {
-                                        fx.a("CP_SYSTEMCONTROLLERMODE", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                        builder.SetApplicable("CP_SYSTEMCONTROLLERMODE", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                 }
                             }
@@ -1130,50 +1130,50 @@ namespace cpservices
                         {
                             if (lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("CAPPLUSVOICECONV") || lstTagValue.Equals("CAPPLUSSYSCONV") || lstTagValue.Equals("LINKEDCAPPLUSSYSCONV"))
                             {
-                                if (fx.radioInfo.IsLegacyPlatform() || fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0500"))
+                                if (builder.radioInfo.IsLegacyPlatform() || builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0500"))
                                 {
                                     XmlNode lPrevPersNode;
-                                    fx.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, out lPrevPersNode);
+                                    builder.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, out lPrevPersNode);
                                     if (lPrevPersNode != null)
                                     {
                                         if (lPrevPersNode.InnerText.Equals("ANLGCONV") || lPrevPersNode.InnerText.Equals("DGTLCONV6PT25"))
                                         {
-                                            fx.a("SP_DSGTXMEM", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                            builder.ResetReferencesTo("SP_DSGTXMEM", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
                                 }
                             }
                         }
 
-                        if (!fx.radioInfo.a0())
+                        if (!builder.radioInfo.IsClientBandit())
                         {
                             if (lstTagValue.Equals("DGTLCONV6PT25") || lstTagValue.Equals("CAPPLUSSYSCONV") || lstTagValue.Equals("CAPPLUSVOICECONV") || lstTagValue.Equals("CAPPLUSDATACONV") || lstTagValue.Equals("DMM") || lstTagValue.Equals("LINKEDCAPPLUSSYSCONV") || lstTagValue.Equals("LINKEDCAPPLUSVOICECONV") || lstTagValue.Equals("LINKEDCAPPLUSDATACONV"))
                             {
                                 if (in_transtate == 1)
                                 {
-                                    fx.a(lParentNode, "CP_TXSIGSYSIT", "0", "DIGITAL_SIG_SYS_CMP_TYPE", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.a(lParentNode, "CP_TXSIGSYSITTYPE", "DIGITAL_SIG_SYS_CMP_TYPE", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.a(lParentNode, "CP_TXSIGSYSITID", "0", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.a(lParentNode, "CP_RXSIGSYSIT", "0", "DIGITAL_SIG_SYS_CMP_TYPE", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.a(lParentNode, "CP_RXSIGSYSITTYPE", "DIGITAL_SIG_SYS_CMP_TYPE", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.a(lParentNode, "CP_RXSIGSYSITID", "0", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetReference(lParentNode, "CP_TXSIGSYSIT", "0", "DIGITAL_SIG_SYS_CMP_TYPE", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetFieldValue(lParentNode, "CP_TXSIGSYSITTYPE", "DIGITAL_SIG_SYS_CMP_TYPE", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetFieldValue(lParentNode, "CP_TXSIGSYSITID", "0", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetReference(lParentNode, "CP_RXSIGSYSIT", "0", "DIGITAL_SIG_SYS_CMP_TYPE", lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetFieldValue(lParentNode, "CP_RXSIGSYSITTYPE", "DIGITAL_SIG_SYS_CMP_TYPE", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetFieldValue(lParentNode, "CP_RXSIGSYSITID", "0", false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
                         }
 
-                        if (fx.radioInfo.IsLegacyPlatform() || fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0400"))
+                        if (builder.radioInfo.IsLegacyPlatform() || builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0400"))
                         {
-                            if (fx.GetRadioFeatures().x())
+                            if (builder.GetRadioFeatures().x())
                             {
-                                fx.b0.b(in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b0.a(in_changedFldNode, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b0.a("DPD_IntermssgDelay_Subscriber", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                                builder.DependencyRules.DisableExcluded(in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.DependencyRules.EnableAllowed(in_changedFldNode, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.DependencyRules.Apply("DPD_IntermssgDelay_Subscriber", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
                             }
                         }
 
-                        if (fx.GetRadioFeatures().ai())
+                        if (builder.GetRadioFeatures().ai())
                         {
-                            fx.a(lParentNode, "CP_PERSTYPERADWIDE", lstTagValue, false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetFieldValue(lParentNode, "CP_PERSTYPERADWIDE", lstTagValue, false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
                         if (!in_changedFldNode.OwnerDocument.Equals(in_nonCProotdoc))
@@ -1182,7 +1182,7 @@ namespace cpservices
                         }
 
                         XmlNode lCurPersNode;
-                        fx.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, out lCurPersNode);
+                        builder.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, out lCurPersNode);
                         if (lCurPersNode == null)
                         {
                             break;
@@ -1209,7 +1209,7 @@ namespace cpservices
 
                         if (lUpdateDependents)
                         {
-                            fx.a(lDependents, "CNV_PER_CMP_TYPE", lCompID, lSysLetID, true, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.RemoveFromLists(lDependents, "CNV_PER_CMP_TYPE", lCompID, lSysLetID, true, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
                         for (lIdx = 0; lIdx < lDependents.Count; lIdx++)
@@ -1218,7 +1218,7 @@ namespace cpservices
                             for (lIndx = 0; lIndx < lEntries.Count; lIndx++)
                             {
                                 ChannelEntry lEntry = (ChannelEntry)lEntries.GetByIndex(lIndx);
-                                fx.by.a(lEntry.FieldId, lEntry.ListId, lEntry.ListLetId, fx.codeplugData, fx.nodeFinder);
+                                builder.itemRemover.Remove(lEntry.FieldId, lEntry.ListId, lEntry.ListLetId, builder.codeplugData, builder.nodeFinder);
                             }
                         }
 
@@ -1227,43 +1227,43 @@ namespace cpservices
 
                 case "CP_PERSTYPERADWIDE":
                     {
-                        if (!fx.GetRadioFeatures().ai())
+                        if (!builder.GetRadioFeatures().ai())
                         {
                             break;
                         }
 
-                        fx.a(lParentNode, "CP_PERSTYPE", lstTagValue, false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetFieldValue(lParentNode, "CP_PERSTYPE", lstTagValue, false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
                         if (lstTagValue.Equals("DGTLCONV6PT25"))
                         {
-                            fx.a("BR_PLSTRIPEN", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a("BR_AUDMODE", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a("RC_DROPOUTDELAYTMR", "Disabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("BR_PLSTRIPEN", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("BR_AUDMODE", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("RC_DROPOUTDELAYTMR", "Disabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                             if (in_nonCProotdoc != null)
                             {
-                                fx.a("BR_POSTDKTMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("BR_TWINDOW", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("RC_SIT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("RC_GRPCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("RC_PRVTCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("RC_BRCFDATAHANFTMR", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("RC_EMERCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("DSS_COLORCODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_POSTDKTMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_TWINDOW", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("RC_SIT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("RC_GRPCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("RC_PRVTCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("RC_BRCFDATAHANFTMR", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("RC_EMERCALLHT", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("DSS_COLORCODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
-                            fx.a("BR_CWIDT2TMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("BR_CWIDT2TMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0200"))
+                            if (builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0200"))
                             {
-                                fx.a("BR_RPTGNMTPLFTR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("BR_EXTTXCTRLMODE", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("BR_RPTRAUDIOTYPE", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("BR_ACCAUDIOEMPS", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.a("BR_CALLPREEPTNPRY", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_RPTGNMTPLFTR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_EXTTXCTRLMODE", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_RPTRAUDIOTYPE", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_ACCAUDIOEMPS", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_CALLPREEPTNPRY", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
-                            fx.a(lParentNode, "CP_EMPHASEL", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable(lParentNode, "CP_EMPHASEL", "NA", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             break;
                         }
 
@@ -1273,77 +1273,77 @@ namespace cpservices
                         }
 
                         string lCwid;
-                        fx.GetFieldText("BR_CWID", 0, -1, ref in_nonCProotdoc, out lCwid);
+                        builder.GetFieldText("BR_CWID", 0, -1, ref in_nonCProotdoc, out lCwid);
                         if (!string.IsNullOrEmpty(lCwid))
                         {
                             if (in_nonCProotdoc != null)
                             {
-                                fx.a("BR_PLSTRIPEN", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_PLSTRIPEN", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
                         else
                         {
-                            fx.a("BR_PLSTRIPEN", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("BR_PLSTRIPEN", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
                         if (in_nonCProotdoc != null)
                         {
-                            fx.a("BR_AUDMODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a("RC_DROPOUTDELAYTMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("BR_AUDMODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("RC_DROPOUTDELAYTMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
                         string lCwidValue = string.Empty;
-                        fx.ReadFieldValue("BR_CWID", 0, -1, ref lCwidValue);
+                        builder.ReadFieldValue("BR_CWID", 0, -1, ref lCwidValue);
                         if (lCwidValue.Length > 0)
                         {
                             if (in_nonCProotdoc != null)
                             {
-                                fx.a("BR_CWIDT2TMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_CWIDT2TMR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
                         else
                         {
-                            fx.a("BR_CWIDT2TMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("BR_CWIDT2TMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
-                        fx.a("BR_POSTDKTMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                        fx.a("BR_TWINDOW", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                        fx.a("RC_SIT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                        fx.a("RC_GRPCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                        fx.a("RC_PRVTCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                        fx.a("RC_BRCFDATAHANFTMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                        fx.a("RC_EMERCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                        fx.a("DSS_COLORCODE", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("BR_POSTDKTMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("BR_TWINDOW", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("RC_SIT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("RC_GRPCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("RC_PRVTCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("RC_BRCFDATAHANFTMR", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("RC_EMERCALLHT", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                        builder.SetApplicable("DSS_COLORCODE", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                         if (in_nonCProotdoc != null)
                         {
-                            fx.b(lParentNode, "CP_TXSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.b(lParentNode, "CP_XSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicableByIds(lParentNode, "CP_TXSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicableByIds(lParentNode, "CP_XSQCHTY", "Enabled", lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                            if (fx.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0200"))
+                            if (builder.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0200"))
                             {
-                                fx.a("BR_RPTGNMTPLFTR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.e("BR_EXTTXCTRLMODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.e("BR_RPTRAUDIOTYPE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("BR_RPTGNMTPLFTR", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableIfPresent("BR_EXTTXCTRLMODE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableIfPresent("BR_RPTRAUDIOTYPE", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
                         XmlNode lExtTxNode;
-                        fx.FindFieldNode("BR_EXTTXCTRLMODE", 0, -1, out lExtTxNode);
+                        builder.FindFieldNode("BR_EXTTXCTRLMODE", 0, -1, out lExtTxNode);
                         if (lExtTxNode != null)
                         {
                             if (lExtTxNode.InnerText.Equals("1"))
                             {
-                                fx.e("BR_CALLPREEPTNPRY", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableIfPresent("BR_CALLPREEPTNPRY", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (lExtTxNode.InnerText.Equals("0") && in_nonCProotdoc != null)
                             {
-                                fx.e("BR_CALLPREEPTNPRY", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableIfPresent("BR_CALLPREEPTNPRY", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
                         XmlNode lAudioTypeNode;
-                        fx.FindFieldNode("BR_RPTRAUDIOTYPE", 0, -1, out lAudioTypeNode);
+                        builder.FindFieldNode("BR_RPTRAUDIOTYPE", 0, -1, out lAudioTypeNode);
                         if (lAudioTypeNode != null)
                         {
                             DynamicRangeBuilder.EmphasisList lEmphList;
@@ -1351,109 +1351,109 @@ namespace cpservices
 
                             if (lAudioTypeNode.InnerText.Equals("FLATUA"))
                             {
-                                lEmphList = fx.legacyTables.GetTable("CP_EMPHASEL");
+                                lEmphList = builder.legacyTables.GetTable("CP_EMPHASEL");
                                 for (lIdx = 0; lIdx < lEmphList.GetCount(); lIdx++)
                                 {
                                     lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
-                                    fx.b(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Disabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Disabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
-                                fx.e("BR_ACCAUDIOEMPS", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableIfPresent("BR_ACCAUDIOEMPS", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (in_nonCProotdoc != null)
                             {
-                                lEmphList = fx.legacyTables.GetTable("CP_EMPHASEL");
+                                lEmphList = builder.legacyTables.GetTable("CP_EMPHASEL");
                                 for (lIdx = 0; lIdx < lEmphList.GetCount(); lIdx++)
                                 {
                                     lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
-                                    fx.b(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Enabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Enabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
-                                fx.e("BR_ACCAUDIOEMPS", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableIfPresent("BR_ACCAUDIOEMPS", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
-                        DynamicRangeBuilder.EmphasisList lConvList = fx.legacyTables.GetTable("CNV_PER_CMP_TYPE");
+                        DynamicRangeBuilder.EmphasisList lConvList = builder.legacyTables.GetTable("CNV_PER_CMP_TYPE");
                         for (lComp = 0; lComp < lConvList.GetCount(); lComp++)
                         {
                             int lConvID = Convert.ToInt32(lConvList.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
                             string lTxSqType;
                             string lRxSqType;
 
-                            fx.GetFieldText("CP_TXSQCHTY", lConvID, -1, ref in_nonCProotdoc, out lTxSqType);
+                            builder.GetFieldText("CP_TXSQCHTY", lConvID, -1, ref in_nonCProotdoc, out lTxSqType);
                             if (lTxSqType.Equals("CSQ"))
                             {
-                                fx.b(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_TXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.GetFieldTables().a("CP_REVBURST", out lfld);
-                                fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
+                                builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
                             if (lTxSqType.Equals("DPL"))
                             {
                                 if (in_nonCProotdoc != null && !_bSQLEnabled)
                                 {
-                                    fx.b(lParentNode, "CP_TXTDPLCD", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_TXDPLINV", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_TOCEN", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_TXTDPLCD", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_TXDPLINV", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_TOCEN", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
-                                fx.b(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.GetFieldTables().a("CP_REVBURST", out lfld);
-                                fx.b(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
+                                builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (lTxSqType.Equals("TPL"))
                             {
-                                fx.b(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_TXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXTDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 if (in_nonCProotdoc != null)
                                 {
-                                    fx.b(lParentNode, "CP_TXTTPLFREQ", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_TXTPLCODE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_REVBURST", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_TXTTPLFREQ", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_TXTPLCODE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_REVBURST", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
 
-                            fx.GetFieldText("CP_XSQCHTY", lConvID, -1, ref in_nonCProotdoc, out lRxSqType);
+                            builder.GetFieldText("CP_XSQCHTY", lConvID, -1, ref in_nonCProotdoc, out lRxSqType);
                             if (lRxSqType.Equals("CSQ"))
                             {
-                                fx.b(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_RXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_RXTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_RXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_UNMUTETYPE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_UNMUTETYPE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (lRxSqType.Equals("DPL"))
                             {
                                 if (in_nonCProotdoc != null)
                                 {
-                                    fx.b(lParentNode, "CP_RXDPLCD", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_RXDPLINV", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_UNMUTETYPE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_RXDPLCD", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_RXDPLINV", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_UNMUTETYPE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
-                                fx.b(lParentNode, "CP_RXTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_RXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (lRxSqType.Equals("TPL"))
                             {
-                                fx.b(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                fx.b(lParentNode, "CP_RXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXDPLCD", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicableByIds(lParentNode, "CP_RXDPLINV", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 if (in_nonCProotdoc != null)
                                 {
-                                    fx.b(lParentNode, "CP_RXTPLFREQ", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_RXTPLCODE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                    fx.b(lParentNode, "CP_UNMUTETYPE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_RXTPLFREQ", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_RXTPLCODE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                    builder.SetApplicableByIds(lParentNode, "CP_UNMUTETYPE", "Enabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
 
-                            fx.a(lParentNode, "CP_TXSIGSYSIT", "0", "NONE", lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_TXSIGSYSITTYPE", "NONE", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_TXSIGSYSITID", "0", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_RXSIGSYSIT", "0", "NONE", lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_RXSIGSYSITTYPE", "NONE", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                            fx.a(lParentNode, "CP_RXSIGSYSITID", "0", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetReference(lParentNode, "CP_TXSIGSYSIT", "0", "NONE", lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetFieldValue(lParentNode, "CP_TXSIGSYSITTYPE", "NONE", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetFieldValue(lParentNode, "CP_TXSIGSYSITID", "0", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetReference(lParentNode, "CP_RXSIGSYSIT", "0", "NONE", lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetFieldValue(lParentNode, "CP_RXSIGSYSITTYPE", "NONE", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetFieldValue(lParentNode, "CP_RXSIGSYSITID", "0", false, lConvID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
                         break;
@@ -1463,13 +1463,13 @@ namespace cpservices
                     {
                         if (lstTagValue.Equals("0"))
                         {
-                            fx.b(lParentNode, "CP_EMACKEN", "0", "Disabled",
+                            builder.SetValueAndApplicable(lParentNode, "CP_EMACKEN", "0", "Disabled",
                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         else if (lstTagValue.Equals("1") && in_nonCProotdoc != null)
                         {
 
-                            fx.a(lParentNode, "CP_EMACKEN", "Enabled",
+                            builder.SetApplicable(lParentNode, "CP_EMACKEN", "Enabled",
                                             lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
@@ -1479,11 +1479,11 @@ namespace cpservices
                 case "CP_CHNLBWDTH":
                     {
 
-                        if (fx.radioInfo.GetModelFamily().Equals("Bandit") || fx.radioInfo.IsRepeaterTypeC())
+                        if (builder.radioInfo.GetModelFamily().Equals("Bandit") || builder.radioInfo.IsRepeaterTypeC())
                         {
                             string strResSysItSrc = string.Empty;
 
-                            strResSysItSrc = fx.GetBandName();
+                            strResSysItSrc = builder.GetBandName();
 
                             if (strResSysItSrc.Equals("VHF"))
                             {
@@ -1503,18 +1503,18 @@ namespace cpservices
 
                         if (lstTagValue.Equals("STR_12PT5KHZ") || lstTagValue.Equals("STR_12PT5_15_KHZ"))
                         {
-                            fx.a(lParentNode, "CP_TXDEV", "ID2PT5", false,
+                            builder.SetFieldValue(lParentNode, "CP_TXDEV", "ID2PT5", false,
                                             lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
                         }
                         else if (lstTagValue.Equals("STR_20KHZ"))
                         {
-                            fx.a(lParentNode, "CP_TXDEV", "ID4", false,
+                            builder.SetFieldValue(lParentNode, "CP_TXDEV", "ID4", false,
                                 lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         else if (lstTagValue.Equals("STR_25KHZ") || lstTagValue.Equals("STR_30KHZ") || lstTagValue.Equals("STR_25_30_KHZ"))
                         {
-                            fx.a(lParentNode, "CP_TXDEV", "ID5", false,
+                            builder.SetFieldValue(lParentNode, "CP_TXDEV", "ID5", false,
                                 lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
 
@@ -1523,8 +1523,8 @@ namespace cpservices
 
                 case "CP_TXINHXPLEN":
                     {
-                        fx.b0.a("DPD_CP_MYCALLADCRTR", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
-                        fx.b0.a("DPD_RSSI_Threshold", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                        builder.DependencyRules.Apply("DPD_CP_MYCALLADCRTR", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
+                        builder.DependencyRules.Apply("DPD_RSSI_Threshold", in_changedFldNode, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc, null);
                         break;
                     }
 
@@ -1536,13 +1536,13 @@ namespace cpservices
                         }
 
                         XmlNode lDisLedNode;
-                        fx.GetFieldNode("RC_DISENLED", 0, -1, ref in_nonCProotdoc, out lDisLedNode);
+                        builder.GetFieldNode("RC_DISENLED", 0, -1, ref in_nonCProotdoc, out lDisLedNode);
                         if (lDisLedNode != null)
                         {
                             break;
                         }
 
-                        fx.FindFieldNode("RC_DISENLED", 0, -1, out lDisLedNode);
+                        builder.FindFieldNode("RC_DISENLED", 0, -1, out lDisLedNode);
                         if (lDisLedNode == null)
                         {
                             break;
@@ -1550,11 +1550,11 @@ namespace cpservices
 
                         if (lDisLedNode.InnerText.Equals("1"))
                         {
-                            fx.a("CP_BUSYLEDEN", "Disabled", lCompID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("CP_BUSYLEDEN", "Disabled", lCompID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         else
                         {
-                            fx.a("CP_BUSYLEDEN", "Enabled", lCompID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.SetApplicable("CP_BUSYLEDEN", "Enabled", lCompID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         break;
                     }
@@ -1562,7 +1562,7 @@ namespace cpservices
                 case "CP_TXFREQ":
                 case "CP_RXFREQ":
                     {
-                        fx.a(in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc, lstTagName, lstTagValue, lCompID, lSysLetID);
+                        builder.FollowReceiveFrequency(in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc, lstTagName, lstTagValue, lCompID, lSysLetID);
                         break;
                     }
 
@@ -1570,7 +1570,7 @@ namespace cpservices
                     {
                         if (lstTagValue.Equals("1"))
                         {
-                            fx.a("TEL_OTTRPIT", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                            builder.ResetReferencesTo("TEL_OTTRPIT", "CNV_PER_CMP_TYPE", lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         break;
                     }
@@ -1580,10 +1580,10 @@ namespace cpservices
                         if (lstTagValue.Equals("1"))
                         {
                             string lPersType;
-                            fx.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lPersType);
+                            builder.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lPersType);
                             if (lPersType.Equals("DGTLCONV6PT25"))
                             {
-                                fx.a(ref in_changedFldNode, lCompID, lSysLetID, null, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.RevalidateGpsRevertChannels(ref in_changedFldNode, lCompID, lSysLetID, null, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
                         break;
@@ -1593,7 +1593,7 @@ namespace cpservices
                     break;
             }
 
-            if (in_transtate == 1 && fx.GetRadioFeatures().x())
+            if (in_transtate == 1 && builder.GetRadioFeatures().x())
             {
                 switch (lstTagName)
                 {

@@ -11,18 +11,18 @@ namespace cpservices
     /// </summary>
     internal class ChannelAttributeBase
     {
-        protected readonly DynamicRangeBuilder fx;
+        protected readonly DynamicRangeBuilder builder;
 
         internal ChannelAttributeBase(DynamicRangeBuilder owner)
         {
-            fx = owner;
+            builder = owner;
         }
 
         public virtual void BuildDynamicRange(string tag, int listID, int listLetID, bool extendedMode, ref XmlDocument rangeDocument, ref XmlDocument fieldDocument, ArrayList aliasFilter)
         {
         }
 
-        public virtual void bl(ref SortedList entries, ref ArrayList relatedLists, ref XmlDocument updates)
+        public virtual void UpdateDependencies(ref SortedList entries, ref ArrayList relatedLists, ref XmlDocument updates)
         {
         }
 

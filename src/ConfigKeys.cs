@@ -25,10 +25,10 @@ namespace HAVN
 {
     internal static class Dependency
     {
-        /// <summary>The dependency pass a handler is registered for; f is the deletion pass.</summary>
-        internal enum e
+        /// <summary>The dependency pass a handler is registered for.</summary>
+        internal enum ePasses
         {
-            f
+            Deletion
         }
     }
 }

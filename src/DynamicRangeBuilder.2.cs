@@ -22,7 +22,7 @@ namespace cpservices
         /// hasIndexID selects the output form: true writes "ID&lt;cp&gt;" elements that carry only
         /// a CP attribute, false writes NONE/SELECTED/ALIAS elements with TypeID, CP and display
         /// text. Only the exceptions this method raises itself, and the NullReferenceException it
-        /// wraps, leave it; other exceptions are handed to ErrorFactory.HandleException.
+        /// wraps, leave it; other exceptions are handed to ErrorFactory.Handle.
         /// </summary>
         private void BuildDynamicRange(string fldID, int listID, int listLetID, bool hasIndexID, bool excludeOwnID, ref XmlDocument xdocDyn, ref XmlDocument xdocEMSysIt, ArrayList arrFields)
         {
@@ -885,7 +885,7 @@ namespace cpservices
                                         bool flag6;
                                         this.GetTableInfo(name7, out fileName4, out flag6);
                                         // Digital contacts here come from the stored project
-                                        // document through instanceStoreQuery, not from the parser
+                                        // document through nodeFinder, not from the parser
                                         // list, so unsaved contacts are not offered.
                                         List<XmlNode> list2 = this.nodeFinder.FindNodes(this.codeplugData, fileName4);
                                         for (int num19 = 0; num19 < list2.Count; num19++)

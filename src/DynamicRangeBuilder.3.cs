@@ -18,8 +18,8 @@ namespace cpservices
         /// Called after configuration items of one type are marked for deletion. Every setting that
         /// still points at them is reset to its default or to a substitute, list counts are
         /// adjusted, and each change is recorded in updates. Entries are keyed by id. On each
-        /// ChannelEntry, field a holds the type; c == -1 marks a whole-list deletion; d and e both
-        /// -1 mean no substitute was chosen, so field defaults are used.
+        /// ChannelEntry, FieldId holds the type; ListLetId == -1 marks a whole-list deletion; both
+        /// substitute ids -1 mean no substitute was chosen, so field defaults are used.
         /// </summary>
         public void UpdateDependencies(SortedList entries, ArrayList relatedLists, ref XmlDocument updates)
         {
@@ -47,10 +47,10 @@ namespace cpservices
             string key = ((ChannelEntry)entries.GetByIndex(0)).FieldId;
             // A type-specific handler, when registered, takes over completely and the built-in
             // switch below is skipped.
-            ChannelAttributeBase handler = this.attributeHandlers.Find(HAVN.Dependency.e.f, key);
+            ChannelAttributeBase handler = this.attributeHandlers.Find(HAVN.Dependency.ePasses.Deletion, key);
             if (handler != null)
             {
-                handler.bl(ref entries, ref relatedLists, ref updates);
+                handler.UpdateDependencies(ref entries, ref relatedLists, ref updates);
                 return;
             }
             switch (key)
@@ -66,14 +66,14 @@ namespace cpservices
                                 // Each deleted channel is handled twice: once as an entry and once
                                 // by its type, list id and list-let id. This happens only when the
                                 // check passes.
-                                this.a(relatedLists, entry, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
-                                this.a(relatedLists, entry.FieldId, entry.ListId, entry.ListLetId, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                                this.ResetReferencesToDeleted(relatedLists, entry, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                                this.RemoveFromLists(relatedLists, entry.FieldId, entry.ListId, entry.ListLetId, isChannel, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                             }
                         }
                         // Revert handling runs only when both revert fields exist and
                         // BR_WLRVTCHLNUM has a range. Otherwise the block is skipped entirely.
-                        XmlNode revertChannelNode = this.nodeFinder.a(this.codeplugData, "BR_WLRVRTCI", 0, -1);
-                        XmlNode revertCountNode = this.nodeFinder.a(this.codeplugData, "BR_WLRVTCHLNUM", 0, -1);
+                        XmlNode revertChannelNode = this.nodeFinder.FindNode(this.codeplugData, "BR_WLRVRTCI", 0, -1);
+                        XmlNode revertCountNode = this.nodeFinder.FindNode(this.codeplugData, "BR_WLRVTCHLNUM", 0, -1);
                         ArrayList revertCountRange;
                         if (revertChannelNode != null && revertCountNode != null && this.fieldTables.FieldExists("BR_WLRVTCHLNUM", out revertCountRange, true))
                         {
@@ -105,7 +105,7 @@ namespace cpservices
                                 // Every entry is passed with the revert flag set, whether or not
                                 // it was counted, so that its dependent revert fields are
                                 // processed.
-                                this.a(relatedLists, entry, isRevert, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                                this.ResetReferencesToDeleted(relatedLists, entry, isRevert, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                             }
                             XmlNode updatedRevertNode = updates.SelectSingleNode("//BR_WLRVRTCI");
                             // The count is adjusted only when no other step has already written
@@ -120,7 +120,7 @@ namespace cpservices
                                 {
                                     remaining = 0;
                                 }
-                                this.c("BR_WLRVTCHLNUM", remaining.ToString(), 0, -1, primaryFlag, ref updates, ref scratchDocument);
+                                this.SetFieldValue("BR_WLRVTCHLNUM", remaining.ToString(), 0, -1, primaryFlag, ref updates, ref scratchDocument);
                             }
                         }
                         List<XmlNode> zoneLists = this.nodeFinder.FindNodes(this.codeplugData, "ZN_PER_ASGN_DLT_TYPE");
@@ -141,7 +141,7 @@ namespace cpservices
                                 {
                                     ChannelEntry member = (ChannelEntry)entries[Convert.ToInt32(memberId, NumberFormatInfo.InvariantInfo)];
                                     // Only whole-channel deletions match, meaning the type and id
-                                    // agree and c is -1. A deletion of part of a channel leaves
+                                    // agree and ListLetId is -1. A deletion of part of a channel leaves
                                     // its zone membership untouched.
                                     if (member.FieldId.Equals(memberType) && member.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(memberId) && member.ListLetId == -1)
                                     {
@@ -170,7 +170,7 @@ namespace cpservices
                                             // The surviving member is removed from the zone, and
                                             // its list-let id is remembered for the duplicate
                                             // check below.
-                                            this.a(relatedLists, "ZN_PER_ASGN_DLL_TYPE", listId, listLetId, -1, -1);
+                                            this.AddRelatedDeletion(relatedLists, "ZN_PER_ASGN_DLL_TYPE", listId, listLetId, -1, -1);
                                         }
                                     }
                                 }
@@ -180,7 +180,7 @@ namespace cpservices
                             if (!zoneDeleted)
                             {
                                 int zoneListId = Convert.ToInt32(zoneList.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                string zoneXpath = RangeNodeOps.a("ZN_PER_ASGN_DLL_TYPE", zoneListId, -1);
+                                string zoneXpath = RangeNodeOps.FieldXPath("ZN_PER_ASGN_DLL_TYPE", zoneListId, -1);
                                 XmlNodeList updatedMembers = updates.DocumentElement.SelectNodes(zoneXpath);
                                 ushort newMembers = 0;
                                 for (int updatedIndex = 0; updatedIndex < updatedMembers.Count; updatedIndex++)
@@ -207,7 +207,7 @@ namespace cpservices
                                 // count reflects only members that already existed in the
                                 // configuration. The result is stored as the zone's new count.
                                 zoneCount -= newMembers;
-                                this.a("ZN_PER_ASGN_DLL_TYPE", zoneListId, false, zoneCount);
+                                this.RecordRemovedCount("ZN_PER_ASGN_DLL_TYPE", zoneListId, false, zoneCount);
                             }
                         }
                         List<XmlNode> scanLists = this.nodeFinder.FindNodes(this.codeplugData, "SCAN_PER_DLH_TYPE");
@@ -225,23 +225,23 @@ namespace cpservices
                                     string txId;
                                     // With no substitute chosen, the designated transmit member
                                     // falls back to the field defaults. Otherwise the deleted
-                                    // channel's replacement id d is used.
-                                    if (txMember.d == -1 && txMember.e == -1)
+                                    // channel's replacement id SubstituteListId is used.
+                                    if (txMember.SubstituteListId == -1 && txMember.SubstituteListLetId == -1)
                                     {
-                                        this.fieldTables.a("SP_DSGTXMEMTYPE", out txType);
-                                        this.fieldTables.a("SP_DSGTXMEMID", out txId);
+                                        this.fieldTables.GetDefault("SP_DSGTXMEMTYPE", out txType);
+                                        this.fieldTables.GetDefault("SP_DSGTXMEMID", out txId);
                                     }
                                     else
                                     {
                                         txType = txMember.FieldId;
-                                        txId = txMember.d.ToString(NumberFormatInfo.InvariantInfo);
+                                        txId = txMember.SubstituteListId.ToString(NumberFormatInfo.InvariantInfo);
                                     }
-                                    this.c("SP_DSGTXMEMTYPE", txType, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("SP_DSGTXMEMID", txId, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("SP_DSGTXMEMTYPE", txType, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("SP_DSGTXMEMID", txId, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     // The type field, the id field and the combined item are
                                     // written together, so the three stay consistent in the
                                     // updates.
-                                    this.a("SP_DSGTXMEM", txId, txType, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("SP_DSGTXMEM", txId, txType, scanListId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -258,25 +258,25 @@ namespace cpservices
                                     string revertType;
                                     string revertId;
                                     // This follows the same substitute rule as for scan lists: use
-                                    // the defaults when d and e are both -1, otherwise the
-                                    // replacement id d.
-                                    if (revertMember.d == -1 && revertMember.e == -1)
+                                    // the defaults when both substitute ids are -1, otherwise the
+                                    // replacement id SubstituteListId.
+                                    if (revertMember.SubstituteListId == -1 && revertMember.SubstituteListLetId == -1)
                                     {
-                                        this.fieldTables.a("AU_RVRTPERSTYPE", out revertType);
-                                        this.fieldTables.a("AU_RVRTPERSID", out revertId);
+                                        this.fieldTables.GetDefault("AU_RVRTPERSTYPE", out revertType);
+                                        this.fieldTables.GetDefault("AU_RVRTPERSID", out revertId);
                                     }
                                     else
                                     {
                                         revertType = revertMember.FieldId;
-                                        revertId = revertMember.d.ToString(NumberFormatInfo.InvariantInfo);
+                                        revertId = revertMember.SubstituteListId.ToString(NumberFormatInfo.InvariantInfo);
                                     }
                                     // Analog contacts are list-let items, so both ListID and
                                     // ListLetID address the revert fields.
                                     int id = Convert.ToInt32(analogContacts[contactIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int connecttableID = Convert.ToInt32(analogContacts[contactIndex].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                    this.c("AU_RVRTPERSTYPE", revertType, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("AU_RVRTPERSID", revertId, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
-                                    this.a("AU_RVRTPERS", revertId, revertType, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("AU_RVRTPERSTYPE", revertType, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("AU_RVRTPERSID", revertId, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("AU_RVRTPERS", revertId, revertType, id, connecttableID, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -292,7 +292,7 @@ namespace cpservices
                                 int listLetId = entry.ListLetId;
                                 // Only channels deleted without a substitute can leave a contact
                                 // unreferenced. Channels being replaced keep their contact in use.
-                                if (entry.d == -1 && entry.e == -1)
+                                if (entry.SubstituteListId == -1 && entry.SubstituteListLetId == -1)
                                 {
                                     XmlNode personalityNode;
                                     this.FindFieldNode("CP_UKPPERS", listId, listLetId, ref updates, out personalityNode);
@@ -363,7 +363,7 @@ namespace cpservices
                                         // The flag is cleared only when neither a surviving
                                         // channel nor a one-touch item references the contact. The
                                         // flag lives in list 0 with the contact id as list-let id.
-                                        this.c("DU_UKPOTCFLG", "0", flagListId, contactId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("DU_UKPOTCFLG", "0", flagListId, contactId, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -407,8 +407,8 @@ namespace cpservices
                                 // Applicable state.
                                 if (unreferenced)
                                 {
-                                    this.c("MDCSYS_EMGCYATYPE", "STR_DISABLED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.a("MDCSYS_EMGCYATYPE", "Disabled", mdcId, -1, secondaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("MDCSYS_EMGCYATYPE", "STR_DISABLED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetApplicable("MDCSYS_EMGCYATYPE", "Disabled", mdcId, -1, secondaryFlag, ref updates, ref scratchDocument);
                                 }
                                 else
                                 {
@@ -432,7 +432,7 @@ namespace cpservices
                                             }
                                             if (emergencyChannelDeleted)
                                             {
-                                                if (emergencyEntry.d == -1 && emergencyEntry.e == -1)
+                                                if (emergencyEntry.SubstituteListId == -1 && emergencyEntry.SubstituteListLetId == -1)
                                                 {
                                                     // A fresh range of allowed emergency channels is
                                                     // built for this system and read from its RANGE
@@ -470,9 +470,9 @@ namespace cpservices
                                                         // When every surviving analog channel is in range,
                                                         // the emergency channel becomes the selected
                                                         // channel, written as id 65535 with type SELECTED.
-                                                        this.c("MDCSYS_MDCEMGCYPERSID", "65535", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                                        this.c("MDCSYS_MDCEMGCYPERSTYPE", "SELECTED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                                        this.a("MDCSYS_MDCEMGCYPERS", "65535", "SELECTED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                        this.SetFieldValue("MDCSYS_MDCEMGCYPERSID", "65535", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                        this.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", "SELECTED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                        this.SetReference("MDCSYS_MDCEMGCYPERS", "65535", "SELECTED", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
                                                         continue;
                                                     }
                                                     bool replaced = false;
@@ -494,9 +494,9 @@ namespace cpservices
                                                         if (!rangeChannelDeleted)
                                                         {
                                                             replaced = true;
-                                                            this.c("MDCSYS_MDCEMGCYPERSID", rangeChannelId.ToString(NumberFormatInfo.InvariantInfo), mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                                            this.c("MDCSYS_MDCEMGCYPERSTYPE", "CNV_PER_CMP_TYPE", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                                            this.a("MDCSYS_MDCEMGCYPERS", rangeChannelId.ToString(NumberFormatInfo.InvariantInfo), "CNV_PER_CMP_TYPE", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                            this.SetFieldValue("MDCSYS_MDCEMGCYPERSID", rangeChannelId.ToString(NumberFormatInfo.InvariantInfo), mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                            this.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", "CNV_PER_CMP_TYPE", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                            this.SetReference("MDCSYS_MDCEMGCYPERS", rangeChannelId.ToString(NumberFormatInfo.InvariantInfo), "CNV_PER_CMP_TYPE", mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
                                                             break;
                                                         }
                                                     }
@@ -510,13 +510,13 @@ namespace cpservices
                                                     throw noChannelError;
                                                 }
                                                 // When a substitute was chosen for the deleted
-                                                // emergency channel, its replacement id d is used
+                                                // emergency channel, its replacement id SubstituteListId is used
                                                 // directly.
                                                 string newType = emergencyEntry.FieldId;
-                                                string newId = emergencyEntry.d.ToString(NumberFormatInfo.InvariantInfo);
-                                                this.c("MDCSYS_MDCEMGCYPERSID", newId, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                                this.c("MDCSYS_MDCEMGCYPERSTYPE", newType, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                                this.a("MDCSYS_MDCEMGCYPERS", newId, newType, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                string newId = emergencyEntry.SubstituteListId.ToString(NumberFormatInfo.InvariantInfo);
+                                                this.SetFieldValue("MDCSYS_MDCEMGCYPERSID", newId, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                this.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", newType, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                                this.SetReference("MDCSYS_MDCEMGCYPERS", newId, newType, mdcId, -1, primaryFlag, ref updates, ref scratchDocument);
                                             }
                                         }
                                     }
@@ -525,7 +525,7 @@ namespace cpservices
                         }
                         // This runs after all per-field resets above, so it sees their changes in
                         // updates.
-                        this.a(primaryFlag, secondaryFlag, ref updates, ref scratchDocument, relatedLists, entries);
+                        this.RevalidateEmergencyRevertChannels(primaryFlag, secondaryFlag, ref updates, ref scratchDocument, relatedLists, entries);
                         List<XmlNode> accessoryChannels = this.nodeFinder.FindNodes(this.codeplugData, "ACCY_DATARVTCHNL");
                         for (int accessoryIndex = 0; accessoryIndex < accessoryChannels.Count; accessoryIndex++)
                         {
@@ -540,21 +540,21 @@ namespace cpservices
                                     string newType;
                                     string newId;
                                     // Accessory revert channels use the defaults when there is no
-                                    // substitute, otherwise the replacement id d.
-                                    if (accessoryEntry.d == -1 && accessoryEntry.e == -1)
+                                    // substitute, otherwise the replacement id SubstituteListId.
+                                    if (accessoryEntry.SubstituteListId == -1 && accessoryEntry.SubstituteListLetId == -1)
                                     {
-                                        this.fieldTables.a("ACCY_DATARVTCHNLTYPE", out newType);
-                                        this.fieldTables.a("ACCY_DATARVTCHNLID", out newId);
+                                        this.fieldTables.GetDefault("ACCY_DATARVTCHNLTYPE", out newType);
+                                        this.fieldTables.GetDefault("ACCY_DATARVTCHNLID", out newId);
                                     }
                                     else
                                     {
                                         newType = accessoryEntry.FieldId;
-                                        newId = accessoryEntry.d.ToString(NumberFormatInfo.InvariantInfo);
+                                        newId = accessoryEntry.SubstituteListId.ToString(NumberFormatInfo.InvariantInfo);
                                     }
                                     int listId = Convert.ToInt32(accessoryNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                    this.c("ACCY_DATARVTCHNLTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("ACCY_DATARVTCHNLID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.a("ACCY_DATARVTCHNL", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("ACCY_DATARVTCHNLTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("ACCY_DATARVTCHNLID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("ACCY_DATARVTCHNL", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -575,20 +575,20 @@ namespace cpservices
                                     {
                                         string newType;
                                         string newId;
-                                        if (telemetryEntry.d == -1 && telemetryEntry.e == -1)
+                                        if (telemetryEntry.SubstituteListId == -1 && telemetryEntry.SubstituteListLetId == -1)
                                         {
-                                            this.fieldTables.a("TEL_OTTRPITTYPE", out newType);
-                                            this.fieldTables.a("TEL_OTTRPITID", out newId);
+                                            this.fieldTables.GetDefault("TEL_OTTRPITTYPE", out newType);
+                                            this.fieldTables.GetDefault("TEL_OTTRPITID", out newId);
                                         }
                                         else
                                         {
                                             newType = telemetryEntry.FieldId;
-                                            newId = telemetryEntry.d.ToString(NumberFormatInfo.InvariantInfo);
+                                            newId = telemetryEntry.SubstituteListId.ToString(NumberFormatInfo.InvariantInfo);
                                         }
                                         int listId = Convert.ToInt32(telemetryNode.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                        this.c("TEL_OTTRPITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("TEL_OTTRPITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.a("TEL_OTTRPIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("TEL_OTTRPITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("TEL_OTTRPITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetReference("TEL_OTTRPIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -596,11 +596,11 @@ namespace cpservices
                         XmlNode parentNode = null;
                         // A null parent and -1 ids are passed. The call is given the whole entry
                         // set.
-                        this.a(ref parentNode, -1, -1, entries, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                        this.RevalidateGpsRevertChannels(ref parentNode, -1, -1, entries, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         // This extra synchronisation runs only when g0 is set.
                         if (this.GetRadioFeatures().IsLegacyPlatform())
                         {
-                            this.a(entries, relatedLists, updates);
+                            this.SyncMdcRevertChannels(entries, relatedLists, updates);
                         }
                         break;
                     }
@@ -621,7 +621,7 @@ namespace cpservices
                                 memberTotal += zoneMembers.Count;
                             }
                         }
-                        this.a("CNV_PER_CMP_TYPE", -1, false, (ushort)memberTotal);
+                        this.RecordRemovedCount("CNV_PER_CMP_TYPE", -1, false, (ushort)memberTotal);
                         for (int k = 0; k < entries.Count; k++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(k);
@@ -649,8 +649,8 @@ namespace cpservices
                                         }
                                         int channelId = Convert.ToInt32(idNode.InnerText, NumberFormatInfo.InvariantInfo);
                                         // Each member channel is removed together with its zone,
-                                        // carrying over the zone entry's d and e values.
-                                        this.a(relatedLists, typeNode.InnerText, channelId, -1, item.d, item.e);
+                                        // carrying over the zone entry's substitute ids.
+                                        this.AddRelatedDeletion(relatedLists, typeNode.InnerText, channelId, -1, item.SubstituteListId, item.SubstituteListLetId);
                                     }
                                     else
                                     {
@@ -687,18 +687,18 @@ namespace cpservices
                                     int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string txType;
                                     string txId;
-                                    this.fieldTables.a("CP_TXSIGSYSITTYPE", out txType);
-                                    this.fieldTables.a("CP_TXSIGSYSITID", out txId);
+                                    this.fieldTables.GetDefault("CP_TXSIGSYSITTYPE", out txType);
+                                    this.fieldTables.GetDefault("CP_TXSIGSYSITID", out txId);
                                     // The combined transmit signalling item is reset to defaults
                                     // before its type and id fields are written.
-                                    this.a("CP_TXSIGSYSIT", txId, txType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("CP_TXSIGSYSITTYPE", txType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("CP_TXSIGSYSITID", txId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("CP_TXSIGSYSIT", txId, txType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_TXSIGSYSITTYPE", txType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_TXSIGSYSITID", txId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                             // Receive signalling is processed only when both receive fields are
                             // present in the field definitions.
-                            if (this.fieldTables.j("CP_RXSIGSYSITTYPE") && this.fieldTables.j("CP_RXSIGSYSITID"))
+                            if (this.fieldTables.IsDefined("CP_RXSIGSYSITTYPE") && this.fieldTables.IsDefined("CP_RXSIGSYSITID"))
                             {
                                 XmlNode rxTypeNode = channels[i].SelectSingleNode("CP_RXSIGSYSITTYPE");
                                 XmlNode rxIdNode = channels[i].SelectSingleNode("CP_RXSIGSYSITID");
@@ -717,11 +717,11 @@ namespace cpservices
                                         int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         string rxType;
                                         string rxId;
-                                        this.fieldTables.a("CP_RXSIGSYSITTYPE", out rxType);
-                                        this.fieldTables.a("CP_RXSIGSYSITID", out rxId);
-                                        this.a("CP_RXSIGSYSIT", rxId, rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("CP_RXSIGSYSITTYPE", rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("CP_RXSIGSYSITID", rxId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.fieldTables.GetDefault("CP_RXSIGSYSITTYPE", out rxType);
+                                        this.fieldTables.GetDefault("CP_RXSIGSYSITID", out rxId);
+                                        this.SetReference("CP_RXSIGSYSIT", rxId, rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("CP_RXSIGSYSITTYPE", rxType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("CP_RXSIGSYSITID", rxId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -747,10 +747,10 @@ namespace cpservices
                                     string newId;
                                     // The replacement system for an analog contact is chosen by
                                     // this call and may take the related lists into account.
-                                    this.b(listId, listLetId, out newType, out newId, ref updates, relatedLists);
-                                    this.c("AU_MDCSYSID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("AU_MDCSYSTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.a("AU_MDCSYS", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.ChooseMdcSystem(listId, listLetId, out newType, out newId, ref updates, relatedLists);
+                                    this.SetFieldValue("AU_MDCSYSID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("AU_MDCSYSTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("AU_MDCSYS", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -760,10 +760,10 @@ namespace cpservices
                         {
                             MdcSystemSync systemSync = new MdcSystemSync(this, "MDC_SYS_CMP_TYPE");
                             StatusGroupFilter groupFilter = new StatusGroupFilter("MDCSTSLST_MDCSYSASITEM", ModeKind.Secondary, "APP_PARTITION/MDC_STATUS_CMP_TYPE_GRP");
-                            systemSync.a(groupFilter);
+                            systemSync.AddFilter(groupFilter);
                             groupFilter = new StatusGroupFilter("MDCMSGLST_MDCSYSASITEM", ModeKind.Secondary, "APP_PARTITION/MDC_MESSAGE_CMP_TYPE_GRP");
-                            systemSync.a(groupFilter);
-                            systemSync.a(entries, relatedLists, updates);
+                            systemSync.AddFilter(groupFilter);
+                            systemSync.Sync(entries, relatedLists, updates);
                         }
                         break;
                     }
@@ -778,7 +778,7 @@ namespace cpservices
                             this.GetFieldText("CP_EMSYSITID", channelId, -1, ref updates, out emergencyId);
                             this.GetFieldText("CP_EMSYSITTYPE", channelId, -1, ref updates, out emergencyType);
                             // A channel's emergency system is reset to defaults only when the
-                            // exact deleted system, with matching type and id and c == -1, is
+                            // exact deleted system, with matching type and id and ListLetId == -1, is
                             // referenced.
                             if (entries[Convert.ToInt32(emergencyId, NumberFormatInfo.InvariantInfo)] != null)
                             {
@@ -788,11 +788,11 @@ namespace cpservices
                                     int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string newType;
                                     string newId;
-                                    this.fieldTables.a("CP_EMSYSITTYPE", out newType);
-                                    this.fieldTables.a("CP_EMSYSITID", out newId);
-                                    this.a("CP_EMSYSIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("CP_EMSYSITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("CP_EMSYSITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.fieldTables.GetDefault("CP_EMSYSITTYPE", out newType);
+                                    this.fieldTables.GetDefault("CP_EMSYSITID", out newId);
+                                    this.SetReference("CP_EMSYSIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_EMSYSITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_EMSYSITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -814,9 +814,9 @@ namespace cpservices
                             if (entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)] != null && messageType.Equals("QCK_TXT_MSG_DLL_TYPE"))
                             {
                                 ChannelEntry messageEntry = (ChannelEntry)entries[Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo)];
-                                // Quick text messages are matched with b == 0 and c equal to the
+                                // Quick text messages are matched with ListId == 0 and ListLetId equal to the
                                 // referenced id. Messages are list-let items of list 0, unlike the
-                                // channel-style entries matched on b with c == -1.
+                                // channel-style entries matched on ListId with ListLetId == -1.
                                 if (messageEntry.FieldId.Equals(messageType) && messageEntry.ListId == 0 && messageEntry.ListLetId == Convert.ToInt32(messageId, NumberFormatInfo.InvariantInfo))
                                 {
                                     XmlNode contactNode;
@@ -831,9 +831,9 @@ namespace cpservices
                                         // then is the one-touch contact cleared to "NONE"/"0".
                                         if ((digitalFlags & (FeatureFlags.AllUnit | FeatureFlags.Selective | FeatureFlags.Scan | FeatureFlags.SCTFunction | FeatureFlags.SCTTalkGroup | FeatureFlags.WindowsGroup)) == digitalFlags)
                                         {
-                                            this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                            this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                            this.c("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.SetReference("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.SetFieldValue("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.SetFieldValue("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                         }
                                     }
                                     else if (contactType.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
@@ -841,9 +841,9 @@ namespace cpservices
                                         FeatureFlags capacityFlags = this.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(contactId, NumberFormatInfo.InvariantInfo), updates);
                                         if ((capacityFlags & (FeatureFlags.AllUnit | FeatureFlags.Selective | FeatureFlags.Scan | FeatureFlags.SCTFunction | FeatureFlags.SCTTalkGroup | FeatureFlags.WindowsGroup)) == capacityFlags)
                                         {
-                                            this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                            this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                            this.c("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.SetReference("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.SetFieldValue("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.SetFieldValue("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                         }
                                     }
                                     string callType;
@@ -875,16 +875,16 @@ namespace cpservices
                                             // unchanged.
                                             if ((callFlags & (FeatureFlags.Priority | FeatureFlags.AllUnit | FeatureFlags.Selective | FeatureFlags.Scan | FeatureFlags.SCTFunction | FeatureFlags.SCTTalkGroup | FeatureFlags.WindowsGroup)) == callFlags)
                                             {
-                                                this.c("OTC_CALLTYPE", "GRPCALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                                this.SetFieldValue("OTC_CALLTYPE", "GRPCALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                             }
                                             else if (callFlags == FeatureFlags.General)
                                             {
-                                                this.c("OTC_CALLTYPE", "PRICALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                                this.SetFieldValue("OTC_CALLTYPE", "PRICALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                             }
                                         }
                                         else if (callContactNode.Attributes["TypeID"].Value.Equals("NONE"))
                                         {
-                                            this.c("OTC_CALLTYPE", "GRPCALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                            this.SetFieldValue("OTC_CALLTYPE", "GRPCALL", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                         }
                                     }
                                     string defaultType;
@@ -896,9 +896,9 @@ namespace cpservices
                                     // the CP attribute of the NONE element in the field's range.
                                     // It is not taken from a hard-coded value.
                                     string noneValue = range.SelectSingleNode("NONE").Attributes["CP"].Value;
-                                    this.a("OTC_TXTMSGITEM", noneValue, "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("OTC_TXTMSGITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("OTC_TXTMSGITEMID", noneValue, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("OTC_TXTMSGITEM", noneValue, "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("OTC_TXTMSGITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("OTC_TXTMSGITEMID", noneValue, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -916,11 +916,11 @@ namespace cpservices
                                 {
                                     string newType;
                                     string newId;
-                                    this.fieldTables.a("TEL_QTXTMSGITEMTYPE", out newType);
-                                    this.fieldTables.a("TEL_QTXTMSGITEMID", out newId);
-                                    this.a("TEL_QTXTMSGITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("TEL_QTXTMSGITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("TEL_QTXTMSGITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.fieldTables.GetDefault("TEL_QTXTMSGITEMTYPE", out newType);
+                                    this.fieldTables.GetDefault("TEL_QTXTMSGITEMID", out newId);
+                                    this.SetReference("TEL_QTXTMSGITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("TEL_QTXTMSGITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("TEL_QTXTMSGITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -956,20 +956,20 @@ namespace cpservices
                                 int scanListLetId = -1;
                                 string newType;
                                 string newId;
-                                if (item.d == -1 && item.e == -1)
+                                if (item.SubstituteListId == -1 && item.SubstituteListLetId == -1)
                                 {
-                                    this.fieldTables.a("SP_PR1MEMTYPE", out newType);
-                                    this.fieldTables.a("SP_PR1MEMID", out newId);
+                                    this.fieldTables.GetDefault("SP_PR1MEMTYPE", out newType);
+                                    this.fieldTables.GetDefault("SP_PR1MEMID", out newId);
                                 }
                                 else
                                 {
                                     newType = item.FieldId;
                                     // For priority members the substitute id comes from e, not d.
-                                    newId = item.e.ToString(NumberFormatInfo.InvariantInfo);
+                                    newId = item.SubstituteListLetId.ToString(NumberFormatInfo.InvariantInfo);
                                 }
-                                this.c("SP_PR1MEMTYPE", newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
-                                this.c("SP_PR1MEMID", newId, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
-                                this.a("SP_PR1MEM", newId, newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                this.SetFieldValue("SP_PR1MEMTYPE", newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                this.SetFieldValue("SP_PR1MEMID", newId, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                this.SetReference("SP_PR1MEM", newId, newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
                             }
                             else
                             {
@@ -979,19 +979,19 @@ namespace cpservices
                                     int scanListLetId = -1;
                                     string newType;
                                     string newId;
-                                    if (item.d == -1 && item.e == -1)
+                                    if (item.SubstituteListId == -1 && item.SubstituteListLetId == -1)
                                     {
-                                        this.fieldTables.a("SP_PR2MEMTYPE", out newType);
-                                        this.fieldTables.a("SP_PR2MEMID", out newId);
+                                        this.fieldTables.GetDefault("SP_PR2MEMTYPE", out newType);
+                                        this.fieldTables.GetDefault("SP_PR2MEMID", out newId);
                                     }
                                     else
                                     {
                                         newType = item.FieldId;
-                                        newId = item.e.ToString(NumberFormatInfo.InvariantInfo);
+                                        newId = item.SubstituteListLetId.ToString(NumberFormatInfo.InvariantInfo);
                                     }
-                                    this.c("SP_PR2MEMTYPE", newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("SP_PR2MEMID", newId, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.a("SP_PR2MEM", newId, newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("SP_PR2MEMTYPE", newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("SP_PR2MEMID", newId, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("SP_PR2MEM", newId, newType, scanListId, scanListLetId, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -1002,7 +1002,7 @@ namespace cpservices
                         // The choice of path depends on configuration version and variant: XPath
                         // queries by personality type on one side, per-channel scan fields on the
                         // other.
-                        if (!this.radioInfo.MatchesVersion(ConfigKeys.ChannelAttributeKind.Primary, "0400") && (!this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0700") || !this.radioInfo.y().Equals("Reskin")))
+                        if (!this.radioInfo.MatchesVersion(ConfigKeys.ChannelAttributeKind.Primary, "0400") && (!this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0700") || !this.radioInfo.GetModelVariant().Equals("Reskin")))
                         {
                             StringBuilder stringBuilder = new StringBuilder();
                             string xpath = "";
@@ -1033,7 +1033,7 @@ namespace cpservices
                                     int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     // Matching digital channels have their roaming list reset to
                                     // "NONE" with id "0".
-                                    this.a(xmlNodeList[j], "CP_SCNROAMLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference(xmlNodeList[j], "CP_SCNROAMLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                                 stringBuilder.Remove(0, stringBuilder.Length);
                                 stringBuilder.Append("//");
@@ -1051,7 +1051,7 @@ namespace cpservices
                                 for (int j = 0; j < xmlNodeList.Count; j++)
                                 {
                                     int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                    this.a(xmlNodeList[j], "CP_SCANPERSLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference(xmlNodeList[j], "CP_SCANPERSLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                                 stringBuilder.Remove(0, stringBuilder.Length);
                                 stringBuilder.Append("//");
@@ -1069,7 +1069,7 @@ namespace cpservices
                                 for (int j = 0; j < xmlNodeList.Count; j++)
                                 {
                                     int listId = Convert.ToInt32(xmlNodeList[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                    this.a(xmlNodeList[j], "CP_SCANPERSLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference(xmlNodeList[j], "CP_SCANPERSLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -1086,24 +1086,24 @@ namespace cpservices
                                     // The entry type is passed through b before comparison,
                                     // because the channel's stored type name may differ from the
                                     // deletion key.
-                                    if (b(scanEntry.FieldId).Equals(scanTypeNode.InnerText) && scanEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(scanIdNode.InnerText) && scanEntry.ListLetId == -1)
+                                    if (ReferencedType(scanEntry.FieldId).Equals(scanTypeNode.InnerText) && scanEntry.ListId.ToString(NumberFormatInfo.InvariantInfo).Equals(scanIdNode.InnerText) && scanEntry.ListLetId == -1)
                                     {
                                         int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         string newType;
                                         string newId;
-                                        if (scanEntry.d == -1 && scanEntry.e == -1)
+                                        if (scanEntry.SubstituteListId == -1 && scanEntry.SubstituteListLetId == -1)
                                         {
-                                            this.fieldTables.a("CP_SCANPERSLISTITTYPE", out newType);
-                                            this.fieldTables.a("CP_SCANPERSLISTITID", out newId);
+                                            this.fieldTables.GetDefault("CP_SCANPERSLISTITTYPE", out newType);
+                                            this.fieldTables.GetDefault("CP_SCANPERSLISTITID", out newId);
                                         }
                                         else
                                         {
                                             newType = scanEntry.FieldId;
-                                            newId = scanEntry.d.ToString(NumberFormatInfo.InvariantInfo);
+                                            newId = scanEntry.SubstituteListId.ToString(NumberFormatInfo.InvariantInfo);
                                         }
-                                        this.a("CP_SCANPERSLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("CP_SCANPERSLISTITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("CP_SCANPERSLISTITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetReference("CP_SCANPERSLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("CP_SCANPERSLISTITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("CP_SCANPERSLISTITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -1121,13 +1121,13 @@ namespace cpservices
                             {
                                 ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
                                 string siteListId = item.ListId.ToString(NumberFormatInfo.InvariantInfo);
-                                List<XmlNode> roamItems = this.a("CP_SCNROAMLISTIT", "TypeID", "ST_SRCH_DLH_TYPE", siteListId);
+                                List<XmlNode> roamItems = this.FindFieldsWith("CP_SCNROAMLISTIT", "TypeID", "ST_SRCH_DLH_TYPE", siteListId);
                                 for (int j = 0; j < roamItems.Count; j++)
                                 {
                                     int listId = Convert.ToInt32(roamItems[j].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     // The reset is applied to the parent channel of each matching
                                     // roaming item.
-                                    this.a(roamItems[j].ParentNode, "CP_SCNROAMLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference(roamItems[j].ParentNode, "CP_SCNROAMLISTIT", "0", "NONE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -1150,8 +1150,8 @@ namespace cpservices
                         for (int i = 0; i < entries.Count; i++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                            this.a(relatedLists, item, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
-                            this.a(relatedLists, item.FieldId, item.ListId, item.ListLetId, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.ResetReferencesToDeleted(relatedLists, item, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.RemoveFromLists(relatedLists, item.FieldId, item.ListId, item.ListLetId, flag, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         }
                         break;
                     }
@@ -1168,14 +1168,14 @@ namespace cpservices
                         for (int i = 0; i < entries.Count; i++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.ResetReferencesToDeleted(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         }
                         // Template option lists are reset to defaults only on this version, and
                         // only when the check on updates returns false.
-                        if (this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0601") && !this.a(ref updates, relatedLists))
+                        if (this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0601") && !this.HasJobTicketOptionList(ref updates, relatedLists))
                         {
                             List<XmlNode> templateTypes;
-                            this.a("JTTDLL_TEMPALTEITEMTYPE", -1, -1, out templateTypes);
+                            this.FindStoredFields("JTTDLL_TEMPALTEITEMTYPE", -1, -1, out templateTypes);
                             if (templateTypes != null)
                             {
                                 foreach (XmlNode templateType in templateTypes)
@@ -1186,8 +1186,8 @@ namespace cpservices
                                         int listId = Convert.ToInt32(templateType.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int listLetId = Convert.ToInt32(templateType.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                         string defaultValue;
-                                        this.GetFieldTables().a("JTTDLL_TEMPALTEITEMTYPE", out defaultValue);
-                                        this.c("JTTDLL_TEMPALTEITEMTYPE", defaultValue, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.GetFieldTables().GetDefault("JTTDLL_TEMPALTEITEMTYPE", out defaultValue);
+                                        this.SetFieldValue("JTTDLL_TEMPALTEITEMTYPE", defaultValue, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -1204,7 +1204,7 @@ namespace cpservices
                         for (int i = 0; i < entries.Count; i++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.ResetReferencesToDeleted(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         }
                         break;
                     }
@@ -1218,7 +1218,7 @@ namespace cpservices
                         for (int i = 0; i < entries.Count; i++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.ResetReferencesToDeleted(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         }
                         break;
                     }
@@ -1232,8 +1232,8 @@ namespace cpservices
                             if (entries[Convert.ToInt32(contactIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
                                 ChannelEntry contactEntry = (ChannelEntry)entries[Convert.ToInt32(contactIdNode.InnerText, NumberFormatInfo.InvariantInfo)];
-                                // Contact entries are matched on field c, not on b. For these
-                                // list-let items the contact's id is the list-let id, and b is the
+                                // Contact entries are matched on ListLetId, not on ListId. For these
+                                // list-let items the contact's id is the list-let id, and ListId is the
                                 // parent list.
                                 if (contactEntry.FieldId.Equals(contactTypeNode.InnerText) && contactEntry.ListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals(contactIdNode.InnerText))
                                 {
@@ -1241,19 +1241,19 @@ namespace cpservices
                                     int listLetId = -1;
                                     string newType;
                                     string newId;
-                                    if (contactEntry.d == -1 && contactEntry.e == -1)
+                                    if (contactEntry.SubstituteListId == -1 && contactEntry.SubstituteListLetId == -1)
                                     {
-                                        this.fieldTables.a("CP_UKPPERSTYPE", out newType);
-                                        this.fieldTables.a("CP_UKPPERSID", out newId);
+                                        this.fieldTables.GetDefault("CP_UKPPERSTYPE", out newType);
+                                        this.fieldTables.GetDefault("CP_UKPPERSID", out newId);
                                     }
                                     else
                                     {
                                         newType = contactEntry.FieldId;
-                                        newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
+                                        newId = contactEntry.SubstituteListLetId.ToString(NumberFormatInfo.InvariantInfo);
                                     }
-                                    this.c("CP_UKPPERSTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("CP_UKPPERSID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                    this.a("CP_UKPPERS", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_UKPPERSTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_UKPPERSID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetReference("CP_UKPPERS", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -1278,8 +1278,8 @@ namespace cpservices
                                         // the first removal from a group list reports 1, the
                                         // second 2, and so on. It resets to zero for each group
                                         // list.
-                                        this.a("RX_TG_LIST_DLL_TYPE", listId, false, removedMembers += 1);
-                                        this.a(relatedLists, "RX_TG_LIST_DLL_TYPE", listId, listLetId, -1, -1);
+                                        this.RecordRemovedCount("RX_TG_LIST_DLL_TYPE", listId, false, removedMembers += 1);
+                                        this.AddRelatedDeletion(relatedLists, "RX_TG_LIST_DLL_TYPE", listId, listLetId, -1, -1);
                                     }
                                 }
                             }
@@ -1298,19 +1298,19 @@ namespace cpservices
                                 {
                                     // With no substitute, the one-touch contact is cleared to
                                     // "NONE"/"0"; otherwise it points at the replacement id e.
-                                    if (contactEntry.d == -1 && contactEntry.e == -1)
+                                    if (contactEntry.SubstituteListId == -1 && contactEntry.SubstituteListLetId == -1)
                                     {
-                                        this.c("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.a("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("OTC_UCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("OTC_UCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetReference("OTC_UCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                     else
                                     {
                                         string newType = contactEntry.FieldId;
-                                        string newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
-                                        this.c("OTC_UCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("OTC_UCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.a("OTC_UCLITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        string newId = contactEntry.SubstituteListLetId.ToString(NumberFormatInfo.InvariantInfo);
+                                        this.SetFieldValue("OTC_UCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("OTC_UCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetReference("OTC_UCLITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -1330,19 +1330,19 @@ namespace cpservices
                                 // telemetry item.
                                 if (contactEntry.FieldId.Equals(contactNode.Attributes["TypeID"].Value) && contactEntry.ListId == 0 && contactEntry.ListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals(contactNode.InnerText))
                                 {
-                                    if (contactEntry.d == -1 && contactEntry.e == -1)
+                                    if (contactEntry.SubstituteListId == -1 && contactEntry.SubstituteListLetId == -1)
                                     {
-                                        this.c("TEL_DUCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("TEL_DUCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.a("TEL_DUCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("TEL_DUCLITEMTYPE", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("TEL_DUCLITEMID", "0", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetReference("TEL_DUCLITEM", "0", "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                     else
                                     {
                                         string newType = contactEntry.FieldId;
-                                        string newId = contactEntry.e.ToString(NumberFormatInfo.InvariantInfo);
-                                        this.c("TEL_DUCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.c("TEL_DUCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
-                                        this.a("TEL_DUCLITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        string newId = contactEntry.SubstituteListLetId.ToString(NumberFormatInfo.InvariantInfo);
+                                        this.SetFieldValue("TEL_DUCLITEMTYPE", newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue("TEL_DUCLITEMID", newId, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetReference("TEL_DUCLITEM", newId, newType, listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -1353,7 +1353,7 @@ namespace cpservices
                         for (int i = 0; i < entries.Count; i++)
                         {
                             ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
-                            this.a(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
+                            this.ResetReferencesToDeleted(relatedLists, item, isList, primaryFlag, secondaryFlag, ref updates, ref scratchDocument);
                         }
                         break;
                     }
@@ -1377,11 +1377,11 @@ namespace cpservices
                                     int listId = Convert.ToInt32(channels[i].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string newType;
                                     string newId;
-                                    this.fieldTables.a("CP_TGLISTITTYPE", out newType);
-                                    this.fieldTables.a("CP_TGLISTITID", out newId);
-                                    this.a("CP_TGLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("CP_TGLISTITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("CP_TGLISTITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.fieldTables.GetDefault("CP_TGLISTITTYPE", out newType);
+                                    this.fieldTables.GetDefault("CP_TGLISTITID", out newId);
+                                    this.SetReference("CP_TGLISTIT", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_TGLISTITTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("CP_TGLISTITID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -1408,10 +1408,10 @@ namespace cpservices
                                     string newType;
                                     // A substitute network setting is chosen for each affected
                                     // radio configuration before its fields are written.
-                                    this.a("RC_NCSISH", listId, out newId, out isSet, out newType, ref updates, relatedLists);
-                                    this.a("RC_NCSISH", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("RC_NCSISHTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                    this.c("RC_NCSISHID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.ChooseSubstituteItem("RC_NCSISH", listId, out newId, out isSet, out newType, ref updates, relatedLists);
+                                    this.SetReference("RC_NCSISH", newId, newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("RC_NCSISHTYPE", newType, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                    this.SetFieldValue("RC_NCSISHID", newId, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                 }
                             }
                         }
@@ -1439,7 +1439,7 @@ namespace cpservices
                             for (int i = 0; i < emphasisList.GetCount(); i++)
                             {
                                 int listId = Convert.ToInt32(emphasisList.GetItem(i).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                this.a("CP_EMPHASEL", "Enabled", listId, -1, secondaryFlag, ref updates, ref scratchDocument);
+                                this.SetApplicable("CP_EMPHASEL", "Enabled", listId, -1, secondaryFlag, ref updates, ref scratchDocument);
                             }
                         }
                         break;
@@ -1463,7 +1463,7 @@ namespace cpservices
                             {
                                 ChannelEntry item = (ChannelEntry)entries.GetByIndex(i);
                                 string itemId = item.ListId.ToString(NumberFormatInfo.InvariantInfo);
-                                List<XmlNode> privacyItems = this.a("CP_ENHCPRVCYIT", "TypeID", "ENHPRI_CMP_TYPE", itemId);
+                                List<XmlNode> privacyItems = this.FindFieldsWith("CP_ENHCPRVCYIT", "TypeID", "ENHPRI_CMP_TYPE", itemId);
                                 for (int j = 0; j < privacyItems.Count; j++)
                                 {
                                     XmlNode channel = privacyItems[j].ParentNode;
@@ -1476,11 +1476,11 @@ namespace cpservices
                                         // every affected channel in this batch.
                                         if (string.IsNullOrEmpty(privacyId))
                                         {
-                                            this.e(listId, out privacyId, ref updates, relatedLists);
+                                            this.ChoosePrivacyKey(listId, out privacyId, ref updates, relatedLists);
                                         }
-                                        this.a(channel, "CP_ENHCPRVCYIT", privacyId, "ENHPRI_CMP_TYPE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.a(channel, "CP_ENHCPRVCYITTYPE", "ENHPRI_CMP_TYPE", false, listId, -1, primaryFlag, ref updates, ref scratchDocument);
-                                        this.a(channel, "CP_ENHCPRVCYITID", privacyId, false, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetReference(channel, "CP_ENHCPRVCYIT", privacyId, "ENHPRI_CMP_TYPE", listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue(channel, "CP_ENHCPRVCYITTYPE", "ENHPRI_CMP_TYPE", false, listId, -1, primaryFlag, ref updates, ref scratchDocument);
+                                        this.SetFieldValue(channel, "CP_ENHCPRVCYITID", privacyId, false, listId, -1, primaryFlag, ref updates, ref scratchDocument);
                                     }
                                 }
                             }
@@ -1508,7 +1508,7 @@ namespace cpservices
                             // Six neighbour slots are scanned on the configurations selected by
                             // this check and four on all others. Slots above the count are never
                             // examined, so a raised slot limit must be reflected here.
-                            if (this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1200") || this.radioInfo.a0())
+                            if (this.radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1200") || this.radioInfo.IsClientBandit())
                             {
                                 neighborCount = 6;
                             }
@@ -1532,7 +1532,7 @@ namespace cpservices
                                             this.GetFieldText("LRNS_LCPRPTRSTID", listId, listLetId, ref updates, out neighborRepeaterId);
                                             if (!repeaterIds.Contains(neighborRepeaterId))
                                             {
-                                                this.c(neighborNode.Name, "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
+                                                this.SetFieldValue(neighborNode.Name, "NONE", listId, listLetId, primaryFlag, ref updates, ref scratchDocument);
                                             }
                                         }
                                     }

@@ -11,11 +11,11 @@ namespace cpservices
     /// <summary>The builder's part in the channel field rules (job 4).</summary>
     internal partial class DynamicRangeBuilder
     {
-        internal readonly ValueXPath b2 = new ValueXPath();
+        internal readonly ValueXPath valueXPath = new ValueXPath();
 
-        internal readonly ItemRemover by = new ItemRemover();
+        internal readonly ItemRemover itemRemover = new ItemRemover();
 
-        internal DependencyRules b0
+        internal DependencyRules DependencyRules
         {
             get { return new DependencyRules(this); }
         }
@@ -47,7 +47,7 @@ namespace cpservices
         }
 
         /// <summary>The information of type T, read from the current configuration.</summary>
-        internal T c<T>(ref XmlDocument fieldDocument) where T : SystemControllerInfo, new()
+        internal T ReadInfo<T>(ref XmlDocument fieldDocument) where T : SystemControllerInfo, new()
         {
             T info = new T();
             info.Read(this, ref fieldDocument);
@@ -58,7 +58,7 @@ namespace cpservices
         /// True when the field's dynamic range for the item still offers the value. A field with no
         /// dynamic rules (error 1063) offers its static range; one with no definition is not checked.
         /// </summary>
-        internal bool a(string tag, string value, int listID, int listLetID, ref XmlDocument fieldDocument, ArrayList aliasFilter)
+        internal bool IsInRange(string tag, string value, int listID, int listLetID, ref XmlDocument fieldDocument, ArrayList aliasFilter)
         {
             XmlDocument rangeDocument = null;
             try
@@ -83,7 +83,7 @@ namespace cpservices
         }
 
         /// <summary>Resets every refField item that references the item (type, id), and its TYPE and ID fields, to their defaults.</summary>
-        internal void a(string refField, string type, string id, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
+        internal void ResetReferencesTo(string refField, string type, string id, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {
             foreach (XmlNode reference in FindReferences(refField, type, Convert.ToInt32(id, CultureInfo.InvariantCulture), -1, true, ref fieldDocument))
             {
@@ -92,13 +92,13 @@ namespace cpservices
         }
 
         /// <summary>Clears the digital contact's one-touch flag when nothing references the contact any more.</summary>
-        internal void b(int listID, int contactLetID, bool xpdFlag, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
+        internal void ClearDigitalOneTouchFlag(int listID, int contactLetID, bool xpdFlag, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {
             ClearOneTouchFlag("DU_UKPOTCFLG", "DIGITAL_UCL_DLL_TYPE", listID, contactLetID, xpdFlag, ref fieldDocument, ref rootDocument);
         }
 
         /// <summary>Clears the Capacity Plus contact's one-touch flag when nothing references the contact any more.</summary>
-        internal void c(int listID, int contactLetID, bool xpdFlag, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
+        internal void ClearCapacityPlusOneTouchFlag(int listID, int contactLetID, bool xpdFlag, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {
             ClearOneTouchFlag("CAPPLUSUCL_UKPOTCFLG", "CAPACITY_PLUS_UCL_DLL_TYPE", listID, contactLetID, xpdFlag, ref fieldDocument, ref rootDocument);
         }
@@ -109,7 +109,7 @@ namespace cpservices
             if (FindReferences("CP_UKPPERS", contactType, listID, contactLetID, false, ref fieldDocument).Count == 0 &&
                 FindReferences("OTC_UCLITEM", contactType, listID, contactLetID, false, ref fieldDocument).Count == 0)
             {
-                c(flagTag, "0", listID, contactLetID, xpdFlag, ref fieldDocument, ref rootDocument);
+                SetFieldValue(flagTag, "0", listID, contactLetID, xpdFlag, ref fieldDocument, ref rootDocument);
             }
         }
 
@@ -117,7 +117,7 @@ namespace cpservices
         /// A channel frequency changed. On a simplex channel, whose transmit frequency equals its
         /// stored receive frequency, the transmit frequency follows a new receive frequency.
         /// </summary>
-        internal void a(bool xpdFlag, ref XmlDocument fieldDocument, ref XmlDocument rootDocument, string tag, string value, int listID, int listLetID)
+        internal void FollowReceiveFrequency(bool xpdFlag, ref XmlDocument fieldDocument, ref XmlDocument rootDocument, string tag, string value, int listID, int listLetID)
         {
             if (!tag.Equals("CP_RXFREQ"))
             {
@@ -128,7 +128,7 @@ namespace cpservices
             GetFieldText("CP_TXFREQ", listID, listLetID, ref fieldDocument, out string tx);
             if (storedRx != null && storedRx.Equals(tx))
             {
-                c("CP_TXFREQ", value, listID, listLetID, xpdFlag, ref fieldDocument, ref rootDocument);
+                SetFieldValue("CP_TXFREQ", value, listID, listLetID, xpdFlag, ref fieldDocument, ref rootDocument);
             }
         }
     }
@@ -137,7 +137,7 @@ namespace cpservices
     internal class ValueXPath
     {
         /// <summary>The XPath of every tag node whose text is one of the values.</summary>
-        public string b(string tag, ArrayList values)
+        public string Build(string tag, ArrayList values)
         {
             List<string> tests = new List<string>();
             foreach (string value in values)
@@ -152,9 +152,9 @@ namespace cpservices
     internal class ItemRemover
     {
         /// <summary>Removes the item of that type and ids from the document, if it holds the item.</summary>
-        public void a(string type, int listID, int listLetID, XmlDocument doc, NodeFinder finder)
+        public void Remove(string type, int listID, int listLetID, XmlDocument doc, NodeFinder finder)
         {
-            XmlNode item = finder.a(doc, type, listID, listLetID);
+            XmlNode item = finder.FindNode(doc, type, listID, listLetID);
             if (item != null)
             {
                 item.ParentNode.RemoveChild(item);
@@ -177,19 +177,19 @@ namespace cpservices
         }
 
         /// <summary>Resets and disables the targets of the changed field's own rules that its value excludes.</summary>
-        public void b(XmlNode changed, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
+        public void DisableExcluded(XmlNode changed, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {
             Disable(changed.Name, changed, xpdFlag, adminDeactCheck, ref fieldDocument, ref rootDocument);
         }
 
         /// <summary>Enables the targets of the changed field's own rules that its value allows.</summary>
-        public void a(XmlNode changed, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
+        public void EnableAllowed(XmlNode changed, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {
             Enable(changed.Name, changed, adminDeactCheck, ref fieldDocument, ref rootDocument);
         }
 
         /// <summary>Runs the named rule for the changed field; the alias filter is passed on unread.</summary>
-        public void a(string ruleName, XmlNode changed, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument, ArrayList aliasFilter)
+        public void Apply(string ruleName, XmlNode changed, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument, ArrayList aliasFilter)
         {
             Disable(ruleName, changed, xpdFlag, adminDeactCheck, ref fieldDocument, ref rootDocument);
             Enable(ruleName, changed, adminDeactCheck, ref fieldDocument, ref rootDocument);
@@ -202,8 +202,8 @@ namespace cpservices
                 if (!DynamicRangeBuilder.IsListed(rule.GetAttribute("VALUES"), changed.InnerText))
                 {
                     string target = rule.GetAttribute("TARGET");
-                    owner.GetFieldTables().a(target, out string value);
-                    owner.b(changed.ParentNode, target, value, "Disabled", DynamicRangeBuilder.IdOf(changed, "ListID"), DynamicRangeBuilder.IdOf(changed, "ListLetID"), xpdFlag, adminDeactCheck, ref fieldDocument, ref rootDocument);
+                    owner.GetFieldTables().GetDefault(target, out string value);
+                    owner.SetValueAndApplicable(changed.ParentNode, target, value, "Disabled", DynamicRangeBuilder.IdOf(changed, "ListID"), DynamicRangeBuilder.IdOf(changed, "ListLetID"), xpdFlag, adminDeactCheck, ref fieldDocument, ref rootDocument);
                 }
             }
         }
@@ -214,7 +214,7 @@ namespace cpservices
             {
                 if (fieldDocument != null && DynamicRangeBuilder.IsListed(rule.GetAttribute("VALUES"), changed.InnerText))
                 {
-                    owner.a(changed.ParentNode, rule.GetAttribute("TARGET"), "Enabled", DynamicRangeBuilder.IdOf(changed, "ListID"), DynamicRangeBuilder.IdOf(changed, "ListLetID"), adminDeactCheck, ref fieldDocument, ref rootDocument);
+                    owner.SetApplicable(changed.ParentNode, rule.GetAttribute("TARGET"), "Enabled", DynamicRangeBuilder.IdOf(changed, "ListID"), DynamicRangeBuilder.IdOf(changed, "ListLetID"), adminDeactCheck, ref fieldDocument, ref rootDocument);
                 }
             }
         }

@@ -18,20 +18,20 @@ namespace cpservices
         internal readonly Dictionary<string, ushort> removedCounts = new Dictionary<string, ushort>();
 
         /// <summary>The type name that references store for a deletion type: a list (_DLT_TYPE) is referenced by its header (_DLH_TYPE).</summary>
-        internal static string b(string typeTag)
+        internal static string ReferencedType(string typeTag)
         {
             return typeTag.EndsWith("_DLT_TYPE", StringComparison.Ordinal) ? typeTag.Substring(0, typeTag.Length - "_DLT_TYPE".Length) + "_DLH_TYPE" : typeTag;
         }
 
         /// <summary>Every stored instance of the field at listID and listLetID (-1 matches any), or null when there is none.</summary>
-        internal void a(string tag, int listID, int listLetID, out List<XmlNode> nodes)
+        internal void FindStoredFields(string tag, int listID, int listLetID, out List<XmlNode> nodes)
         {
-            XmlNodeList found = codeplugData.SelectNodes(RangeNodeOps.a(tag, listID, listLetID));
+            XmlNodeList found = codeplugData.SelectNodes(RangeNodeOps.FieldXPath(tag, listID, listLetID));
             nodes = found.Count == 0 ? null : found.Cast<XmlNode>().ToList();
         }
 
         /// <summary>The stored fields named tag whose attribute holds value and whose text is innerText.</summary>
-        internal List<XmlNode> a(string tag, string attribute, string value, string innerText)
+        internal List<XmlNode> FindFieldsWith(string tag, string attribute, string value, string innerText)
         {
             return codeplugData.SelectNodes("//" + tag + "[@" + attribute + "='" + value + "'][.='" + innerText + "']").Cast<XmlNode>().ToList();
         }
@@ -52,7 +52,7 @@ namespace cpservices
 
         /// <summary>
         /// The stored reference fields named tag ("*" for any) whose current value, from the updates
-        /// or else stored, points at the item of type (or of the type that b gives for it). Outside
+        /// or else stored, points at the item of type (or of the type that ReferencedType gives for it). Outside
         /// list 0 a list-let item can only be pointed at from its own list.
         /// </summary>
         private List<XmlNode> FindReferences(string tag, string type, int listID, int listLetID, bool isList, ref XmlDocument updates)
@@ -68,7 +68,7 @@ namespace cpservices
                 }
                 FindFieldNode(stored.Name, refListID, IdOf(stored, "ListLetID"), ref updates, out XmlNode current);
                 XmlAttribute typeID = current.Attributes["TypeID"];
-                if (typeID != null && (typeID.Value == type || typeID.Value == b(type)) && current.InnerText == id)
+                if (typeID != null && (typeID.Value == type || typeID.Value == ReferencedType(type)) && current.InnerText == id)
                 {
                     found.Add(stored);
                 }
@@ -85,17 +85,17 @@ namespace cpservices
             string id = substituteId.ToString(CultureInfo.InvariantCulture);
             if (substituteId == -1)
             {
-                fieldTables.a(tag + "TYPE", out type);
-                fieldTables.a(tag + "ID", out id);
+                fieldTables.GetDefault(tag + "TYPE", out type);
+                fieldTables.GetDefault(tag + "ID", out id);
             }
-            a(tag, id, type, listID, listLetID, primaryFlag, ref updates, ref scratch);
-            if (fieldTables.j(tag + "TYPE"))
+            SetReference(tag, id, type, listID, listLetID, primaryFlag, ref updates, ref scratch);
+            if (fieldTables.IsDefined(tag + "TYPE"))
             {
-                c(tag + "TYPE", type, listID, listLetID, primaryFlag, ref updates, ref scratch);
+                SetFieldValue(tag + "TYPE", type, listID, listLetID, primaryFlag, ref updates, ref scratch);
             }
-            if (fieldTables.j(tag + "ID"))
+            if (fieldTables.IsDefined(tag + "ID"))
             {
-                c(tag + "ID", id, listID, listLetID, primaryFlag, ref updates, ref scratch);
+                SetFieldValue(tag + "ID", id, listID, listLetID, primaryFlag, ref updates, ref scratch);
             }
         }
 
@@ -120,13 +120,13 @@ namespace cpservices
         }
 
         /// <summary>
-        /// Resets every reference to the deleted entry to its substitute (d for a list or component,
-        /// e for a list-let item) or else to the field defaults. Required references are left to the
+        /// Resets every reference to the deleted entry to its substitute (SubstituteListId for a list or component,
+        /// SubstituteListLetId for a list-let item) or else to the field defaults. Required references are left to the
         /// membership pass below, and references held by related deletions are left alone.
         /// </summary>
-        internal void a(ArrayList related, ChannelEntry entry, bool isList, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void ResetReferencesToDeleted(ArrayList related, ChannelEntry entry, bool isList, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
-            int substitute = isList ? entry.d : entry.e;
+            int substitute = isList ? entry.SubstituteListId : entry.SubstituteListLetId;
             foreach (XmlNode reference in FindReferences("*", entry.FieldId, entry.ListId, entry.ListLetId, isList, ref updates))
             {
                 XmlNode owner = reference.ParentNode;
@@ -141,14 +141,14 @@ namespace cpservices
         /// Takes the deleted item out of the lists that hold it: each item whose required reference
         /// points at it, such as a zone member, is registered in related as a further deletion.
         /// </summary>
-        internal void a(ArrayList related, string type, int listID, int listLetID, bool isList, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void RemoveFromLists(ArrayList related, string type, int listID, int listLetID, bool isList, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             foreach (XmlNode reference in FindReferences("*", type, listID, listLetID, isList, ref updates))
             {
                 XmlNode owner = reference.ParentNode;
                 if (fieldTables.IsFieldRequired(reference.Name))
                 {
-                    a(related, owner.Name, IdOf(owner, "ListID"), IdOf(owner, "ListLetID"), -1, -1);
+                    AddRelatedDeletion(related, owner.Name, IdOf(owner, "ListID"), IdOf(owner, "ListLetID"), -1, -1);
                 }
             }
         }
@@ -158,7 +158,7 @@ namespace cpservices
         /// its type and list) keyed by ListLetID, or by ListID for a whole list; a list is added when
         /// there is none. An item registered already is left as it is.
         /// </summary>
-        internal void a(ArrayList related, string type, int listID, int listLetID, int d, int e)
+        internal void AddRelatedDeletion(ArrayList related, string type, int listID, int listLetID, int substituteListId, int substituteListLetId)
         {
             int key = listLetID == -1 ? listID : listLetID;
             SortedList target = null;
@@ -178,12 +178,12 @@ namespace cpservices
             }
             if (!target.ContainsKey(key))
             {
-                target.Add(key, new ChannelEntry { FieldId = type, ListId = listID, ListLetId = listLetID, d = d, e = e });
+                target.Add(key, new ChannelEntry { FieldId = type, ListId = listID, ListLetId = listLetID, SubstituteListId = substituteListId, SubstituteListLetId = substituteListLetId });
             }
         }
 
         /// <summary>Records count as the number of listLetType items taken out of list listID (-1: of every list); flag is not read.</summary>
-        internal void a(string listLetType, int listID, bool flag, ushort count)
+        internal void RecordRemovedCount(string listLetType, int listID, bool flag, ushort count)
         {
             removedCounts[listLetType + "/" + listID.ToString(CultureInfo.InvariantCulture)] = count;
         }
@@ -193,7 +193,7 @@ namespace cpservices
         /// the channels changed: a choice that its range, built without the related deletions and
         /// the entries, no longer offers is reset to its default.
         /// </summary>
-        internal void a(bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch, ArrayList related, SortedList entries = null)
+        internal void RevalidateEmergencyRevertChannels(bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch, ArrayList related, SortedList entries = null)
         {
             ArrayList excluded = new ArrayList();
             if (related != null)
@@ -212,11 +212,11 @@ namespace cpservices
 
         /// <summary>
         /// Re-validates the GPS revert channels (CP_GPSRVRTPERSIT) that point at channels. With
-        /// entries, those pointing at a deleted channel take its substitute d or their defaults.
+        /// entries, those pointing at a deleted channel take its SubstituteListId or their defaults.
         /// Without, those pointing at channel listID are reset when their range no longer offers it,
         /// as after a change of its receive-only or 6.25 enhanced mode.
         /// </summary>
-        internal void a(ref XmlNode changedField, int listID, int listLetID, SortedList entries, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void RevalidateGpsRevertChannels(ref XmlNode changedField, int listID, int listLetID, SortedList entries, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             if (entries == null)
             {
@@ -232,19 +232,19 @@ namespace cpservices
                 {
                     foreach (XmlNode reference in FindReferences("CP_GPSRVRTPERSIT", entry.FieldId, entry.ListId, -1, true, ref updates))
                     {
-                        ResetReference(reference.Name, IdOf(reference, "ListID"), -1, entry.FieldId, entry.d, primaryFlag, ref updates, ref scratch);
+                        ResetReference(reference.Name, IdOf(reference, "ListID"), -1, entry.FieldId, entry.SubstituteListId, primaryFlag, ref updates, ref scratch);
                     }
                 }
             }
         }
 
         /// <summary>Points the MDC status and message lists' revert channels that refer to deleted channels at their substitutes or defaults.</summary>
-        internal void a(SortedList entries, ArrayList related, XmlDocument updates)
+        internal void SyncMdcRevertChannels(SortedList entries, ArrayList related, XmlDocument updates)
         {
             MdcSystemSync channelSync = new MdcSystemSync(this, "CNV_PER_CMP_TYPE");
-            channelSync.a(new StatusGroupFilter("MDCSTSLST_RVTPERITEM", ModeKind.Secondary, "APP_PARTITION/MDC_STATUS_CMP_TYPE_GRP"));
-            channelSync.a(new StatusGroupFilter("MDCMSGLST_RVTPERITEM", ModeKind.Secondary, "APP_PARTITION/MDC_MESSAGE_CMP_TYPE_GRP"));
-            channelSync.a(entries, related, updates);
+            channelSync.AddFilter(new StatusGroupFilter("MDCSTSLST_RVTPERITEM", ModeKind.Secondary, "APP_PARTITION/MDC_STATUS_CMP_TYPE_GRP"));
+            channelSync.AddFilter(new StatusGroupFilter("MDCMSGLST_RVTPERITEM", ModeKind.Secondary, "APP_PARTITION/MDC_MESSAGE_CMP_TYPE_GRP"));
+            channelSync.Sync(entries, related, updates);
         }
 
         /// <summary>
@@ -265,31 +265,31 @@ namespace cpservices
                     return true;
                 }
             }
-            fieldTables.a(itemTag + "TYPE", out type);
-            fieldTables.a(itemTag + "ID", out id);
+            fieldTables.GetDefault(itemTag + "TYPE", out type);
+            fieldTables.GetDefault(itemTag + "ID", out id);
             return false;
         }
 
         /// <summary>The MDC system that analog contact (listID, listLetID) takes instead of its deleted one.</summary>
-        internal void b(int listID, int listLetID, out string type, out string id, ref XmlDocument updates, ArrayList related)
+        internal void ChooseMdcSystem(int listID, int listLetID, out string type, out string id, ref XmlDocument updates, ArrayList related)
         {
             ChooseSubstitute("AU_MDCSYS", listID, listLetID, ref updates, related, out type, out id);
         }
 
         /// <summary>The item that itemTag of item listID takes instead of its deleted one; isSet tells whether one was found.</summary>
-        internal void a(string itemTag, int listID, out string id, out bool isSet, out string type, ref XmlDocument updates, ArrayList related)
+        internal void ChooseSubstituteItem(string itemTag, int listID, out string id, out bool isSet, out string type, ref XmlDocument updates, ArrayList related)
         {
             isSet = ChooseSubstitute(itemTag, listID, -1, ref updates, related, out type, out id);
         }
 
         /// <summary>The enhanced privacy key that channel listID takes instead of its deleted one.</summary>
-        internal void e(int listID, out string id, ref XmlDocument updates, ArrayList related)
+        internal void ChoosePrivacyKey(int listID, out string id, ref XmlDocument updates, ArrayList related)
         {
             ChooseSubstitute("CP_ENHCPRVCYIT", listID, -1, ref updates, related, out _, out id);
         }
 
         /// <summary>True while a job-ticket option list remains: one stored or added in the updates that is not a related deletion.</summary>
-        internal bool a(ref XmlDocument updates, ArrayList related)
+        internal bool HasJobTicketOptionList(ref XmlDocument updates, ArrayList related)
         {
             const string listType = "JOBTICKET_TEMPLATE_OPTION_LIST_DLT_TYPE";
             foreach (XmlNode list in nodeFinder.FindNodes(codeplugData, listType).Concat(nodeFinder.FindNodes(updates, listType)))

@@ -56,7 +56,7 @@ namespace cpservices
 
         private static XmlNode SelectField(XmlDocument doc, string tag, int listID, int listLetID)
         {
-            return doc == null || doc.DocumentElement == null ? null : doc.SelectSingleNode(RangeNodeOps.a(tag, listID, listLetID));
+            return doc == null || doc.DocumentElement == null ? null : doc.SelectSingleNode(RangeNodeOps.FieldXPath(tag, listID, listLetID));
         }
 
         /// <summary>The field's text, from the field document or else the stored codeplug; null when neither holds it.</summary>
@@ -230,9 +230,9 @@ namespace cpservices
         public int ListLetId;
 
         /// <summary>Substitute id for references to the list; -1 for none.</summary>
-        public int d = -1;
+        public int SubstituteListId = -1;
 
         /// <summary>Substitute id for references to a list-let item; -1 for none.</summary>
-        public int e = -1;
+        public int SubstituteListLetId = -1;
     }
 }

@@ -58,24 +58,24 @@ namespace cpservices
         }
 
         /// <summary>Sets the field's value.</summary>
-        internal void c(string tag, string value, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetFieldValue(string tag, string value, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             UpdateNode(null, tag, listID, listLetID, ref updates).InnerText = value;
         }
 
         /// <summary>Sets the field's value, under the parent item.</summary>
-        internal void a(XmlNode parent, string tag, string value, bool flag, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetFieldValue(XmlNode parent, string tag, string value, bool flag, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             UpdateNode(parent, tag, listID, listLetID, ref updates).InnerText = value;
         }
 
         /// <summary>Sets a reference item: its text is the referenced id and TypeID the referenced type.</summary>
-        internal void a(string itemTag, string id, string type, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetReference(string itemTag, string id, string type, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
-            a(null, itemTag, id, type, listID, listLetID, primaryFlag, ref updates, ref scratch);
+            SetReference(null, itemTag, id, type, listID, listLetID, primaryFlag, ref updates, ref scratch);
         }
 
-        internal void a(XmlNode parent, string itemTag, string id, string type, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetReference(XmlNode parent, string itemTag, string id, string type, int listID, int listLetID, bool primaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             XmlElement node = UpdateNode(parent, itemTag, listID, listLetID, ref updates);
             node.InnerText = id;
@@ -83,42 +83,42 @@ namespace cpservices
         }
 
         /// <summary>Sets the field's Applicable attribute ("Enabled", "Disabled" or "NA").</summary>
-        internal void a(string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetApplicable(string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             UpdateNode(null, tag, listID, listLetID, ref updates).SetAttribute("Applicable", applicable);
         }
 
-        internal void a(XmlNode parent, string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetApplicable(XmlNode parent, string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             UpdateNode(parent, tag, listID, listLetID, ref updates).SetAttribute("Applicable", applicable);
         }
 
         /// <summary>Sets Applicable on the field of another item, found by its own ids; parent is not used.</summary>
-        internal void b(XmlNode parent, string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetApplicableByIds(XmlNode parent, string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
-            a(tag, applicable, listID, listLetID, secondaryFlag, ref updates, ref scratch);
+            SetApplicable(tag, applicable, listID, listLetID, secondaryFlag, ref updates, ref scratch);
         }
 
         /// <summary>Sets Applicable only on a field that the document or the codeplug holds.</summary>
-        internal void e(string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetApplicableIfPresent(string tag, string applicable, int listID, int listLetID, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             if (SelectField(updates, tag, listID, listLetID) != null || SelectField(codeplugData, tag, listID, listLetID) != null)
             {
-                a(tag, applicable, listID, listLetID, secondaryFlag, ref updates, ref scratch);
+                SetApplicable(tag, applicable, listID, listLetID, secondaryFlag, ref updates, ref scratch);
             }
         }
 
         /// <summary>Sets the field's value and its Applicable attribute.</summary>
-        internal void b(XmlNode parent, string tag, string value, string applicable, int listID, int listLetID, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetValueAndApplicable(XmlNode parent, string tag, string value, string applicable, int listID, int listLetID, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
             XmlElement node = UpdateNode(parent, tag, listID, listLetID, ref updates);
             node.InnerText = value;
             node.SetAttribute("Applicable", applicable);
         }
 
-        internal void b(string tag, string value, string applicable, int listID, int listLetID, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
+        internal void SetValueAndApplicable(string tag, string value, string applicable, int listID, int listLetID, bool primaryFlag, bool secondaryFlag, ref XmlDocument updates, ref XmlDocument scratch)
         {
-            b(null, tag, value, applicable, listID, listLetID, primaryFlag, secondaryFlag, ref updates, ref scratch);
+            SetValueAndApplicable(null, tag, value, applicable, listID, listLetID, primaryFlag, secondaryFlag, ref updates, ref scratch);
         }
     }
 }

@@ -72,13 +72,13 @@ namespace modelhandler
         }
 
         /// <summary>True when the field definitions hold the tag.</summary>
-        public bool j(string tag)
+        public bool IsDefined(string tag)
         {
             return Field(tag) != null;
         }
 
         /// <summary>The field's default value; empty for a tag with no definition.</summary>
-        public void a(string tag, out string value)
+        public void GetDefault(string tag, out string value)
         {
             XmlElement field = Field(tag);
             value = field == null ? string.Empty : field.GetAttribute("DEFAULT");
@@ -91,7 +91,7 @@ namespace modelhandler
         }
 
         /// <summary>True when a LIST of that type is defined; items lists its child elements. The flag is passed on unread.</summary>
-        public bool a(string listType, out ArrayList items, bool withRange)
+        public bool ListExists(string listType, out ArrayList items, bool withRange)
         {
             items = new ArrayList();
             XmlElement list = List(listType);
@@ -110,13 +110,13 @@ namespace modelhandler
         /// The TPL code of the frequency, from the TPL elements (CODE, FREQ) of the code field's
         /// definition; error 1064 when none matches. The flag is passed on unread.
         /// </summary>
-        public void a(string codeTag, string frequency, ref bool flag, out string code)
+        public void GetTplCode(string codeTag, string frequency, ref bool flag, out string code)
         {
             code = Tpl(codeTag, "FREQ", frequency).GetAttribute("CODE");
         }
 
         /// <summary>The frequency of the TPL code; error 1064 when none matches.</summary>
-        public void b(string codeTag, string code, out string frequency)
+        public void GetTplFrequency(string codeTag, string code, out string frequency)
         {
             frequency = Tpl(codeTag, "CODE", code).GetAttribute("FREQ");
         }
@@ -162,9 +162,9 @@ namespace modelhandler
         }
 
         /// <summary>The one node of tag at listId and listLetId, or null.</summary>
-        public XmlNode a(XmlDocument doc, string tag, int listId, int listLetId)
+        public XmlNode FindNode(XmlDocument doc, string tag, int listId, int listLetId)
         {
-            return doc.SelectSingleNode(RangeNodeOps.a(tag, listId, listLetId));
+            return doc.SelectSingleNode(RangeNodeOps.FieldXPath(tag, listId, listLetId));
         }
     }
 }

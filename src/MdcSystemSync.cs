@@ -33,17 +33,17 @@ namespace cpservices
             this.typeTag = typeTag;
         }
 
-        internal void a(StatusGroupFilter filter)
+        internal void AddFilter(StatusGroupFilter filter)
         {
             filters.Add(filter);
         }
 
         /// <summary>
         /// Points each item field of the filtered groups that refers to a deleted item (a whole item
-        /// of the type in entries) at that entry's substitute d, or else resets it to the field
+        /// of the type in entries) at that entry's SubstituteListId, or else resets it to the field
         /// defaults; the changes go into updates. related is not read.
         /// </summary>
-        internal void a(SortedList entries, ArrayList related, XmlDocument updates)
+        internal void Sync(SortedList entries, ArrayList related, XmlDocument updates)
         {
             XmlDocument scratch = null;
             foreach (StatusGroupFilter filter in filters)
@@ -61,7 +61,7 @@ namespace cpservices
                     ChannelEntry entry = entries[id] as ChannelEntry;
                     if (entry != null && entry.FieldId == typeTag && entry.ListId == id && entry.ListLetId == -1)
                     {
-                        owner.ResetReference(field.Name, listID, listLetID, typeTag, entry.d, false, ref updates, ref scratch);
+                        owner.ResetReference(field.Name, listID, listLetID, typeTag, entry.SubstituteListId, false, ref updates, ref scratch);
                     }
                 }
             }

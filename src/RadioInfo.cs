@@ -200,7 +200,7 @@ namespace modelhandler
             return HasFeature("ag");
         }
 
-        public bool a0()
+        public bool IsClientBandit()
         {
             return HasFeature("a0");
         }
@@ -221,7 +221,7 @@ namespace modelhandler
         }
 
         /// <summary>The model variant, such as "Reskin".</summary>
-        public string y()
+        public string GetModelVariant()
         {
             return Fact("VARIANT");
         }

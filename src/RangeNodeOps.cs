@@ -19,7 +19,7 @@ namespace cpservices
         }
 
         /// <summary>The XPath of every tag node at listId and listLetId; -1 for either matches any.</summary>
-        public static string a(string tag, int listId, int listLetId)
+        public static string FieldXPath(string tag, int listId, int listLetId)
         {
             string xpath = "//" + tag;
             if (listId != -1)

@@ -21,13 +21,13 @@ namespace cpservices
         }
 
         /// <summary>True when the repeater is linked to a system.</summary>
-        public bool l()
+        public bool IsLinked()
         {
             return linked;
         }
 
         /// <summary>True when the repeater is the system's controller.</summary>
-        public bool a()
+        public bool IsMaster()
         {
             return master;
         }

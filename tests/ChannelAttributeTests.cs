@@ -62,7 +62,7 @@ namespace cpservices.Tests
         /// <summary>"value/Applicable" of the field in the field document, or null.</summary>
         private static string Field(XmlDocument doc, string tag, int listID, int listLetID = -1)
         {
-            XmlElement field = doc.SelectSingleNode(RangeNodeOps.a(tag, listID, listLetID)) as XmlElement;
+            XmlElement field = doc.SelectSingleNode(RangeNodeOps.FieldXPath(tag, listID, listLetID)) as XmlElement;
             return field == null ? null : field.InnerText + "/" + field.GetAttribute("Applicable");
         }
 

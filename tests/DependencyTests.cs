@@ -36,7 +36,7 @@ namespace cpservices.Tests
 
         private static ChannelEntry Entry(string type, int id, int let = -1, int d = -1)
         {
-            return new ChannelEntry { FieldId = type, ListId = id, ListLetId = let, d = d };
+            return new ChannelEntry { FieldId = type, ListId = id, ListLetId = let, SubstituteListId = d };
         }
 
         private static SortedList Entries(params ChannelEntry[] deleted)
