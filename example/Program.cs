@@ -8,10 +8,10 @@ using custom_exception;
 namespace cpservices.Example
 {
     /// <summary>
-    /// Loads a codeplug, a field-definition file and a radio profile, and runs one job:
-    ///   range TAG LISTID LISTLETID      the RANGE that job 1 (or 2, for reference tags) builds
-    ///   delete TYPE [LISTID [LISTLETID]] the UPDATES that deleting that item (or nothing) gives (job 3)
-    ///   change TAG LISTID VALUE         the field document after a channel field change (job 4)
+    /// Loads a codeplug, a field-definition file and a radio profile, and runs one command:
+    ///   range TAG LISTID LISTLETID      the RANGE that the field range (or reference-field range) builds
+    ///   delete TYPE [LISTID [LISTLETID]] the UPDATES that deleting that item (or nothing) gives
+    ///   change TAG LISTID VALUE         the field document after a channel field change
     /// </summary>
     internal static class Program
     {

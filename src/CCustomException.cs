@@ -50,7 +50,7 @@ namespace custom_exception
 
 namespace cpservices
 {
-    /// <summary>Builds the coded errors and records the exceptions that the jobs swallow.</summary>
+    /// <summary>Builds the coded errors and records the exceptions that the builder swallows.</summary>
     internal static class ErrorFactory
     {
         public static CCustomException Create(uint code, string typeName, string method, string stackTrace)

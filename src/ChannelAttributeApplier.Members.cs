@@ -4,7 +4,7 @@ using System.Xml;
 namespace cpservices
 {
     /// <summary>
-    /// The channel field rules (job 4): after a channel field changes, the fields that depend on it
+    /// The channel field rules: after a channel field changes, the fields that depend on it
     /// are reset to their defaults and enabled or disabled in the field document.
     /// </summary>
     internal partial class ChannelAttributeApplier

@@ -8,7 +8,7 @@ using modelhandler;
 
 namespace cpservices
 {
-    /// <summary>The builder's part in the channel field rules (job 4).</summary>
+    /// <summary>The builder's part in the channel field rules.</summary>
     internal partial class DynamicRangeBuilder
     {
         internal readonly ValueXPath valueXPath = new ValueXPath();
@@ -21,7 +21,7 @@ namespace cpservices
         }
 
         /// <summary>
-        /// Job 4: applies the channel field rules that follow from the change of changedField to the
+        /// Applies the channel field rules that follow from the change of changedField to the
         /// field document. A tag that no rule handles changes nothing.
         /// </summary>
         public void ChkFldAttributeDpd(ref XmlNode changedField, bool xpdFlag, bool adminDeactCheck, bool valFlag, ushort transState, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)

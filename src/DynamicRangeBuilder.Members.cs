@@ -9,8 +9,8 @@ using modelhandler;
 namespace cpservices
 {
     /// <summary>
-    /// What the jobs read: the stored codeplug, the field definitions and the radio's facts. The
-    /// field document that a job is handed holds the edits not yet saved; readers look there first
+    /// What the builder reads: the stored codeplug, the field definitions and the radio's facts. The
+    /// field document that a call is handed holds the edits not yet saved; readers look there first
     /// and then in the stored codeplug.
     /// </summary>
     internal partial class DynamicRangeBuilder : IDisposable

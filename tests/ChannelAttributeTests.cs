@@ -4,7 +4,7 @@ using Xunit;
 
 namespace cpservices.Tests
 {
-    /// <summary>Job 4: the channel field rules, through DynamicRangeBuilder.ChkFldAttributeDpd.</summary>
+    /// <summary>The channel field rules, through DynamicRangeBuilder.ChkFldAttributeDpd.</summary>
     public class ChannelAttributeTests
     {
         private const string Fields =

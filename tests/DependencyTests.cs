@@ -5,7 +5,7 @@ using Xunit;
 
 namespace cpservices.Tests
 {
-    /// <summary>Job 3: DynamicRangeBuilder.UpdateDependencies after items are deleted.</summary>
+    /// <summary>The deletion dependencies: DynamicRangeBuilder.UpdateDependencies after items are deleted.</summary>
     public class DependencyTests
     {
         private const string Fields = "<FIELDS>" +

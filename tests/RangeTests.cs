@@ -6,7 +6,7 @@ using Xunit;
 
 namespace cpservices.Tests
 {
-    /// <summary>Jobs 1 and 2: a field's range, and a reference field's range, through BuildDynamicRange.</summary>
+    /// <summary>A field's range, and a reference field's range, through BuildDynamicRange.</summary>
     public class RangeTests
     {
         private const string Fields =
