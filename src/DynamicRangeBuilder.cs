@@ -19,19 +19,19 @@ namespace cpservices
             try
             {
                 // The version info is read before the switch because CP_MYCALLADCRTR,
-                // MTST_REPEATERTYPE and CP_COLORCODE compare firmware against tsCode, and
-                // CP_MYCALLADCRTR and CP_COLORCODE also test temperatureScaleId.
-                short temperatureScaleId;
-                string tsCode;
-                radioInfo.GetVersionInfo(out temperatureScaleId, out tsCode);
+                // MTST_REPEATERTYPE and CP_COLORCODE compare firmware against versionCode, and
+                // CP_MYCALLADCRTR and CP_COLORCODE also test scaleId.
+                short scaleId;
+                string versionCode;
+                radioInfo.GetVersionInfo(out scaleId, out versionCode);
 
-                // Only scale 1 trims tsCode to its first four characters, which is the same width
+                // Only scale 1 trims versionCode to its first four characters, which is the same width
                 // as the "0400" and "0300" version strings it is compared with. For example, a
                 // code of "0412XX" becomes "0412". A code shorter than four characters makes
                 // Substring throw.
-                if (temperatureScaleId == 1)
+                if (scaleId == 1)
                 {
-                    tsCode = tsCode.Substring(0, 4);
+                    versionCode = versionCode.Substring(0, 4);
                 }
 
                 // A null range document is loaded from the field definition, so every case below
@@ -39,10 +39,10 @@ namespace cpservices
                 // valid flag are read but not used here.
                 if (rangeDocument == null)
                 {
-                    string onData;
-                    bool receivedValidDataItem;
+                    string dependency;
+                    bool itemDependent;
 
-                    fieldTables.GetFieldDefinition(tagNameStr, out onData, out receivedValidDataItem, out rangeDocument);
+                    fieldTables.GetFieldDefinition(tagNameStr, out dependency, out itemDependent, out rangeDocument);
                 }
 
                 // A registered attribute handler takes priority over every case in the switch
@@ -682,7 +682,7 @@ namespace cpservices
                         XmlDocument cappulsCnvPerEditRange1;
                         string rxTgListDltType1;
                         string rxTgListDll1;
-                        bool cnvPerCompCodeType2;
+                        bool uclIsLettered;
                         // The list-member choices exist only if the UCL component type range lists
                         // CAPACITY_PLUS_UCL_DLL_TYPE. The loop runs the body once for each child
                         // with that name.
@@ -701,7 +701,7 @@ namespace cpservices
                                 this.GetListNode("CAPPLUS_RX_TG_LIST_DLT_TYPE", listID, -1, out cnvPerListNode);
 
                                 XmlNodeList rxTgCappulsLists = cnvPerListNode.SelectNodes("CAPPLUS_RX_TG_LIST_DLL_TYPE");
-                                this.GetTableInfo("CAPACITY_PLUS_UCL_DLL_TYPE", out rxTgListDltType1, out cnvPerCompCodeType2);
+                                this.GetTableInfo("CAPACITY_PLUS_UCL_DLL_TYPE", out rxTgListDltType1, out uclIsLettered);
 
                                 for (int j = 0; j < rxTgCappulsLists.Count; j++)
                                 {
@@ -743,7 +743,7 @@ namespace cpservices
                         XmlDocument cappulsCnvPerEditRange1Flex;
                         string rxTgListDltType1Flex;
                         string rxTgListDll1Flex;
-                        bool cnvPerCompCodeType2Flex;
+                        bool uclIsLetteredFlex;
                         // The flexible talk group list follows the same steps as
                         // CAPPLUS_RX_TG_LISTMEMBERS, but uses the flexible list, its element names
                         // and its type field.
@@ -760,7 +760,7 @@ namespace cpservices
                                 this.GetListNode("FLEXIBLE_CAPPLUS_RX_TG_DLT_TYPE", listID, -1, out cnvPerListNode);
 
                                 XmlNodeList rxTgCappulsLists = cnvPerListNode.SelectNodes("FLEXIBLE_CAPPLUS_RX_TG_DLL_TYPE");
-                                this.GetTableInfo("CAPACITY_PLUS_UCL_DLL_TYPE", out rxTgListDltType1Flex, out cnvPerCompCodeType2Flex);
+                                this.GetTableInfo("CAPACITY_PLUS_UCL_DLL_TYPE", out rxTgListDltType1Flex, out uclIsLetteredFlex);
 
                                 for (int j = 0; j < rxTgCappulsLists.Count; j++)
                                 {
@@ -967,8 +967,8 @@ namespace cpservices
                                 spaRngIDRange.AppendChild(selectedIDNode);
                             }
 
-                            this.FindFieldNode("SCAN_PER_DLT_TYPE", listID, -1, ref fieldDocument, out XmlNode spaRngIDRange1);
-                            XmlNodeList cnvPerListSubItems = spaRngIDRange1.SelectNodes("SCAN_PER_DLL_TYPE");
+                            this.FindFieldNode("SCAN_PER_DLT_TYPE", listID, -1, ref fieldDocument, out XmlNode scanListNode);
+                            XmlNodeList cnvPerListSubItems = scanListNode.SelectNodes("SCAN_PER_DLL_TYPE");
 
                             for (int j = 0; j < cnvPerListSubItems.Count; j++)
                             {
@@ -1092,7 +1092,7 @@ namespace cpservices
                         // Outside 0600 to 0800, or when scale 1's four-character code matches
                         // 0400, the multisite check below is skipped.
                         if (!radioInfo.IsVersionBetween(ConfigKeys.ChannelAttributeKind.Primary, "0600", "0800", null) ||
-                            temperatureScaleId == 1 && radioInfo.MatchesVersion(ConfigKeys.ChannelAttributeKind.Primary, tsCode, "0400"))
+                            scaleId == 1 && radioInfo.MatchesVersion(ConfigKeys.ChannelAttributeKind.Primary, versionCode, "0400"))
                         {
                             break;
                         }
@@ -1237,14 +1237,14 @@ namespace cpservices
 
                     case "CP_TXFREQ":
                     case "CP_RXFREQ":
-                        XmlNode cpaChnNode =
+                        XmlNode stepSizeNode =
                             rangeDocument.DocumentElement.SelectSingleNode("RANGE/StepSize");
 
                         // The existing step size is kept and passed to each rebuilt band range.
-                        string txRange = cpaChnNode.InnerText;
-                        radioInfo.GetFrequencyBand(out string temperatureRange);
+                        string stepSize = stepSizeNode.InnerText;
+                        radioInfo.GetFrequencyBand(out string frequencyBand);
 
-                        switch (temperatureRange)
+                        switch (frequencyBand)
                         {
                             case "8/900":
                             case "800":
@@ -1263,17 +1263,17 @@ namespace cpservices
 
                                 if (tagNameStr.Equals("CP_RXFREQ"))
                                 {
-                                    XmlNode temperatureObj = CreateBandRange("RS_BANDMINFREQ", "RS_BANDMAXFREQ", txRange, rangeDocument);
-                                    bandRange.AppendChild(temperatureObj);
-                                    temperatureObj = CreateBandRange("RS_BANDMINFREQ2", "RS_BANDMAXFREQ2", txRange, rangeDocument);
-                                    bandRange.AppendChild(temperatureObj);
+                                    XmlNode bandSubRange = CreateBandRange("RS_BANDMINFREQ", "RS_BANDMAXFREQ", stepSize, rangeDocument);
+                                    bandRange.AppendChild(bandSubRange);
+                                    bandSubRange = CreateBandRange("RS_BANDMINFREQ2", "RS_BANDMAXFREQ2", stepSize, rangeDocument);
+                                    bandRange.AppendChild(bandSubRange);
                                 }
                                 else
                                 {
-                                    XmlNode temperatureObj = CreateBandRange("RS_BANDMINFREQ3", "RS_BANDMAXFREQ3", txRange, rangeDocument);
-                                    bandRange.AppendChild(temperatureObj);
-                                    temperatureObj = CreateBandRange("RS_BANDMINFREQ4", "RS_BANDMAXFREQ4", txRange, rangeDocument);
-                                    bandRange.AppendChild(temperatureObj);
+                                    XmlNode bandSubRange = CreateBandRange("RS_BANDMINFREQ3", "RS_BANDMAXFREQ3", stepSize, rangeDocument);
+                                    bandRange.AppendChild(bandSubRange);
+                                    bandSubRange = CreateBandRange("RS_BANDMINFREQ4", "RS_BANDMAXFREQ4", stepSize, rangeDocument);
+                                    bandRange.AppendChild(bandSubRange);
                                 }
 
                                 break;
@@ -1347,10 +1347,10 @@ namespace cpservices
                             break;
                         }
 
-                        string tempHiStr = string.Empty;
-                        tempHiStr = GetBandName();
+                        string bandName = string.Empty;
+                        bandName = GetBandName();
 
-                        if (tempHiStr.Equals("VHF"))
+                        if (bandName.Equals("VHF"))
                         {
                             RangeNodeOps.RemoveChoices(channelBWRange, "STR_12PT5KHZ", "STR_25KHZ");
                             break;
@@ -1482,11 +1482,11 @@ namespace cpservices
                             break;
                         }
 
-                        List<XmlNode> totCallList = this.nodeFinder.FindNodes(this.codeplugData, "QCK_TXT_MSG_DLL_TYPE");
+                        List<XmlNode> quickTextMessages = this.nodeFinder.FindNodes(this.codeplugData, "QCK_TXT_MSG_DLL_TYPE");
 
                         // When quick text messages exist in the codeplug the choices are left as
                         // they are.
-                        if (totCallList.Count >= 1)
+                        if (quickTextMessages.Count >= 1)
                         {
                             break;
                         }
@@ -1585,17 +1585,17 @@ namespace cpservices
                     case "AC_GPIO7FS_TAHITI":
                     case "AC_GPIO8FS_TAHITI":
                     case "AC_GPIO2FS_TAHITI":
-                        int unusedChars;
+                        int underscoreIndex;
                         // The option board name is the tag up to its second underscore. For
                         // example, "AC_GPIO1FS_PORT" becomes "AC_GPIO1FS", so all model variants
                         // share that board's choice list.
-                        unusedChars = tagNameStr.IndexOf("_", StringComparison.Ordinal);
-                        unusedChars = tagNameStr.IndexOf("_", unusedChars + 1, StringComparison.Ordinal);
-                        string optionBoardName = tagNameStr.Substring(0, unusedChars);
-                        string tempTable;
-                        bool canReadTable;
+                        underscoreIndex = tagNameStr.IndexOf("_", StringComparison.Ordinal);
+                        underscoreIndex = tagNameStr.IndexOf("_", underscoreIndex + 1, StringComparison.Ordinal);
+                        string optionBoardName = tagNameStr.Substring(0, underscoreIndex);
+                        string boardDependency;
+                        bool boardItemDependent;
                         XmlDocument optionBoardsData;
-                        fieldTables.GetFieldDefinition(optionBoardName, out tempTable, out canReadTable, out optionBoardsData);
+                        fieldTables.GetFieldDefinition(optionBoardName, out boardDependency, out boardItemDependent, out optionBoardsData);
                         // The range comes from another document, so it must be imported before it
                         // is appended. The old RANGE is removed so that the element has only one
                         // RANGE.
@@ -1654,22 +1654,22 @@ namespace cpservices
                     case "CBP_F1BTNLONG_PORT":
                     case "CBP_F1BTNSHORT_PORT":
                     case "ALSF_CPV":
-                        XmlNode cpColorCodeRange = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
+                        XmlNode buttonRange = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
 
                         // On regional firmware 1200 outside the "AS" region, the howling
                         // suppressor toggle is removed from button choices.
                         if (GetRadioFeatures().SupportsRegionalOptions() && GetRadioFeatures().MatchesVersion(ConfigKeys.ChannelAttributeKind.Primary, "1200"))
                         {
-                            string ccRange = string.Empty;
-                            DeviceFeatures.GetRegionCode(ref ccRange);
+                            string regionCode = string.Empty;
+                            DeviceFeatures.GetRegionCode(ref regionCode);
 
-                            if (!ccRange.Equals("AS"))
+                            if (!regionCode.Equals("AS"))
                             {
-                                XmlNode colorCodeRange1 = cpColorCodeRange["TGLHOWLINGSUPRESSOR"];
+                                XmlNode howlingChoice = buttonRange["TGLHOWLINGSUPRESSOR"];
 
-                                if (colorCodeRange1 != null)
+                                if (howlingChoice != null)
                                 {
-                                    cpColorCodeRange.RemoveChild(colorCodeRange1);
+                                    buttonRange.RemoveChild(howlingChoice);
                                 }
                             }
                         }
@@ -1682,7 +1682,7 @@ namespace cpservices
                             // removed.
                             if (optionBoardCp.InnerText.Equals("0"))
                             {
-                                RangeNodeOps.RemoveChoices(cpColorCodeRange, "TGOPTBOARD1", "TGOPTBOARD2", "TGOPTBOARD3", "TGOPTBOARD4", "TGOPTBOARD5", "TGOPTBOARD6");
+                                RangeNodeOps.RemoveChoices(buttonRange, "TGOPTBOARD1", "TGOPTBOARD2", "TGOPTBOARD3", "TGOPTBOARD4", "TGOPTBOARD5", "TGOPTBOARD6");
                             }
                         }
 
@@ -1716,7 +1716,7 @@ namespace cpservices
 
                                 if (aesPrivacyCfsCode == "CFS_DISABLED")
                                 {
-                                    RangeNodeOps.RemoveChoices(cpColorCodeRange, "TGPRVSERVONOFF");
+                                    RangeNodeOps.RemoveChoices(buttonRange, "TGPRVSERVONOFF");
                                 }
                             }
                         }
@@ -1729,7 +1729,7 @@ namespace cpservices
                             // applicable.
                             if (gpsTag.InnerText.Equals("0") || !gpsTag.Attributes["Applicable"].InnerText.Equals("Enabled"))
                             {
-                                RangeNodeOps.RemoveChoices(cpColorCodeRange, "GPSONOFF");
+                                RangeNodeOps.RemoveChoices(buttonRange, "GPSONOFF");
                             }
                         }
 
@@ -1764,7 +1764,7 @@ namespace cpservices
 
                         if (bluetoothExistCheck)
                         {
-                            RangeNodeOps.RemoveChoices(cpColorCodeRange, "BLUTTHCNN", "BLUTTHDCNN", "BLUTTHHEADAUDSWCH", "BLUTTHDISCTOG");
+                            RangeNodeOps.RemoveChoices(buttonRange, "BLUTTHCNN", "BLUTTHDCNN", "BLUTTHHEADAUDSWCH", "BLUTTHDISCTOG");
                         }
 
                         this.FindFieldNode("VAC_VASTS_GUI", 0, -1, out XmlNode vacVastsTag);
@@ -1773,7 +1773,7 @@ namespace cpservices
                         // announcement is set to TEXT_TO_SPEECH. A missing field keeps it.
                         if (vacVastsTag != null && vacVastsTag.InnerText != "TEXT_TO_SPEECH")
                         {
-                            RangeNodeOps.RemoveChoices(cpColorCodeRange, "REPLAYTTSMSG");
+                            RangeNodeOps.RemoveChoices(buttonRange, "REPLAYTTSMSG");
                         }
 
                         break;
@@ -1970,18 +1970,18 @@ namespace cpservices
 
                                     if (infoAlias == null || infoAlias[Convert.ToInt32(perItemCode, CultureInfo.InvariantCulture)] == null)
                                     {
-                                        string s625Option = "CONVSCAN";
+                                        string scanListType = "CONVSCAN";
 
                                         if (GetRadioFeatures().IsLegacyPlatform())
                                         {
-                                            this.GetFieldText("SP_SCLSTTYPE", Convert.ToInt32(perItemCode, NumberFormatInfo.InvariantInfo), -1, ref fieldDocument, out s625Option);
+                                            this.GetFieldText("SP_SCLSTTYPE", Convert.ToInt32(perItemCode, NumberFormatInfo.InvariantInfo), -1, ref fieldDocument, out scanListType);
                                         }
 
                                         // Vote scan lists are skipped for digital conventional
                                         // channels. The list type is read only on legacy
                                         // platforms; elsewhere it counts as CONVSCAN, so nothing
                                         // is skipped.
-                                        if (s625Option.Equals("CONVVOTESCAN") && smartPartialPersType1.InnerText.Equals("DGTLCONV6PT25"))
+                                        if (scanListType.Equals("CONVVOTESCAN") && smartPartialPersType1.InnerText.Equals("DGTLCONV6PT25"))
                                         {
                                             continue;
                                         }
@@ -2168,9 +2168,9 @@ namespace cpservices
                         }
                         else
                         {
-                            this.GetFieldText("CAPPLUSUCL_CALLTYPE", listID, listLetID, ref fieldDocument, out string callTypeDU);
+                            this.GetFieldText("CAPPLUSUCL_CALLTYPE", listID, listLetID, ref fieldDocument, out string capPlusCallType);
 
-                            switch (callTypeDU)
+                            switch (capPlusCallType)
                             {
                                 case "CAPPLUSGRPCALL":
                                     prMin.InnerText = "1";
@@ -2202,24 +2202,24 @@ namespace cpservices
                         {
                             break;
                         }
-                        XmlNode maxZPMAX = rangeDocument.DocumentElement.SelectSingleNode("RANGE/Min");
-                        XmlNode minZPMAX = rangeDocument.DocumentElement.SelectSingleNode("RANGE/Max");
-                        this.FindFieldNode("ZP_ZONETYPE", listID, -1, false, ref fieldDocument, out XmlNode configFlagV4);
+                        XmlNode zoneMinNode = rangeDocument.DocumentElement.SelectSingleNode("RANGE/Min");
+                        XmlNode zoneMaxNode = rangeDocument.DocumentElement.SelectSingleNode("RANGE/Max");
+                        this.FindFieldNode("ZP_ZONETYPE", listID, -1, false, ref fieldDocument, out XmlNode zoneTypeNode);
 
-                        if (configFlagV4 == null || !configFlagV4.InnerText.Equals("0"))
+                        if (zoneTypeNode == null || !zoneTypeNode.InnerText.Equals("0"))
                         {
                             break;
                         }
 
                         if (radioInfo.HasLimitedDisplay())
                         {
-                            maxZPMAX.InnerText = 160.ToString(NumberFormatInfo.InvariantInfo);
-                            minZPMAX.InnerText = 160.ToString(NumberFormatInfo.InvariantInfo);
+                            zoneMinNode.InnerText = 160.ToString(NumberFormatInfo.InvariantInfo);
+                            zoneMaxNode.InnerText = 160.ToString(NumberFormatInfo.InvariantInfo);
                         }
                         else
                         {
-                            maxZPMAX.InnerText = 64.ToString(NumberFormatInfo.InvariantInfo);
-                            minZPMAX.InnerText = 64.ToString(NumberFormatInfo.InvariantInfo);
+                            zoneMinNode.InnerText = 64.ToString(NumberFormatInfo.InvariantInfo);
+                            zoneMaxNode.InnerText = 64.ToString(NumberFormatInfo.InvariantInfo);
                         }
 
                         break;
@@ -2291,29 +2291,29 @@ namespace cpservices
                         // tag has no range.
                         if (radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "0800") && radioInfo.GetMemorySize().Equals("32MB"))
                         {
-                            string iberLEPIPMSP1Code = "CFS_DISABLED";
+                            string linkedCapPlusCode = "CFS_DISABLED";
                             this.GetListNode("CFS_CAPPLUS", 0, -1, out XmlNode capPlusCfs);
                             this.GetListNode("CFS_IPSITECON", 0, -1, out XmlNode ipSiteCfs);
                             if (radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1100"))
                             {
                                 // The linked Capacity Plus feature and the voting mode are read
-                                // only at 1100 and later, and when tsCode is empty or also at
+                                // only at 1100 and later, and when versionCode is empty or also at
                                 // least 1100.
-                                if (string.IsNullOrEmpty(tsCode) || radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, tsCode, "1100"))
+                                if (string.IsNullOrEmpty(versionCode) || radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, versionCode, "1100"))
                                 {
                                     this.FindFieldNode("CFS_LCP", 0, -1, ref fieldDocument, out XmlNode cfsLcpCode);
                                     if (cfsLcpCode != null)
                                     {
-                                        iberLEPIPMSP1Code = cfsLcpCode.InnerText;
+                                        linkedCapPlusCode = cfsLcpCode.InnerText;
                                     }
                                 }
                             }
-                            string multiSitePhoneType = string.Empty;
+                            string votingMode = string.Empty;
                             if (GetFieldTables().FieldExists("BR_VOTINGMODE", out cnvPerListItems, true))
                             {
-                                if (string.IsNullOrEmpty(tsCode) || radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, tsCode, "1100"))
+                                if (string.IsNullOrEmpty(versionCode) || radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, versionCode, "1100"))
                                 {
-                                    this.GetFieldText("BR_VOTINGMODE", 0, -1, ref fieldDocument, out multiSitePhoneType);
+                                    this.GetFieldText("BR_VOTINGMODE", 0, -1, ref fieldDocument, out votingMode);
                                 }
                             }
 
@@ -2321,9 +2321,9 @@ namespace cpservices
                             // disabled, the voting mode is not a digital satellite receiver, and
                             // the firmware is before 1300.
                             if (capPlusCfs.InnerText.Equals("CFS_DISABLED") &&
-                                iberLEPIPMSP1Code.Equals("CFS_DISABLED") &&
+                                linkedCapPlusCode.Equals("CFS_DISABLED") &&
                                 ipSiteCfs.InnerText.Equals("CFS_DISABLED") &&
-                                multiSitePhoneType != "DIGITAL_SATELLITE_RECEIVER" && radioInfo.IsVersionBefore(ConfigKeys.ChannelAttributeKind.Primary, "1300"))
+                                votingMode != "DIGITAL_SATELLITE_RECEIVER" && radioInfo.IsVersionBefore(ConfigKeys.ChannelAttributeKind.Primary, "1300"))
                             {
                                 XmlNode repeaterRange = rangeDocument.DocumentElement["RANGE"];
                                 RangeNodeOps.RemoveChoices(repeaterRange, "MSPEER");
@@ -2373,7 +2373,7 @@ namespace cpservices
                     case "CP_COLORCODE":
                         if (!radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, "0300") && !radioInfo.IsNextGeneration() ||
                             listID == -1 && listLetID == -1 ||
-                            temperatureScaleId == 1 && !radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, tsCode, "0300") && !radioInfo.IsNextGeneration())
+                            scaleId == 1 && !radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Secondary, versionCode, "0300") && !radioInfo.IsNextGeneration())
                         {
                             break;
                         }
@@ -2583,18 +2583,18 @@ namespace cpservices
                         break;
 
                     case "LRNS_LCPRPTRRSVCHQTY":
-                        this.GetFieldText("BR_MNOTR", 0, listLetID, ref fieldDocument, out string tMnoS);
+                        this.GetFieldText("BR_MNOTR", 0, listLetID, ref fieldDocument, out string brMnotrText);
                         // The reserved channel limit is twice BR_MNOTR. For example, "4" gives a
                         // maximum of 8.
-                        int tMnoL = 2 * Convert.ToInt32(tMnoS, NumberFormatInfo.InvariantInfo);
-                        XmlNode maxBrMn = rangeDocument.DocumentElement["RANGE"];
-                        maxBrMn["Max"].InnerText = tMnoL.ToString(NumberFormatInfo.InvariantInfo);
+                        int reservedChannelMax = 2 * Convert.ToInt32(brMnotrText, NumberFormatInfo.InvariantInfo);
+                        XmlNode reservedQtyRange = rangeDocument.DocumentElement["RANGE"];
+                        reservedQtyRange["Max"].InnerText = reservedChannelMax.ToString(NumberFormatInfo.InvariantInfo);
                         break;
 
                     case "BR_RASKEY":
                     case "RASDATA_RASKEY":
-                        XmlNode b1limm = rangeDocument.DocumentElement["RANGE"]["ALLOWEDCHAR"];
-                        string cpOnlyInt = b1limm.InnerText;
+                        XmlNode allowedCharNode = rangeDocument.DocumentElement["RANGE"]["ALLOWEDCHAR"];
+                        string allowedChars = allowedCharNode.InnerText;
                         XmlNode cpActRange = rangeDocument.DocumentElement["RANGE"];
 
                         // Without a field document, blank choices are removed and a code 0 choice
@@ -2613,16 +2613,16 @@ namespace cpservices
                         break;
 
                     case "GNSSCFGCMPBLK_USERSELECTION":
-                        XmlNode cpDefaultRange = codeplugData.SelectSingleNode("//" + "GNSSCFGCMPBLK_CMP_TYPE");
+                        XmlNode gnssConfigBlock = codeplugData.SelectSingleNode("//" + "GNSSCFGCMPBLK_CMP_TYPE");
 
-                        if (cpDefaultRange == null)
+                        if (gnssConfigBlock == null)
                         {
                             break;
                         }
 
-                        XmlNode cpDefaultNode = rangeDocument.DocumentElement["RANGE"];
+                        XmlNode gnssRange = rangeDocument.DocumentElement["RANGE"];
 
-                        foreach (XmlNode cpUserChild in cpDefaultRange.ChildNodes)
+                        foreach (XmlNode cpUserChild in gnssConfigBlock.ChildNodes)
                         {
                             string cpMask = string.Empty;
                             if (cpUserChild.Name.StartsWith("GNSSCFGCMPBLK_GNSSCOMBINATION", StringComparison.Ordinal))
@@ -2678,14 +2678,14 @@ namespace cpservices
                                     // is displayed.
                                     cpActionRangeEle.SetAttribute("REPLACE", "_");
 
-                                    cpDefaultNode.AppendChild(cpActionRangeEle);
+                                    gnssRange.AppendChild(cpActionRangeEle);
                                 }
                             }
                         }
                         // NONE is dropped once any combination choice exists.
-                        if (cpDefaultNode.ChildNodes.Count > 1 && cpDefaultNode["NONE"] != null)
+                        if (gnssRange.ChildNodes.Count > 1 && gnssRange["NONE"] != null)
                         {
-                            cpDefaultNode.RemoveChild(cpDefaultNode["NONE"]);
+                            gnssRange.RemoveChild(gnssRange["NONE"]);
                         }
 
                         break;
