@@ -28,79 +28,79 @@ namespace cpservices
         {
             try
             {
-                string id = string.Empty;
-                string text = string.Empty;
-                // text2 is the cache key. It stays fldID unless hasIndexID is set, when the item's
+                string itemTypeValue = string.Empty;
+                string typeFieldId = string.Empty;
+                // The cache key stays fldID unless hasIndexID is set, when the item's
                 // own type value is appended after "@".
-                string text2 = fldID;
-                short carrierDataversion;
-                string carrierHandle;
-                this.radioInfo.GetVersionInfo(out carrierDataversion, out carrierHandle);
-                // xmlElement is the RANGE node that every later branch appends to. Some cache
+                string cacheKey = fldID;
+                short scaleId;
+                string versionCode;
+                this.radioInfo.GetVersionInfo(out scaleId, out versionCode);
+                // rangeElement is the RANGE node that every later branch appends to. Some cache
                 // branches replace it in the document and then repoint this variable.
-                XmlElement xmlElement = xdocDyn.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
+                XmlElement rangeElement = xdocDyn.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
                 if (hasIndexID)
                 {
                     // In index mode the RANGE is cleared before anything is added, so no choices
                     // from an earlier call remain.
-                    xmlElement.RemoveAll();
-                    xmlElement.SetAttribute("type", "choice");
+                    rangeElement.RemoveAll();
+                    rangeElement.SetAttribute("type", "choice");
                     // The type field name comes from the field name with its trailing "ID" removed
                     // and "TYPE" added. For example, "CP_EMSYSITID" gives "CP_EMSYSITTYPE". The
                     // field name must end in "ID" here, or Substring cuts off the wrong
                     // characters.
-                    text = fldID.Substring(0, fldID.Length - "ID".Length) + "type".ToUpper(CultureInfo.InvariantCulture);
-                    this.GetFieldText(text, listID, listLetID, ref xdocEMSysIt, out id);
+                    typeFieldId = fldID.Substring(0, fldID.Length - "ID".Length) + "type".ToUpper(CultureInfo.InvariantCulture);
+                    this.GetFieldText(typeFieldId, listID, listLetID, ref xdocEMSysIt, out itemTypeValue);
                     // The key becomes, for example, "CP_UKPPERSID@DIGITAL_UCL_DLL_TYPE", so each
                     // type value has its own cache entry.
-                    text2 = text2 + "@" + id;
+                    cacheKey = cacheKey + "@" + itemTypeValue;
                 }
                 else
                 {
-                    text = fldID + "type".ToUpper(CultureInfo.InvariantCulture);
+                    typeFieldId = fldID + "type".ToUpper(CultureInfo.InvariantCulture);
                 }
                 // The clone captures RANGE before any choices are added. The cache branches append
-                // copies of new entries to it and store it under text2, so a cached entry holds
+                // copies of new entries to it and store it under cacheKey, so a cached entry holds
                 // only the RANGE attributes plus the computed list.
-                XmlNode oldChild = xmlElement.Clone();
+                XmlNode cacheEntry = rangeElement.Clone();
                 // This is set again here because the hasIndexID branch is not the only path: the
                 // non-index path also needs the type to be "choice".
-                xmlElement.SetAttribute("type", "choice");
-                string text3;
+                rangeElement.SetAttribute("type", "choice");
+                string typeDependency;
                 bool itemDependent;
-                XmlDocument xmlDocument;
-                // xmlDocument, returned here, is the dependency definition whose RANGE children
+                XmlDocument typeDocument;
+                // typeDocument, returned here, is the dependency definition whose RANGE children
                 // are the candidate source kinds (NONE, SELECTED, list type names) that the switch
                 // walks.
-                this.fieldTables.GetFieldDefinition(text, out text3, out itemDependent, out xmlDocument);
+                this.fieldTables.GetFieldDefinition(typeFieldId, out typeDependency, out itemDependent, out typeDocument);
                 // When the dependency is "false" or "special", the type field's own range is built
-                // into xmlDocument first, so the RANGE children read below are already resolved.
+                // into typeDocument first, so the RANGE children read below are already resolved.
                 // The recursion passes excludeOwnID in the hasIndexID position and a fresh, empty
                 // ArrayList, so field exclusions from arrFields do not reach the inner build.
-                if (text3.Equals("false") || text3.Equals("special"))
+                if (typeDependency.Equals("false") || typeDependency.Equals("special"))
                 {
                     ArrayList typeFields = new ArrayList();
-                    this.BuildDynamicRange(text, listID, listLetID, excludeOwnID, ref xmlDocument, ref xdocEMSysIt, typeFields);
+                    this.BuildDynamicRange(typeFieldId, listID, listLetID, excludeOwnID, ref typeDocument, ref xdocEMSysIt, typeFields);
                 }
-                bool constantInt;
-                // constantInt is true only when RANGE says dpdncy="item". When the attribute is
+                bool ownItemDependent;
+                // ownItemDependent is true only when RANGE says dpdncy="item". When the attribute is
                 // missing, the field's own dependency definition decides.
-                if (xmlElement.Attributes["dpdncy"] != null)
+                if (rangeElement.Attributes["dpdncy"] != null)
                 {
-                    if (xmlElement.Attributes["dpdncy"].Value.Equals("item"))
+                    if (rangeElement.Attributes["dpdncy"].Value.Equals("item"))
                     {
-                        constantInt = true;
+                        ownItemDependent = true;
                     }
                     else
                     {
-                        constantInt = false;
+                        ownItemDependent = false;
                     }
                 }
                 else
                 {
                     string ownDependency;
                     XmlDocument ownDocument;
-                    this.fieldTables.GetFieldDefinition(fldID, out ownDependency, out constantInt, out ownDocument);
+                    this.fieldTables.GetFieldDefinition(fldID, out ownDependency, out ownItemDependent, out ownDocument);
                 }
                 string xpath = string.Empty;
                 // In index mode with excludeOwnID, and only when the dependency is not per item,
@@ -108,23 +108,23 @@ namespace cpservices
                 // value is read, which narrows the candidates to that one kind.
                 if (hasIndexID)
                 {
-                    if (excludeOwnID && !constantInt)
+                    if (excludeOwnID && !ownItemDependent)
                     {
                         xpath = "child::*";
                     }
                     else
                     {
-                        xpath = id;
+                        xpath = itemTypeValue;
                     }
                 }
                 else
                 {
                     xpath = "child::*";
                 }
-                XmlNodeList elementsByTagName = xmlDocument.DocumentElement["RANGE"].SelectNodes(xpath);
+                XmlNodeList sourceKinds = typeDocument.DocumentElement["RANGE"].SelectNodes(xpath);
                 // An empty source set is treated as a configuration error, not as an empty list.
                 // No field is ever returned with a bare RANGE from this point on.
-                if (elementsByTagName.Count == 0)
+                if (sourceKinds.Count == 0)
                 {
                     CCustomException ex = ErrorFactory.Create(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                     string errorMessage = string.Format("Field: {0} List ID {1} List Let ID {2} cannot get the dynamic range.", fldID, listID, listLetID);
@@ -136,55 +136,55 @@ namespace cpservices
                     case "CP_UKPPERSID":
                     case "CP_UKPPERS":
                     {
-                        string text5 = string.Empty;
+                        string cpValue = string.Empty;
                         // Unfiltered request for the CP_UKPPERS fields: every digital and Capacity
                         // Plus contact whose status passes the mask is offered, whatever the
                         // channel type.
                         if (listID == -1 && listLetID == -1)
                         {
-                            for (int i = 0; i < elementsByTagName.Count; i++)
+                            for (int i = 0; i < sourceKinds.Count; i++)
                             {
-                                XmlNode xmlNode = elementsByTagName[i];
-                                if (xmlNode.NodeType.Equals(XmlNodeType.Element))
+                                XmlNode kindNode = sourceKinds[i];
+                                if (kindNode.NodeType.Equals(XmlNodeType.Element))
                                 {
-                                    string name = xmlNode.Name;
-                                    if (name.Equals("NONE"))
+                                    string kindName = kindNode.Name;
+                                    if (kindName.Equals("NONE"))
                                     {
                                         // NONE takes its CP value straight from the definition. In
                                         // index mode it becomes an element named "ID" plus that
                                         // value, for example "ID0" when CP is "0".
-                                        text5 = xmlNode.Attributes["CP"].Value;
+                                        cpValue = kindNode.Attributes["CP"].Value;
                                         if (!hasIndexID)
                                         {
-                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name, string.Empty) as XmlElement;
-                                            noneElement.SetAttribute("TypeID", name);
-                                            noneElement.SetAttribute("CP", text5);
-                                            xmlElement.AppendChild(noneElement);
+                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            noneElement.SetAttribute("TypeID", kindName);
+                                            noneElement.SetAttribute("CP", cpValue);
+                                            rangeElement.AppendChild(noneElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                            idElement.SetAttribute("CP", text5);
-                                            xmlElement.AppendChild(idElement);
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                     }
                                     else
                                     {
-                                        string fileName;
-                                        bool flag;
-                                        this.GetTableInfo(name, out fileName, out flag);
-                                        EmphasisList list = this.legacyTables.GetTable(fileName);
-                                        for (int j = 0; j < list.GetCount(); j++)
+                                        string aliasField;
+                                        bool useListLetId;
+                                        this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                        EmphasisList contacts = this.legacyTables.GetTable(aliasField);
+                                        for (int j = 0; j < contacts.GetCount(); j++)
                                         {
                                             CallNodeType callNodeType;
                                             // Only the two contact list types are expanded. Any
                                             // other source kind is skipped for each list item, so
                                             // the inner loop then adds nothing.
-                                            if (name.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                            if (kindName.Equals("DIGITAL_UCL_DLL_TYPE"))
                                             {
                                                 callNodeType = CallNodeType.Digital;
                                             }
-                                            else if (name.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                            else if (kindName.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                                             {
                                                 callNodeType = CallNodeType.CapacityPlus;
                                             }
@@ -192,45 +192,45 @@ namespace cpservices
                                             {
                                                 continue;
                                             }
-                                            XmlNode item = list.GetItem(j);
-                                            int num = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                            int num2 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                            FeatureFlags status = this.GetCallFeatures(callNodeType, num, num2, xdocEMSysIt);
+                                            XmlNode item = contacts.GetItem(j);
+                                            int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                            FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, xdocEMSysIt);
                                             // A contact passes only when its status holds no flag
                                             // outside RadioOnly, Available and NotAssigned. A
                                             // status of zero also passes, because 0 & mask == 0.
                                             if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
                                             {
-                                                string innerText = item.InnerText;
-                                                if (flag)
+                                                string aliasText = item.InnerText;
+                                                if (useListLetId)
                                                 {
                                                     // The CP value is ListLetID or ListID, depending on
-                                                    // which identifier GetListName reports for this
+                                                    // which identifier GetTableInfo reports for this
                                                     // list. The same rule holds in every list branch
                                                     // below.
-                                                    text5 = item.Attributes["ListLetID"].Value;
+                                                    cpValue = item.Attributes["ListLetID"].Value;
                                                 }
                                                 else
                                                 {
-                                                    text5 = item.Attributes["ListID"].Value;
+                                                    cpValue = item.Attributes["ListID"].Value;
                                                 }
                                                 // List items with empty display text are skipped in
                                                 // both output forms.
-                                                if (innerText.Length != 0)
+                                                if (aliasText.Length != 0)
                                                 {
                                                     if (!hasIndexID)
                                                     {
                                                         XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                        aliasElement.SetAttribute("TypeID", name);
-                                                        aliasElement.SetAttribute("CP", text5);
-                                                        aliasElement.InnerText = innerText;
-                                                        xmlElement.AppendChild(aliasElement);
+                                                        aliasElement.SetAttribute("TypeID", kindName);
+                                                        aliasElement.SetAttribute("CP", cpValue);
+                                                        aliasElement.InnerText = aliasText;
+                                                        rangeElement.AppendChild(aliasElement);
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                                        idElement.SetAttribute("CP", text5);
-                                                        xmlElement.AppendChild(idElement);
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", cpValue);
+                                                        rangeElement.AppendChild(idElement);
                                                     }
                                                 }
                                             }
@@ -244,95 +244,95 @@ namespace cpservices
                         // this branch is the one that uses the per-call cache.
                         if (this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
                         {
-                            for (int k = 0; k < elementsByTagName.Count; k++)
+                            for (int k = 0; k < sourceKinds.Count; k++)
                             {
-                                XmlNode xmlNode4 = elementsByTagName[k];
-                                if (xmlNode4.NodeType.Equals(XmlNodeType.Element))
+                                XmlNode kindNode = sourceKinds[k];
+                                if (kindNode.NodeType.Equals(XmlNodeType.Element))
                                 {
-                                    string name2 = xmlNode4.Name;
-                                    if (name2.Equals("NONE"))
+                                    string kindName = kindNode.Name;
+                                    if (kindName.Equals("NONE"))
                                     {
-                                        text5 = xmlNode4.Attributes["CP"].Value;
+                                        cpValue = kindNode.Attributes["CP"].Value;
                                         if (!hasIndexID)
                                         {
-                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name2, string.Empty) as XmlElement;
-                                            noneElement.SetAttribute("TypeID", name2);
-                                            noneElement.SetAttribute("CP", text5);
-                                            xmlElement.AppendChild(noneElement);
+                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            noneElement.SetAttribute("TypeID", kindName);
+                                            noneElement.SetAttribute("CP", cpValue);
+                                            rangeElement.AppendChild(noneElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                            idElement.SetAttribute("CP", text5);
-                                            xmlElement.AppendChild(idElement);
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                     }
-                                    else if (this.enableCaching && this.perTimeCache.ContainsKey(text2))
+                                    else if (this.enableCaching && this.perTimeCache.ContainsKey(cacheKey))
                                     {
                                         // Cache hit: a copy of the stored RANGE replaces the live
                                         // one. The children added so far (for example NONE) are
                                         // appended after the cached entries, so their order is
                                         // cached-first.
-                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[text2]).Clone(), true) as XmlElement;
-                                        foreach (XmlNode child in xmlElement.ChildNodes)
+                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[cacheKey]).Clone(), true) as XmlElement;
+                                        foreach (XmlNode child in rangeElement.ChildNodes)
                                         {
                                             cachedElement.AppendChild(child.Clone());
                                         }
-                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, xmlElement);
+                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, rangeElement);
                                         // The variable must follow the replacement, because later
                                         // appends and the ID0 cleanup at the end act on
-                                        // xmlElement.
-                                        xmlElement = cachedElement;
+                                        // rangeElement.
+                                        rangeElement = cachedElement;
                                     }
                                     else
                                     {
-                                        string fileName2;
-                                        bool flag2;
-                                        this.GetTableInfo(name2, out fileName2, out flag2);
-                                        EmphasisList list2 = this.legacyTables.GetTable(fileName2);
-                                        for (int l = 0; l < list2.GetCount(); l++)
+                                        string aliasField;
+                                        bool useListLetId;
+                                        this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                        EmphasisList contacts = this.legacyTables.GetTable(aliasField);
+                                        for (int l = 0; l < contacts.GetCount(); l++)
                                         {
-                                            XmlNode item = list2.GetItem(l);
-                                            int num5 = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                            int num6 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                            FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, num5, num6, xdocEMSysIt);
+                                            XmlNode item = contacts.GetItem(l);
+                                            int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                            FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, contactListId, contactLetId, xdocEMSysIt);
                                             if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
                                             {
-                                                string innerText3 = item.InnerText;
-                                                if (flag2)
+                                                string aliasText = item.InnerText;
+                                                if (useListLetId)
                                                 {
-                                                    text5 = item.Attributes["ListLetID"].Value;
+                                                    cpValue = item.Attributes["ListLetID"].Value;
                                                 }
                                                 else
                                                 {
-                                                    text5 = item.Attributes["ListID"].Value;
+                                                    cpValue = item.Attributes["ListID"].Value;
                                                 }
-                                                if (innerText3.Length != 0)
+                                                if (aliasText.Length != 0)
                                                 {
                                                     if (!hasIndexID)
                                                     {
                                                         XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                        aliasElement.SetAttribute("TypeID", name2);
-                                                        aliasElement.SetAttribute("CP", text5);
-                                                        aliasElement.InnerText = innerText3;
-                                                        xmlElement.AppendChild(aliasElement);
+                                                        aliasElement.SetAttribute("TypeID", kindName);
+                                                        aliasElement.SetAttribute("CP", cpValue);
+                                                        aliasElement.InnerText = aliasText;
+                                                        rangeElement.AppendChild(aliasElement);
                                                         if (this.enableCaching)
                                                         {
-                                                            // Each entry is mirrored into oldChild so the cache
+                                                            // Each entry is mirrored into cacheEntry so the cache
                                                             // holds the same entries that were added to the live
                                                             // RANGE. NONE is never mirrored, because it is added
                                                             // again on every call.
-                                                            oldChild.AppendChild(aliasElement.Clone());
+                                                            cacheEntry.AppendChild(aliasElement.Clone());
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                                        idElement.SetAttribute("CP", text5);
-                                                        xmlElement.AppendChild(idElement);
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", cpValue);
+                                                        rangeElement.AppendChild(idElement);
                                                         if (this.enableCaching)
                                                         {
-                                                            oldChild.AppendChild(idElement.Clone());
+                                                            cacheEntry.AppendChild(idElement.Clone());
                                                         }
                                                     }
                                                 }
@@ -340,11 +340,11 @@ namespace cpservices
                                         }
                                         if (this.enableCaching)
                                         {
-                                            // Add throws if text2 is already present. That cannot
+                                            // Add throws if cacheKey is already present. That cannot
                                             // happen here, because this branch runs only after
                                             // ContainsKey was false. A second non-NONE kind in the
                                             // same call would still reach Add again.
-                                            this.perTimeCache.Add(text2, oldChild);
+                                            this.perTimeCache.Add(cacheKey, cacheEntry);
                                         }
                                     }
                                 }
@@ -366,36 +366,36 @@ namespace cpservices
                         // Other channels offer digital contacts only when the type is
                         // DGTLCONV6PT25.
                         bool capacityPlusChannel = channelType.Equals("CAPPLUSSYSCONV") || channelType.Equals("LINKEDCAPPLUSSYSCONV");
-                        for (int m = 0; m < elementsByTagName.Count; m++)
+                        for (int m = 0; m < sourceKinds.Count; m++)
                         {
-                            XmlNode xmlNode6 = elementsByTagName[m];
-                            if (xmlNode6.NodeType.Equals(XmlNodeType.Element))
+                            XmlNode kindNode = sourceKinds[m];
+                            if (kindNode.NodeType.Equals(XmlNodeType.Element))
                             {
-                                string name3 = xmlNode6.Name;
+                                string kindName = kindNode.Name;
                                 CallNodeType callNodeType;
-                                if (name3.Equals("NONE"))
+                                if (kindName.Equals("NONE"))
                                 {
-                                    text5 = xmlNode6.Attributes["CP"].Value;
+                                    cpValue = kindNode.Attributes["CP"].Value;
                                     if (!hasIndexID)
                                     {
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name3, string.Empty) as XmlElement;
-                                        noneElement.SetAttribute("TypeID", name3);
-                                        noneElement.SetAttribute("CP", text5);
-                                        xmlElement.AppendChild(noneElement);
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", kindName);
+                                        noneElement.SetAttribute("CP", cpValue);
+                                        rangeElement.AppendChild(noneElement);
                                     }
                                     else
                                     {
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                        idElement.SetAttribute("CP", text5);
-                                        xmlElement.AppendChild(idElement);
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", cpValue);
+                                        rangeElement.AppendChild(idElement);
                                     }
                                     continue;
                                 }
-                                else if (!capacityPlusChannel && name3.Equals("DIGITAL_UCL_DLL_TYPE") && channelType.Equals("DGTLCONV6PT25"))
+                                else if (!capacityPlusChannel && kindName.Equals("DIGITAL_UCL_DLL_TYPE") && channelType.Equals("DGTLCONV6PT25"))
                                 {
                                     callNodeType = CallNodeType.Digital;
                                 }
-                                else if (capacityPlusChannel && name3.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                else if (capacityPlusChannel && kindName.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                                 {
                                     callNodeType = CallNodeType.CapacityPlus;
                                 }
@@ -403,49 +403,49 @@ namespace cpservices
                                 {
                                     continue;
                                 }
-                                string fileName3;
-                                bool flag3;
-                                this.GetTableInfo(name3, out fileName3, out flag3);
-                                EmphasisList list3 = this.legacyTables.GetTable(fileName3);
-                                for (int n = 0; n < list3.GetCount(); n++)
+                                string aliasField;
+                                bool useListLetId;
+                                this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                EmphasisList contacts = this.legacyTables.GetTable(aliasField);
+                                for (int n = 0; n < contacts.GetCount(); n++)
                                 {
-                                    XmlNode item = list3.GetItem(n);
-                                    int num7 = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                    int num8 = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                    FeatureFlags status = this.GetCallFeatures(callNodeType, num7, num8, xdocEMSysIt);
+                                    XmlNode item = contacts.GetItem(n);
+                                    int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                    FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, xdocEMSysIt);
                                     if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
                                     {
-                                        string innerText4 = item.InnerText;
-                                        if (flag3)
+                                        string aliasText = item.InnerText;
+                                        if (useListLetId)
                                         {
-                                            text5 = item.Attributes["ListLetID"].Value;
+                                            cpValue = item.Attributes["ListLetID"].Value;
                                         }
                                         else
                                         {
-                                            text5 = item.Attributes["ListID"].Value;
+                                            cpValue = item.Attributes["ListID"].Value;
                                         }
-                                        if (innerText4.Length != 0)
+                                        if (aliasText.Length != 0)
                                         {
                                             if (!hasIndexID)
                                             {
                                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                aliasElement.SetAttribute("TypeID", name3);
-                                                aliasElement.SetAttribute("CP", text5);
-                                                aliasElement.InnerText = innerText4;
-                                                xmlElement.AppendChild(aliasElement);
+                                                aliasElement.SetAttribute("TypeID", kindName);
+                                                aliasElement.SetAttribute("CP", cpValue);
+                                                aliasElement.InnerText = aliasText;
+                                                rangeElement.AppendChild(aliasElement);
                                                 if (this.enableCaching)
                                                 {
-                                                    oldChild.AppendChild(aliasElement.Clone());
+                                                    cacheEntry.AppendChild(aliasElement.Clone());
                                                 }
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                                idElement.SetAttribute("CP", text5);
-                                                xmlElement.AppendChild(idElement);
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", cpValue);
+                                                rangeElement.AppendChild(idElement);
                                                 if (this.enableCaching)
                                                 {
-                                                    oldChild.AppendChild(idElement.Clone());
+                                                    cacheEntry.AppendChild(idElement.Clone());
                                                 }
                                             }
                                         }
@@ -458,58 +458,58 @@ namespace cpservices
                     case "CP_GPSRVRTPERSIT":
                     case "CP_GPSRVRTPERSITID":
                     {
-                        string anyCarrierErrTone = string.Empty;
+                        string cpValue = string.Empty;
                         // Unfiltered request for CP_GPSRVRTPERSIT: NONE, SELECTED with CP "0", and
                         // every channel that has an alias. Index mode is not handled in this
                         // branch, and the ID field falls through to the filtered path.
                         if (listID == -1 && listLetID == -1 && fldID.Equals("CP_GPSRVRTPERSIT"))
                         {
-                            for (int num12 = 0; num12 < elementsByTagName.Count; num12++)
+                            for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                             {
-                                XmlNode xmlNode9 = elementsByTagName[num12];
-                                string name4 = xmlNode9.Name;
-                                if (name4.Equals("NONE"))
+                                XmlNode kindNode = sourceKinds[kindIndex];
+                                string kindName = kindNode.Name;
+                                if (kindName.Equals("NONE"))
                                 {
-                                    anyCarrierErrTone = xmlNode9.Attributes["CP"].Value;
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name4, string.Empty) as XmlElement;
-                                    noneElement.SetAttribute("TypeID", name4);
-                                    noneElement.SetAttribute("CP", anyCarrierErrTone);
-                                    xmlElement.AppendChild(noneElement);
+                                    cpValue = kindNode.Attributes["CP"].Value;
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", kindName);
+                                    noneElement.SetAttribute("CP", cpValue);
+                                    rangeElement.AppendChild(noneElement);
                                 }
-                                else if (name4.Equals("SELECTED"))
+                                else if (kindName.Equals("SELECTED"))
                                 {
-                                    anyCarrierErrTone = "0";
-                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, name4, string.Empty) as XmlElement;
-                                    selectedElement.SetAttribute("TypeID", name4);
-                                    selectedElement.SetAttribute("CP", anyCarrierErrTone);
-                                    xmlElement.AppendChild(selectedElement);
+                                    cpValue = "0";
+                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    selectedElement.SetAttribute("TypeID", kindName);
+                                    selectedElement.SetAttribute("CP", cpValue);
+                                    rangeElement.AppendChild(selectedElement);
                                 }
-                                else if (name4.Equals("CNV_PER_CMP_TYPE"))
+                                else if (kindName.Equals("CNV_PER_CMP_TYPE"))
                                 {
-                                    string fileName;
-                                    bool flag;
-                                    this.GetTableInfo(name4, out fileName, out flag);
-                                    EmphasisList list = this.legacyTables.GetTable(fileName);
-                                    for (int num13 = 0; num13 < list.GetCount(); num13++)
+                                    string aliasField;
+                                    bool useListLetId;
+                                    this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                    EmphasisList channels = this.legacyTables.GetTable(aliasField);
+                                    for (int channelIndex = 0; channelIndex < channels.GetCount(); channelIndex++)
                                     {
-                                        int num14 = Convert.ToInt32(list.GetItem(num13).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int channelId = Convert.ToInt32(channels.GetItem(channelIndex).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         string alias;
-                                        this.GetFieldText(fileName, num14, -1, ref xdocEMSysIt, out alias);
-                                        if (flag)
+                                        this.GetFieldText(aliasField, channelId, -1, ref xdocEMSysIt, out alias);
+                                        if (useListLetId)
                                         {
-                                            anyCarrierErrTone = list.GetItem(num13).Attributes["ListLetID"].Value;
+                                            cpValue = channels.GetItem(channelIndex).Attributes["ListLetID"].Value;
                                         }
                                         else
                                         {
-                                            anyCarrierErrTone = list.GetItem(num13).Attributes["ListID"].Value;
+                                            cpValue = channels.GetItem(channelIndex).Attributes["ListID"].Value;
                                         }
                                         if (alias.Length != 0)
                                         {
                                             XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                            aliasElement.SetAttribute("TypeID", name4);
-                                            aliasElement.SetAttribute("CP", anyCarrierErrTone);
+                                            aliasElement.SetAttribute("TypeID", kindName);
+                                            aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = alias;
-                                            xmlElement.AppendChild(aliasElement);
+                                            rangeElement.AppendChild(aliasElement);
                                         }
                                     }
                                 }
@@ -526,30 +526,30 @@ namespace cpservices
                         ArrayList addedAliases = new ArrayList();
                         string channelType;
                         this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
-                        for (int num15 = 0; num15 < elementsByTagName.Count; num15++)
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            XmlNode xmlNode11 = elementsByTagName[num15];
-                            string name5 = xmlNode11.Name;
+                            XmlNode kindNode = sourceKinds[kindIndex];
+                            string kindName = kindNode.Name;
                             if (revertSupported && channelType.Equals("DGTLCONV6PT25"))
                             {
-                                if (name5.Equals("NONE"))
+                                if (kindName.Equals("NONE"))
                                 {
-                                    anyCarrierErrTone = xmlNode11.Attributes["CP"].Value;
+                                    cpValue = kindNode.Attributes["CP"].Value;
                                     if (!hasIndexID)
                                     {
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
-                                        noneElement.SetAttribute("TypeID", name5);
-                                        noneElement.SetAttribute("CP", anyCarrierErrTone);
-                                        xmlElement.AppendChild(noneElement);
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", kindName);
+                                        noneElement.SetAttribute("CP", cpValue);
+                                        rangeElement.AppendChild(noneElement);
                                     }
                                     else
                                     {
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
-                                        idElement.SetAttribute("CP", anyCarrierErrTone);
-                                        xmlElement.AppendChild(idElement);
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", cpValue);
+                                        rangeElement.AppendChild(idElement);
                                     }
                                 }
-                                else if (name5.Equals("SELECTED"))
+                                else if (kindName.Equals("SELECTED"))
                                 {
                                     string rxOnly;
                                     this.GetFieldText("CP_RXONLYEN", listID, listLetID, ref xdocEMSysIt, out rxOnly);
@@ -557,19 +557,19 @@ namespace cpservices
                                     // receive-only.
                                     if (rxOnly.Equals("0"))
                                     {
-                                        anyCarrierErrTone = "0";
+                                        cpValue = "0";
                                         if (!hasIndexID)
                                         {
-                                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
-                                            selectedElement.SetAttribute("TypeID", name5);
-                                            selectedElement.SetAttribute("CP", anyCarrierErrTone);
-                                            xmlElement.AppendChild(selectedElement);
+                                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            selectedElement.SetAttribute("TypeID", kindName);
+                                            selectedElement.SetAttribute("CP", cpValue);
+                                            rangeElement.AppendChild(selectedElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
-                                            idElement.SetAttribute("CP", anyCarrierErrTone);
-                                            xmlElement.AppendChild(idElement);
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                     }
                                 }
@@ -577,32 +577,32 @@ namespace cpservices
                                 {
                                     // In this mode any source kind other than NONE, SELECTED or
                                     // CNV_PER_CMP_TYPE is treated as a definition error.
-                                    if (!name5.Equals("CNV_PER_CMP_TYPE"))
+                                    if (!kindName.Equals("CNV_PER_CMP_TYPE"))
                                     {
                                         CCustomException ex = ErrorFactory.Create(1084u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                         string errorMessage = string.Format("Field: {0} List ID {1} List Let ID {2} cannot get the dynamic range.", fldID, listID, listLetID);
                                         ex.AddErrorMessage(errorMessage);
                                         throw ex;
                                     }
-                                    if (this.enableCaching && this.perTimeCache.ContainsKey(text2))
+                                    if (this.enableCaching && this.perTimeCache.ContainsKey(cacheKey))
                                     {
-                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[text2]).Clone(), true) as XmlElement;
-                                        foreach (XmlNode child in xmlElement.ChildNodes)
+                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[cacheKey]).Clone(), true) as XmlElement;
+                                        foreach (XmlNode child in rangeElement.ChildNodes)
                                         {
                                             cachedElement.AppendChild(child.Clone());
                                         }
-                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, xmlElement);
-                                        xmlElement = cachedElement;
+                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, rangeElement);
+                                        rangeElement = cachedElement;
                                     }
                                     else
                                     {
-                                        string fileName2;
-                                        bool flag2;
-                                        this.GetTableInfo(name5, out fileName2, out flag2);
-                                        EmphasisList list2 = this.legacyTables.GetTable(fileName2);
-                                        for (int num16 = 0; num16 < list2.GetCount(); num16++)
+                                        string aliasField;
+                                        bool useListLetId;
+                                        this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                        EmphasisList channels = this.legacyTables.GetTable(aliasField);
+                                        for (int channelIndex = 0; channelIndex < channels.GetCount(); channelIndex++)
                                         {
-                                            int channelId = Convert.ToInt32(list2.GetItem(num16).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                            int channelId = Convert.ToInt32(channels.GetItem(channelIndex).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             int channelLetId = -1;
                                             string persType;
                                             this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
@@ -634,41 +634,41 @@ namespace cpservices
                                                         }
                                                     }
                                                     string alias;
-                                                    this.GetFieldText(fileName2, channelId, channelLetId, ref xdocEMSysIt, out alias);
+                                                    this.GetFieldText(aliasField, channelId, channelLetId, ref xdocEMSysIt, out alias);
                                                     // The alias is recorded before the empty-text check,
                                                     // so a channel with an empty alias is still marked
                                                     // as seen.
                                                     addedAliases.Add(alias);
-                                                    if (flag2)
+                                                    if (useListLetId)
                                                     {
-                                                        anyCarrierErrTone = list2.GetItem(num16).Attributes["ListLetID"].Value;
+                                                        cpValue = channels.GetItem(channelIndex).Attributes["ListLetID"].Value;
                                                     }
                                                     else
                                                     {
-                                                        anyCarrierErrTone = list2.GetItem(num16).Attributes["ListID"].Value;
+                                                        cpValue = channels.GetItem(channelIndex).Attributes["ListID"].Value;
                                                     }
                                                     if (alias.Length != 0)
                                                     {
                                                         if (!hasIndexID)
                                                         {
                                                             XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                            aliasElement.SetAttribute("TypeID", name5);
-                                                            aliasElement.SetAttribute("CP", anyCarrierErrTone);
+                                                            aliasElement.SetAttribute("TypeID", kindName);
+                                                            aliasElement.SetAttribute("CP", cpValue);
                                                             aliasElement.InnerText = alias;
-                                                            xmlElement.AppendChild(aliasElement);
+                                                            rangeElement.AppendChild(aliasElement);
                                                             if (this.enableCaching)
                                                             {
-                                                                oldChild.AppendChild(aliasElement.Clone());
+                                                                cacheEntry.AppendChild(aliasElement.Clone());
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
-                                                            idElement.SetAttribute("CP", anyCarrierErrTone);
-                                                            xmlElement.AppendChild(idElement);
+                                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                            idElement.SetAttribute("CP", cpValue);
+                                                            rangeElement.AppendChild(idElement);
                                                             if (this.enableCaching)
                                                             {
-                                                                oldChild.AppendChild(idElement.Clone());
+                                                                cacheEntry.AppendChild(idElement.Clone());
                                                             }
                                                         }
                                                     }
@@ -678,38 +678,38 @@ namespace cpservices
                                     }
                                 }
                             }
-                            else if (name5.Equals("NONE"))
+                            else if (kindName.Equals("NONE"))
                             {
-                                anyCarrierErrTone = xmlNode11.Attributes["CP"].Value;
+                                cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
-                                    noneElement.SetAttribute("TypeID", name5);
-                                    noneElement.SetAttribute("CP", anyCarrierErrTone);
-                                    xmlElement.AppendChild(noneElement);
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", kindName);
+                                    noneElement.SetAttribute("CP", cpValue);
+                                    rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", anyCarrierErrTone);
-                                    xmlElement.AppendChild(idElement);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
-                            else if (name5.Equals("SELECTED"))
+                            else if (kindName.Equals("SELECTED"))
                             {
-                                anyCarrierErrTone = "0";
+                                cpValue = "0";
                                 if (!hasIndexID)
                                 {
-                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, name5, string.Empty) as XmlElement;
-                                    selectedElement.SetAttribute("TypeID", name5);
-                                    selectedElement.SetAttribute("CP", anyCarrierErrTone);
-                                    xmlElement.AppendChild(selectedElement);
+                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    selectedElement.SetAttribute("TypeID", kindName);
+                                    selectedElement.SetAttribute("CP", cpValue);
+                                    rangeElement.AppendChild(selectedElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", anyCarrierErrTone);
-                                    xmlElement.AppendChild(idElement);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
                         }
@@ -722,7 +722,7 @@ namespace cpservices
                         }
                         // When a cached RANGE was used, it already holds the merged channels, so
                         // the method returns. Returning skips the ID0 cleanup at the end.
-                        if (this.enableCaching && this.perTimeCache.ContainsKey(text2))
+                        if (this.enableCaching && this.perTimeCache.ContainsKey(cacheKey))
                         {
                             return;
                         }
@@ -730,9 +730,9 @@ namespace cpservices
                         // conventional ones are selected here, and the same receive-only, trunk
                         // and enhanced-mode rules apply below.
                         XmlNodeList digitalChannels = xdocEMSysIt.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE[CP_PERSTYPE='DGTLCONV6PT25' or CP_PERSTYPE='DGTLCONV12PT5']");
-                        for (int num17 = 0; num17 < digitalChannels.Count; num17++)
+                        for (int channelIndex = 0; channelIndex < digitalChannels.Count; channelIndex++)
                         {
-                            XmlNode channel = digitalChannels[num17];
+                            XmlNode channel = digitalChannels[channelIndex];
                             int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             XmlNode storedNode;
                             this.FindFieldNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
@@ -765,27 +765,27 @@ namespace cpservices
                                     }
                                     if (channel["CP_RXONLYEN"].InnerText.Equals("0") && trunkModeOff && enhancedModeOff)
                                     {
-                                        anyCarrierErrTone = channelId.ToString(NumberFormatInfo.InvariantInfo);
+                                        cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
                                         if (!hasIndexID)
                                         {
                                             XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                             aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
-                                            aliasElement.SetAttribute("CP", anyCarrierErrTone);
+                                            aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = channel[aliasField].InnerText;
-                                            xmlElement.AppendChild(aliasElement);
+                                            rangeElement.AppendChild(aliasElement);
                                             if (this.enableCaching)
                                             {
-                                                oldChild.AppendChild(aliasElement.Clone());
+                                                cacheEntry.AppendChild(aliasElement.Clone());
                                             }
                                         }
-                                        else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                        else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + anyCarrierErrTone, string.Empty) as XmlElement;
-                                            idElement.SetAttribute("CP", anyCarrierErrTone);
-                                            xmlElement.AppendChild(idElement);
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
+                                            rangeElement.AppendChild(idElement);
                                             if (this.enableCaching)
                                             {
-                                                oldChild.AppendChild(idElement.Clone());
+                                                cacheEntry.AppendChild(idElement.Clone());
                                             }
                                         }
                                     }
@@ -797,45 +797,45 @@ namespace cpservices
                         // just NONE/SELECTED, and that is not stored.
                         if (this.enableCaching && channelType.Equals("DGTLCONV6PT25"))
                         {
-                            this.perTimeCache.Add(text2, oldChild);
+                            this.perTimeCache.Add(cacheKey, cacheEntry);
                         }
                         break;
                     }
                     case "TEL_QTXTMSGITEM":
                     case "TEL_QTXTMSGITEMID":
                     {
-                        for (int num16 = 0; num16 < elementsByTagName.Count; num16++)
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            string name6 = elementsByTagName[num16].Name;
-                            if (name6.Equals("NONE"))
+                            string kindName = sourceKinds[kindIndex].Name;
+                            if (kindName.Equals("NONE"))
                             {
                                 // NONE is always taken from the definition's RANGE/NONE node, not
                                 // from the iterated node.
-                                XmlNode xmlNode12 = xmlDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
-                                string value = xmlNode12.Attributes["CP"].Value;
+                                XmlNode noneNode = typeDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
+                                string value = noneNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, xmlNode12.Name, string.Empty) as XmlElement;
-                                    noneElement.SetAttribute("TypeID", xmlNode12.Name);
-                                    noneElement.SetAttribute("CP", xmlNode12.Attributes["CP"].Value);
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", noneNode.Name);
+                                    noneElement.SetAttribute("CP", noneNode.Attributes["CP"].Value);
                                     noneElement.InnerText = string.Empty;
-                                    xmlElement.AppendChild(noneElement);
+                                    rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", value);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
-                            else if (name6.Equals("QCK_TXT_MSG_DLL_TYPE"))
+                            else if (kindName.Equals("QCK_TXT_MSG_DLL_TYPE"))
                             {
                                 // Quick text messages are identified by ListLetID. Every message
                                 // is offered, with no status filter.
                                 EmphasisList messages = this.legacyTables.GetTable("QCK_TXT_MSG_DLL_TYPE");
-                                for (int num17 = 0; num17 < messages.GetCount(); num17++)
+                                for (int messageIndex = 0; messageIndex < messages.GetCount(); messageIndex++)
                                 {
-                                    XmlNode message = messages.GetItem(num17);
+                                    XmlNode message = messages.GetItem(messageIndex);
                                     string letId = message.Attributes["ListLetID"].Value;
                                     if (!hasIndexID)
                                     {
@@ -843,13 +843,13 @@ namespace cpservices
                                         aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
                                         aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
                                         aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
-                                        xmlElement.AppendChild(aliasElement);
+                                        rangeElement.AppendChild(aliasElement);
                                     }
                                     else
                                     {
                                         XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + letId, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", letId);
-                                        xmlElement.AppendChild(idElement);
+                                        rangeElement.AppendChild(idElement);
                                     }
                                 }
                             }
@@ -859,86 +859,86 @@ namespace cpservices
                     case "TEL_DUCLITEM":
                     case "TEL_DUCLITEMID":
                     {
-                        string telCheckSum = string.Empty;
+                        string cpValue = string.Empty;
                         // Unfiltered TEL_DUCLITEM: NONE, every stored digital contact that has
                         // text, and Capacity Plus contacts of group or private call type when the
                         // firmware supports them.
                         if (fldID.Equals("TEL_DUCLITEM") && listID == -1 && listLetID == -1)
                         {
-                            for (int num18 = 0; num18 < elementsByTagName.Count; num18++)
+                            for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                             {
-                                XmlNode xmlNode13 = elementsByTagName[num18];
-                                if (xmlNode13.NodeType.Equals(XmlNodeType.Element))
+                                XmlNode kindNode = sourceKinds[kindIndex];
+                                if (kindNode.NodeType.Equals(XmlNodeType.Element))
                                 {
-                                    string name7 = xmlNode13.Name;
-                                    if (name7.Equals("NONE"))
+                                    string kindName = kindNode.Name;
+                                    if (kindName.Equals("NONE"))
                                     {
-                                        telCheckSum = xmlNode13.Attributes["CP"].Value;
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name7, string.Empty) as XmlElement;
-                                        noneElement.SetAttribute("TypeID", name7);
-                                        noneElement.SetAttribute("CP", xmlNode13.Attributes["CP"].Value);
-                                        xmlElement.AppendChild(noneElement);
+                                        cpValue = kindNode.Attributes["CP"].Value;
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", kindName);
+                                        noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
+                                        rangeElement.AppendChild(noneElement);
                                     }
-                                    else if (name7.Equals("DIGITAL_UCL_DLL_TYPE"))
+                                    else if (kindName.Equals("DIGITAL_UCL_DLL_TYPE"))
                                     {
-                                        string fileName4;
-                                        bool flag6;
-                                        this.GetTableInfo(name7, out fileName4, out flag6);
+                                        string aliasField;
+                                        bool useListLetId;
+                                        this.GetTableInfo(kindName, out aliasField, out useListLetId);
                                         // Digital contacts here come from the stored project
                                         // document through nodeFinder, not from the parser
                                         // list, so unsaved contacts are not offered.
-                                        List<XmlNode> list2 = this.nodeFinder.FindNodes(this.codeplugData, fileName4);
-                                        for (int num19 = 0; num19 < list2.Count; num19++)
+                                        List<XmlNode> contacts = this.nodeFinder.FindNodes(this.codeplugData, aliasField);
+                                        for (int contactIndex = 0; contactIndex < contacts.Count; contactIndex++)
                                         {
-                                            XmlNode item = list2[num19];
-                                            string innerText8 = item.InnerText;
-                                            if (flag6)
+                                            XmlNode item = contacts[contactIndex];
+                                            string aliasText = item.InnerText;
+                                            if (useListLetId)
                                             {
-                                                telCheckSum = item.Attributes["ListLetID"].Value;
+                                                cpValue = item.Attributes["ListLetID"].Value;
                                             }
                                             else
                                             {
-                                                telCheckSum = item.Attributes["ListID"].Value;
+                                                cpValue = item.Attributes["ListID"].Value;
                                             }
-                                            if (innerText8.Length != 0)
+                                            if (aliasText.Length != 0)
                                             {
                                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                aliasElement.SetAttribute("TypeID", name7);
-                                                aliasElement.SetAttribute("CP", telCheckSum);
-                                                aliasElement.InnerText = innerText8;
-                                                xmlElement.AppendChild(aliasElement);
+                                                aliasElement.SetAttribute("TypeID", kindName);
+                                                aliasElement.SetAttribute("CP", cpValue);
+                                                aliasElement.InnerText = aliasText;
+                                                rangeElement.AppendChild(aliasElement);
                                             }
                                         }
                                     }
-                                    else if (name7.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                                    else if (kindName.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                                     {
                                         if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
                                         {
                                             EmphasisList parser = this.legacyTables.GetTable("CAPACITY_PLUS_UCL_DLL_TYPE");
-                                            for (int num20 = 0; num20 < parser.GetCount(); num20++)
+                                            for (int contactIndex = 0; contactIndex < parser.GetCount(); contactIndex++)
                                             {
-                                                XmlNode item = parser.GetItem(num20);
+                                                XmlNode item = parser.GetItem(contactIndex);
                                                 int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                                 int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                                telCheckSum = item.Attributes["ListLetID"].Value;
+                                                cpValue = item.Attributes["ListLetID"].Value;
                                                 string callType;
                                                 this.GetFieldText("CAPPLUSUCL_CALLTYPE", contactListId, contactLetId, ref xdocEMSysIt, out callType);
                                                 if (callType.Equals("CAPPLUSGRPCALL") || callType.Equals("CAPPLUSPC") || callType.Equals("CAPPLUSPRIVCALL"))
                                                 {
                                                     if (!hasIndexID)
                                                     {
-                                                        XmlNode xmlNode17 = item["CAPPLUSUCL_CALLALIAS"];
+                                                        XmlNode aliasNode = item["CAPPLUSUCL_CALLALIAS"];
                                                         XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                        aliasElement.SetAttribute("TypeID", name7);
-                                                        aliasElement.SetAttribute("CP", telCheckSum);
-                                                        aliasElement.InnerText = xmlNode17.InnerText;
-                                                        xmlElement.AppendChild(aliasElement);
+                                                        aliasElement.SetAttribute("TypeID", kindName);
+                                                        aliasElement.SetAttribute("CP", cpValue);
+                                                        aliasElement.InnerText = aliasNode.InnerText;
+                                                        rangeElement.AppendChild(aliasElement);
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
-                                                        idElement.SetAttribute("CP", telCheckSum);
-                                                        xmlElement.AppendChild(idElement);
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", cpValue);
+                                                        rangeElement.AppendChild(idElement);
                                                     }
                                                 }
                                             }
@@ -948,42 +948,42 @@ namespace cpservices
                             }
                             break;
                         }
-                        for (int num21 = 0; num21 < elementsByTagName.Count; num21++)
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            XmlNode xmlNode14 = elementsByTagName[num21];
-                            if (!xmlNode14.NodeType.Equals(XmlNodeType.Element))
+                            XmlNode kindNode = sourceKinds[kindIndex];
+                            if (!kindNode.NodeType.Equals(XmlNodeType.Element))
                             {
                                 continue;
                             }
-                            string name8 = xmlNode14.Name;
-                            if (name8.Equals("NONE"))
+                            string kindName = kindNode.Name;
+                            if (kindName.Equals("NONE"))
                             {
-                                telCheckSum = xmlNode14.Attributes["CP"].Value;
+                                cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name8, string.Empty) as XmlElement;
-                                    noneElement.SetAttribute("TypeID", name8);
-                                    noneElement.SetAttribute("CP", xmlNode14.Attributes["CP"].Value);
-                                    xmlElement.AppendChild(noneElement);
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", kindName);
+                                    noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
+                                    rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", telCheckSum);
-                                    xmlElement.AppendChild(idElement);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
-                            else if (name8.Equals("DIGITAL_UCL_DLL_TYPE"))
+                            else if (kindName.Equals("DIGITAL_UCL_DLL_TYPE"))
                             {
-                                bool flag5 = false;
-                                // Data version 1 checks the primary version against carrierHandle,
-                                // not against the default handle. Otherwise the same rules apply,
+                                bool digitalAllowed = false;
+                                // Scale 1 checks the primary version against versionCode,
+                                // not against the radio's own version. Otherwise the same rules apply,
                                 // except that the unfiltered case always passes.
-                                if (carrierDataversion == 1)
+                                if (scaleId == 1)
                                 {
-                                    if (this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, carrierHandle, "0500"))
+                                    if (this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, versionCode, "0500"))
                                     {
-                                        flag5 = true;
+                                        digitalAllowed = true;
                                     }
                                     else
                                     {
@@ -1002,23 +1002,23 @@ namespace cpservices
                                                 this.FindFieldNode("TEL_OTTRPIT", listID, listLetID, out trpiNode);
                                                 if (trpiNode.Attributes["TypeID"].Value.Equals("CNV_PER_CMP_TYPE"))
                                                 {
-                                                    flag5 = true;
+                                                    digitalAllowed = true;
                                                 }
                                             }
                                         }
                                         else
                                         {
-                                            flag5 = true;
+                                            digitalAllowed = true;
                                         }
                                     }
                                 }
                                 else if (this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
                                 {
-                                    flag5 = true;
+                                    digitalAllowed = true;
                                 }
                                 else if (listID == -1 && listLetID == -1)
                                 {
-                                    flag5 = true;
+                                    digitalAllowed = true;
                                 }
                                 else
                                 {
@@ -1032,27 +1032,27 @@ namespace cpservices
                                             this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
                                             if (!trpiType.Equals("SELECTED"))
                                             {
-                                                flag5 = true;
+                                                digitalAllowed = true;
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        flag5 = true;
+                                        digitalAllowed = true;
                                     }
                                 }
-                                if (flag5)
+                                if (digitalAllowed)
                                 {
                                     string ioConfig;
                                     this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
-                                    string fileName4;
-                                    bool flag6;
-                                    this.GetTableInfo(name8, out fileName4, out flag6);
-                                    List<XmlNode> list2 = this.nodeFinder.FindNodes(this.codeplugData, fileName4);
-                                    for (int num22 = 0; num22 < list2.Count; num22++)
+                                    string aliasField;
+                                    bool useListLetId;
+                                    this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                    List<XmlNode> contacts = this.nodeFinder.FindNodes(this.codeplugData, aliasField);
+                                    for (int contactIndex = 0; contactIndex < contacts.Count; contactIndex++)
                                     {
-                                        int contactListId = Convert.ToInt32(list2[num22].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                        int contactLetId = Convert.ToInt32(list2[num22].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int contactListId = Convert.ToInt32(contacts[contactIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                        int contactLetId = Convert.ToInt32(contacts[contactIndex].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                         FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, contactListId, contactLetId, xdocEMSysIt);
                                         // QUERYSTATUS accepts only contacts whose status is
                                         // exactly RadioOnly. The status output modes reject
@@ -1076,44 +1076,44 @@ namespace cpservices
                                                 continue;
                                             }
                                         }
-                                        XmlNode item = list2[num22];
-                                        string innerText9 = item.InnerText;
-                                        if (flag6)
+                                        XmlNode item = contacts[contactIndex];
+                                        string aliasText = item.InnerText;
+                                        if (useListLetId)
                                         {
-                                            telCheckSum = item.Attributes["ListLetID"].Value;
+                                            cpValue = item.Attributes["ListLetID"].Value;
                                         }
                                         else
                                         {
-                                            telCheckSum = item.Attributes["ListID"].Value;
+                                            cpValue = item.Attributes["ListID"].Value;
                                         }
-                                        if (innerText9.Length != 0)
+                                        if (aliasText.Length != 0)
                                         {
                                             if (!hasIndexID)
                                             {
                                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                aliasElement.SetAttribute("TypeID", name8);
-                                                aliasElement.SetAttribute("CP", telCheckSum);
-                                                aliasElement.InnerText = innerText9;
-                                                xmlElement.AppendChild(aliasElement);
+                                                aliasElement.SetAttribute("TypeID", kindName);
+                                                aliasElement.SetAttribute("CP", cpValue);
+                                                aliasElement.InnerText = aliasText;
+                                                rangeElement.AppendChild(aliasElement);
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
-                                                idElement.SetAttribute("CP", telCheckSum);
-                                                xmlElement.AppendChild(idElement);
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", cpValue);
+                                                rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
                                 }
                             }
-                            else if (name8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            else if (kindName.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                             {
-                                bool flag7 = false;
+                                bool capacityPlusAllowed = false;
                                 if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0500"))
                                 {
                                     if (listID == -1 && listLetID == -1)
                                     {
-                                        flag7 = true;
+                                        capacityPlusAllowed = true;
                                     }
                                     else
                                     {
@@ -1127,9 +1127,9 @@ namespace cpservices
                                                 // Capacity Plus mode alone allows the contacts. On
                                                 // newer firmware, TEL_OTTRPITTYPE must also be
                                                 // SELECTED.
-                                                if (!string.IsNullOrEmpty(carrierHandle) && !this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, carrierHandle, "0900") && !this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, carrierHandle, "0200") && !this.radioInfo.IsNextGeneration())
+                                                if (!string.IsNullOrEmpty(versionCode) && !this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, versionCode, "0900") && !this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, versionCode, "0200") && !this.radioInfo.IsNextGeneration())
                                                 {
-                                                    flag7 = true;
+                                                    capacityPlusAllowed = true;
                                                 }
                                                 else
                                                 {
@@ -1137,33 +1137,33 @@ namespace cpservices
                                                     this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
                                                     if (trpiType.Equals("SELECTED"))
                                                     {
-                                                        flag7 = true;
+                                                        capacityPlusAllowed = true;
                                                     }
                                                 }
                                             }
                                             else if (modeType.Equals("NONE"))
                                             {
-                                                flag7 = true;
+                                                capacityPlusAllowed = true;
                                             }
                                         }
                                         else if (modeType.Equals("DGTLCONVCAPPLUS") || modeType.Equals("NONE"))
                                         {
-                                            flag7 = true;
+                                            capacityPlusAllowed = true;
                                         }
                                     }
                                 }
-                                if (flag7)
+                                if (capacityPlusAllowed)
                                 {
                                     string ioConfig;
                                     this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
                                     EmphasisList parser = this.legacyTables.GetTable("CAPACITY_PLUS_UCL_DLL_TYPE");
-                                    for (int num23 = 0; num23 < parser.GetCount(); num23++)
+                                    for (int contactIndex = 0; contactIndex < parser.GetCount(); contactIndex++)
                                     {
-                                        XmlNode item = parser.GetItem(num23);
+                                        XmlNode item = parser.GetItem(contactIndex);
                                         int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                         FeatureFlags status = this.GetCallFeatures(CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
-                                        telCheckSum = item.Attributes["ListLetID"].Value;
+                                        cpValue = item.Attributes["ListLetID"].Value;
                                         bool statusOutput = ioConfig.Equals("PINVOLTHIGH") || ioConfig.Equals("PINVOLTLOW") || ioConfig.Equals("TGLVOLTLVL") || ioConfig.Equals("PULSE") || ioConfig.Equals("ANNCVIOSSTAT") || ioConfig.Equals("ANNCSTATTXT");
                                         // QUERYSTATUS again requires exactly RadioOnly. The status
                                         // output modes accept any status within the wider mask,
@@ -1174,16 +1174,16 @@ namespace cpservices
                                             {
                                                 XmlNode aliasNode = item["CAPPLUSUCL_CALLALIAS"];
                                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                aliasElement.SetAttribute("TypeID", name8);
-                                                aliasElement.SetAttribute("CP", telCheckSum);
+                                                aliasElement.SetAttribute("TypeID", kindName);
+                                                aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasNode.InnerText;
-                                                xmlElement.AppendChild(aliasElement);
+                                                rangeElement.AppendChild(aliasElement);
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + telCheckSum, string.Empty) as XmlElement;
-                                                idElement.SetAttribute("CP", telCheckSum);
-                                                xmlElement.AppendChild(idElement);
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", cpValue);
+                                                rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
@@ -1195,7 +1195,7 @@ namespace cpservices
                     case "DESS_DIGITEMRVRTPERSIT":
                     case "DESS_DIGITEMRVRTPERSITID":
                     {
-                        XmlNode rangeNode = xmlDocument.DocumentElement.SelectSingleNode("RANGE");
+                        XmlNode rangeNode = typeDocument.DocumentElement.SelectSingleNode("RANGE");
                         // Unfiltered DESS list: NONE, then every stored emergency channel by
                         // alias, then SELECTED. SELECTED takes its value from the definition's ID
                         // attribute, not from CP.
@@ -1206,25 +1206,25 @@ namespace cpservices
                             XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", noneValue);
-                            xmlElement.AppendChild(noneElement);
+                            rangeElement.AppendChild(noneElement);
                             List<XmlNode> channels = this.nodeFinder.FindNodes(this.codeplugData, "CP_EMSYSITTYPE");
-                            for (int num24 = 0; num24 < channels.Count; num24++)
+                            for (int channelIndex = 0; channelIndex < channels.Count; channelIndex++)
                             {
-                                int channelId = Convert.ToInt32(channels[num24].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                int channelId = Convert.ToInt32(channels[channelIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 string alias;
                                 this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                 aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                 aliasElement.SetAttribute("CP", channelId.ToString(NumberFormatInfo.InvariantInfo));
                                 aliasElement.InnerText = alias;
-                                xmlElement.AppendChild(aliasElement);
+                                rangeElement.AppendChild(aliasElement);
                             }
                             XmlNode selectedNode = rangeNode.SelectSingleNode("SELECTED");
                             string selectedValue = selectedNode.Attributes["ID"].Value;
                             XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                             selectedElement.SetAttribute("TypeID", "SELECTED");
                             selectedElement.SetAttribute("CP", selectedValue);
-                            xmlElement.AppendChild(selectedElement);
+                            rangeElement.AppendChild(selectedElement);
                             break;
                         }
                         string alarmType;
@@ -1242,13 +1242,13 @@ namespace cpservices
                                     XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, disabledNode.Name, string.Empty) as XmlElement;
                                     disabledElement.SetAttribute("TypeID", disabledNode.Name);
                                     disabledElement.SetAttribute("CP", disabledValue);
-                                    xmlElement.AppendChild(disabledElement);
+                                    rangeElement.AppendChild(disabledElement);
                                 }
-                                else if (elementsByTagName[0].Name.Equals("NONE"))
+                                else if (sourceKinds[0].Name.Equals("NONE"))
                                 {
                                     XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + disabledValue, string.Empty) as XmlElement;
                                     disabledIdElement.SetAttribute("CP", disabledValue);
-                                    xmlElement.AppendChild(disabledIdElement);
+                                    rangeElement.AppendChild(disabledIdElement);
                                 }
                                 break;
                             }
@@ -1259,13 +1259,13 @@ namespace cpservices
                                 XmlElement firstElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                                 firstElement.SetAttribute("TypeID", "SELECTED");
                                 firstElement.SetAttribute("CP", firstValue);
-                                xmlElement.PrependChild(firstElement);
+                                rangeElement.PrependChild(firstElement);
                             }
-                            else if (elementsByTagName[0].Name.Equals("SELECTED"))
+                            else if (sourceKinds[0].Name.Equals("SELECTED"))
                             {
                                 XmlElement firstIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + firstValue, string.Empty) as XmlElement;
                                 firstIdElement.SetAttribute("CP", firstValue);
-                                xmlElement.PrependChild(firstIdElement);
+                                rangeElement.PrependChild(firstIdElement);
                             }
                             break;
                         }
@@ -1286,9 +1286,9 @@ namespace cpservices
                         // are left out, for example channels already taken by the field being
                         // edited.
                         SortedList excluded = this.GetAliasInfo(arrFields, "CNV_PER_CMP_TYPE");
-                        for (int num25 = 0; num25 < storedChannels.Count; num25++)
+                        for (int channelIndex = 0; channelIndex < storedChannels.Count; channelIndex++)
                         {
-                            int channelId = Convert.ToInt32(storedChannels[num25].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            int channelId = Convert.ToInt32(storedChannels[channelIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             if (excluded != null && excluded[channelId] != null)
                             {
                                 ChannelEntry entry = (ChannelEntry)excluded[channelId];
@@ -1347,13 +1347,13 @@ namespace cpservices
                                         aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                         aliasElement.SetAttribute("CP", cpValue);
                                         aliasElement.InnerText = alias;
-                                        xmlElement.AppendChild(aliasElement);
+                                        rangeElement.AppendChild(aliasElement);
                                     }
-                                    else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                    else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                     {
                                         XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", cpValue);
-                                        xmlElement.AppendChild(idElement);
+                                        rangeElement.AppendChild(idElement);
                                     }
                                 }
                             }
@@ -1361,9 +1361,9 @@ namespace cpservices
                         if (xdocEMSysIt != null)
                         {
                             XmlNodeList newChannels = xdocEMSysIt.SelectNodes("//CNV_PER_CMP_TYPE");
-                            for (int num26 = 0; num26 < newChannels.Count; num26++)
+                            for (int channelIndex = 0; channelIndex < newChannels.Count; channelIndex++)
                             {
-                                XmlNode channel = newChannels[num26];
+                                XmlNode channel = newChannels[channelIndex];
                                 int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 XmlNode storedNode;
                                 this.FindFieldNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
@@ -1412,13 +1412,13 @@ namespace cpservices
                                             aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = alias;
-                                            xmlElement.AppendChild(aliasElement);
+                                            rangeElement.AppendChild(aliasElement);
                                         }
-                                        else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                        else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                         {
                                             XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
-                                            xmlElement.AppendChild(idElement);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                     }
                                 }
@@ -1435,13 +1435,13 @@ namespace cpservices
                                 XmlElement allElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                                 allElement.SetAttribute("TypeID", "SELECTED");
                                 allElement.SetAttribute("CP", allValue);
-                                xmlElement.PrependChild(allElement);
+                                rangeElement.PrependChild(allElement);
                             }
-                            else if (elementsByTagName[0].Name.Equals("SELECTED"))
+                            else if (sourceKinds[0].Name.Equals("SELECTED"))
                             {
                                 XmlElement allIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
                                 allIdElement.SetAttribute("CP", allValue);
-                                xmlElement.PrependChild(allIdElement);
+                                rangeElement.PrependChild(allIdElement);
                             }
                         }
                         if (addedCount != 0)
@@ -1455,13 +1455,13 @@ namespace cpservices
                             XmlElement fallbackElement = xdocDyn.CreateNode(XmlNodeType.Element, fallbackNode.Name, string.Empty) as XmlElement;
                             fallbackElement.SetAttribute("TypeID", fallbackNode.Name);
                             fallbackElement.SetAttribute("CP", fallbackValue);
-                            xmlElement.PrependChild(fallbackElement);
+                            rangeElement.PrependChild(fallbackElement);
                         }
-                        else if (elementsByTagName[0].Name == fallbackName)
+                        else if (sourceKinds[0].Name == fallbackName)
                         {
                             XmlElement fallbackIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + fallbackValue, string.Empty) as XmlElement;
                             fallbackIdElement.SetAttribute("CP", fallbackValue);
-                            xmlElement.PrependChild(fallbackIdElement);
+                            rangeElement.PrependChild(fallbackIdElement);
                         }
                         break;
                     }
@@ -1473,13 +1473,13 @@ namespace cpservices
                         // ListLetID.
                         if (fldID.Equals("OTC_TXTMSGITEM") && listID == -1 && listLetID == -1)
                         {
-                            XmlNode noneNode = xmlDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
+                            XmlNode noneNode = typeDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
                             text5 = noneNode.Attributes["CP"].Value;
                             XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", text5);
                             noneElement.InnerText = string.Empty;
-                            xmlElement.AppendChild(noneElement);
+                            rangeElement.AppendChild(noneElement);
                             EmphasisList messages = this.legacyTables.GetTable("QCK_TXT_MSG_DLL_TYPE");
                             for (int num27 = 0; num27 < messages.GetCount(); num27++)
                             {
@@ -1489,7 +1489,7 @@ namespace cpservices
                                 aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
                                 aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
                                 aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
-                                xmlElement.AppendChild(aliasElement);
+                                rangeElement.AppendChild(aliasElement);
                             }
                             break;
                         }
@@ -1498,7 +1498,7 @@ namespace cpservices
                         // For a call type other than QUICKTXT, the only choice is NONE.
                         if (!callType.Equals("QUICKTXT"))
                         {
-                            XmlNode emptyNode = xmlDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
+                            XmlNode emptyNode = typeDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
                             text5 = emptyNode.Attributes["CP"].Value;
                             if (!hasIndexID)
                             {
@@ -1506,13 +1506,13 @@ namespace cpservices
                                 emptyElement.SetAttribute("TypeID", emptyNode.Name);
                                 emptyElement.SetAttribute("CP", text5);
                                 emptyElement.InnerText = string.Empty;
-                                xmlElement.AppendChild(emptyElement);
+                                rangeElement.AppendChild(emptyElement);
                             }
                             else
                             {
                                 XmlElement emptyIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
                                 emptyIdElement.SetAttribute("CP", text5);
-                                xmlElement.AppendChild(emptyIdElement);
+                                rangeElement.AppendChild(emptyIdElement);
                             }
                             break;
                         }
@@ -1527,13 +1527,13 @@ namespace cpservices
                                 aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
                                 aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
                                 aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
-                                xmlElement.AppendChild(aliasElement);
+                                rangeElement.AppendChild(aliasElement);
                             }
                             else
                             {
                                 XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
                                 idElement.SetAttribute("CP", text5);
-                                xmlElement.AppendChild(idElement);
+                                rangeElement.AppendChild(idElement);
                             }
                         }
                         break;
@@ -1543,25 +1543,25 @@ namespace cpservices
                     {
                         string b = string.Empty;
                         string text8 = string.Empty;
-                        for (int num29 = 0; num29 < elementsByTagName.Count; num29++)
+                        for (int num29 = 0; num29 < sourceKinds.Count; num29++)
                         {
-                            text8 = elementsByTagName[num29].Name;
+                            text8 = sourceKinds[num29].Name;
                             if (text8.Equals("NONE"))
                             {
-                                b = elementsByTagName[num29].Attributes["CP"].Value;
+                                b = sourceKinds[num29].Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
                                     XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", "NONE");
                                     noneElement.SetAttribute("CP", b);
                                     noneElement.InnerText = string.Empty;
-                                    xmlElement.AppendChild(noneElement);
+                                    rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", b);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
                             else if (text8.Equals("DIGITAL_UCL_DLL_TYPE") || text8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
@@ -1585,7 +1585,7 @@ namespace cpservices
                                         flag8 = true;
                                     }
                                 }
-                                else if (carrierDataversion == 1 ? this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, carrierHandle, "0500") : this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
+                                else if (scaleId == 1 ? this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, versionCode, "0500") : this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
                                 {
                                     flag8 = true;
                                 }
@@ -1632,13 +1632,13 @@ namespace cpservices
                                                 aliasElement.SetAttribute("TypeID", text8);
                                                 aliasElement.SetAttribute("CP", b);
                                                 aliasElement.InnerText = aliasNode.InnerText;
-                                                xmlElement.AppendChild(aliasElement);
+                                                rangeElement.AppendChild(aliasElement);
                                             }
                                             else
                                             {
                                                 XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", b);
-                                                xmlElement.AppendChild(idElement);
+                                                rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
@@ -1679,13 +1679,13 @@ namespace cpservices
                                             aliasElement.SetAttribute("TypeID", text8);
                                             aliasElement.SetAttribute("CP", b);
                                             aliasElement.InnerText = aliasNode.InnerText;
-                                            xmlElement.AppendChild(aliasElement);
+                                            rangeElement.AppendChild(aliasElement);
                                         }
                                         else
                                         {
                                             XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", b);
-                                            xmlElement.AppendChild(idElement);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                     }
                                 }
@@ -1698,25 +1698,25 @@ namespace cpservices
                     {
                         string b = string.Empty;
                         string text8 = string.Empty;
-                        for (int num32 = 0; num32 < elementsByTagName.Count; num32++)
+                        for (int num32 = 0; num32 < sourceKinds.Count; num32++)
                         {
-                            text8 = elementsByTagName[num32].Name;
+                            text8 = sourceKinds[num32].Name;
                             if (text8.Equals("NONE"))
                             {
-                                b = elementsByTagName[num32].Attributes["CP"].Value;
+                                b = sourceKinds[num32].Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
                                     XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", "NONE");
                                     noneElement.SetAttribute("CP", b);
                                     noneElement.InnerText = string.Empty;
-                                    xmlElement.AppendChild(noneElement);
+                                    rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", b);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                                 continue;
                             }
@@ -1815,13 +1815,13 @@ namespace cpservices
                                             userElement.SetAttribute("TypeID", text8);
                                             userElement.SetAttribute("CP", userValue);
                                             userElement.InnerText = string.Empty;
-                                            xmlElement.AppendChild(userElement);
+                                            rangeElement.AppendChild(userElement);
                                         }
                                         else
                                         {
                                             XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + userValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", userValue);
-                                            xmlElement.AppendChild(idElement);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                     }
                                 }
@@ -1852,13 +1852,13 @@ namespace cpservices
                                     aliasElement.SetAttribute("TypeID", text8);
                                     aliasElement.SetAttribute("CP", b);
                                     aliasElement.InnerText = aliasNode.InnerText;
-                                    xmlElement.AppendChild(aliasElement);
+                                    rangeElement.AppendChild(aliasElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", b);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
                         }
@@ -1877,9 +1877,9 @@ namespace cpservices
                         string name9 = string.Empty;
                         string cpValue = string.Empty;
                         XmlNode xmlNode29 = null;
-                        for (int num34 = 0; num34 < elementsByTagName.Count; num34++)
+                        for (int num34 = 0; num34 < sourceKinds.Count; num34++)
                         {
-                            xmlNode29 = elementsByTagName[num34];
+                            xmlNode29 = sourceKinds[num34];
                             name9 = xmlNode29.Name;
                             bool addZero;
                             if (name9.Equals("SELECTED") || name9.Equals("LASTFREECH"))
@@ -1941,13 +1941,13 @@ namespace cpservices
                                                 aliasElement.SetAttribute("TypeID", name9);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = innerText11;
-                                                xmlElement.AppendChild(aliasElement);
+                                                rangeElement.AppendChild(aliasElement);
                                             }
                                             else
                                             {
                                                 XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", cpValue);
-                                                xmlElement.AppendChild(idElement);
+                                                rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
@@ -1971,13 +1971,13 @@ namespace cpservices
                                     XmlElement zeroElement = xdocDyn.CreateNode(XmlNodeType.Element, name9, string.Empty) as XmlElement;
                                     zeroElement.SetAttribute("TypeID", name9);
                                     zeroElement.SetAttribute("CP", cpValue);
-                                    xmlElement.AppendChild(zeroElement);
+                                    rangeElement.AppendChild(zeroElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
                         }
@@ -1991,9 +1991,9 @@ namespace cpservices
                     {
                         string a5 = string.Empty;
                         string to = string.Empty;
-                        for (int num36 = 0; num36 < elementsByTagName.Count; num36++)
+                        for (int num36 = 0; num36 < sourceKinds.Count; num36++)
                         {
-                            XmlNode xmlNode31 = elementsByTagName[num36];
+                            XmlNode xmlNode31 = sourceKinds[num36];
                             a5 = xmlNode31.Name;
                             if (a5.Equals("NONE") || a5.Equals("SELECTED") || a5.Equals("LASTACTIVECH"))
                             {
@@ -2003,13 +2003,13 @@ namespace cpservices
                                     XmlElement fixedElement = xdocDyn.CreateNode(XmlNodeType.Element, a5, string.Empty) as XmlElement;
                                     fixedElement.SetAttribute("TypeID", a5);
                                     fixedElement.SetAttribute("CP", to);
-                                    xmlElement.AppendChild(fixedElement);
+                                    rangeElement.AppendChild(fixedElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + to, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", to);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
                             else if (a5.Equals("CNV_PER_CMP_TYPE"))
@@ -2052,13 +2052,13 @@ namespace cpservices
                                                         aliasElement.SetAttribute("TypeID", a5);
                                                         aliasElement.SetAttribute("CP", to);
                                                         aliasElement.InnerText = innerText12;
-                                                        xmlElement.AppendChild(aliasElement);
+                                                        rangeElement.AppendChild(aliasElement);
                                                     }
                                                     else
                                                     {
                                                         XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + to, string.Empty) as XmlElement;
                                                         idElement.SetAttribute("CP", to);
-                                                        xmlElement.AppendChild(idElement);
+                                                        rangeElement.AppendChild(idElement);
                                                     }
                                                 }
                                             }
@@ -2089,9 +2089,9 @@ namespace cpservices
                         bool trpiField = fldID == "TEL_OTTRPIT" || fldID == "TEL_OTTRPITID";
                         string a6 = string.Empty;
                         string txTrpi = string.Empty;
-                        for (int num38 = 0; num38 < elementsByTagName.Count; num38++)
+                        for (int num38 = 0; num38 < sourceKinds.Count; num38++)
                         {
-                            XmlNode xmlNode33 = elementsByTagName[num38];
+                            XmlNode xmlNode33 = sourceKinds[num38];
                             a6 = xmlNode33.Name;
                             if (a6 == "NONE")
                             {
@@ -2101,13 +2101,13 @@ namespace cpservices
                                     XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, a6, string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", a6);
                                     noneElement.SetAttribute("CP", txTrpi);
-                                    xmlElement.AppendChild(noneElement);
+                                    rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", txTrpi);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
                             // This is a separate if and not an else-if, so NONE also reaches the
@@ -2121,13 +2121,13 @@ namespace cpservices
                                     XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, a6, string.Empty) as XmlElement;
                                     selectedElement.SetAttribute("TypeID", a6);
                                     selectedElement.SetAttribute("CP", txTrpi);
-                                    xmlElement.AppendChild(selectedElement);
+                                    rangeElement.AppendChild(selectedElement);
                                 }
                                 else
                                 {
                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", txTrpi);
-                                    xmlElement.AppendChild(idElement);
+                                    rangeElement.AppendChild(idElement);
                                 }
                             }
                             else if (a6.Equals("CNV_PER_CMP_TYPE"))
@@ -2186,13 +2186,13 @@ namespace cpservices
                                                     aliasElement.SetAttribute("TypeID", a6);
                                                     aliasElement.SetAttribute("CP", txTrpi);
                                                     aliasElement.InnerText = innerText13;
-                                                    xmlElement.AppendChild(aliasElement);
+                                                    rangeElement.AppendChild(aliasElement);
                                                 }
                                                 else
                                                 {
                                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
                                                     idElement.SetAttribute("CP", txTrpi);
-                                                    xmlElement.AppendChild(idElement);
+                                                    rangeElement.AppendChild(idElement);
                                                 }
                                             }
                                         }
@@ -2205,7 +2205,7 @@ namespace cpservices
                     case "MDCSYS_MDCEMGCYPERSID":
                     case "MDCSYS_MDCEMGCYPERS":
                     {
-                        XmlNode xmlNode37 = xmlDocument.DocumentElement.SelectSingleNode("RANGE");
+                        XmlNode xmlNode37 = typeDocument.DocumentElement.SelectSingleNode("RANGE");
                         // Unfiltered MDC emergency list: NONE, every channel whose transmit
                         // signalling is MDC, then SELECTED taken from CP.
                         if (fldID.Equals("MDCSYS_MDCEMGCYPERS") && listID == -1 && listLetID == -1)
@@ -2215,7 +2215,7 @@ namespace cpservices
                             XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", b3);
-                            xmlElement.AppendChild(noneElement);
+                            rangeElement.AppendChild(noneElement);
                             EmphasisList channels = this.legacyTables.GetTable("CP_TXSIGSYSITTYPE");
                             for (int num40 = 0; num40 < channels.GetCount(); num40++)
                             {
@@ -2231,7 +2231,7 @@ namespace cpservices
                                     aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                     aliasElement.SetAttribute("CP", b3);
                                     aliasElement.InnerText = alias;
-                                    xmlElement.AppendChild(aliasElement);
+                                    rangeElement.AppendChild(aliasElement);
                                 }
                             }
                             XmlNode selectedNode = xmlNode37.SelectSingleNode("SELECTED");
@@ -2239,7 +2239,7 @@ namespace cpservices
                             XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                             selectedElement.SetAttribute("TypeID", "SELECTED");
                             selectedElement.SetAttribute("CP", b3);
-                            xmlElement.AppendChild(selectedElement);
+                            rangeElement.AppendChild(selectedElement);
                             break;
                         }
                         string alarmType;
@@ -2253,13 +2253,13 @@ namespace cpservices
                                 XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, xmlNode38.Name, string.Empty) as XmlElement;
                                 disabledElement.SetAttribute("TypeID", xmlNode38.Name);
                                 disabledElement.SetAttribute("CP", value2);
-                                xmlElement.AppendChild(disabledElement);
+                                rangeElement.AppendChild(disabledElement);
                             }
-                            else if (elementsByTagName[0].Name.Equals("NONE"))
+                            else if (sourceKinds[0].Name.Equals("NONE"))
                             {
                                 XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value2, string.Empty) as XmlElement;
                                 disabledIdElement.SetAttribute("CP", value2);
-                                xmlElement.AppendChild(disabledIdElement);
+                                rangeElement.AppendChild(disabledIdElement);
                             }
                             break;
                         }
@@ -2312,13 +2312,13 @@ namespace cpservices
                                             aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = alias;
-                                            xmlElement.AppendChild(aliasElement);
+                                            rangeElement.AppendChild(aliasElement);
                                         }
-                                        else if (elementsByTagName[0].Name.Equals("CNV_PER_CMP_TYPE"))
+                                        else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                         {
                                             XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
-                                            xmlElement.AppendChild(idElement);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                     }
                                 }
@@ -2338,20 +2338,20 @@ namespace cpservices
                             XmlElement allElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                             allElement.SetAttribute("TypeID", "SELECTED");
                             allElement.SetAttribute("CP", allValue);
-                            xmlElement.AppendChild(allElement);
+                            rangeElement.AppendChild(allElement);
                         }
-                        else if (elementsByTagName[0].Name.Equals("SELECTED"))
+                        else if (sourceKinds[0].Name.Equals("SELECTED"))
                         {
                             XmlElement allIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
                             allIdElement.SetAttribute("CP", allValue);
-                            xmlElement.AppendChild(allIdElement);
+                            rangeElement.AppendChild(allIdElement);
                         }
                         break;
                     }
                     case "AU_MDCSYS":
                     case "AU_MDCSYSID":
                     {
-                        this.BuildStandardRange(fldID, listID, listLetID, elementsByTagName, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
+                        this.BuildStandardRange(fldID, listID, listLetID, sourceKinds, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
                         SortedList htSys = this.GetAliasInfo(arrFields, "MDC_SYS_CMP_TYPE");
                         if (htSys != null)
                         {
@@ -2434,7 +2434,7 @@ namespace cpservices
                         // method returns and the RANGE keeps the cleared or earlier content.
                         if (!fldID.Equals("SSP_CNVPERCOMP") || this.fieldTables.FieldExists(fldID, out dependencyFields, true))
                         {
-                            this.BuildStandardRange(fldID, listID, listLetID, elementsByTagName, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
+                            this.BuildStandardRange(fldID, listID, listLetID, sourceKinds, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
                             break;
                         }
                         return;
@@ -2466,14 +2466,14 @@ namespace cpservices
                                 maxItems = 7;
                                 break;
                         }
-                        if (xmlElement == null)
+                        if (rangeElement == null)
                         {
                             CCustomException customException = ErrorFactory.Create(1070u, base.GetType().ToString(), "GetItemRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                             throw customException;
                         }
-                        for (int num42 = 0; num42 < elementsByTagName.Count; num42++)
+                        for (int num42 = 0; num42 < sourceKinds.Count; num42++)
                         {
-                            XmlNode xmlNode42 = elementsByTagName[num42];
+                            XmlNode xmlNode42 = sourceKinds[num42];
                             if (xmlNode42.NodeType.Equals(XmlNodeType.Element))
                             {
                                 string name10 = xmlNode42.Name;
@@ -2486,14 +2486,14 @@ namespace cpservices
                                         // Outside index mode, NONE takes its CP from the
                                         // definition's ID attribute. Index mode uses CP.
                                         noneElement.SetAttribute("CP", xmlNode42.Attributes["ID"].Value);
-                                        xmlElement.AppendChild(noneElement);
+                                        rangeElement.AppendChild(noneElement);
                                     }
                                     else
                                     {
                                         string value3 = xmlNode42.Attributes["CP"].Value;
                                         XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value3, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", value3);
-                                        xmlElement.AppendChild(idElement);
+                                        rangeElement.AppendChild(idElement);
                                     }
                                 }
                                 else if (name10.Equals("CNV_PER_CMP_TYPE"))
@@ -2522,13 +2522,13 @@ namespace cpservices
                                             aliasElement.SetAttribute("TypeID", name10);
                                             aliasElement.SetAttribute("CP", innerText16);
                                             aliasElement.InnerText = innerText17;
-                                            xmlElement.AppendChild(aliasElement);
+                                            rangeElement.AppendChild(aliasElement);
                                         }
                                         else
                                         {
                                             XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + innerText16, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", innerText16);
-                                            xmlElement.AppendChild(idElement);
+                                            rangeElement.AppendChild(idElement);
                                         }
                                         num43++;
                                     }
@@ -2549,9 +2549,9 @@ namespace cpservices
                         {
                             if ((fldID.Equals("CP_RXSIGSYSIT") || fldID.Equals("CP_TXSIGSYSIT")) && listID == -1 && listLetID == -1)
                             {
-                                for (int num45 = 0; num45 < elementsByTagName.Count; num45++)
+                                for (int num45 = 0; num45 < sourceKinds.Count; num45++)
                                 {
-                                    XmlNode xmlNode44 = elementsByTagName[num45];
+                                    XmlNode xmlNode44 = sourceKinds[num45];
                                     if (xmlNode44.NodeType == XmlNodeType.Element)
                                     {
                                         string name11 = xmlNode44.Name;
@@ -2560,7 +2560,7 @@ namespace cpservices
                                             XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name11, string.Empty) as XmlElement;
                                             noneElement.SetAttribute("TypeID", name11);
                                             noneElement.SetAttribute("CP", xmlNode44.Attributes["CP"].Value);
-                                            xmlElement.AppendChild(noneElement);
+                                            rangeElement.AppendChild(noneElement);
                                         }
                                         else if (name11.Equals("MDC_SYS_CMP_TYPE") || name11.Equals("DIGITAL_SIG_SYS_CMP_TYPE") || name11.Equals("QCII_SYS_CMP_TYPE"))
                                         {
@@ -2587,7 +2587,7 @@ namespace cpservices
                                                     aliasElement.SetAttribute("TypeID", name11);
                                                     aliasElement.SetAttribute("CP", systemId);
                                                     aliasElement.InnerText = innerText18;
-                                                    xmlElement.AppendChild(aliasElement);
+                                                    rangeElement.AppendChild(aliasElement);
                                                 }
                                             }
                                         }
@@ -2606,9 +2606,9 @@ namespace cpservices
                             {
                                 flag21 = true;
                             }
-                            for (int num47 = 0; num47 < elementsByTagName.Count; num47++)
+                            for (int num47 = 0; num47 < sourceKinds.Count; num47++)
                             {
-                                XmlNode xmlNode46 = elementsByTagName[num47];
+                                XmlNode xmlNode46 = sourceKinds[num47];
                                 if (xmlNode46.NodeType == XmlNodeType.Element)
                                 {
                                     string a11 = xmlNode46.Name;
@@ -2621,14 +2621,14 @@ namespace cpservices
                                                 XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, a11, string.Empty) as XmlElement;
                                                 noneElement.SetAttribute("TypeID", a11);
                                                 noneElement.SetAttribute("CP", xmlNode46.Attributes["CP"].Value);
-                                                xmlElement.AppendChild(noneElement);
+                                                rangeElement.AppendChild(noneElement);
                                             }
                                             else
                                             {
                                                 string noneValue = xmlNode46.Attributes["CP"].Value;
                                                 XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", noneValue);
-                                                xmlElement.AppendChild(idElement);
+                                                rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
@@ -2659,13 +2659,13 @@ namespace cpservices
                                                     aliasElement.SetAttribute("TypeID", a11);
                                                     aliasElement.SetAttribute("CP", systemId);
                                                     aliasElement.InnerText = innerText19;
-                                                    xmlElement.AppendChild(aliasElement);
+                                                    rangeElement.AppendChild(aliasElement);
                                                 }
                                                 else
                                                 {
                                                     XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + systemId, string.Empty) as XmlElement;
                                                     idElement.SetAttribute("CP", systemId);
-                                                    xmlElement.AppendChild(idElement);
+                                                    rangeElement.AppendChild(idElement);
                                                 }
                                             }
                                         }
@@ -2685,7 +2685,7 @@ namespace cpservices
                         {
                             XmlElement zeroIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + a12, string.Empty) as XmlElement;
                             zeroIdElement.SetAttribute("CP", a12);
-                            xmlElement.AppendChild(zeroIdElement);
+                            rangeElement.AppendChild(zeroIdElement);
                             break;
                         }
                         if (!fldID.Equals("CP_RXSIGSYSIT") && !fldID.Equals("CP_TXSIGSYSIT"))
@@ -2697,7 +2697,7 @@ namespace cpservices
                             XmlElement xmlElement57 = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                             xmlElement57.SetAttribute("TypeID", "NONE");
                             xmlElement57.SetAttribute("CP", a12);
-                            xmlElement.AppendChild(xmlElement57);
+                            rangeElement.AppendChild(xmlElement57);
                             XmlNode dssNode;
                             this.GetListNode("DSS_ALIAS", 0, -1, out dssNode);
                             string a13 = "DIGITAL_SIG_SYS_CMP_TYPE";
@@ -2705,7 +2705,7 @@ namespace cpservices
                             xmlElement58.SetAttribute("TypeID", a13);
                             xmlElement58.SetAttribute("CP", a12);
                             xmlElement58.InnerText = dssNode.InnerText;
-                            xmlElement.AppendChild(xmlElement58);
+                            rangeElement.AppendChild(xmlElement58);
                             break;
                         }
                         string channelType;
@@ -2717,7 +2717,7 @@ namespace cpservices
                             XmlElement xmlElement59 = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                             xmlElement59.SetAttribute("TypeID", "NONE");
                             xmlElement59.SetAttribute("CP", a12);
-                            xmlElement.AppendChild(xmlElement59);
+                            rangeElement.AppendChild(xmlElement59);
                             break;
                         }
                         XmlNode digitalSystemNode;
@@ -2730,7 +2730,7 @@ namespace cpservices
                         {
                             xmlElement60.InnerText = digitalSystemNode.InnerText;
                         }
-                        xmlElement.AppendChild(xmlElement60);
+                        rangeElement.AppendChild(xmlElement60);
                         break;
                     }
                     case "TP_PERSIT":
@@ -2744,9 +2744,9 @@ namespace cpservices
                             break;
                         }
                         string text10 = string.Empty;
-                        for (int num49 = 0; num49 < elementsByTagName.Count; num49++)
+                        for (int num49 = 0; num49 < sourceKinds.Count; num49++)
                         {
-                            XmlNode xmlNode48 = elementsByTagName[num49];
+                            XmlNode xmlNode48 = sourceKinds[num49];
                             if (xmlNode48.NodeType.Equals(XmlNodeType.Element))
                             {
                                 string name12 = xmlNode48.Name;
@@ -2794,13 +2794,13 @@ namespace cpservices
                                                 aliasElement.SetAttribute("TypeID", name12);
                                                 aliasElement.SetAttribute("CP", text10);
                                                 aliasElement.InnerText = innerText20;
-                                                xmlElement.AppendChild(aliasElement);
+                                                rangeElement.AppendChild(aliasElement);
                                             }
                                             else
                                             {
                                                 XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text10, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", text10);
-                                                xmlElement.AppendChild(idElement);
+                                                rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
@@ -2812,14 +2812,14 @@ namespace cpservices
                 }
                 // Several sources can add "ID0", for example NONE and a zero-valued item. Only the
                 // first one is kept when the range is not per item.
-                if (hasIndexID && excludeOwnID && !constantInt)
+                if (hasIndexID && excludeOwnID && !ownItemDependent)
                 {
-                    XmlNodeList xmlNodeList4 = xmlElement.SelectNodes("ID0");
+                    XmlNodeList xmlNodeList4 = rangeElement.SelectNodes("ID0");
                     if (xmlNodeList4.Count > 1)
                     {
                         for (int count = 1; count < xmlNodeList4.Count; count++)
                         {
-                            xmlElement.RemoveChild(xmlNodeList4[count]);
+                            rangeElement.RemoveChild(xmlNodeList4[count]);
                         }
                     }
                 }
