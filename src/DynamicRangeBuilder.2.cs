@@ -1468,23 +1468,23 @@ namespace cpservices
                     case "OTC_TXTMSGITEMID":
                     case "OTC_TXTMSGITEM":
                     {
-                        string text5 = string.Empty;
+                        string cpValue = string.Empty;
                         // Unfiltered OTC text list: NONE plus every quick text, identified by
                         // ListLetID.
                         if (fldID.Equals("OTC_TXTMSGITEM") && listID == -1 && listLetID == -1)
                         {
                             XmlNode noneNode = typeDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
-                            text5 = noneNode.Attributes["CP"].Value;
+                            cpValue = noneNode.Attributes["CP"].Value;
                             XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
-                            noneElement.SetAttribute("CP", text5);
+                            noneElement.SetAttribute("CP", cpValue);
                             noneElement.InnerText = string.Empty;
                             rangeElement.AppendChild(noneElement);
                             EmphasisList messages = this.legacyTables.GetTable("QCK_TXT_MSG_DLL_TYPE");
-                            for (int num27 = 0; num27 < messages.GetCount(); num27++)
+                            for (int messageIndex = 0; messageIndex < messages.GetCount(); messageIndex++)
                             {
-                                XmlNode message = messages.GetItem(num27);
-                                text5 = message.Attributes["ListLetID"].Value;
+                                XmlNode message = messages.GetItem(messageIndex);
+                                cpValue = message.Attributes["ListLetID"].Value;
                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                 aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
                                 aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
@@ -1499,28 +1499,28 @@ namespace cpservices
                         if (!callType.Equals("QUICKTXT"))
                         {
                             XmlNode emptyNode = typeDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
-                            text5 = emptyNode.Attributes["CP"].Value;
+                            cpValue = emptyNode.Attributes["CP"].Value;
                             if (!hasIndexID)
                             {
                                 XmlElement emptyElement = xdocDyn.CreateNode(XmlNodeType.Element, emptyNode.Name, string.Empty) as XmlElement;
                                 emptyElement.SetAttribute("TypeID", emptyNode.Name);
-                                emptyElement.SetAttribute("CP", text5);
+                                emptyElement.SetAttribute("CP", cpValue);
                                 emptyElement.InnerText = string.Empty;
                                 rangeElement.AppendChild(emptyElement);
                             }
                             else
                             {
-                                XmlElement emptyIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                emptyIdElement.SetAttribute("CP", text5);
+                                XmlElement emptyIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                emptyIdElement.SetAttribute("CP", cpValue);
                                 rangeElement.AppendChild(emptyIdElement);
                             }
                             break;
                         }
                         EmphasisList quickTexts = this.legacyTables.GetTable("QCK_TXT_MSG_DLL_TYPE");
-                        for (int num28 = 0; num28 < quickTexts.GetCount(); num28++)
+                        for (int messageIndex = 0; messageIndex < quickTexts.GetCount(); messageIndex++)
                         {
-                            XmlNode message = quickTexts.GetItem(num28);
-                            text5 = message.Attributes["ListLetID"].Value;
+                            XmlNode message = quickTexts.GetItem(messageIndex);
+                            cpValue = message.Attributes["ListLetID"].Value;
                             if (!hasIndexID)
                             {
                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
@@ -1531,8 +1531,8 @@ namespace cpservices
                             }
                             else
                             {
-                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text5, string.Empty) as XmlElement;
-                                idElement.SetAttribute("CP", text5);
+                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                idElement.SetAttribute("CP", cpValue);
                                 rangeElement.AppendChild(idElement);
                             }
                         }
@@ -1541,40 +1541,40 @@ namespace cpservices
                     case "OTC_UCLITEM":
                     case "OTC_UCLITEMID":
                     {
-                        string b = string.Empty;
-                        string text8 = string.Empty;
-                        for (int num29 = 0; num29 < sourceKinds.Count; num29++)
+                        string cpValue = string.Empty;
+                        string kindName = string.Empty;
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            text8 = sourceKinds[num29].Name;
-                            if (text8.Equals("NONE"))
+                            kindName = sourceKinds[kindIndex].Name;
+                            if (kindName.Equals("NONE"))
                             {
-                                b = sourceKinds[num29].Attributes["CP"].Value;
+                                cpValue = sourceKinds[kindIndex].Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
                                     XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", "NONE");
-                                    noneElement.SetAttribute("CP", b);
+                                    noneElement.SetAttribute("CP", cpValue);
                                     noneElement.InnerText = string.Empty;
                                     rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", b);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
                             }
-                            else if (text8.Equals("DIGITAL_UCL_DLL_TYPE") || text8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            else if (kindName.Equals("DIGITAL_UCL_DLL_TYPE") || kindName.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                             {
-                                bool digital = text8.Equals("DIGITAL_UCL_DLL_TYPE");
-                                bool flag8 = false;
+                                bool digital = kindName.Equals("DIGITAL_UCL_DLL_TYPE");
+                                bool contactsAllowed = false;
                                 // Unfiltered requests allow both contact kinds. Filtered ones
                                 // require OTC_CALLMODETYPE to match: Capacity Plus contacts need
                                 // DGTLCONVCAPPLUS, and digital contacts need DGTLCONV6PT25 unless
                                 // the firmware is primary "0500".
                                 if (listID == -1 && listLetID == -1)
                                 {
-                                    flag8 = true;
+                                    contactsAllowed = true;
                                 }
                                 else if (!digital)
                                 {
@@ -1582,12 +1582,12 @@ namespace cpservices
                                     this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
                                     if (callMode.Equals("DGTLCONVCAPPLUS"))
                                     {
-                                        flag8 = true;
+                                        contactsAllowed = true;
                                     }
                                 }
                                 else if (scaleId == 1 ? this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, versionCode, "0500") : this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0500"))
                                 {
-                                    flag8 = true;
+                                    contactsAllowed = true;
                                 }
                                 else
                                 {
@@ -1595,19 +1595,19 @@ namespace cpservices
                                     this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
                                     if (callMode.Equals("DGTLCONV6PT25"))
                                     {
-                                        flag8 = true;
+                                        contactsAllowed = true;
                                     }
                                 }
-                                if (flag8)
+                                if (contactsAllowed)
                                 {
-                                    EmphasisList contacts = this.legacyTables.GetTable(text8);
+                                    EmphasisList contacts = this.legacyTables.GetTable(kindName);
                                     string aliasTag = digital ? "DU_CALLALIAS" : "CAPPLUSUCL_CALLALIAS";
-                                    for (int num30 = 0; num30 < contacts.GetCount(); num30++)
+                                    for (int contactIndex = 0; contactIndex < contacts.GetCount(); contactIndex++)
                                     {
-                                        XmlNode contact = contacts.GetItem(num30);
+                                        XmlNode contact = contacts.GetItem(contactIndex);
                                         int contactListId = Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                        b = contact.Attributes["ListLetID"].Value;
+                                        cpValue = contact.Attributes["ListLetID"].Value;
                                         FeatureFlags status = this.GetCallFeatures(digital ? CallNodeType.Digital : CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
                                         bool add = false;
                                         // Contacts whose status lies within Conventional are
@@ -1629,27 +1629,27 @@ namespace cpservices
                                             {
                                                 XmlNode aliasNode = contact[aliasTag];
                                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                aliasElement.SetAttribute("TypeID", text8);
-                                                aliasElement.SetAttribute("CP", b);
+                                                aliasElement.SetAttribute("TypeID", kindName);
+                                                aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasNode.InnerText;
                                                 rangeElement.AppendChild(aliasElement);
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
-                                                idElement.SetAttribute("CP", b);
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
                                 }
                             }
-                            else if (text8.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
+                            else if (kindName.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
                             {
-                                bool flag10 = false;
+                                bool phoneAllowed = false;
                                 if (listID == -1 && listLetID == -1)
                                 {
-                                    flag10 = true;
+                                    phoneAllowed = true;
                                 }
                                 else
                                 {
@@ -1657,34 +1657,34 @@ namespace cpservices
                                     this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
                                     if (callMode.Equals("PHONECALLMODE"))
                                     {
-                                        flag10 = true;
+                                        phoneAllowed = true;
                                     }
                                 }
-                                if (flag10)
+                                if (phoneAllowed)
                                 {
                                     EmphasisList phoneContacts = this.legacyTables.GetTable("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
-                                    for (int num31 = 0; num31 < phoneContacts.GetCount(); num31++)
+                                    for (int contactIndex = 0; contactIndex < phoneContacts.GetCount(); contactIndex++)
                                     {
-                                        XmlNode contact = phoneContacts.GetItem(num31);
+                                        XmlNode contact = phoneContacts.GetItem(contactIndex);
                                         // These conversions check only that the identifiers are
                                         // numeric: a malformed ListID or ListLetID throws here,
                                         // and the values are not used.
                                         Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                        b = contact.Attributes["ListLetID"].Value;
+                                        cpValue = contact.Attributes["ListLetID"].Value;
                                         if (!hasIndexID)
                                         {
                                             XmlNode aliasNode = contact["PHNUCLELL_CALLALIAS"];
                                             XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                            aliasElement.SetAttribute("TypeID", text8);
-                                            aliasElement.SetAttribute("CP", b);
+                                            aliasElement.SetAttribute("TypeID", kindName);
+                                            aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = aliasNode.InnerText;
                                             rangeElement.AppendChild(aliasElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
-                                            idElement.SetAttribute("CP", b);
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
                                     }
@@ -1696,26 +1696,26 @@ namespace cpservices
                     case "PGK_UCLITEM":
                     case "PGK_UCLITEMID":
                     {
-                        string b = string.Empty;
-                        string text8 = string.Empty;
-                        for (int num32 = 0; num32 < sourceKinds.Count; num32++)
+                        string cpValue = string.Empty;
+                        string kindName = string.Empty;
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            text8 = sourceKinds[num32].Name;
-                            if (text8.Equals("NONE"))
+                            kindName = sourceKinds[kindIndex].Name;
+                            if (kindName.Equals("NONE"))
                             {
-                                b = sourceKinds[num32].Attributes["CP"].Value;
+                                cpValue = sourceKinds[kindIndex].Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
                                     XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", "NONE");
-                                    noneElement.SetAttribute("CP", b);
+                                    noneElement.SetAttribute("CP", cpValue);
                                     noneElement.InnerText = string.Empty;
                                     rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", b);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
                                 continue;
@@ -1726,33 +1726,33 @@ namespace cpservices
                             string aliasTag = null;
                             string userType = null;
                             CallNodeType callNodeType = CallNodeType.Digital;
-                            if (text8.Equals("DIGITAL_UCL_DLL_TYPE"))
+                            if (kindName.Equals("DIGITAL_UCL_DLL_TYPE"))
                             {
                                 requiredMode = "DGTLCONV6PT25";
                                 aliasTag = "DU_CALLALIAS";
                             }
-                            else if (text8.Equals("USER_DIGITAL_UCL_DLL_TYPE"))
+                            else if (kindName.Equals("USER_DIGITAL_UCL_DLL_TYPE"))
                             {
                                 requiredMode = "DGTLCONV6PT25";
                                 userType = "USER_DIGITAL_UCL_DLL_TYPE";
                             }
-                            else if (text8.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            else if (kindName.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                             {
                                 requiredMode = "DGTLCONVCAPPLUS";
                                 aliasTag = "CAPPLUSUCL_CALLALIAS";
                                 callNodeType = CallNodeType.CapacityPlus;
                             }
-                            else if (text8.Equals("USER_CAPACITY_PLUS_UCL_DLL_TYPE"))
+                            else if (kindName.Equals("USER_CAPACITY_PLUS_UCL_DLL_TYPE"))
                             {
                                 requiredMode = "DGTLCONVCAPPLUS";
                                 userType = "USER_CAPACITY_PLUS_UCL_DLL_TYPE";
                             }
-                            else if (text8.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
+                            else if (kindName.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
                             {
                                 requiredMode = "PHONECALLMODE";
                                 aliasTag = "PHNUCLELL_CALLALIAS";
                             }
-                            else if (text8.Equals("USER_UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
+                            else if (kindName.Equals("USER_UCL_GLB_PHONE_NUMBER_DLL_TYPE"))
                             {
                                 requiredMode = "PHONECALLMODE";
                                 userType = "USER_UCL_GLB_PHONE_NUMBER_DLL_TYPE";
@@ -1761,11 +1761,11 @@ namespace cpservices
                             {
                                 continue;
                             }
-                            bool flag11 = false;
+                            bool kindAllowed = false;
                             bool modeChecked = false;
                             if (listID == -1 && listLetID == -1)
                             {
-                                flag11 = true;
+                                kindAllowed = true;
                             }
                             else
                             {
@@ -1773,11 +1773,11 @@ namespace cpservices
                                 this.GetFieldText("PGK_KYMDTY", listID, listLetID, ref xdocEMSysIt, out keyMode);
                                 if (keyMode.Equals(requiredMode))
                                 {
-                                    flag11 = true;
+                                    kindAllowed = true;
                                     modeChecked = true;
                                 }
                             }
-                            if (!flag11)
+                            if (!kindAllowed)
                             {
                                 continue;
                             }
@@ -1812,7 +1812,7 @@ namespace cpservices
                                         if (!hasIndexID)
                                         {
                                             XmlElement userElement = xdocDyn.CreateNode(XmlNodeType.Element, "USERDEFINED", string.Empty) as XmlElement;
-                                            userElement.SetAttribute("TypeID", text8);
+                                            userElement.SetAttribute("TypeID", kindName);
                                             userElement.SetAttribute("CP", userValue);
                                             userElement.InnerText = string.Empty;
                                             rangeElement.AppendChild(userElement);
@@ -1827,14 +1827,14 @@ namespace cpservices
                                 }
                                 continue;
                             }
-                            bool phone = text8.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
-                            EmphasisList contacts = this.legacyTables.GetTable(text8);
-                            for (int num33 = 0; num33 < contacts.GetCount(); num33++)
+                            bool phone = kindName.Equals("UCL_GLB_PHONE_NUMBER_DLL_TYPE");
+                            EmphasisList contacts = this.legacyTables.GetTable(kindName);
+                            for (int contactIndex = 0; contactIndex < contacts.GetCount(); contactIndex++)
                             {
-                                XmlNode contact = contacts.GetItem(num33);
+                                XmlNode contact = contacts.GetItem(contactIndex);
                                 int contactListId = Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 int contactLetId = Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                b = contact.Attributes["ListLetID"].Value;
+                                cpValue = contact.Attributes["ListLetID"].Value;
                                 // Phone contacts have no status check. Digital and Capacity Plus
                                 // contacts must pass the RadioOnly/Available/NotAssigned mask.
                                 if (!phone)
@@ -1849,15 +1849,15 @@ namespace cpservices
                                 {
                                     XmlNode aliasNode = contact[aliasTag];
                                     XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                    aliasElement.SetAttribute("TypeID", text8);
-                                    aliasElement.SetAttribute("CP", b);
+                                    aliasElement.SetAttribute("TypeID", kindName);
+                                    aliasElement.SetAttribute("CP", cpValue);
                                     aliasElement.InnerText = aliasNode.InnerText;
                                     rangeElement.AppendChild(aliasElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + b, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", b);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
                             }
@@ -1874,35 +1874,35 @@ namespace cpservices
                         {
                             this.GetFieldText("SP_SCLSTTYPE", Convert.ToInt32(listID, NumberFormatInfo.InvariantInfo), -1, ref xdocEMSysIt, out scanType);
                         }
-                        string name9 = string.Empty;
+                        string kindName = string.Empty;
                         string cpValue = string.Empty;
-                        XmlNode xmlNode29 = null;
-                        for (int num34 = 0; num34 < sourceKinds.Count; num34++)
+                        XmlNode kindNode = null;
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            xmlNode29 = sourceKinds[num34];
-                            name9 = xmlNode29.Name;
+                            kindNode = sourceKinds[kindIndex];
+                            kindName = kindNode.Name;
                             bool addZero;
-                            if (name9.Equals("SELECTED") || name9.Equals("LASTFREECH"))
+                            if (kindName.Equals("SELECTED") || kindName.Equals("LASTFREECH"))
                             {
                                 addZero = true;
                             }
-                            else if (name9.Equals("LASTACTIVECH") || name9.Equals("LASTVOTEDCHANNEL"))
+                            else if (kindName.Equals("LASTACTIVECH") || kindName.Equals("LASTVOTEDCHANNEL"))
                             {
                                 // LASTACTIVECH is offered only for CONVSCAN, and LASTVOTEDCHANNEL
                                 // only for CONVVOTESCAN. Example: with CONVVOTESCAN, LASTACTIVECH
                                 // gives false.
-                                addZero = (scanType.Equals("CONVSCAN") || !name9.Equals("LASTACTIVECH")) && (scanType.Equals("CONVVOTESCAN") || !name9.Equals("LASTVOTEDCHANNEL"));
+                                addZero = (scanType.Equals("CONVSCAN") || !kindName.Equals("LASTACTIVECH")) && (scanType.Equals("CONVVOTESCAN") || !kindName.Equals("LASTVOTEDCHANNEL"));
                             }
-                            else if (name9.Equals("CNV_PER_CMP_TYPE"))
+                            else if (kindName.Equals("CNV_PER_CMP_TYPE"))
                             {
-                                string fileName;
-                                bool flag;
-                                this.GetTableInfo(name9, out fileName, out flag);
-                                EmphasisList channels = this.legacyTables.GetTable(fileName);
-                                for (int num35 = 0; num35 < channels.GetCount(); num35++)
+                                string aliasField;
+                                bool useListLetId;
+                                this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                EmphasisList channels = this.legacyTables.GetTable(aliasField);
+                                for (int channelIndex = 0; channelIndex < channels.GetCount(); channelIndex++)
                                 {
-                                    bool flag20 = false;
-                                    XmlNode channel = channels.GetItem(num35);
+                                    bool include = false;
+                                    XmlNode channel = channels.GetItem(channelIndex);
                                     int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string rxOnly;
                                     string persType;
@@ -1915,17 +1915,17 @@ namespace cpservices
                                     {
                                         if ((persType.Equals("ANLGCONV") || persType.Equals("SELECT5")) && rxOnly.Equals("0"))
                                         {
-                                            flag20 = true;
+                                            include = true;
                                         }
                                     }
                                     else if ((persType.Equals("ANLGCONV") || persType.Equals("SELECT5") || persType.Equals("DGTLCONV6PT25")) && rxOnly.Equals("0"))
                                     {
-                                        flag20 = true;
+                                        include = true;
                                     }
-                                    if (flag20)
+                                    if (include)
                                     {
-                                        string innerText11 = channel.InnerText;
-                                        if (flag)
+                                        string aliasText = channel.InnerText;
+                                        if (useListLetId)
                                         {
                                             cpValue = channel.Attributes["ListLetID"].Value;
                                         }
@@ -1933,14 +1933,14 @@ namespace cpservices
                                         {
                                             cpValue = channel.Attributes["ListID"].Value;
                                         }
-                                        if (innerText11.Length != 0)
+                                        if (aliasText.Length != 0)
                                         {
                                             if (!hasIndexID)
                                             {
                                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                aliasElement.SetAttribute("TypeID", name9);
+                                                aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
-                                                aliasElement.InnerText = innerText11;
+                                                aliasElement.InnerText = aliasText;
                                                 rangeElement.AppendChild(aliasElement);
                                             }
                                             else
@@ -1959,7 +1959,7 @@ namespace cpservices
                                 // An unexpected source kind for this field is reported as error
                                 // 1064.
                                 CCustomException ex4 = ErrorFactory.Create(1064u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                string errorMessage4 = string.Format("Type ID is out of range: {0}", name9);
+                                string errorMessage4 = string.Format("Type ID is out of range: {0}", kindName);
                                 ex4.AddErrorMessage(errorMessage4);
                                 throw ex4;
                             }
@@ -1968,8 +1968,8 @@ namespace cpservices
                                 cpValue = "0";
                                 if (!hasIndexID)
                                 {
-                                    XmlElement zeroElement = xdocDyn.CreateNode(XmlNodeType.Element, name9, string.Empty) as XmlElement;
-                                    zeroElement.SetAttribute("TypeID", name9);
+                                    XmlElement zeroElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    zeroElement.SetAttribute("TypeID", kindName);
                                     zeroElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(zeroElement);
                                 }
@@ -1989,42 +1989,42 @@ namespace cpservices
                     case "AU_RVRTPERS":
                     case "AU_RVRTPERSID":
                     {
-                        string a5 = string.Empty;
-                        string to = string.Empty;
-                        for (int num36 = 0; num36 < sourceKinds.Count; num36++)
+                        string kindName = string.Empty;
+                        string cpValue = string.Empty;
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            XmlNode xmlNode31 = sourceKinds[num36];
-                            a5 = xmlNode31.Name;
-                            if (a5.Equals("NONE") || a5.Equals("SELECTED") || a5.Equals("LASTACTIVECH"))
+                            XmlNode kindNode = sourceKinds[kindIndex];
+                            kindName = kindNode.Name;
+                            if (kindName.Equals("NONE") || kindName.Equals("SELECTED") || kindName.Equals("LASTACTIVECH"))
                             {
-                                to = xmlNode31.Attributes["CP"].Value;
+                                cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement fixedElement = xdocDyn.CreateNode(XmlNodeType.Element, a5, string.Empty) as XmlElement;
-                                    fixedElement.SetAttribute("TypeID", a5);
-                                    fixedElement.SetAttribute("CP", to);
+                                    XmlElement fixedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    fixedElement.SetAttribute("TypeID", kindName);
+                                    fixedElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(fixedElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + to, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", to);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
                             }
-                            else if (a5.Equals("CNV_PER_CMP_TYPE"))
+                            else if (kindName.Equals("CNV_PER_CMP_TYPE"))
                             {
-                                string fileName;
-                                bool flag2;
-                                this.GetTableInfo(a5, out fileName, out flag2);
-                                EmphasisList channels = this.legacyTables.GetTable(fileName);
-                                for (int num37 = 0; num37 < channels.GetCount(); num37++)
+                                string aliasField;
+                                bool useListLetId;
+                                this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                EmphasisList channels = this.legacyTables.GetTable(aliasField);
+                                for (int channelIndex = 0; channelIndex < channels.GetCount(); channelIndex++)
                                 {
-                                    XmlNode channel = channels.GetItem(num37);
-                                    int num33 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    XmlNode channel = channels.GetItem(channelIndex);
+                                    int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int channelLetId = -1;
                                     XmlNode persNode;
-                                    this.GetListNode("CP_PERSTYPE", num33, -1, out persNode);
+                                    this.GetListNode("CP_PERSTYPE", channelId, -1, out persNode);
                                     if (persNode.InnerText.Equals("ANLGCONV") || persNode.InnerText.Equals("SELECT5"))
                                     {
                                         // For the AU revert fields, Select 5 channels are left out
@@ -2032,32 +2032,32 @@ namespace cpservices
                                         if (!persNode.InnerText.Equals("SELECT5") || (fldID != "AU_RVRTPERS" && fldID != "AU_RVRTPERSID"))
                                         {
                                             XmlNode rxOnlyNode;
-                                            this.FindFieldNode("CP_RXONLYEN", num33, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
+                                            this.FindFieldNode("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
                                             if (rxOnlyNode.InnerText.Equals("0"))
                                             {
-                                                string innerText12 = channel.InnerText;
-                                                if (flag2)
+                                                string aliasText = channel.InnerText;
+                                                if (useListLetId)
                                                 {
-                                                    to = channel.Attributes["ListLetID"].Value;
+                                                    cpValue = channel.Attributes["ListLetID"].Value;
                                                 }
                                                 else
                                                 {
-                                                    to = channel.Attributes["ListID"].Value;
+                                                    cpValue = channel.Attributes["ListID"].Value;
                                                 }
-                                                if (innerText12.Length != 0)
+                                                if (aliasText.Length != 0)
                                                 {
                                                     if (!hasIndexID)
                                                     {
                                                         XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                        aliasElement.SetAttribute("TypeID", a5);
-                                                        aliasElement.SetAttribute("CP", to);
-                                                        aliasElement.InnerText = innerText12;
+                                                        aliasElement.SetAttribute("TypeID", kindName);
+                                                        aliasElement.SetAttribute("CP", cpValue);
+                                                        aliasElement.InnerText = aliasText;
                                                         rangeElement.AppendChild(aliasElement);
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + to, string.Empty) as XmlElement;
-                                                        idElement.SetAttribute("CP", to);
+                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        idElement.SetAttribute("CP", cpValue);
                                                         rangeElement.AppendChild(idElement);
                                                     }
                                                 }
@@ -2087,111 +2087,111 @@ namespace cpservices
                     case "MBPTTCHANSELECTION_ITEM7ID":
                     {
                         bool trpiField = fldID == "TEL_OTTRPIT" || fldID == "TEL_OTTRPITID";
-                        string a6 = string.Empty;
-                        string txTrpi = string.Empty;
-                        for (int num38 = 0; num38 < sourceKinds.Count; num38++)
+                        string kindName = string.Empty;
+                        string cpValue = string.Empty;
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            XmlNode xmlNode33 = sourceKinds[num38];
-                            a6 = xmlNode33.Name;
-                            if (a6 == "NONE")
+                            XmlNode kindNode = sourceKinds[kindIndex];
+                            kindName = kindNode.Name;
+                            if (kindName == "NONE")
                             {
-                                txTrpi = xmlNode33.Attributes["CP"].Value;
+                                cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, a6, string.Empty) as XmlElement;
-                                    noneElement.SetAttribute("TypeID", a6);
-                                    noneElement.SetAttribute("CP", txTrpi);
+                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    noneElement.SetAttribute("TypeID", kindName);
+                                    noneElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", txTrpi);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
                             }
                             // This is a separate if and not an else-if, so NONE also reaches the
                             // CNV_PER_CMP_TYPE check. It cannot match there, because the name is
                             // already "NONE".
-                            if (a6.Equals("SELECTED"))
+                            if (kindName.Equals("SELECTED"))
                             {
-                                txTrpi = xmlNode33.Attributes["CP"].Value;
+                                cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, a6, string.Empty) as XmlElement;
-                                    selectedElement.SetAttribute("TypeID", a6);
-                                    selectedElement.SetAttribute("CP", txTrpi);
+                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    selectedElement.SetAttribute("TypeID", kindName);
+                                    selectedElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(selectedElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
-                                    idElement.SetAttribute("CP", txTrpi);
+                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
                             }
-                            else if (a6.Equals("CNV_PER_CMP_TYPE"))
+                            else if (kindName.Equals("CNV_PER_CMP_TYPE"))
                             {
-                                string fileName;
-                                bool flag3;
-                                this.GetTableInfo(a6, out fileName, out flag3);
-                                EmphasisList channels = this.legacyTables.GetTable(fileName);
-                                for (int num39 = 0; num39 < channels.GetCount(); num39++)
+                                string aliasField;
+                                bool useListLetId;
+                                this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                EmphasisList channels = this.legacyTables.GetTable(aliasField);
+                                for (int channelIndex = 0; channelIndex < channels.GetCount(); channelIndex++)
                                 {
-                                    XmlNode channel = channels.GetItem(num39);
-                                    int listID2 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                    int listLetID2 = -1;
+                                    XmlNode channel = channels.GetItem(channelIndex);
+                                    int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    int channelLetId = -1;
                                     XmlNode persNode;
-                                    this.GetListNode("CP_PERSTYPE", listID2, -1, out persNode);
+                                    this.GetListNode("CP_PERSTYPE", channelId, -1, out persNode);
                                     if (persNode != null && persNode.InnerText.Equals("DGTLCONV6PT25"))
                                     {
                                         bool include;
-                                        string a7 = string.Empty;
-                                        this.GetFieldText("CP_RXONLYEN", listID2, listLetID2, ref xdocEMSysIt, out a7);
+                                        string rxOnly = string.Empty;
+                                        this.GetFieldText("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnly);
                                         // TRPI fields need receive-only and trunk mode off. The
                                         // multi-button PTT items instead need enhanced mode and
                                         // the multi-site indicator off, and no scan list.
                                         if (trpiField)
                                         {
-                                            string a8 = string.Empty;
-                                            this.GetFieldText("CP_OBTRUNKMODE", listID2, listLetID2, ref xdocEMSysIt, out a8);
-                                            include = a7.Equals("0") && a8.Equals("0");
+                                            string trunkMode = string.Empty;
+                                            this.GetFieldText("CP_OBTRUNKMODE", channelId, channelLetId, ref xdocEMSysIt, out trunkMode);
+                                            include = rxOnly.Equals("0") && trunkMode.Equals("0");
                                         }
                                         else
                                         {
-                                            string a8 = string.Empty;
-                                            this.GetFieldText("CP_625EDMEN", listID2, listLetID2, ref xdocEMSysIt, out a8);
-                                            string a9 = string.Empty;
-                                            this.GetFieldText("CP_MLTSTPSNLTIND", listID2, listLetID2, ref xdocEMSysIt, out a9);
-                                            string a10 = string.Empty;
-                                            this.GetFieldText("CP_SCANPERSLISTITTYPE", listID2, listLetID2, ref xdocEMSysIt, out a10);
-                                            include = a7 == "0" && a8 == "0" && a9 == "0" && a10 == "NONE";
+                                            string enhancedMode = string.Empty;
+                                            this.GetFieldText("CP_625EDMEN", channelId, channelLetId, ref xdocEMSysIt, out enhancedMode);
+                                            string multiSiteIndicator = string.Empty;
+                                            this.GetFieldText("CP_MLTSTPSNLTIND", channelId, channelLetId, ref xdocEMSysIt, out multiSiteIndicator);
+                                            string scanListType = string.Empty;
+                                            this.GetFieldText("CP_SCANPERSLISTITTYPE", channelId, channelLetId, ref xdocEMSysIt, out scanListType);
+                                            include = rxOnly == "0" && enhancedMode == "0" && multiSiteIndicator == "0" && scanListType == "NONE";
                                         }
                                         if (include)
                                         {
-                                            string innerText13 = channel.InnerText;
-                                            if (flag3)
+                                            string aliasText = channel.InnerText;
+                                            if (useListLetId)
                                             {
-                                                txTrpi = channel.Attributes["ListLetID"].Value;
+                                                cpValue = channel.Attributes["ListLetID"].Value;
                                             }
                                             else
                                             {
-                                                txTrpi = channel.Attributes["ListID"].Value;
+                                                cpValue = channel.Attributes["ListID"].Value;
                                             }
-                                            if (innerText13.Length != 0)
+                                            if (aliasText.Length != 0)
                                             {
                                                 if (!hasIndexID)
                                                 {
                                                     XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                    aliasElement.SetAttribute("TypeID", a6);
-                                                    aliasElement.SetAttribute("CP", txTrpi);
-                                                    aliasElement.InnerText = innerText13;
+                                                    aliasElement.SetAttribute("TypeID", kindName);
+                                                    aliasElement.SetAttribute("CP", cpValue);
+                                                    aliasElement.InnerText = aliasText;
                                                     rangeElement.AppendChild(aliasElement);
                                                 }
                                                 else
                                                 {
-                                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + txTrpi, string.Empty) as XmlElement;
-                                                    idElement.SetAttribute("CP", txTrpi);
+                                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                    idElement.SetAttribute("CP", cpValue);
                                                     rangeElement.AppendChild(idElement);
                                                 }
                                             }
@@ -2205,40 +2205,40 @@ namespace cpservices
                     case "MDCSYS_MDCEMGCYPERSID":
                     case "MDCSYS_MDCEMGCYPERS":
                     {
-                        XmlNode xmlNode37 = typeDocument.DocumentElement.SelectSingleNode("RANGE");
+                        XmlNode rangeNode = typeDocument.DocumentElement.SelectSingleNode("RANGE");
                         // Unfiltered MDC emergency list: NONE, every channel whose transmit
                         // signalling is MDC, then SELECTED taken from CP.
                         if (fldID.Equals("MDCSYS_MDCEMGCYPERS") && listID == -1 && listLetID == -1)
                         {
-                            XmlNode noneNode = xmlNode37.SelectSingleNode("NONE");
-                            string b3 = noneNode.Attributes["CP"].Value;
+                            XmlNode noneNode = rangeNode.SelectSingleNode("NONE");
+                            string cpValue = noneNode.Attributes["CP"].Value;
                             XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
-                            noneElement.SetAttribute("CP", b3);
+                            noneElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(noneElement);
                             EmphasisList channels = this.legacyTables.GetTable("CP_TXSIGSYSITTYPE");
-                            for (int num40 = 0; num40 < channels.GetCount(); num40++)
+                            for (int channelIndex = 0; channelIndex < channels.GetCount(); channelIndex++)
                             {
-                                int channelId = Convert.ToInt32(channels.GetItem(num40).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                int channelId = Convert.ToInt32(channels.GetItem(channelIndex).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 string signalingType;
                                 this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
                                 if (signalingType.Equals("MDC_SYS_CMP_TYPE"))
                                 {
-                                    b3 = channelId.ToString(NumberFormatInfo.InvariantInfo);
+                                    cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
                                     string alias;
                                     this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
                                     XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                     aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
-                                    aliasElement.SetAttribute("CP", b3);
+                                    aliasElement.SetAttribute("CP", cpValue);
                                     aliasElement.InnerText = alias;
                                     rangeElement.AppendChild(aliasElement);
                                 }
                             }
-                            XmlNode selectedNode = xmlNode37.SelectSingleNode("SELECTED");
-                            b3 = selectedNode.Attributes["CP"].Value;
+                            XmlNode selectedNode = rangeNode.SelectSingleNode("SELECTED");
+                            cpValue = selectedNode.Attributes["CP"].Value;
                             XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                             selectedElement.SetAttribute("TypeID", "SELECTED");
-                            selectedElement.SetAttribute("CP", b3);
+                            selectedElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(selectedElement);
                             break;
                         }
@@ -2246,19 +2246,19 @@ namespace cpservices
                         this.GetFieldText("MDCSYS_EMGCYATYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
                         if (alarmType.Equals("STR_DISABLED"))
                         {
-                            XmlNode xmlNode38 = xmlNode37.SelectSingleNode("NONE");
-                            string value2 = xmlNode38.Attributes["CP"].Value;
+                            XmlNode disabledNode = rangeNode.SelectSingleNode("NONE");
+                            string disabledValue = disabledNode.Attributes["CP"].Value;
                             if (!hasIndexID)
                             {
-                                XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, xmlNode38.Name, string.Empty) as XmlElement;
-                                disabledElement.SetAttribute("TypeID", xmlNode38.Name);
-                                disabledElement.SetAttribute("CP", value2);
+                                XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, disabledNode.Name, string.Empty) as XmlElement;
+                                disabledElement.SetAttribute("TypeID", disabledNode.Name);
+                                disabledElement.SetAttribute("CP", disabledValue);
                                 rangeElement.AppendChild(disabledElement);
                             }
                             else if (sourceKinds[0].Name.Equals("NONE"))
                             {
-                                XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value2, string.Empty) as XmlElement;
-                                disabledIdElement.SetAttribute("CP", value2);
+                                XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + disabledValue, string.Empty) as XmlElement;
+                                disabledIdElement.SetAttribute("CP", disabledValue);
                                 rangeElement.AppendChild(disabledIdElement);
                             }
                             break;
@@ -2269,9 +2269,9 @@ namespace cpservices
                         // supplies the channels to leave out.
                         if (arrFields != null)
                         {
-                            for (int num41 = 0; num41 < arrFields.Count; num41++)
+                            for (int fieldListIndex = 0; fieldListIndex < arrFields.Count; fieldListIndex++)
                             {
-                                SortedList entries = (SortedList)arrFields[num41];
+                                SortedList entries = (SortedList)arrFields[fieldListIndex];
                                 if (entries.Count > 0 && ((ChannelEntry)entries.GetByIndex(0)).FieldId.Equals("CNV_PER_CMP_TYPE"))
                                 {
                                     excluded = entries;
@@ -2281,9 +2281,9 @@ namespace cpservices
                         }
                         int analogCount = 0;
                         int mdcCount = 0;
-                        for (int num42 = 0; num42 < signalingChannels.GetCount(); num42++)
+                        for (int channelIndex = 0; channelIndex < signalingChannels.GetCount(); channelIndex++)
                         {
-                            int channelId = Convert.ToInt32(signalingChannels.GetItem(num42).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                            int channelId = Convert.ToInt32(signalingChannels.GetItem(channelIndex).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                             if (excluded.Count <= 0 || excluded[channelId] == null)
                             {
                                 string cbChannel;
@@ -2331,8 +2331,8 @@ namespace cpservices
                         {
                             break;
                         }
-                        XmlNode xmlNode39 = xmlNode37.SelectSingleNode("SELECTED");
-                        string allValue = xmlNode39.Attributes["CP"].Value;
+                        XmlNode allNode = rangeNode.SelectSingleNode("SELECTED");
+                        string allValue = allNode.Attributes["CP"].Value;
                         if (!hasIndexID)
                         {
                             XmlElement allElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
@@ -2355,17 +2355,17 @@ namespace cpservices
                         SortedList htSys = this.GetAliasInfo(arrFields, "MDC_SYS_CMP_TYPE");
                         if (htSys != null)
                         {
-                            XmlNode xmlNode40 = xdocDyn.DocumentElement.SelectSingleNode("RANGE");
+                            XmlNode dynRangeNode = xdocDyn.DocumentElement.SelectSingleNode("RANGE");
                             // After the standard build, choices whose CP is listed in arrFields
                             // under MDC_SYS_CMP_TYPE are removed. The index steps back one after
                             // each removal so the next child is not skipped. Every child must have
                             // a numeric CP here.
-                            for (int num40 = 0; num40 < xmlNode40.ChildNodes.Count; num40++)
+                            for (int choiceIndex = 0; choiceIndex < dynRangeNode.ChildNodes.Count; choiceIndex++)
                             {
-                                if (htSys[Convert.ToInt32(xmlNode40.ChildNodes[num40].Attributes["CP"].Value, NumberFormatInfo.InvariantInfo)] != null)
+                                if (htSys[Convert.ToInt32(dynRangeNode.ChildNodes[choiceIndex].Attributes["CP"].Value, NumberFormatInfo.InvariantInfo)] != null)
                                 {
-                                    xmlNode40.RemoveChild(xmlNode40.ChildNodes[num40]);
-                                    num40--;
+                                    dynRangeNode.RemoveChild(dynRangeNode.ChildNodes[choiceIndex]);
+                                    choiceIndex--;
                                 }
                             }
                         }
@@ -2447,14 +2447,14 @@ namespace cpservices
                         {
                             return;
                         }
-                        XmlNode xmlNode41 = null;
-                        this.FindFieldNode("BR_WLREMCONMODE", listID, listLetID, true, ref xdocEMSysIt, out xmlNode41);
-                        string innerText15 = xmlNode41.InnerText;
+                        XmlNode remoteModeNode = null;
+                        this.FindFieldNode("BR_WLREMCONMODE", listID, listLetID, true, ref xdocEMSysIt, out remoteModeNode);
+                        string remoteMode = remoteModeNode.InnerText;
                         int maxItems = 0;
                         // The number of revert channels offered depends on the remote control
                         // mode: 5 for DC, 7 for TRC 7, and Trc15Frequencies for TRC 15. Any other
                         // mode leaves 0, so only NONE is offered.
-                        switch (innerText15)
+                        switch (remoteMode)
                         {
                             case "DC":
                                 maxItems = 5;
@@ -2471,66 +2471,66 @@ namespace cpservices
                             CCustomException customException = ErrorFactory.Create(1070u, base.GetType().ToString(), "GetItemRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                             throw customException;
                         }
-                        for (int num42 = 0; num42 < sourceKinds.Count; num42++)
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            XmlNode xmlNode42 = sourceKinds[num42];
-                            if (xmlNode42.NodeType.Equals(XmlNodeType.Element))
+                            XmlNode kindNode = sourceKinds[kindIndex];
+                            if (kindNode.NodeType.Equals(XmlNodeType.Element))
                             {
-                                string name10 = xmlNode42.Name;
-                                if (name10.Equals("NONE"))
+                                string kindName = kindNode.Name;
+                                if (kindName.Equals("NONE"))
                                 {
                                     if (!hasIndexID)
                                     {
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name10, string.Empty) as XmlElement;
-                                        noneElement.SetAttribute("TypeID", name10);
+                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        noneElement.SetAttribute("TypeID", kindName);
                                         // Outside index mode, NONE takes its CP from the
                                         // definition's ID attribute. Index mode uses CP.
-                                        noneElement.SetAttribute("CP", xmlNode42.Attributes["ID"].Value);
+                                        noneElement.SetAttribute("CP", kindNode.Attributes["ID"].Value);
                                         rangeElement.AppendChild(noneElement);
                                     }
                                     else
                                     {
-                                        string value3 = xmlNode42.Attributes["CP"].Value;
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value3, string.Empty) as XmlElement;
-                                        idElement.SetAttribute("CP", value3);
+                                        string noneValue = kindNode.Attributes["CP"].Value;
+                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
+                                        idElement.SetAttribute("CP", noneValue);
                                         rangeElement.AppendChild(idElement);
                                     }
                                 }
-                                else if (name10.Equals("CNV_PER_CMP_TYPE"))
+                                else if (kindName.Equals("CNV_PER_CMP_TYPE"))
                                 {
-                                    string fileName;
-                                    bool flag5;
-                                    this.GetTableInfo(name10, out fileName, out flag5);
+                                    string aliasField;
+                                    bool useListLetId;
+                                    this.GetTableInfo(kindName, out aliasField, out useListLetId);
                                     // Candidates are taken from ZP_PERSIT entries that point at
                                     // channels, in stored order, and stop after maxItems.
-                                    List<XmlNode> revertChannels = this.FindInstances("ZP_PERSIT", "TypeID", name10);
-                                    int num43 = 0;
-                                    foreach (XmlNode xmlNode43 in revertChannels)
+                                    List<XmlNode> revertChannels = this.FindInstances("ZP_PERSIT", "TypeID", kindName);
+                                    int addedCount = 0;
+                                    foreach (XmlNode revertEntry in revertChannels)
                                     {
-                                        if (num43 >= maxItems)
+                                        if (addedCount >= maxItems)
                                         {
                                             break;
                                         }
-                                        string innerText16 = xmlNode43.InnerText;
-                                        int num44 = Convert.ToInt32(innerText16, NumberFormatInfo.InvariantInfo);
+                                        string cpValue = revertEntry.InnerText;
+                                        int channelId = Convert.ToInt32(cpValue, NumberFormatInfo.InvariantInfo);
                                         XmlNode aliasNode;
-                                        this.FindFieldNode(fileName, num44, -1, out aliasNode);
-                                        string innerText17 = aliasNode.InnerText;
+                                        this.FindFieldNode(aliasField, channelId, -1, out aliasNode);
+                                        string aliasText = aliasNode.InnerText;
                                         if (!hasIndexID)
                                         {
                                             XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                            aliasElement.SetAttribute("TypeID", name10);
-                                            aliasElement.SetAttribute("CP", innerText16);
-                                            aliasElement.InnerText = innerText17;
+                                            aliasElement.SetAttribute("TypeID", kindName);
+                                            aliasElement.SetAttribute("CP", cpValue);
+                                            aliasElement.InnerText = aliasText;
                                             rangeElement.AppendChild(aliasElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + innerText16, string.Empty) as XmlElement;
-                                            idElement.SetAttribute("CP", innerText16);
+                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
-                                        num43++;
+                                        addedCount++;
                                     }
                                 }
                             }
@@ -2549,44 +2549,44 @@ namespace cpservices
                         {
                             if ((fldID.Equals("CP_RXSIGSYSIT") || fldID.Equals("CP_TXSIGSYSIT")) && listID == -1 && listLetID == -1)
                             {
-                                for (int num45 = 0; num45 < sourceKinds.Count; num45++)
+                                for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                                 {
-                                    XmlNode xmlNode44 = sourceKinds[num45];
-                                    if (xmlNode44.NodeType == XmlNodeType.Element)
+                                    XmlNode kindNode = sourceKinds[kindIndex];
+                                    if (kindNode.NodeType == XmlNodeType.Element)
                                     {
-                                        string name11 = xmlNode44.Name;
-                                        if (name11.Equals("NONE"))
+                                        string kindName = kindNode.Name;
+                                        if (kindName.Equals("NONE"))
                                         {
-                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, name11, string.Empty) as XmlElement;
-                                            noneElement.SetAttribute("TypeID", name11);
-                                            noneElement.SetAttribute("CP", xmlNode44.Attributes["CP"].Value);
+                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            noneElement.SetAttribute("TypeID", kindName);
+                                            noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
                                             rangeElement.AppendChild(noneElement);
                                         }
-                                        else if (name11.Equals("MDC_SYS_CMP_TYPE") || name11.Equals("DIGITAL_SIG_SYS_CMP_TYPE") || name11.Equals("QCII_SYS_CMP_TYPE"))
+                                        else if (kindName.Equals("MDC_SYS_CMP_TYPE") || kindName.Equals("DIGITAL_SIG_SYS_CMP_TYPE") || kindName.Equals("QCII_SYS_CMP_TYPE"))
                                         {
-                                            string fileName;
-                                            bool flag;
-                                            this.GetTableInfo(name11, out fileName, out flag);
-                                            EmphasisList systems = this.legacyTables.GetTable(fileName);
-                                            for (int num46 = 0; num46 < systems.GetCount(); num46++)
+                                            string aliasField;
+                                            bool useListLetId;
+                                            this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                            EmphasisList systems = this.legacyTables.GetTable(aliasField);
+                                            for (int systemIndex = 0; systemIndex < systems.GetCount(); systemIndex++)
                                             {
-                                                XmlNode xmlNode45 = systems.GetItem(num46);
-                                                string innerText18 = xmlNode45.InnerText;
+                                                XmlNode systemNode = systems.GetItem(systemIndex);
+                                                string aliasText = systemNode.InnerText;
                                                 string systemId;
-                                                if (flag)
+                                                if (useListLetId)
                                                 {
-                                                    systemId = xmlNode45.Attributes["ListLetID"].Value;
+                                                    systemId = systemNode.Attributes["ListLetID"].Value;
                                                 }
                                                 else
                                                 {
-                                                    systemId = xmlNode45.Attributes["ListID"].Value;
+                                                    systemId = systemNode.Attributes["ListID"].Value;
                                                 }
-                                                if (innerText18.Length != 0)
+                                                if (aliasText.Length != 0)
                                                 {
                                                     XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                    aliasElement.SetAttribute("TypeID", name11);
+                                                    aliasElement.SetAttribute("TypeID", kindName);
                                                     aliasElement.SetAttribute("CP", systemId);
-                                                    aliasElement.InnerText = innerText18;
+                                                    aliasElement.InnerText = aliasText;
                                                     rangeElement.AppendChild(aliasElement);
                                                 }
                                             }
@@ -2595,70 +2595,70 @@ namespace cpservices
                                 }
                                 break;
                             }
-                            bool flag21 = true;
+                            bool analogOrSelect5 = true;
                             string persType;
                             this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out persType);
                             if (!persType.Equals("ANLGCONV") && !persType.Equals("SELECT5"))
                             {
-                                flag21 = false;
+                                analogOrSelect5 = false;
                             }
                             else
                             {
-                                flag21 = true;
+                                analogOrSelect5 = true;
                             }
-                            for (int num47 = 0; num47 < sourceKinds.Count; num47++)
+                            for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                             {
-                                XmlNode xmlNode46 = sourceKinds[num47];
-                                if (xmlNode46.NodeType == XmlNodeType.Element)
+                                XmlNode kindNode = sourceKinds[kindIndex];
+                                if (kindNode.NodeType == XmlNodeType.Element)
                                 {
-                                    string a11 = xmlNode46.Name;
-                                    if (a11.Equals("NONE"))
+                                    string kindName = kindNode.Name;
+                                    if (kindName.Equals("NONE"))
                                     {
-                                        if (flag21)
+                                        if (analogOrSelect5)
                                         {
                                             if (!hasIndexID)
                                             {
-                                                XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, a11, string.Empty) as XmlElement;
-                                                noneElement.SetAttribute("TypeID", a11);
-                                                noneElement.SetAttribute("CP", xmlNode46.Attributes["CP"].Value);
+                                                XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                                noneElement.SetAttribute("TypeID", kindName);
+                                                noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
                                                 rangeElement.AppendChild(noneElement);
                                             }
                                             else
                                             {
-                                                string noneValue = xmlNode46.Attributes["CP"].Value;
+                                                string noneValue = kindNode.Attributes["CP"].Value;
                                                 XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", noneValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
                                         }
                                     }
-                                    else if ((a11.Equals("MDC_SYS_CMP_TYPE") && flag21) || (a11.Equals("DIGITAL_SIG_SYS_CMP_TYPE") && !flag21) || (a11.Equals("QCII_SYS_CMP_TYPE") && flag21))
+                                    else if ((kindName.Equals("MDC_SYS_CMP_TYPE") && analogOrSelect5) || (kindName.Equals("DIGITAL_SIG_SYS_CMP_TYPE") && !analogOrSelect5) || (kindName.Equals("QCII_SYS_CMP_TYPE") && analogOrSelect5))
                                     {
-                                        string fileName2;
-                                        bool flag2;
-                                        this.GetTableInfo(a11, out fileName2, out flag2);
-                                        EmphasisList systems = this.legacyTables.GetTable(fileName2);
-                                        for (int num48 = 0; num48 < systems.GetCount(); num48++)
+                                        string aliasField;
+                                        bool useListLetId;
+                                        this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                        EmphasisList systems = this.legacyTables.GetTable(aliasField);
+                                        for (int systemIndex = 0; systemIndex < systems.GetCount(); systemIndex++)
                                         {
-                                            XmlNode xmlNode47 = systems.GetItem(num48);
-                                            string innerText19 = xmlNode47.InnerText;
+                                            XmlNode systemNode = systems.GetItem(systemIndex);
+                                            string aliasText = systemNode.InnerText;
                                             string systemId;
-                                            if (flag2)
+                                            if (useListLetId)
                                             {
-                                                systemId = xmlNode47.Attributes["ListLetID"].Value;
+                                                systemId = systemNode.Attributes["ListLetID"].Value;
                                             }
                                             else
                                             {
-                                                systemId = xmlNode47.Attributes["ListID"].Value;
+                                                systemId = systemNode.Attributes["ListID"].Value;
                                             }
-                                            if (innerText19.Length != 0)
+                                            if (aliasText.Length != 0)
                                             {
                                                 if (!hasIndexID)
                                                 {
                                                     XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                    aliasElement.SetAttribute("TypeID", a11);
+                                                    aliasElement.SetAttribute("TypeID", kindName);
                                                     aliasElement.SetAttribute("CP", systemId);
-                                                    aliasElement.InnerText = innerText19;
+                                                    aliasElement.InnerText = aliasText;
                                                     rangeElement.AppendChild(aliasElement);
                                                 }
                                                 else
@@ -2680,11 +2680,11 @@ namespace cpservices
                         }
                         // On other carriers there is a single digital signalling system, always
                         // with CP "0". Index fields get just ID0.
-                        string a12 = "0";
+                        string cpValue = "0";
                         if (fldID.Equals("CP_RXSIGSYSITID") || fldID.Equals("CP_TXSIGSYSITID"))
                         {
-                            XmlElement zeroIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + a12, string.Empty) as XmlElement;
-                            zeroIdElement.SetAttribute("CP", a12);
+                            XmlElement zeroIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                            zeroIdElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(zeroIdElement);
                             break;
                         }
@@ -2694,18 +2694,18 @@ namespace cpservices
                         }
                         if (listID == -1 && listLetID == -1)
                         {
-                            XmlElement xmlElement57 = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
-                            xmlElement57.SetAttribute("TypeID", "NONE");
-                            xmlElement57.SetAttribute("CP", a12);
-                            rangeElement.AppendChild(xmlElement57);
+                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                            noneElement.SetAttribute("TypeID", "NONE");
+                            noneElement.SetAttribute("CP", cpValue);
+                            rangeElement.AppendChild(noneElement);
                             XmlNode dssNode;
                             this.GetListNode("DSS_ALIAS", 0, -1, out dssNode);
-                            string a13 = "DIGITAL_SIG_SYS_CMP_TYPE";
-                            XmlElement xmlElement58 = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                            xmlElement58.SetAttribute("TypeID", a13);
-                            xmlElement58.SetAttribute("CP", a12);
-                            xmlElement58.InnerText = dssNode.InnerText;
-                            rangeElement.AppendChild(xmlElement58);
+                            string dssTypeId = "DIGITAL_SIG_SYS_CMP_TYPE";
+                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                            aliasElement.SetAttribute("TypeID", dssTypeId);
+                            aliasElement.SetAttribute("CP", cpValue);
+                            aliasElement.InnerText = dssNode.InnerText;
+                            rangeElement.AppendChild(aliasElement);
                             break;
                         }
                         string channelType;
@@ -2714,23 +2714,23 @@ namespace cpservices
                         // digital system alias.
                         if (channelType.Equals("ANLGCONV"))
                         {
-                            XmlElement xmlElement59 = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
-                            xmlElement59.SetAttribute("TypeID", "NONE");
-                            xmlElement59.SetAttribute("CP", a12);
-                            rangeElement.AppendChild(xmlElement59);
+                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                            noneElement.SetAttribute("TypeID", "NONE");
+                            noneElement.SetAttribute("CP", cpValue);
+                            rangeElement.AppendChild(noneElement);
                             break;
                         }
                         XmlNode digitalSystemNode;
                         this.GetListNode("DSS_ALIAS", 0, -1, out digitalSystemNode);
-                        string a14 = "DIGITAL_SIG_SYS_CMP_TYPE";
-                        XmlElement xmlElement60 = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                        xmlElement60.SetAttribute("TypeID", a14);
-                        xmlElement60.SetAttribute("CP", a12);
+                        string digitalSystemTypeId = "DIGITAL_SIG_SYS_CMP_TYPE";
+                        XmlElement digitalSystemElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                        digitalSystemElement.SetAttribute("TypeID", digitalSystemTypeId);
+                        digitalSystemElement.SetAttribute("CP", cpValue);
                         if (digitalSystemNode != null)
                         {
-                            xmlElement60.InnerText = digitalSystemNode.InnerText;
+                            digitalSystemElement.InnerText = digitalSystemNode.InnerText;
                         }
-                        rangeElement.AppendChild(xmlElement60);
+                        rangeElement.AppendChild(digitalSystemElement);
                         break;
                     }
                     case "TP_PERSIT":
@@ -2738,68 +2738,68 @@ namespace cpservices
                     case "DATAREVERT_PERSIT":
                     case "DATAREVERT_PERSITID":
                     {
-                        ArrayList arrayList2;
-                        if (!this.fieldTables.FieldExists(fldID, out arrayList2, true))
+                        ArrayList dependencyFields;
+                        if (!this.fieldTables.FieldExists(fldID, out dependencyFields, true))
                         {
                             break;
                         }
-                        string text10 = string.Empty;
-                        for (int num49 = 0; num49 < sourceKinds.Count; num49++)
+                        string cpValue = string.Empty;
+                        for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
-                            XmlNode xmlNode48 = sourceKinds[num49];
-                            if (xmlNode48.NodeType.Equals(XmlNodeType.Element))
+                            XmlNode kindNode = sourceKinds[kindIndex];
+                            if (kindNode.NodeType.Equals(XmlNodeType.Element))
                             {
-                                string name12 = xmlNode48.Name;
-                                string fileName4;
-                                bool flag6;
-                                this.GetTableInfo(name12, out fileName4, out flag6);
-                                EmphasisList channels = this.legacyTables.GetTable(fileName4);
-                                for (int num50 = 0; num50 < channels.GetCount(); num50++)
+                                string kindName = kindNode.Name;
+                                string aliasField;
+                                bool useListLetId;
+                                this.GetTableInfo(kindName, out aliasField, out useListLetId);
+                                EmphasisList channels = this.legacyTables.GetTable(aliasField);
+                                for (int channelIndex = 0; channelIndex < channels.GetCount(); channelIndex++)
                                 {
-                                    XmlNode channel = channels.GetItem(num50);
-                                    int num51 = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
-                                    string text11 = string.Empty;
-                                    this.GetFieldText("CP_PERSTYPE", num51, -1, ref xdocEMSysIt, out text11);
-                                    bool flag22 = false;
+                                    XmlNode channel = channels.GetItem(channelIndex);
+                                    int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
+                                    string persType = string.Empty;
+                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    bool include = false;
                                     // Transmit-power revert lists offer Capacity Plus voice
                                     // channels. Data revert lists offer Capacity Plus data
                                     // channels.
                                     if (!fldID.Equals("TP_PERSIT") && !fldID.Equals("TP_PERSITID"))
                                     {
-                                        if ((fldID.Equals("DATAREVERT_PERSIT") || fldID.Equals("DATAREVERT_PERSITID")) && text11.Equals("CAPPLUSDATACONV"))
+                                        if ((fldID.Equals("DATAREVERT_PERSIT") || fldID.Equals("DATAREVERT_PERSITID")) && persType.Equals("CAPPLUSDATACONV"))
                                         {
-                                            flag22 = true;
+                                            include = true;
                                         }
                                     }
-                                    else if (text11.Equals("CAPPLUSVOICECONV"))
+                                    else if (persType.Equals("CAPPLUSVOICECONV"))
                                     {
-                                        flag22 = true;
+                                        include = true;
                                     }
-                                    if (flag22)
+                                    if (include)
                                     {
-                                        string innerText20 = channel.InnerText;
-                                        if (flag6)
+                                        string aliasText = channel.InnerText;
+                                        if (useListLetId)
                                         {
-                                            text10 = channel.Attributes["ListLetID"].Value;
+                                            cpValue = channel.Attributes["ListLetID"].Value;
                                         }
                                         else
                                         {
-                                            text10 = channel.Attributes["ListID"].Value;
+                                            cpValue = channel.Attributes["ListID"].Value;
                                         }
-                                        if (innerText20.Length != 0)
+                                        if (aliasText.Length != 0)
                                         {
                                             if (!hasIndexID)
                                             {
                                                 XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                                                aliasElement.SetAttribute("TypeID", name12);
-                                                aliasElement.SetAttribute("CP", text10);
-                                                aliasElement.InnerText = innerText20;
+                                                aliasElement.SetAttribute("TypeID", kindName);
+                                                aliasElement.SetAttribute("CP", cpValue);
+                                                aliasElement.InnerText = aliasText;
                                                 rangeElement.AppendChild(aliasElement);
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + text10, string.Empty) as XmlElement;
-                                                idElement.SetAttribute("CP", text10);
+                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
                                         }
@@ -2814,12 +2814,12 @@ namespace cpservices
                 // first one is kept when the range is not per item.
                 if (hasIndexID && excludeOwnID && !ownItemDependent)
                 {
-                    XmlNodeList xmlNodeList4 = rangeElement.SelectNodes("ID0");
-                    if (xmlNodeList4.Count > 1)
+                    XmlNodeList zeroIdNodes = rangeElement.SelectNodes("ID0");
+                    if (zeroIdNodes.Count > 1)
                     {
-                        for (int count = 1; count < xmlNodeList4.Count; count++)
+                        for (int count = 1; count < zeroIdNodes.Count; count++)
                         {
-                            rangeElement.RemoveChild(xmlNodeList4[count]);
+                            rangeElement.RemoveChild(zeroIdNodes[count]);
                         }
                     }
                 }
