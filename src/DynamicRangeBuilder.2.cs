@@ -49,7 +49,7 @@ namespace cpservices
                     // and "TYPE" added. For example, "CP_EMSYSITID" gives "CP_EMSYSITTYPE". The
                     // field name must end in "ID" here, or Substring cuts off the wrong
                     // characters.
-                    typeFieldId = fldID.Substring(0, fldID.Length - "ID".Length) + "type".ToUpper(CultureInfo.InvariantCulture);
+                    typeFieldId = fldID.Substring(0, fldID.Length - "ID".Length) + "TYPE";
                     this.GetFieldText(typeFieldId, listID, listLetID, ref xdocEMSysIt, out itemTypeValue);
                     // The key becomes, for example, "CP_UKPPERSID@DIGITAL_UCL_DLL_TYPE", so each
                     // type value has its own cache entry.
@@ -57,7 +57,7 @@ namespace cpservices
                 }
                 else
                 {
-                    typeFieldId = fldID + "type".ToUpper(CultureInfo.InvariantCulture);
+                    typeFieldId = fldID + "TYPE";
                 }
                 // The clone captures RANGE before any choices are added. The cache branches append
                 // copies of new entries to it and store it under cacheKey, so a cached entry holds
@@ -748,8 +748,7 @@ namespace cpservices
                                 // node is reported as error 1092 and is not skipped.
                                 if (channel[aliasField] == null || channel["CP_PERSTYPE"] == null || channel["CP_RXONLYEN"] == null)
                                 {
-                                    CCustomException ex2 = ErrorFactory.Create(1092u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                    throw ex2;
+                                    throw ErrorFactory.Create(1092u, base.GetType().ToString(), "GetDynamicRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                 }
                                 if (!addedAliases.Contains(channel[aliasField].InnerText))
                                 {
@@ -1872,7 +1871,7 @@ namespace cpservices
                         // treated as CONVSCAN.
                         if (this.GetRadioFeatures().IsLegacyPlatform() && listID != -1)
                         {
-                            this.GetFieldText("SP_SCLSTTYPE", Convert.ToInt32(listID, NumberFormatInfo.InvariantInfo), -1, ref xdocEMSysIt, out scanType);
+                            this.GetFieldText("SP_SCLSTTYPE", listID, -1, ref xdocEMSysIt, out scanType);
                         }
                         string kindName = string.Empty;
                         string cpValue = string.Empty;
@@ -2468,8 +2467,7 @@ namespace cpservices
                         }
                         if (rangeElement == null)
                         {
-                            CCustomException customException = ErrorFactory.Create(1070u, base.GetType().ToString(), "GetItemRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                            throw customException;
+                            throw ErrorFactory.Create(1070u, base.GetType().ToString(), "GetItemRange", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                         }
                         for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
@@ -2700,9 +2698,8 @@ namespace cpservices
                             rangeElement.AppendChild(noneElement);
                             XmlNode dssNode;
                             this.GetListNode("DSS_ALIAS", 0, -1, out dssNode);
-                            string dssTypeId = "DIGITAL_SIG_SYS_CMP_TYPE";
                             XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                            aliasElement.SetAttribute("TypeID", dssTypeId);
+                            aliasElement.SetAttribute("TypeID", "DIGITAL_SIG_SYS_CMP_TYPE");
                             aliasElement.SetAttribute("CP", cpValue);
                             aliasElement.InnerText = dssNode.InnerText;
                             rangeElement.AppendChild(aliasElement);
@@ -2722,9 +2719,8 @@ namespace cpservices
                         }
                         XmlNode digitalSystemNode;
                         this.GetListNode("DSS_ALIAS", 0, -1, out digitalSystemNode);
-                        string digitalSystemTypeId = "DIGITAL_SIG_SYS_CMP_TYPE";
                         XmlElement digitalSystemElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
-                        digitalSystemElement.SetAttribute("TypeID", digitalSystemTypeId);
+                        digitalSystemElement.SetAttribute("TypeID", "DIGITAL_SIG_SYS_CMP_TYPE");
                         digitalSystemElement.SetAttribute("CP", cpValue);
                         if (digitalSystemNode != null)
                         {

@@ -30,8 +30,7 @@ namespace cpservices
             // raises error 1053.
             if (entries.Count <= 0)
             {
-                CCustomException emptyError = ErrorFactory.Create(1053u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                throw emptyError;
+                throw ErrorFactory.Create(1053u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
             }
             // The caller may pass null. A document with an UPDATES root is then created and
             // returned through the ref parameter, so every later write has a root element to
@@ -193,8 +192,7 @@ namespace cpservices
                                     // raised.
                                     if (assignedLetIds.Contains(updatedLetId))
                                     {
-                                        CCustomException duplicateError = ErrorFactory.Create(1075u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                        throw duplicateError;
+                                        throw ErrorFactory.Create(1075u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                     }
                                     XmlNode existingMember;
                                     this.FindFieldNode("ZN_PER_ASGN_DLL_TYPE", updatedListId, updatedLetId, out existingMember);
@@ -506,8 +504,7 @@ namespace cpservices
                                                     }
                                                     // If every channel in the range is being deleted, no
                                                     // replacement exists and error 1086 is raised.
-                                                    CCustomException noChannelError = ErrorFactory.Create(1086u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                                    throw noChannelError;
+                                                    throw ErrorFactory.Create(1086u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                                 }
                                                 // When a substitute was chosen for the deleted
                                                 // emergency channel, its replacement id SubstituteListId is used
@@ -656,8 +653,7 @@ namespace cpservices
                                     {
                                         // A member without both a type and an id field cannot be
                                         // processed and raises error 1042.
-                                        CCustomException fieldError = ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                        throw fieldError;
+                                        throw ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                                     }
                                 }
                             }
@@ -676,8 +672,7 @@ namespace cpservices
                             // channel.
                             if (txTypeNode == null || txIdNode == null)
                             {
-                                CCustomException txFieldError = ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                throw txFieldError;
+                                throw ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                             }
                             if (entries[Convert.ToInt32(txIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {
@@ -733,8 +728,7 @@ namespace cpservices
                             XmlNode systemIdNode = analogContacts[i].SelectSingleNode("AU_MDCSYSID");
                             if (systemTypeNode == null || systemIdNode == null)
                             {
-                                CCustomException systemFieldError = ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-                                throw systemFieldError;
+                                throw ErrorFactory.Create(1042u, GetType().ToString(), "ChkDeleteDpdncy_ValueDpd", Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
                             }
                             if (entries[Convert.ToInt32(systemIdNode.InnerText, NumberFormatInfo.InvariantInfo)] != null)
                             {

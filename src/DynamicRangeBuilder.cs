@@ -35,8 +35,8 @@ namespace cpservices
                 }
 
                 // A null range document is loaded from the field definition, so every case below
-                // can assume the document and its RANGE element exist. The definition's text and
-                // valid flag are read but not used here.
+                // can assume the document and its RANGE element exist. The definition's dependency
+                // and item flag are read but not used here.
                 if (rangeDocument == null)
                 {
                     string dependency;
@@ -125,12 +125,10 @@ namespace cpservices
                             }
                             else
                             {
-                                CCustomException ccce = ErrorFactory.Create(1053u,
+                                throw ErrorFactory.Create(1053u,
                                     GetType().ToString(),
                                     "GetDynamicRange",
                                     System.Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-
-                                throw ccce;
                             }
                         }
                         else
@@ -159,22 +157,18 @@ namespace cpservices
                                 }
                                 else
                                 {
-                                    CCustomException ccce = ErrorFactory.Create(1053u,
+                                    throw ErrorFactory.Create(1053u,
                                         GetType().ToString(),
                                         "GetDynamicRange",
                                         System.Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-
-                                    throw ccce;
                                 }
                             }
                             else
                             {
-                                CCustomException ccce = ErrorFactory.Create(1026u,
+                                throw ErrorFactory.Create(1026u,
                                     GetType().ToString(),
                                     "GetDynamicRange",
                                     System.Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-
-                                throw ccce;
                             }
                         }
 
@@ -419,7 +413,7 @@ namespace cpservices
                         // AC_RXAUDTYP. Other models keep every hear-clear choice.
                         if (radioInfo.IsRepeaterModel())
                         {
-                            XmlElement hcsRange = rangeDocument.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
+                            XmlNode hcsRange = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
                             string repeaterAudioType = string.Empty;
                             this.GetFieldText("BR_RPTRAUDIOTYPE", 0, -1, ref fieldDocument, out repeaterAudioType);
 
@@ -451,7 +445,7 @@ namespace cpservices
                             break;
                         }
 
-                        XmlElement rxAudioRange = rangeDocument.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
+                        XmlNode rxAudioRange = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
                         string rxAudioType = string.Empty;
                         this.GetFieldText("AC_RXAUDTYP", 0, -1, ref fieldDocument, out rxAudioType);
 
@@ -976,9 +970,7 @@ namespace cpservices
                                     NumberFormatInfo.InvariantInfo);
 
                                 // Member 0 is skipped because ID0 already stands for none.
-                                // Comparing the string with "0" is the same as comparing the
-                                // integer with 0.
-                                if (scanListLetId.ToString(NumberFormatInfo.InvariantInfo).Equals("0"))
+                                if (scanListLetId == 0)
                                 {
                                     continue;
                                 }
@@ -1496,12 +1488,10 @@ namespace cpservices
                         // QUICKTXT is removed.
                         if ((sel & (FeatureFlags.AllUnit | FeatureFlags.Selective | FeatureFlags.Scan | FeatureFlags.SCTFunction | FeatureFlags.SCTTalkGroup | FeatureFlags.WindowsGroup)) == sel)
                         {
-                            CCustomException cce = ErrorFactory.Create(1053u,
+                            throw ErrorFactory.Create(1053u,
                                 GetType().ToString(),
                                 "GetDynamicRange",
                                 System.Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-
-                            throw cce;
                         }
 
                         RangeNodeOps.RemoveChoices(cpCallType, "QUICKTXT");
@@ -2296,9 +2286,8 @@ namespace cpservices
                             this.GetListNode("CFS_IPSITECON", 0, -1, out XmlNode ipSiteCfs);
                             if (radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, "1100"))
                             {
-                                // The linked Capacity Plus feature and the voting mode are read
-                                // only at 1100 and later, and when versionCode is empty or also at
-                                // least 1100.
+                                // The linked Capacity Plus feature is read only at 1100 and
+                                // later, and when versionCode is empty or also at least 1100.
                                 if (string.IsNullOrEmpty(versionCode) || radioInfo.IsVersionAtLeast(ConfigKeys.ChannelAttributeKind.Primary, versionCode, "1100"))
                                 {
                                     this.FindFieldNode("CFS_LCP", 0, -1, ref fieldDocument, out XmlNode cfsLcpCode);
@@ -2572,12 +2561,10 @@ namespace cpservices
                                 break;
 
                             default:
-                                CCustomException cce = ErrorFactory.Create(1064u,
+                                throw ErrorFactory.Create(1064u,
                                                                 GetType().ToString(),
                                                                 "GetDynamicRange",
                                                                 System.Environment.StackTrace.ToString(NumberFormatInfo.InvariantInfo));
-
-                                throw cce;
                         }
 
                         break;
@@ -2603,9 +2590,7 @@ namespace cpservices
                         {
                             RangeNodeOps.RemoveChoices(cpActRange, "*[.='']");
 
-                            string tagId = ulong.TryParse("0", out ulong parsedZero) ? "ID0" : "0";
-
-                            XmlElement cprActRngE = (XmlElement)rangeDocument.CreateNode(XmlNodeType.Element, tagId, string.Empty);
+                            XmlElement cprActRngE = (XmlElement)rangeDocument.CreateNode(XmlNodeType.Element, "ID0", string.Empty);
                             cprActRngE.SetAttribute("CP", "0");
                             cpActRange.AppendChild(cprActRngE);
                         }
