@@ -34,21 +34,21 @@ namespace cpservices
                 lSysLetID = -1;
             }
 
-            int _intOutCnt;
+            int _intOtherChanID;
             ArrayList lComponentCount;
-            int _intCnt;
+            int _intMdcID;
             bool _bStatus;
-            string lHex;
+            string lBandwidth;
             string _strTemp;
-            string strCallTyp;
-            string lfld;
-            string autoCollapseEn;
-            string lRegstdIDTyp;
-            string _tempString;
-            string _strTemp1;
+            string strTxTplCode;
+            string lDefault;
+            string lSquelchMode;
+            string lRxSigSysType;
+            string _strRxOnlyEn;
+            string _strPersType;
             uint errorCode;
-            XmlNode _tmpNode;
-            XmlNode lncplStarMod;
+            XmlNode lRxOnlyNode;
+            XmlNode lPersTypeNode;
             int lIdx;
             int lIndx;
             int lComp;
@@ -89,24 +89,24 @@ namespace cpservices
                         {
                             case "CSQ":
                                 {
-                                    builder.GetFieldTables().GetDefault("CP_RXTPLFREQ", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLFREQ", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLFREQ", lDefault, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_RXDPLCD", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLCD", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLCD", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_RXDPLINV", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLINV", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLINV", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_UNMUTETYPE", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_UNMUTETYPE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_UNMUTETYPE", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_UNMUTETYPE", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_RXTPLCODE", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLCODE", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLCODE", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     if (builder.GetFieldTables().IsDefined(VTags.cCP_TXINHXPLEN))
@@ -115,27 +115,27 @@ namespace cpservices
 
                                         if (!builder.IsInRange("CP_TXINHXPLEN", blnPLRSSIEncOn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            builder.GetFieldTables().GetDefault("CP_TXINHXPLEN", out lfld);
-                                            builder.SetFieldValue(lParentNode, "CP_TXINHXPLEN", lfld, false,
+                                            builder.GetFieldTables().GetDefault("CP_TXINHXPLEN", out lDefault);
+                                            builder.SetFieldValue(lParentNode, "CP_TXINHXPLEN", lDefault, false,
                                                     lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
 
                                     if (builder.GetFieldTables().IsDefined("CP_PLREQDATA"))
                                     {
-                                        builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lfld);
-                                        builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                                        builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lDefault);
+                                        builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lDefault, "Disabled",
                                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
 
                                     if (builder.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out lSquelchMode);
 
-                                        if (!builder.IsInRange("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        if (!builder.IsInRange("CP_SQUELCHMODE", lSquelchMode, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
-                                            builder.GetFieldTables().GetDefault("CP_SQUELCHMODE", out lfld);
-                                            builder.SetFieldValue(lParentNode, "CP_SQUELCHMODE", lfld,
+                                            builder.GetFieldTables().GetDefault("CP_SQUELCHMODE", out lDefault);
+                                            builder.SetFieldValue(lParentNode, "CP_SQUELCHMODE", lDefault,
                                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                         }
                                     }
@@ -145,12 +145,12 @@ namespace cpservices
 
                             case "DPL":
                                 {
-                                    builder.GetFieldTables().GetDefault("CP_RXTPLFREQ", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLFREQ", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLFREQ", lDefault, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_RXTPLCODE", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXTPLCODE", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXTPLCODE", lDefault, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     if (in_nonCProotdoc != null)
@@ -168,9 +168,9 @@ namespace cpservices
 
                                     if (builder.GetFieldTables().IsDefined("CP_RXSIGSYSITTYPE"))
                                     {
-                                        builder.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+                                        builder.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSigSysType);
 
-                                        if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
+                                        if (!lRxSigSysType.Equals("MDC_SYS_CMP_TYPE") && !lRxSigSysType.Equals("QCII_SYS_CMP_TYPE"))
                                         {
                                             builder.SetApplicable(lParentNode, "CP_PLREQDATA", "Disabled",
                                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -187,9 +187,9 @@ namespace cpservices
 
                                     if (builder.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out lSquelchMode);
 
-                                        if (!builder.IsInRange("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        if (!builder.IsInRange("CP_SQUELCHMODE", lSquelchMode, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
                                             builder.SetFieldValue(lParentNode, "CP_SQUELCHMODE", "PL",
                                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -202,12 +202,12 @@ namespace cpservices
 
                             case "TPL":
                                 {
-                                    builder.GetFieldTables().GetDefault("CP_RXDPLCD", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLCD", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLCD", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_RXDPLINV", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_RXDPLINV", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_RXDPLINV", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     if (in_nonCProotdoc != null)
@@ -224,9 +224,9 @@ namespace cpservices
 
                                     if (builder.GetFieldTables().IsDefined("CP_RXSIGSYSITTYPE"))
                                     {
-                                        builder.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRegstdIDTyp);
+                                        builder.GetFieldText("CP_RXSIGSYSITTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxSigSysType);
 
-                                        if (!lRegstdIDTyp.Equals("MDC_SYS_CMP_TYPE") && !lRegstdIDTyp.Equals("QCII_SYS_CMP_TYPE"))
+                                        if (!lRxSigSysType.Equals("MDC_SYS_CMP_TYPE") && !lRxSigSysType.Equals("QCII_SYS_CMP_TYPE"))
                                         {
                                             builder.SetApplicable(lParentNode, "CP_PLREQDATA", "Disabled",
                                                                     lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -243,9 +243,9 @@ namespace cpservices
 
                                     if (builder.GetRadioFeatures().IsLegacyPlatform())
                                     {
-                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out autoCollapseEn);
+                                        builder.GetFieldText("CP_SQUELCHMODE", lCompID, lSysLetID, ref in_nonCProotdoc, out lSquelchMode);
 
-                                        if (!builder.IsInRange("CP_SQUELCHMODE", autoCollapseEn, lCompID, lSysLetID, ref in_nonCProotdoc, null))
+                                        if (!builder.IsInRange("CP_SQUELCHMODE", lSquelchMode, lCompID, lSysLetID, ref in_nonCProotdoc, null))
                                         {
                                             builder.SetFieldValue(lParentNode, "CP_SQUELCHMODE", "PL",
                                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
@@ -272,27 +272,27 @@ namespace cpservices
                         {
                             case "CSQ":
                                 {
-                                    builder.GetFieldTables().GetDefault("CP_TXTDPLCD", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTDPLCD", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTDPLCD", lDefault, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_TXDPLINV", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXDPLINV", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXDPLINV", lDefault, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     builder.SetValueAndApplicable(lParentNode, "CP_TOCEN", "1", "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_TXTTPLFREQ", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTTPLFREQ", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTTPLFREQ", lDefault, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_TXTPLCODE", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTPLCODE", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTPLCODE", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_REVBURST", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lDefault, "Disabled",
                                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     break;
@@ -300,16 +300,16 @@ namespace cpservices
 
                             case "DPL":
                                 {
-                                    builder.GetFieldTables().GetDefault("CP_TXTTPLFREQ", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTTPLFREQ", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTTPLFREQ", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTTPLFREQ", lDefault, "Disabled",
                                                     lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_TXTPLCODE", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTPLCODE", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTPLCODE", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTPLCODE", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_REVBURST", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lDefault, "Disabled",
                                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     bool _isClientBandit = builder.radioInfo.IsClientBandit();
@@ -320,8 +320,8 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        builder.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
-                                        _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
+                                        builder.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxOnlyNode);
+                                        _bValid = lRxOnlyNode.InnerText.Equals("1") ? true : _bSQLEnabled;
                                     }
 
                                     if (!_bValid && in_nonCProotdoc != null)
@@ -341,12 +341,12 @@ namespace cpservices
 
                             case "TPL":
                                 {
-                                    builder.GetFieldTables().GetDefault("CP_TXTDPLCD", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTDPLCD", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXTDPLCD", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXTDPLCD", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                    builder.GetFieldTables().GetDefault("CP_TXDPLINV", out lfld);
-                                    builder.SetValueAndApplicable(lParentNode, "CP_TXDPLINV", lfld, "Disabled",
+                                    builder.GetFieldTables().GetDefault("CP_TXDPLINV", out lDefault);
+                                    builder.SetValueAndApplicable(lParentNode, "CP_TXDPLINV", lDefault, "Disabled",
                                                 lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                     builder.SetValueAndApplicable(lParentNode, "CP_TOCEN", "1", "Disabled",
@@ -360,8 +360,8 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        builder.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tmpNode);
-                                        _bValid = _tmpNode.InnerText.Equals("1") ? true : _bSQLEnabled;
+                                        builder.FindFieldNode("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out lRxOnlyNode);
+                                        _bValid = lRxOnlyNode.InnerText.Equals("1") ? true : _bSQLEnabled;
                                     }
 
                                     if (!_bValid && in_nonCProotdoc != null)
@@ -400,8 +400,8 @@ namespace cpservices
 
                         if (lstTagValue.Equals("1") && in_nonCProotdoc != null)
                         {
-                            builder.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lncplStarMod);
-                            if (lncplStarMod.InnerText.Equals("ANLGCONV"))
+                            builder.FindFieldNode("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out lPersTypeNode);
+                            if (lPersTypeNode.InnerText.Equals("ANLGCONV"))
                             {
                                 this.FChkPvtCallID("AU_RVRTPERS", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
@@ -411,7 +411,7 @@ namespace cpservices
                                     this.FChkPvtCallID("MDCMSGLST_RVTPERITEM", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
-                            if (lncplStarMod.InnerText.Equals("ANLGCONV") || lncplStarMod.InnerText.Equals("SELECT5"))
+                            if (lPersTypeNode.InnerText.Equals("ANLGCONV") || lPersTypeNode.InnerText.Equals("SELECT5"))
                             {
                                 this.FChkPvtCallID("ACCY_DATARVTCHNL", lCompID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
@@ -442,16 +442,16 @@ namespace cpservices
 
                         if (in_transtate == 1 && builder.radioInfo.x())
                         {
-                            bool isTOTRekeyDelayApplicable = true;
+                            bool isTOTRekeyDelayDisabled = true;
 
-                            builder.GetFieldText("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _tempString);
+                            builder.GetFieldText("CP_RXONLYEN", lCompID, lSysLetID, ref in_nonCProotdoc, out _strRxOnlyEn);
 
-                            if (!lstTagValue.Equals("0") && _tempString.Equals("0"))
+                            if (!lstTagValue.Equals("0") && _strRxOnlyEn.Equals("0"))
                             {
-                                isTOTRekeyDelayApplicable = false;
+                                isTOTRekeyDelayDisabled = false;
                             }
 
-                            if (!isTOTRekeyDelayApplicable)
+                            if (!isTOTRekeyDelayDisabled)
                             {
                                 if (in_nonCProotdoc != null)
                                 {
@@ -468,13 +468,13 @@ namespace cpservices
 
                         if (builder.GetRadioFeatures().IsLegacyPlatform())
                         {
-                            builder.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out _strTemp1);
+                            builder.GetFieldText("CP_PERSTYPE", lCompID, lSysLetID, ref in_nonCProotdoc, out _strPersType);
 
-                            if (_strTemp1.Equals("SELECT5"))
+                            if (_strPersType.Equals("SELECT5"))
                             {
-                                builder.GetFieldText("CP_RXONLYEN", lCompID, -1, ref in_nonCProotdoc, out _tempString);
+                                builder.GetFieldText("CP_RXONLYEN", lCompID, -1, ref in_nonCProotdoc, out _strRxOnlyEn);
 
-                                if (_tempString.Equals("1"))
+                                if (_strRxOnlyEn.Equals("1"))
                                 {
                                     builder.SetApplicable(lParentNode, "CP_CTOTTYPE", "Disabled",
                                             lCompID, lSysLetID, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -524,9 +524,9 @@ namespace cpservices
                                 _bStatus = true;
                             }
 
-                            builder.GetFieldTables().GetTplCode("CP_TXTPLCODE", lstTagValue, ref _bStatus, out strCallTyp);
+                            builder.GetFieldTables().GetTplCode("CP_TXTPLCODE", lstTagValue, ref _bStatus, out strTxTplCode);
 
-                            builder.SetFieldValue(lParentNode, "CP_TXTPLCODE", strCallTyp,
+                            builder.SetFieldValue(lParentNode, "CP_TXTPLCODE", strTxTplCode,
                                             false, lCompID, lSysLetID, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                         }
                         catch (custom_exception.CCustomException exObj)
@@ -611,11 +611,11 @@ namespace cpservices
 
                 case "CP_TXSIGSYSIT":
                     {
-                        string _strTempEnBatt;
-                        XmlNode ctmpN1, ctmpN2, ctmpN4, ctmpN5;
+                        string _strCbChannel;
+                        XmlNode lStoredSigNode, lStoredSigIDNode, lPrevSigTypeNode, lPrevSigIDNode;
 
-                        builder.FindFieldText("CP_CBCHANNEL", lCompID, lSysLetID, false, ref in_nonCProotdoc, out _strTempEnBatt);
-                        if (!string.IsNullOrEmpty(_strTempEnBatt) && _strTempEnBatt.Equals("1"))
+                        builder.FindFieldText("CP_CBCHANNEL", lCompID, lSysLetID, false, ref in_nonCProotdoc, out _strCbChannel);
+                        if (!string.IsNullOrEmpty(_strCbChannel) && _strCbChannel.Equals("1"))
                         {
                             break;
                         }
@@ -632,10 +632,10 @@ namespace cpservices
                         {
                             if (in_valflag)
                             {
-                                builder.FindFieldNode("CP_TXSIGSYSIT", lCompID, lSysLetID, out ctmpN1);
-                                builder.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN2);
+                                builder.FindFieldNode("CP_TXSIGSYSIT", lCompID, lSysLetID, out lStoredSigNode);
+                                builder.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out lStoredSigIDNode);
 
-                                if (ctmpN1 != null && ctmpN2 != null)
+                                if (lStoredSigNode != null && lStoredSigIDNode != null)
                                 {
                                     blnShouldProceed = true;
                                 }
@@ -643,18 +643,18 @@ namespace cpservices
                                 {
                                     if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                                     {
-                                        _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
-                                        builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                        _intMdcID = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                        builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intMdcID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                 }
                             }
                         }
 
-                        bool lTempBoolean = false;
+                        bool _bNotMdcSys = false;
 
                         if (!lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                         {
-                            lTempBoolean = true;
+                            _bNotMdcSys = true;
                         }
 
                         if (blnShouldProceed)
@@ -666,30 +666,30 @@ namespace cpservices
 
                             if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                             {
-                                _intCnt = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                _intMdcID = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
 
-                                builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intCnt, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intMdcID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
                                 builder.ReadFieldValue("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, ref lPreviousSigValueType);
 
                                 builder.ReadFieldValue("CP_TXSIGSYSITID", lCompID, lSysLetID, ref lPreviouSigValueID);
 
-                                if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intCnt.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
+                                if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intMdcID.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
                                 {
                                     _bCommonExecPath = true;
                                 }
                             }
                             else
                             {
-                                builder.FindFieldNode("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, out ctmpN4);
-                                builder.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out ctmpN5);
+                                builder.FindFieldNode("CP_TXSIGSYSITTYPE", lCompID, lSysLetID, out lPrevSigTypeNode);
+                                builder.FindFieldNode("CP_TXSIGSYSITID", lCompID, lSysLetID, out lPrevSigIDNode);
 
-                                if (ctmpN4 != null && ctmpN5 != null)
+                                if (lPrevSigTypeNode != null && lPrevSigIDNode != null)
                                 {
 
-                                    lPreviousSigValueType = ctmpN4.InnerText;
+                                    lPreviousSigValueType = lPrevSigTypeNode.InnerText;
 
-                                    lPreviouSigValueID = ctmpN5.InnerText;
+                                    lPreviouSigValueID = lPrevSigIDNode.InnerText;
 
                                     if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE"))
                                     {
@@ -701,19 +701,19 @@ namespace cpservices
 
                             if (_bCommonExecPath)
                             {
-                                List<XmlNode> lErlNode = builder.nodeFinder.FindNodes(builder.codeplugData, "CP_TXSIGSYSIT");
+                                List<XmlNode> lTxSigNodes = builder.nodeFinder.FindNodes(builder.codeplugData, "CP_TXSIGSYSIT");
                                 _bStatus = false;
 
-                                for (lIndx = 0; lIndx < lErlNode.Count; lIndx++)
+                                for (lIndx = 0; lIndx < lTxSigNodes.Count; lIndx++)
                                 {
-                                    _intOutCnt = Convert.ToInt32(lErlNode[lIndx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                    _intOtherChanID = Convert.ToInt32(lTxSigNodes[lIndx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
 
-                                    if (_intOutCnt != lCompID)
+                                    if (_intOtherChanID != lCompID)
                                     {
                                         string lOtherSigValueType;
                                         string lOtherSigValueID;
-                                        builder.GetFieldText("CP_TXSIGSYSITTYPE", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueType);
-                                        builder.GetFieldText("CP_TXSIGSYSITID", _intOutCnt, -1, ref in_nonCProotdoc, out lOtherSigValueID);
+                                        builder.GetFieldText("CP_TXSIGSYSITTYPE", _intOtherChanID, -1, ref in_nonCProotdoc, out lOtherSigValueType);
+                                        builder.GetFieldText("CP_TXSIGSYSITID", _intOtherChanID, -1, ref in_nonCProotdoc, out lOtherSigValueID);
 
                                         if (lOtherSigValueID.Equals(lPreviouSigValueID) && lOtherSigValueType.Equals("MDC_SYS_CMP_TYPE"))
                                         {
@@ -732,32 +732,32 @@ namespace cpservices
 
                         }
 
-                        if (in_nonCProotdoc != null && lTempBoolean)
+                        if (in_nonCProotdoc != null && _bNotMdcSys)
                         {
-                            DynamicRangeBuilder.EmphasisList _sCPPtr = builder.legacyTables.GetTable("MDC_SYS_CMP_TYPE");
+                            DynamicRangeBuilder.EmphasisList lMdcSysList = builder.legacyTables.GetTable("MDC_SYS_CMP_TYPE");
 
-                            for (lComp = 0; lComp < _sCPPtr.GetCount(); lComp++)
+                            for (lComp = 0; lComp < lMdcSysList.GetCount(); lComp++)
                             {
-                                string sCPMdcsystemType;
-                                string lPRecTmrReceive;
-                                string sCPPLRecSysSi;
+                                string lAlarmType;
+                                string lEmgcyPersType;
+                                string lEmgcyPersID;
                                 string _strTemp2;
-                                string _strTemp3;
+                                string _strConvPersID;
 
-                                _intCnt = Convert.ToInt32(_sCPPtr.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
-                                builder.GetFieldText("MDCSYS_EMGCYATYPE", _intCnt, -1, ref in_nonCProotdoc, out sCPMdcsystemType);
+                                _intMdcID = Convert.ToInt32(lMdcSysList.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                builder.GetFieldText("MDCSYS_EMGCYATYPE", _intMdcID, -1, ref in_nonCProotdoc, out lAlarmType);
 
-                                if (!sCPMdcsystemType.Equals("STR_DISABLED"))
+                                if (!lAlarmType.Equals("STR_DISABLED"))
                                 {
-                                    builder.GetFieldText("MDCSYS_MDCEMGCYPERSTYPE", _intCnt, -1, ref in_nonCProotdoc, out lPRecTmrReceive);
+                                    builder.GetFieldText("MDCSYS_MDCEMGCYPERSTYPE", _intMdcID, -1, ref in_nonCProotdoc, out lEmgcyPersType);
 
-                                    builder.GetFieldText("MDCSYS_MDCEMGCYPERSID", _intCnt, -1, ref in_nonCProotdoc, out sCPPLRecSysSi);
+                                    builder.GetFieldText("MDCSYS_MDCEMGCYPERSID", _intMdcID, -1, ref in_nonCProotdoc, out lEmgcyPersID);
 
-                                    if (lPRecTmrReceive.Equals("SELECTED"))
+                                    if (lEmgcyPersType.Equals("SELECTED"))
                                     {
                                         XmlDocument _tmpDocument = null;
 
-                                        builder.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument,
+                                        builder.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intMdcID, -1, false, ref _tmpDocument,
                                                                                 ref in_nonCProotdoc, null);
 
                                         XmlNode _nodeEnabled = _tmpDocument.DocumentElement.SelectSingleNode("RANGE");
@@ -770,12 +770,12 @@ namespace cpservices
                                                 lBlnConEnabled = true;
                                                 //Resetting with first available value
                                                 _strTemp2 = "CNV_PER_CMP_TYPE";
-                                                _strTemp3 = _nodeEnabled.ChildNodes[lIdx].Attributes["CP"].Value;
+                                                _strConvPersID = _nodeEnabled.ChildNodes[lIdx].Attributes["CP"].Value;
 
-                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intMdcID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSID", _strConvPersID, _intMdcID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                                builder.SetReference("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetReference("MDCSYS_MDCEMGCYPERS", _strConvPersID, _strTemp2, _intMdcID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                                 break;
 
                                             }
@@ -787,11 +787,11 @@ namespace cpservices
                                             throw exObj;
                                         }
                                     }
-                                    else if (lPRecTmrReceive.Equals("CNV_PER_CMP_TYPE") && sCPPLRecSysSi.Equals(lCompID.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
+                                    else if (lEmgcyPersType.Equals("CNV_PER_CMP_TYPE") && lEmgcyPersID.Equals(lCompID.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
                                     {
                                         XmlDocument _tmpDocument1 = null;
 
-                                        builder.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intCnt, -1, false, ref _tmpDocument1,
+                                        builder.BuildDynamicRange("MDCSYS_MDCEMGCYPERS", _intMdcID, -1, false, ref _tmpDocument1,
                                                                                 ref in_nonCProotdoc, null);
 
                                         XmlNode _nodeEnabled1 = _tmpDocument1.DocumentElement.SelectSingleNode("RANGE");
@@ -804,12 +804,12 @@ namespace cpservices
                                                 lBlnConEnabled1 = true;
                                                 //Resetting with first available value
                                                 _strTemp2 = "CNV_PER_CMP_TYPE";
-                                                _strTemp3 = _nodeEnabled1.ChildNodes[lIdx].Attributes["CP"].Value;
+                                                _strConvPersID = _nodeEnabled1.ChildNodes[lIdx].Attributes["CP"].Value;
 
-                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
-                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSID", _strTemp3, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSTYPE", _strTemp2, _intMdcID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetFieldValue("MDCSYS_MDCEMGCYPERSID", _strConvPersID, _intMdcID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
 
-                                                builder.SetReference("MDCSYS_MDCEMGCYPERS", _strTemp3, _strTemp2, _intCnt, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                                builder.SetReference("MDCSYS_MDCEMGCYPERS", _strConvPersID, _strTemp2, _intMdcID, -1, in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                                                 break;
                                             }
                                         }
@@ -834,8 +834,8 @@ namespace cpservices
 
                         if (lRxTypeID.Equals("NONE"))
                         {
-                            builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lfld);
-                            builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                            builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lDefault);
+                            builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lDefault, "Disabled",
                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             break;
                         }
@@ -850,8 +850,8 @@ namespace cpservices
 
                         if (!lRxSquelchType.Equals("DPL") && !lRxSquelchType.Equals("TPL"))
                         {
-                            builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lfld);
-                            builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lfld, "Disabled",
+                            builder.GetFieldTables().GetDefault("CP_PLREQDATA", out lDefault);
+                            builder.SetValueAndApplicable(lParentNode, "CP_PLREQDATA", lDefault, "Disabled",
                                             lCompID, lSysLetID, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             break;
                         }
@@ -1386,8 +1386,8 @@ namespace cpservices
                                 builder.SetApplicableByIds(lParentNode, "CP_TOCEN", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 builder.SetApplicableByIds(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 builder.SetApplicableByIds(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
-                                builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.GetFieldTables().GetDefault("CP_REVBURST", out lDefault);
+                                builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lDefault, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
 
                             if (lTxSqType.Equals("DPL"))
@@ -1400,8 +1400,8 @@ namespace cpservices
                                 }
                                 builder.SetApplicableByIds(lParentNode, "CP_TXTTPLFREQ", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 builder.SetApplicableByIds(lParentNode, "CP_TXTPLCODE", "Disabled", lConvID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
-                                builder.GetFieldTables().GetDefault("CP_REVBURST", out lfld);
-                                builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lfld, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.GetFieldTables().GetDefault("CP_REVBURST", out lDefault);
+                                builder.SetValueAndApplicable(lParentNode, "CP_REVBURST", lDefault, "Disabled", lConvID, -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                             else if (lTxSqType.Equals("TPL"))
                             {
@@ -1481,19 +1481,19 @@ namespace cpservices
 
                         if (builder.radioInfo.GetModelFamily().Equals("Bandit") || builder.radioInfo.IsRepeaterTypeC())
                         {
-                            string strResSysItSrc = string.Empty;
+                            string strBandName = string.Empty;
 
-                            strResSysItSrc = builder.GetBandName();
+                            strBandName = builder.GetBandName();
 
-                            if (strResSysItSrc.Equals("VHF"))
+                            if (strBandName.Equals("VHF"))
                             {
-                                lHex = in_changedFldNode.InnerText;
-                                if (lHex.Equals("STR_25KHZ"))
+                                lBandwidth = in_changedFldNode.InnerText;
+                                if (lBandwidth.Equals("STR_25KHZ"))
                                 {
                                     in_changedFldNode.InnerText = "STR_25_30_KHZ";
                                 }
 
-                                if (lHex.Equals("STR_12PT5KHZ"))
+                                if (lBandwidth.Equals("STR_12PT5KHZ"))
                                 {
                                     in_changedFldNode.InnerText = "STR_12PT5_15_KHZ";
                                 }
