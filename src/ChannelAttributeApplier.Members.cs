@@ -81,7 +81,8 @@ namespace cpservices
 
         /// <summary>
         /// The channel's receive, transmit or signalling settings changed, so the reference ranges
-        /// (channel alias lists) cached for it are stale: they are dropped and built again.
+        /// (channel alias lists) cached may be stale: the whole cache is dropped, and ranges are built
+        /// afresh when next asked for.
         /// </summary>
         private void FrmlPvtCallAlias(int listID, int listLetID, bool xpdFlag, bool adminDeactCheck, ref XmlDocument fieldDocument, ref XmlDocument rootDocument)
         {

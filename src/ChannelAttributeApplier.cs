@@ -22,12 +22,12 @@ namespace cpservices
         {
             string lstTagName = in_changedFldNode.Name;
             string lstTagValue = in_changedFldNode.InnerText;
-            int lCompID = Convert.ToInt32(in_changedFldNode.Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+            int lCompID = Convert.ToInt32(in_changedFldNode.Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
 
             int lSysLetID;
             if (in_changedFldNode.Attributes["ListLetID"] != null)
             {
-                lSysLetID = Convert.ToInt32(in_changedFldNode.Attributes["ListLetID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                lSysLetID = Convert.ToInt32(in_changedFldNode.Attributes["ListLetID"].Value, CultureInfo.InvariantCulture.NumberFormat);
             }
             else
             {
@@ -257,9 +257,8 @@ namespace cpservices
 
                             default:
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
-                                        "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                    throw exObj;
+                                    throw ErrorFactory.Create(1089u, builder.GetType().ToString(),
+                                        "ChkFldAttributeDpd", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                 }
                         }
 
@@ -381,9 +380,8 @@ namespace cpservices
                                 }
                             default:
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
-                                        "ChkFldAttributeDpd", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                    throw exObj;
+                                    throw ErrorFactory.Create(1089u, builder.GetType().ToString(),
+                                        "ChkFldAttributeDpd", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                 }
                         }
 
@@ -643,7 +641,7 @@ namespace cpservices
                                 {
                                     if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                                     {
-                                        _intMdcID = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                        _intMdcID = Convert.ToInt32(in_changedFldNode.InnerText, CultureInfo.InvariantCulture.NumberFormat);
                                         builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intMdcID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                     }
                                 }
@@ -666,7 +664,7 @@ namespace cpservices
 
                             if (lTypeID.Equals("MDC_SYS_CMP_TYPE"))
                             {
-                                _intMdcID = Convert.ToInt32(in_changedFldNode.InnerText, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                _intMdcID = Convert.ToInt32(in_changedFldNode.InnerText, CultureInfo.InvariantCulture.NumberFormat);
 
                                 builder.SetApplicable("MDCSYS_EMGCYATYPE", "Enabled", _intMdcID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
 
@@ -674,7 +672,7 @@ namespace cpservices
 
                                 builder.ReadFieldValue("CP_TXSIGSYSITID", lCompID, lSysLetID, ref lPreviouSigValueID);
 
-                                if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intMdcID.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
+                                if (lPreviousSigValueType.Equals("MDC_SYS_CMP_TYPE") && !lPreviouSigValueID.Equals(_intMdcID.ToString(CultureInfo.InvariantCulture.NumberFormat)))
                                 {
                                     _bCommonExecPath = true;
                                 }
@@ -706,7 +704,7 @@ namespace cpservices
 
                                 for (lIndx = 0; lIndx < lTxSigNodes.Count; lIndx++)
                                 {
-                                    _intOtherChanID = Convert.ToInt32(lTxSigNodes[lIndx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                    _intOtherChanID = Convert.ToInt32(lTxSigNodes[lIndx].Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
 
                                     if (_intOtherChanID != lCompID)
                                     {
@@ -726,7 +724,7 @@ namespace cpservices
                                 if (!(_bStatus))
                                 {
                                     builder.SetValueAndApplicable("MDCSYS_EMGCYATYPE", "STR_DISABLED", "Disabled",
-                                                Convert.ToInt32(lPreviouSigValueID, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
+                                                Convert.ToInt32(lPreviouSigValueID, CultureInfo.InvariantCulture.NumberFormat), -1, in_xpdflag, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                             }
 
@@ -744,7 +742,7 @@ namespace cpservices
                                 string _strTemp2;
                                 string _strConvPersID;
 
-                                _intMdcID = Convert.ToInt32(lMdcSysList.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                _intMdcID = Convert.ToInt32(lMdcSysList.GetItem(lComp).Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
                                 builder.GetFieldText("MDCSYS_EMGCYATYPE", _intMdcID, -1, ref in_nonCProotdoc, out lAlarmType);
 
                                 if (!lAlarmType.Equals("STR_DISABLED"))
@@ -782,12 +780,11 @@ namespace cpservices
                                         }
                                         if (!lBlnConEnabled)
                                         {
-                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, builder.GetType().ToString(),
-                                      "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                            throw exObj;
+                                            throw ErrorFactory.Create(1086u, builder.GetType().ToString(),
+                                      "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                         }
                                     }
-                                    else if (lEmgcyPersType.Equals("CNV_PER_CMP_TYPE") && lEmgcyPersID.Equals(lCompID.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat)))
+                                    else if (lEmgcyPersType.Equals("CNV_PER_CMP_TYPE") && lEmgcyPersID.Equals(lCompID.ToString(CultureInfo.InvariantCulture.NumberFormat)))
                                     {
                                         XmlDocument _tmpDocument1 = null;
 
@@ -815,9 +812,8 @@ namespace cpservices
                                         }
                                         if (!lBlnConEnabled1)
                                         {
-                                            custom_exception.CCustomException exObj = ErrorFactory.Create(1086u, builder.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                            throw exObj;
+                                            throw ErrorFactory.Create(1086u, builder.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                         }
 
                                     }
@@ -867,18 +863,18 @@ namespace cpservices
 
                         if (lUkpTypeID.Equals("DIGITAL_UCL_DLL_TYPE"))
                         {
-                            FeatureFlags lDigitalFlag = builder.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
+                            FeatureFlags lDigitalFlag = builder.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(lstTagValue, CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
                             if (lDigitalFlag == FeatureFlags.General && builder.GetRadioFeatures().ad())
                             {
-                                builder.SetFieldValue("DU_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetFieldValue("DU_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
                         else if (lUkpTypeID.Equals("CAPACITY_PLUS_UCL_DLL_TYPE"))
                         {
-                            FeatureFlags lCapPlusFlag = builder.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
+                            FeatureFlags lCapPlusFlag = builder.GetCallFeatures(CallNodeType.CapacityPlus, 0, Convert.ToInt32(lstTagValue, CultureInfo.InvariantCulture.NumberFormat), in_nonCProotdoc);
                             if (lCapPlusFlag == FeatureFlags.General && builder.GetRadioFeatures().ad())
                             {
-                                builder.SetFieldValue("CAPPLUSUCL_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
+                                builder.SetFieldValue("CAPPLUSUCL_UKPOTCFLG", "1", 0, Convert.ToInt32(lstTagValue, CultureInfo.InvariantCulture.NumberFormat), in_xpdflag, ref in_nonCProotdoc, ref in_rootDoc);
                             }
                         }
 
@@ -899,7 +895,7 @@ namespace cpservices
 
                             if (lPrevUkpTypeID == "DIGITAL_UCL_DLL_TYPE")
                             {
-                                int lPrevUkpID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                int lPrevUkpID = Convert.ToInt32(lPrevUkpValue, CultureInfo.InvariantCulture.NumberFormat);
                                 string lOtcFlag;
                                 builder.GetFieldText("DU_UKPOTCFLG", 0, lPrevUkpID, ref in_nonCProotdoc, out lOtcFlag);
                                 if (lOtcFlag.Equals("1"))
@@ -909,7 +905,7 @@ namespace cpservices
                             }
                             else if (lPrevUkpTypeID == "CAPACITY_PLUS_UCL_DLL_TYPE")
                             {
-                                int lPrevCapPlusID = Convert.ToInt32(lPrevUkpValue, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                int lPrevCapPlusID = Convert.ToInt32(lPrevUkpValue, CultureInfo.InvariantCulture.NumberFormat);
                                 string lCapPlusOtcFlag;
                                 builder.GetFieldText("CAPPLUSUCL_UKPOTCFLG", 0, lPrevCapPlusID, ref in_nonCProotdoc, out lCapPlusOtcFlag);
                                 if (lCapPlusOtcFlag.Equals("1"))
@@ -958,9 +954,8 @@ namespace cpservices
                                     XmlNodeList lPersNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lXPath);
                                     if (lPersNodes.Count > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, builder.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                        throw exObj;
+                                        throw ErrorFactory.Create(1179u, builder.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                     }
                                 }
 
@@ -973,7 +968,7 @@ namespace cpservices
 
                                     for (lIdx = 0; lIdx < lTemplateNodes.Count; lIdx++)
                                     {
-                                        int lChanID = Convert.ToInt32(lTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                        int lChanID = Convert.ToInt32(lTemplateNodes[lIdx].Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
                                         if (lChanID == lCompID)
                                         {
                                             lCapPlusCount++;
@@ -1004,9 +999,8 @@ namespace cpservices
 
                                     if (lCapPlusCount > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1179u, builder.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                        throw exObj;
+                                        throw ErrorFactory.Create(1179u, builder.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                     }
                                 }
                                 else
@@ -1018,9 +1012,8 @@ namespace cpservices
                                     XmlNodeList lTemplateNodes = builder.codeplugData.DocumentElement.SelectNodes(lXPath);
                                     if (lTemplateNodes.Count > 1)
                                     {
-                                        custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
-                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                        throw exObj;
+                                        throw ErrorFactory.Create(1089u, builder.GetType().ToString(),
+                                            "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                     }
                                 }
                             }
@@ -1039,9 +1032,8 @@ namespace cpservices
                                 XmlNodeList lLinkedNodes = in_nonCProotdoc.DocumentElement.SelectNodes(lLinkedXPath);
                                 if (lLinkedNodes.Count > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, builder.GetType().ToString(),
-                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                    throw exObj;
+                                    throw ErrorFactory.Create(1235u, builder.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                 }
                             }
 
@@ -1054,7 +1046,7 @@ namespace cpservices
 
                                 for (lIdx = 0; lIdx < lLinkedTemplateNodes.Count; lIdx++)
                                 {
-                                    int lLinkedChanID = Convert.ToInt32(lLinkedTemplateNodes[lIdx].Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                    int lLinkedChanID = Convert.ToInt32(lLinkedTemplateNodes[lIdx].Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
                                     if (lLinkedChanID == lCompID)
                                     {
                                         lLinkedCount++;
@@ -1085,9 +1077,8 @@ namespace cpservices
 
                                 if (lLinkedCount > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1235u, builder.GetType().ToString(),
-                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                    throw exObj;
+                                    throw ErrorFactory.Create(1235u, builder.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                 }
                             }
                             else
@@ -1099,9 +1090,8 @@ namespace cpservices
                                 XmlNodeList lLinkedTemplateNodes = builder.codeplugData.DocumentElement.SelectNodes(lLinkedXPath);
                                 if (lLinkedTemplateNodes.Count > 1)
                                 {
-                                    custom_exception.CCustomException exObj = ErrorFactory.Create(1089u, builder.GetType().ToString(),
-                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString((IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
-                                    throw exObj;
+                                    throw ErrorFactory.Create(1089u, builder.GetType().ToString(),
+                                        "ChkFldValAttrDpd_ConvPers", Environment.StackTrace.ToString(CultureInfo.InvariantCulture.NumberFormat));
                                 }
                             }
                         }
@@ -1354,7 +1344,7 @@ namespace cpservices
                                 lEmphList = builder.legacyTables.GetTable("CP_EMPHASEL");
                                 for (lIdx = 0; lIdx < lEmphList.GetCount(); lIdx++)
                                 {
-                                    lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                    lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
                                     builder.SetApplicableByIds(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Disabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                                 builder.SetApplicableIfPresent("BR_ACCAUDIOEMPS", "Disabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1364,7 +1354,7 @@ namespace cpservices
                                 lEmphList = builder.legacyTables.GetTable("CP_EMPHASEL");
                                 for (lIdx = 0; lIdx < lEmphList.GetCount(); lIdx++)
                                 {
-                                    lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                                    lEmphID = Convert.ToInt32(lEmphList.GetItem(lIdx).Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
                                     builder.SetApplicableByIds(lEmphList.GetItem(lIdx).ParentNode, "CP_EMPHASEL", "Enabled", lEmphID, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
                                 }
                                 builder.SetApplicableIfPresent("BR_ACCAUDIOEMPS", "Enabled", 0, -1, in_admindeactcheck, ref in_nonCProotdoc, ref in_rootDoc);
@@ -1374,7 +1364,7 @@ namespace cpservices
                         DynamicRangeBuilder.EmphasisList lConvList = builder.legacyTables.GetTable("CNV_PER_CMP_TYPE");
                         for (lComp = 0; lComp < lConvList.GetCount(); lComp++)
                         {
-                            int lConvID = Convert.ToInt32(lConvList.GetItem(lComp).Attributes["ListID"].Value, (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat);
+                            int lConvID = Convert.ToInt32(lConvList.GetItem(lComp).Attributes["ListID"].Value, CultureInfo.InvariantCulture.NumberFormat);
                             string lTxSqType;
                             string lRxSqType;
 
