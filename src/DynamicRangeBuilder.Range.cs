@@ -32,22 +32,22 @@ namespace cpservices
         }
 
         /// <summary>
-        /// Appends to xdocDyn's RANGE one choice for each source kind: NONE and SELECTED with the
+        /// Appends to rangeDocument's RANGE one choice for each source kind: NONE and SELECTED with the
         /// kind's CP, and for a list type every stored item with a non-empty alias (CP = ListLetID
-        /// for lettered lists, else ListID) that arrFields does not list under that type. In index
+        /// for lettered lists, else ListID) that aliasFilter does not list under that type. In index
         /// mode each choice is an ID&lt;cp&gt; element; otherwise NONE/SELECTED/ALIAS elements with
         /// TypeID and CP. A kind with no list definition raises error 1064.
         /// </summary>
-        private void BuildStandardRange(string fldID, int listID, int listLetID, XmlNodeList sourceKinds, bool hasIndexID, ref XmlDocument xdocDyn, ref XmlDocument xdocEMSysIt, ArrayList arrFields)
+        private void BuildStandardRange(string fldID, int listID, int listLetID, XmlNodeList sourceKinds, bool hasIndexID, ref XmlDocument rangeDocument, ref XmlDocument fieldDocument, ArrayList aliasFilter)
         {
-            XmlNode range = xdocDyn.DocumentElement.SelectSingleNode("RANGE");
+            XmlNode range = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
 
             foreach (XmlNode source in sourceKinds)
             {
                 string name = source.Name;
                 if (name.Equals("NONE") || name.Equals("SELECTED"))
                 {
-                    range.AppendChild(CreateChoice(xdocDyn, name, name, source.Attributes["CP"].Value, string.Empty, hasIndexID));
+                    range.AppendChild(CreateChoice(rangeDocument, name, name, source.Attributes["CP"].Value, string.Empty, hasIndexID));
                     continue;
                 }
 
@@ -61,7 +61,7 @@ namespace cpservices
                     throw cce;
                 }
 
-                SortedList excluded = GetAliasInfo(arrFields, name);
+                SortedList excluded = GetAliasInfo(aliasFilter, name);
                 EmphasisList items = legacyTables.GetTable(aliasTag);
                 for (int i = 0; i < items.GetCount(); i++)
                 {
@@ -71,7 +71,7 @@ namespace cpservices
                     {
                         continue;
                     }
-                    range.AppendChild(CreateChoice(xdocDyn, "ALIAS", name, cp, item.InnerText, hasIndexID));
+                    range.AppendChild(CreateChoice(rangeDocument, "ALIAS", name, cp, item.InnerText, hasIndexID));
                 }
             }
         }

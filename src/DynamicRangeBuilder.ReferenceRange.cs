@@ -16,7 +16,7 @@ namespace cpservices
     internal partial class DynamicRangeBuilder : IDisposable
     {
         /// <summary>
-        /// Fills the RANGE element of xdocDyn with the choices for field fldID, for the item at
+        /// Fills the RANGE element of rangeDocument with the choices for field fldID, for the item at
         /// listID/listLetID. A listID and listLetID of -1 together mean no specific item: most
         /// branches then list every candidate without filtering by the item's own settings.
         /// hasIndexID selects the output form: true writes "ID&lt;cp&gt;" elements that carry only
@@ -24,7 +24,7 @@ namespace cpservices
         /// text. Only the exceptions this method raises itself, and the NullReferenceException it
         /// wraps, leave it; other exceptions are handed to ErrorFactory.Handle.
         /// </summary>
-        private void BuildDynamicRange(string fldID, int listID, int listLetID, bool hasIndexID, bool excludeOwnID, ref XmlDocument xdocDyn, ref XmlDocument xdocEMSysIt, ArrayList arrFields)
+        private void BuildDynamicRange(string fldID, int listID, int listLetID, bool hasIndexID, bool excludeOwnID, ref XmlDocument rangeDocument, ref XmlDocument fieldDocument, ArrayList aliasFilter)
         {
             try
             {
@@ -38,7 +38,7 @@ namespace cpservices
                 this.radioInfo.GetVersionInfo(out scaleId, out versionCode);
                 // rangeElement is the RANGE node that every later branch appends to. Some cache
                 // branches replace it in the document and then repoint this variable.
-                XmlElement rangeElement = xdocDyn.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
+                XmlElement rangeElement = rangeDocument.DocumentElement.SelectSingleNode("RANGE") as XmlElement;
                 if (hasIndexID)
                 {
                     // In index mode the RANGE is cleared before anything is added, so no choices
@@ -50,7 +50,7 @@ namespace cpservices
                     // field name must end in "ID" here, or Substring cuts off the wrong
                     // characters.
                     typeFieldId = fldID.Substring(0, fldID.Length - "ID".Length) + "TYPE";
-                    this.GetFieldText(typeFieldId, listID, listLetID, ref xdocEMSysIt, out itemTypeValue);
+                    this.GetFieldText(typeFieldId, listID, listLetID, ref fieldDocument, out itemTypeValue);
                     // The key becomes, for example, "CP_UKPPERSID@DIGITAL_UCL_DLL_TYPE", so each
                     // type value has its own cache entry.
                     cacheKey = cacheKey + "@" + itemTypeValue;
@@ -76,11 +76,11 @@ namespace cpservices
                 // When the dependency is "false" or "special", the type field's own range is built
                 // into typeDocument first, so the RANGE children read below are already resolved.
                 // The recursion passes excludeOwnID in the hasIndexID position and a fresh, empty
-                // ArrayList, so field exclusions from arrFields do not reach the inner build.
+                // ArrayList, so field exclusions from aliasFilter do not reach the inner build.
                 if (typeDependency.Equals("false") || typeDependency.Equals("special"))
                 {
                     ArrayList typeFields = new ArrayList();
-                    this.BuildDynamicRange(typeFieldId, listID, listLetID, excludeOwnID, ref typeDocument, ref xdocEMSysIt, typeFields);
+                    this.BuildDynamicRange(typeFieldId, listID, listLetID, excludeOwnID, ref typeDocument, ref fieldDocument, typeFields);
                 }
                 bool ownItemDependent;
                 // ownItemDependent is true only when RANGE says dpdncy="item". When the attribute is
@@ -156,14 +156,14 @@ namespace cpservices
                                         cpValue = kindNode.Attributes["CP"].Value;
                                         if (!hasIndexID)
                                         {
-                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                             noneElement.SetAttribute("TypeID", kindName);
                                             noneElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(noneElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -195,7 +195,7 @@ namespace cpservices
                                             XmlNode item = contacts.GetItem(j);
                                             int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                            FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, xdocEMSysIt);
+                                            FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, fieldDocument);
                                             // A contact passes only when its status holds no flag
                                             // outside RadioOnly, Available and NotAssigned. A
                                             // status of zero also passes, because 0 & mask == 0.
@@ -220,7 +220,7 @@ namespace cpservices
                                                 {
                                                     if (!hasIndexID)
                                                     {
-                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                         aliasElement.SetAttribute("TypeID", kindName);
                                                         aliasElement.SetAttribute("CP", cpValue);
                                                         aliasElement.InnerText = aliasText;
@@ -228,7 +228,7 @@ namespace cpservices
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                         idElement.SetAttribute("CP", cpValue);
                                                         rangeElement.AppendChild(idElement);
                                                     }
@@ -255,14 +255,14 @@ namespace cpservices
                                         cpValue = kindNode.Attributes["CP"].Value;
                                         if (!hasIndexID)
                                         {
-                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                             noneElement.SetAttribute("TypeID", kindName);
                                             noneElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(noneElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -273,12 +273,12 @@ namespace cpservices
                                         // one. The children added so far (for example NONE) are
                                         // appended after the cached entries, so their order is
                                         // cached-first.
-                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[cacheKey]).Clone(), true) as XmlElement;
+                                        XmlElement cachedElement = rangeDocument.ImportNode(((XmlNode)this.perTimeCache[cacheKey]).Clone(), true) as XmlElement;
                                         foreach (XmlNode child in rangeElement.ChildNodes)
                                         {
                                             cachedElement.AppendChild(child.Clone());
                                         }
-                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, rangeElement);
+                                        rangeDocument.DocumentElement.ReplaceChild(cachedElement, rangeElement);
                                         // The variable must follow the replacement, because later
                                         // appends and the ID0 cleanup at the end act on
                                         // rangeElement.
@@ -295,7 +295,7 @@ namespace cpservices
                                             XmlNode item = contacts.GetItem(l);
                                             int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                            FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, contactListId, contactLetId, xdocEMSysIt);
+                                            FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, contactListId, contactLetId, fieldDocument);
                                             if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
                                             {
                                                 string aliasText = item.InnerText;
@@ -311,7 +311,7 @@ namespace cpservices
                                                 {
                                                     if (!hasIndexID)
                                                     {
-                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                         aliasElement.SetAttribute("TypeID", kindName);
                                                         aliasElement.SetAttribute("CP", cpValue);
                                                         aliasElement.InnerText = aliasText;
@@ -327,7 +327,7 @@ namespace cpservices
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                         idElement.SetAttribute("CP", cpValue);
                                                         rangeElement.AppendChild(idElement);
                                                         if (this.enableCaching)
@@ -361,7 +361,7 @@ namespace cpservices
                         string channelType;
                         // The channel type is read with listLetID -1, so it comes from the channel
                         // itself and not from a sub-item.
-                        this.GetFieldText("CP_PERSTYPE", listID, -1, ref xdocEMSysIt, out channelType);
+                        this.GetFieldText("CP_PERSTYPE", listID, -1, ref fieldDocument, out channelType);
                         // Both Capacity Plus channel types offer only Capacity Plus contacts.
                         // Other channels offer digital contacts only when the type is
                         // DGTLCONV6PT25.
@@ -378,14 +378,14 @@ namespace cpservices
                                     cpValue = kindNode.Attributes["CP"].Value;
                                     if (!hasIndexID)
                                     {
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                         noneElement.SetAttribute("TypeID", kindName);
                                         noneElement.SetAttribute("CP", cpValue);
                                         rangeElement.AppendChild(noneElement);
                                     }
                                     else
                                     {
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", cpValue);
                                         rangeElement.AppendChild(idElement);
                                     }
@@ -412,7 +412,7 @@ namespace cpservices
                                     XmlNode item = contacts.GetItem(n);
                                     int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                    FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, xdocEMSysIt);
+                                    FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, fieldDocument);
                                     if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) == status)
                                     {
                                         string aliasText = item.InnerText;
@@ -428,7 +428,7 @@ namespace cpservices
                                         {
                                             if (!hasIndexID)
                                             {
-                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                 aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasText;
@@ -440,7 +440,7 @@ namespace cpservices
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                                 if (this.enableCaching)
@@ -471,7 +471,7 @@ namespace cpservices
                                 if (kindName.Equals("NONE"))
                                 {
                                     cpValue = kindNode.Attributes["CP"].Value;
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", kindName);
                                     noneElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(noneElement);
@@ -479,7 +479,7 @@ namespace cpservices
                                 else if (kindName.Equals("SELECTED"))
                                 {
                                     cpValue = "0";
-                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement selectedElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     selectedElement.SetAttribute("TypeID", kindName);
                                     selectedElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(selectedElement);
@@ -494,7 +494,7 @@ namespace cpservices
                                     {
                                         int channelId = Convert.ToInt32(channels.GetItem(channelIndex).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         string alias;
-                                        this.GetFieldText(aliasField, channelId, -1, ref xdocEMSysIt, out alias);
+                                        this.GetFieldText(aliasField, channelId, -1, ref fieldDocument, out alias);
                                         if (useListLetId)
                                         {
                                             cpValue = channels.GetItem(channelIndex).Attributes["ListLetID"].Value;
@@ -505,7 +505,7 @@ namespace cpservices
                                         }
                                         if (alias.Length != 0)
                                         {
-                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                             aliasElement.SetAttribute("TypeID", kindName);
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = alias;
@@ -520,12 +520,12 @@ namespace cpservices
                         // The filtered revert-channel list is built only when BluetoothChecks
                         // allows it and the current channel is DGTLCONV6PT25. Otherwise only NONE
                         // and SELECTED are offered.
-                        bool revertSupported = BluetoothChecks.IsSupported(this, ref xdocEMSysIt, ref checkDocument);
+                        bool revertSupported = BluetoothChecks.IsSupported(this, ref fieldDocument, ref checkDocument);
                         // addedAliases records each channel added from the stored list. The pass
-                        // over xdocEMSysIt below uses it to avoid adding the same alias twice.
+                        // over fieldDocument below uses it to avoid adding the same alias twice.
                         ArrayList addedAliases = new ArrayList();
                         string channelType;
-                        this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
+                        this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref fieldDocument, out channelType);
                         for (int kindIndex = 0; kindIndex < sourceKinds.Count; kindIndex++)
                         {
                             XmlNode kindNode = sourceKinds[kindIndex];
@@ -537,14 +537,14 @@ namespace cpservices
                                     cpValue = kindNode.Attributes["CP"].Value;
                                     if (!hasIndexID)
                                     {
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                         noneElement.SetAttribute("TypeID", kindName);
                                         noneElement.SetAttribute("CP", cpValue);
                                         rangeElement.AppendChild(noneElement);
                                     }
                                     else
                                     {
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", cpValue);
                                         rangeElement.AppendChild(idElement);
                                     }
@@ -552,7 +552,7 @@ namespace cpservices
                                 else if (kindName.Equals("SELECTED"))
                                 {
                                     string rxOnly;
-                                    this.GetFieldText("CP_RXONLYEN", listID, listLetID, ref xdocEMSysIt, out rxOnly);
+                                    this.GetFieldText("CP_RXONLYEN", listID, listLetID, ref fieldDocument, out rxOnly);
                                     // SELECTED is offered only when the current channel is not
                                     // receive-only.
                                     if (rxOnly.Equals("0"))
@@ -560,14 +560,14 @@ namespace cpservices
                                         cpValue = "0";
                                         if (!hasIndexID)
                                         {
-                                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            XmlElement selectedElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                             selectedElement.SetAttribute("TypeID", kindName);
                                             selectedElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(selectedElement);
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -586,12 +586,12 @@ namespace cpservices
                                     }
                                     if (this.enableCaching && this.perTimeCache.ContainsKey(cacheKey))
                                     {
-                                        XmlElement cachedElement = xdocDyn.ImportNode(((XmlNode)this.perTimeCache[cacheKey]).Clone(), true) as XmlElement;
+                                        XmlElement cachedElement = rangeDocument.ImportNode(((XmlNode)this.perTimeCache[cacheKey]).Clone(), true) as XmlElement;
                                         foreach (XmlNode child in rangeElement.ChildNodes)
                                         {
                                             cachedElement.AppendChild(child.Clone());
                                         }
-                                        xdocDyn.DocumentElement.ReplaceChild(cachedElement, rangeElement);
+                                        rangeDocument.DocumentElement.ReplaceChild(cachedElement, rangeElement);
                                         rangeElement = cachedElement;
                                     }
                                     else
@@ -605,7 +605,7 @@ namespace cpservices
                                             int channelId = Convert.ToInt32(channels.GetItem(channelIndex).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                             int channelLetId = -1;
                                             string persType;
-                                            this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                            this.GetFieldText("CP_PERSTYPE", channelId, -1, ref fieldDocument, out persType);
                                             // A candidate revert channel must be a digital
                                             // conventional channel (6.25 or 12.5) that is not
                                             // receive-only. On versions that have the enhanced
@@ -613,11 +613,11 @@ namespace cpservices
                                             if (persType.Equals("DGTLCONV6PT25") || persType.Equals("DGTLCONV12PT5"))
                                             {
                                                 XmlNode rxOnlyNode;
-                                                this.FindFieldNode("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
+                                                this.FindFieldNode("CP_RXONLYEN", channelId, channelLetId, ref fieldDocument, out rxOnlyNode);
                                                 string enhancedMode = string.Empty;
                                                 if (this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0300") || this.radioInfo.IsNextGeneration())
                                                 {
-                                                    this.GetFieldText("CP_625EDMEN", channelId, channelLetId, ref xdocEMSysIt, out enhancedMode);
+                                                    this.GetFieldText("CP_625EDMEN", channelId, channelLetId, ref fieldDocument, out enhancedMode);
                                                 }
                                                 if (rxOnlyNode.InnerText.Equals("0") && !enhancedMode.Equals("1"))
                                                 {
@@ -627,14 +627,14 @@ namespace cpservices
                                                     if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
                                                     {
                                                         XmlNode trunkNode;
-                                                        this.FindFieldNode("CP_OBTRUNKMODE", channelId, channelLetId, ref xdocEMSysIt, out trunkNode);
+                                                        this.FindFieldNode("CP_OBTRUNKMODE", channelId, channelLetId, ref fieldDocument, out trunkNode);
                                                         if (trunkNode.InnerText.Equals("1"))
                                                         {
                                                             continue;
                                                         }
                                                     }
                                                     string alias;
-                                                    this.GetFieldText(aliasField, channelId, channelLetId, ref xdocEMSysIt, out alias);
+                                                    this.GetFieldText(aliasField, channelId, channelLetId, ref fieldDocument, out alias);
                                                     // The alias is recorded before the empty-text check,
                                                     // so a channel with an empty alias is still marked
                                                     // as seen.
@@ -651,7 +651,7 @@ namespace cpservices
                                                     {
                                                         if (!hasIndexID)
                                                         {
-                                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                             aliasElement.SetAttribute("TypeID", kindName);
                                                             aliasElement.SetAttribute("CP", cpValue);
                                                             aliasElement.InnerText = alias;
@@ -663,7 +663,7 @@ namespace cpservices
                                                         }
                                                         else
                                                         {
-                                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                             idElement.SetAttribute("CP", cpValue);
                                                             rangeElement.AppendChild(idElement);
                                                             if (this.enableCaching)
@@ -683,14 +683,14 @@ namespace cpservices
                                 cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", kindName);
                                     noneElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -700,14 +700,14 @@ namespace cpservices
                                 cpValue = "0";
                                 if (!hasIndexID)
                                 {
-                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement selectedElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     selectedElement.SetAttribute("TypeID", kindName);
                                     selectedElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(selectedElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -716,7 +716,7 @@ namespace cpservices
                         // Without an edit document there are no unsaved channels to merge, and
                         // without the filtered list only NONE and SELECTED are offered, so the
                         // list ends here.
-                        if (xdocEMSysIt == null || !(revertSupported && channelType.Equals("DGTLCONV6PT25")))
+                        if (fieldDocument == null || !(revertSupported && channelType.Equals("DGTLCONV6PT25")))
                         {
                             break;
                         }
@@ -729,7 +729,7 @@ namespace cpservices
                         // Unsaved channels in the edit document are merged in. Only digital
                         // conventional ones are selected here, and the same receive-only, trunk
                         // and enhanced-mode rules apply below.
-                        XmlNodeList digitalChannels = xdocEMSysIt.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE[CP_PERSTYPE='DGTLCONV6PT25' or CP_PERSTYPE='DGTLCONV12PT5']");
+                        XmlNodeList digitalChannels = fieldDocument.DocumentElement.SelectNodes("//CNV_PER_CMP_TYPE[CP_PERSTYPE='DGTLCONV6PT25' or CP_PERSTYPE='DGTLCONV12PT5']");
                         for (int channelIndex = 0; channelIndex < digitalChannels.Count; channelIndex++)
                         {
                             XmlNode channel = digitalChannels[channelIndex];
@@ -737,7 +737,7 @@ namespace cpservices
                             XmlNode storedNode;
                             this.FindFieldNode("CNV_PER_CMP_TYPE", channelId, -1, out storedNode);
                             // A channel already in the stored project was handled by the loop
-                            // above. Only channels that exist solely in xdocEMSysIt are added
+                            // above. Only channels that exist solely in fieldDocument are added
                             // here.
                             if (storedNode == null)
                             {
@@ -767,7 +767,7 @@ namespace cpservices
                                         cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
                                         if (!hasIndexID)
                                         {
-                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                             aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = channel[aliasField].InnerText;
@@ -779,7 +779,7 @@ namespace cpservices
                                         }
                                         else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                             if (this.enableCaching)
@@ -814,7 +814,7 @@ namespace cpservices
                                 string value = noneNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                                    XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", noneNode.Name);
                                     noneElement.SetAttribute("CP", noneNode.Attributes["CP"].Value);
                                     noneElement.InnerText = string.Empty;
@@ -822,7 +822,7 @@ namespace cpservices
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + value, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + value, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", value);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -838,7 +838,7 @@ namespace cpservices
                                     string letId = message.Attributes["ListLetID"].Value;
                                     if (!hasIndexID)
                                     {
-                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                        XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                         aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
                                         aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
                                         aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
@@ -846,7 +846,7 @@ namespace cpservices
                                     }
                                     else
                                     {
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + letId, string.Empty) as XmlElement;
+                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + letId, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", letId);
                                         rangeElement.AppendChild(idElement);
                                     }
@@ -873,7 +873,7 @@ namespace cpservices
                                     if (kindName.Equals("NONE"))
                                     {
                                         cpValue = kindNode.Attributes["CP"].Value;
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                         noneElement.SetAttribute("TypeID", kindName);
                                         noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
                                         rangeElement.AppendChild(noneElement);
@@ -901,7 +901,7 @@ namespace cpservices
                                             }
                                             if (aliasText.Length != 0)
                                             {
-                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                 aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasText;
@@ -921,13 +921,13 @@ namespace cpservices
                                                 int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                                 cpValue = item.Attributes["ListLetID"].Value;
                                                 string callType;
-                                                this.GetFieldText("CAPPLUSUCL_CALLTYPE", contactListId, contactLetId, ref xdocEMSysIt, out callType);
+                                                this.GetFieldText("CAPPLUSUCL_CALLTYPE", contactListId, contactLetId, ref fieldDocument, out callType);
                                                 if (callType.Equals("CAPPLUSGRPCALL") || callType.Equals("CAPPLUSPC") || callType.Equals("CAPPLUSPRIVCALL"))
                                                 {
                                                     if (!hasIndexID)
                                                     {
                                                         XmlNode aliasNode = item["CAPPLUSUCL_CALLALIAS"];
-                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                         aliasElement.SetAttribute("TypeID", kindName);
                                                         aliasElement.SetAttribute("CP", cpValue);
                                                         aliasElement.InnerText = aliasNode.InnerText;
@@ -935,7 +935,7 @@ namespace cpservices
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                         idElement.SetAttribute("CP", cpValue);
                                                         rangeElement.AppendChild(idElement);
                                                     }
@@ -960,14 +960,14 @@ namespace cpservices
                                 cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", kindName);
                                     noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
                                     rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -987,7 +987,7 @@ namespace cpservices
                                     else
                                     {
                                         string modeType;
-                                        this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                        this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref fieldDocument, out modeType);
                                         if (!modeType.Equals("DGTLCONV6PT25") && !modeType.Equals("NONE"))
                                         {
                                             // On a Capacity Plus telemetry channel, digital
@@ -1022,13 +1022,13 @@ namespace cpservices
                                 else
                                 {
                                     string modeType;
-                                    this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                    this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref fieldDocument, out modeType);
                                     if (!modeType.Equals("DGTLCONV6PT25") && !modeType.Equals("NONE"))
                                     {
                                         if ((this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0900") || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Secondary, "0200") || this.radioInfo.IsNextGeneration()) && modeType.Equals("DGTLCONVCAPPLUS"))
                                         {
                                             string trpiType;
-                                            this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
+                                            this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref fieldDocument, out trpiType);
                                             if (!trpiType.Equals("SELECTED"))
                                             {
                                                 digitalAllowed = true;
@@ -1043,7 +1043,7 @@ namespace cpservices
                                 if (digitalAllowed)
                                 {
                                     string ioConfig;
-                                    this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
+                                    this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref fieldDocument, out ioConfig);
                                     string aliasField;
                                     bool useListLetId;
                                     this.GetTableInfo(kindName, out aliasField, out useListLetId);
@@ -1052,7 +1052,7 @@ namespace cpservices
                                     {
                                         int contactListId = Convert.ToInt32(contacts[contactIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(contacts[contactIndex].Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, contactListId, contactLetId, xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, contactListId, contactLetId, fieldDocument);
                                         // QUERYSTATUS accepts only contacts whose status is
                                         // exactly RadioOnly. The status output modes reject
                                         // NotAssigned and Invalid. Any other I/O config ends the
@@ -1089,7 +1089,7 @@ namespace cpservices
                                         {
                                             if (!hasIndexID)
                                             {
-                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                 aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasText;
@@ -1097,7 +1097,7 @@ namespace cpservices
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
@@ -1117,7 +1117,7 @@ namespace cpservices
                                     else
                                     {
                                         string modeType;
-                                        this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref xdocEMSysIt, out modeType);
+                                        this.GetFieldText("TEL_MODETYPE", listID, listLetID, ref fieldDocument, out modeType);
                                         if (!this.radioInfo.MatchesVersion(ChannelAttributeKind.Primary, "0900") && !this.radioInfo.MatchesVersion(ChannelAttributeKind.Secondary, "0200"))
                                         {
                                             if (modeType.Equals("DGTLCONVCAPPLUS"))
@@ -1133,7 +1133,7 @@ namespace cpservices
                                                 else
                                                 {
                                                     string trpiType;
-                                                    this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref xdocEMSysIt, out trpiType);
+                                                    this.GetFieldText("TEL_OTTRPITTYPE", listID, listLetID, ref fieldDocument, out trpiType);
                                                     if (trpiType.Equals("SELECTED"))
                                                     {
                                                         capacityPlusAllowed = true;
@@ -1154,14 +1154,14 @@ namespace cpservices
                                 if (capacityPlusAllowed)
                                 {
                                     string ioConfig;
-                                    this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref xdocEMSysIt, out ioConfig);
+                                    this.GetFieldText("TEL_IOCONFIG", listID, listLetID, ref fieldDocument, out ioConfig);
                                     EmphasisList parser = this.legacyTables.GetTable("CAPACITY_PLUS_UCL_DLL_TYPE");
                                     for (int contactIndex = 0; contactIndex < parser.GetCount(); contactIndex++)
                                     {
                                         XmlNode item = parser.GetItem(contactIndex);
                                         int contactListId = Convert.ToInt32(item.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(item.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
-                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.CapacityPlus, contactListId, contactLetId, fieldDocument);
                                         cpValue = item.Attributes["ListLetID"].Value;
                                         bool statusOutput = ioConfig.Equals("PINVOLTHIGH") || ioConfig.Equals("PINVOLTLOW") || ioConfig.Equals("TGLVOLTLVL") || ioConfig.Equals("PULSE") || ioConfig.Equals("ANNCVIOSSTAT") || ioConfig.Equals("ANNCSTATTXT");
                                         // QUERYSTATUS again requires exactly RadioOnly. The status
@@ -1172,7 +1172,7 @@ namespace cpservices
                                             if (!hasIndexID)
                                             {
                                                 XmlNode aliasNode = item["CAPPLUSUCL_CALLALIAS"];
-                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                 aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasNode.InnerText;
@@ -1180,7 +1180,7 @@ namespace cpservices
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
@@ -1202,7 +1202,7 @@ namespace cpservices
                         {
                             XmlNode noneNode = rangeNode.SelectSingleNode("NONE");
                             string noneValue = noneNode.Attributes["CP"].Value;
-                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", noneValue);
                             rangeElement.AppendChild(noneElement);
@@ -1211,8 +1211,8 @@ namespace cpservices
                             {
                                 int channelId = Convert.ToInt32(channels[channelIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 string alias;
-                                this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
-                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref fieldDocument, out alias);
+                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                 aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                 aliasElement.SetAttribute("CP", channelId.ToString(NumberFormatInfo.InvariantInfo));
                                 aliasElement.InnerText = alias;
@@ -1220,14 +1220,14 @@ namespace cpservices
                             }
                             XmlNode selectedNode = rangeNode.SelectSingleNode("SELECTED");
                             string selectedValue = selectedNode.Attributes["ID"].Value;
-                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                            XmlElement selectedElement = rangeDocument.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                             selectedElement.SetAttribute("TypeID", "SELECTED");
                             selectedElement.SetAttribute("CP", selectedValue);
                             rangeElement.AppendChild(selectedElement);
                             break;
                         }
                         string alarmType;
-                        this.GetFieldText("DESS_EMGCYALRMTYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
+                        this.GetFieldText("DESS_EMGCYALRMTYPE", listID, listLetID, ref fieldDocument, out alarmType);
                         if (alarmType.Equals("STR_DISABLED"))
                         {
                             // A disabled alarm gives a single choice: NONE below secondary "0800",
@@ -1238,14 +1238,14 @@ namespace cpservices
                                 string disabledValue = disabledNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, disabledNode.Name, string.Empty) as XmlElement;
+                                    XmlElement disabledElement = rangeDocument.CreateNode(XmlNodeType.Element, disabledNode.Name, string.Empty) as XmlElement;
                                     disabledElement.SetAttribute("TypeID", disabledNode.Name);
                                     disabledElement.SetAttribute("CP", disabledValue);
                                     rangeElement.AppendChild(disabledElement);
                                 }
                                 else if (sourceKinds[0].Name.Equals("NONE"))
                                 {
-                                    XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + disabledValue, string.Empty) as XmlElement;
+                                    XmlElement disabledIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + disabledValue, string.Empty) as XmlElement;
                                     disabledIdElement.SetAttribute("CP", disabledValue);
                                     rangeElement.AppendChild(disabledIdElement);
                                 }
@@ -1255,14 +1255,14 @@ namespace cpservices
                             string firstValue = firstNode.Attributes["ID"].Value;
                             if (!hasIndexID)
                             {
-                                XmlElement firstElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                                XmlElement firstElement = rangeDocument.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                                 firstElement.SetAttribute("TypeID", "SELECTED");
                                 firstElement.SetAttribute("CP", firstValue);
                                 rangeElement.PrependChild(firstElement);
                             }
                             else if (sourceKinds[0].Name.Equals("SELECTED"))
                             {
-                                XmlElement firstIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + firstValue, string.Empty) as XmlElement;
+                                XmlElement firstIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + firstValue, string.Empty) as XmlElement;
                                 firstIdElement.SetAttribute("CP", firstValue);
                                 rangeElement.PrependChild(firstIdElement);
                             }
@@ -1281,10 +1281,10 @@ namespace cpservices
                         List<XmlNode> storedChannels = this.nodeFinder.FindNodes(this.codeplugData, "CP_EMSYSITTYPE");
                         int digitalCount = 0;
                         int addedCount = 0;
-                        // Channels listed in arrFields under CNV_PER_CMP_TYPE (with listLetID -1)
+                        // Channels listed in aliasFilter under CNV_PER_CMP_TYPE (with listLetID -1)
                         // are left out, for example channels already taken by the field being
                         // edited.
-                        SortedList excluded = this.GetAliasInfo(arrFields, "CNV_PER_CMP_TYPE");
+                        SortedList excluded = this.GetAliasInfo(aliasFilter, "CNV_PER_CMP_TYPE");
                         for (int channelIndex = 0; channelIndex < storedChannels.Count; channelIndex++)
                         {
                             int channelId = Convert.ToInt32(storedChannels[channelIndex].Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
@@ -1297,7 +1297,7 @@ namespace cpservices
                                 }
                             }
                             string persType;
-                            this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                            this.GetFieldText("CP_PERSTYPE", channelId, -1, ref fieldDocument, out persType);
                             // digitalCount counts every candidate digital channel and addedCount
                             // counts the ones offered. SELECTED, meaning all channels, is offered
                             // only when the two are equal.
@@ -1306,7 +1306,7 @@ namespace cpservices
                                 digitalCount++;
                                 bool include = false;
                                 XmlNode contactNode;
-                                this.FindFieldNode("CP_UKPPERS", channelId, -1, ref xdocEMSysIt, out contactNode);
+                                this.FindFieldNode("CP_UKPPERS", channelId, -1, ref fieldDocument, out contactNode);
                                 string contactType = contactNode.Attributes["TypeID"].Value;
                                 string contactValue = contactNode.InnerText;
                                 // From secondary "0800" every digital channel qualifies. Before
@@ -1319,7 +1319,7 @@ namespace cpservices
                                 }
                                 else if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
                                 {
-                                    FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
+                                    FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), fieldDocument);
                                     if (status == FeatureFlags.Available)
                                     {
                                         include = true;
@@ -1328,7 +1328,7 @@ namespace cpservices
                                 if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
                                 {
                                     XmlNode trunkNode;
-                                    this.FindFieldNode("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkNode);
+                                    this.FindFieldNode("CP_OBTRUNKMODE", channelId, -1, ref fieldDocument, out trunkNode);
                                     if (trunkNode.InnerText.Equals("1"))
                                     {
                                         include = false;
@@ -1341,8 +1341,8 @@ namespace cpservices
                                     if (!hasIndexID)
                                     {
                                         string alias;
-                                        this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
-                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                        this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref fieldDocument, out alias);
+                                        XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                         aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                         aliasElement.SetAttribute("CP", cpValue);
                                         aliasElement.InnerText = alias;
@@ -1350,16 +1350,16 @@ namespace cpservices
                                     }
                                     else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                     {
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", cpValue);
                                         rangeElement.AppendChild(idElement);
                                     }
                                 }
                             }
                         }
-                        if (xdocEMSysIt != null)
+                        if (fieldDocument != null)
                         {
-                            XmlNodeList newChannels = xdocEMSysIt.SelectNodes("//CNV_PER_CMP_TYPE");
+                            XmlNodeList newChannels = fieldDocument.SelectNodes("//CNV_PER_CMP_TYPE");
                             for (int channelIndex = 0; channelIndex < newChannels.Count; channelIndex++)
                             {
                                 XmlNode channel = newChannels[channelIndex];
@@ -1382,7 +1382,7 @@ namespace cpservices
                                     }
                                     else if (contactType.Equals("DIGITAL_UCL_DLL_TYPE"))
                                     {
-                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(CallNodeType.Digital, 0, Convert.ToInt32(contactValue, NumberFormatInfo.InvariantInfo), fieldDocument);
                                         if (status == FeatureFlags.Available)
                                         {
                                             include = true;
@@ -1393,7 +1393,7 @@ namespace cpservices
                                         if (this.radioInfo.IsLegacyPlatform() || this.radioInfo.IsVersionAtLeast(ChannelAttributeKind.Primary, "0600"))
                                         {
                                             string trunkMode;
-                                            this.GetFieldText("CP_OBTRUNKMODE", channelId, -1, ref xdocEMSysIt, out trunkMode);
+                                            this.GetFieldText("CP_OBTRUNKMODE", channelId, -1, ref fieldDocument, out trunkMode);
                                             if (trunkMode.Equals("1"))
                                             {
                                                 // A trunk-mode channel is skipped after digitalCount
@@ -1407,7 +1407,7 @@ namespace cpservices
                                         if (!hasIndexID)
                                         {
                                             string alias = channel["CP_CNVPERSALIAS"].InnerText;
-                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                             aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = alias;
@@ -1415,7 +1415,7 @@ namespace cpservices
                                         }
                                         else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -1431,14 +1431,14 @@ namespace cpservices
                             string allValue = allNode.Attributes["ID"].Value;
                             if (!hasIndexID)
                             {
-                                XmlElement allElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                                XmlElement allElement = rangeDocument.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                                 allElement.SetAttribute("TypeID", "SELECTED");
                                 allElement.SetAttribute("CP", allValue);
                                 rangeElement.PrependChild(allElement);
                             }
                             else if (sourceKinds[0].Name.Equals("SELECTED"))
                             {
-                                XmlElement allIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
+                                XmlElement allIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
                                 allIdElement.SetAttribute("CP", allValue);
                                 rangeElement.PrependChild(allIdElement);
                             }
@@ -1451,14 +1451,14 @@ namespace cpservices
                         string fallbackValue = fallbackNode.Attributes[fallbackName.Equals("SELECTED") ? "ID" : "CP"].Value;
                         if (!hasIndexID)
                         {
-                            XmlElement fallbackElement = xdocDyn.CreateNode(XmlNodeType.Element, fallbackNode.Name, string.Empty) as XmlElement;
+                            XmlElement fallbackElement = rangeDocument.CreateNode(XmlNodeType.Element, fallbackNode.Name, string.Empty) as XmlElement;
                             fallbackElement.SetAttribute("TypeID", fallbackNode.Name);
                             fallbackElement.SetAttribute("CP", fallbackValue);
                             rangeElement.PrependChild(fallbackElement);
                         }
                         else if (sourceKinds[0].Name == fallbackName)
                         {
-                            XmlElement fallbackIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + fallbackValue, string.Empty) as XmlElement;
+                            XmlElement fallbackIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + fallbackValue, string.Empty) as XmlElement;
                             fallbackIdElement.SetAttribute("CP", fallbackValue);
                             rangeElement.PrependChild(fallbackIdElement);
                         }
@@ -1474,7 +1474,7 @@ namespace cpservices
                         {
                             XmlNode noneNode = typeDocument.DocumentElement.SelectSingleNode("RANGE/NONE");
                             cpValue = noneNode.Attributes["CP"].Value;
-                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", cpValue);
                             noneElement.InnerText = string.Empty;
@@ -1484,7 +1484,7 @@ namespace cpservices
                             {
                                 XmlNode message = messages.GetItem(messageIndex);
                                 cpValue = message.Attributes["ListLetID"].Value;
-                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                 aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
                                 aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
                                 aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
@@ -1493,7 +1493,7 @@ namespace cpservices
                             break;
                         }
                         string callType;
-                        this.GetFieldText("OTC_CALLTYPE", listID, listLetID, ref xdocEMSysIt, out callType);
+                        this.GetFieldText("OTC_CALLTYPE", listID, listLetID, ref fieldDocument, out callType);
                         // For a call type other than QUICKTXT, the only choice is NONE.
                         if (!callType.Equals("QUICKTXT"))
                         {
@@ -1501,7 +1501,7 @@ namespace cpservices
                             cpValue = emptyNode.Attributes["CP"].Value;
                             if (!hasIndexID)
                             {
-                                XmlElement emptyElement = xdocDyn.CreateNode(XmlNodeType.Element, emptyNode.Name, string.Empty) as XmlElement;
+                                XmlElement emptyElement = rangeDocument.CreateNode(XmlNodeType.Element, emptyNode.Name, string.Empty) as XmlElement;
                                 emptyElement.SetAttribute("TypeID", emptyNode.Name);
                                 emptyElement.SetAttribute("CP", cpValue);
                                 emptyElement.InnerText = string.Empty;
@@ -1509,7 +1509,7 @@ namespace cpservices
                             }
                             else
                             {
-                                XmlElement emptyIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                XmlElement emptyIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                 emptyIdElement.SetAttribute("CP", cpValue);
                                 rangeElement.AppendChild(emptyIdElement);
                             }
@@ -1522,7 +1522,7 @@ namespace cpservices
                             cpValue = message.Attributes["ListLetID"].Value;
                             if (!hasIndexID)
                             {
-                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                 aliasElement.SetAttribute("TypeID", "QCK_TXT_MSG_DLL_TYPE");
                                 aliasElement.SetAttribute("CP", message.Attributes["ListLetID"].Value);
                                 aliasElement.InnerText = message["QTMSG_QCKTXTMSG"].InnerText;
@@ -1530,7 +1530,7 @@ namespace cpservices
                             }
                             else
                             {
-                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                 idElement.SetAttribute("CP", cpValue);
                                 rangeElement.AppendChild(idElement);
                             }
@@ -1550,7 +1550,7 @@ namespace cpservices
                                 cpValue = sourceKinds[kindIndex].Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                                    XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", "NONE");
                                     noneElement.SetAttribute("CP", cpValue);
                                     noneElement.InnerText = string.Empty;
@@ -1558,7 +1558,7 @@ namespace cpservices
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -1578,7 +1578,7 @@ namespace cpservices
                                 else if (!digital)
                                 {
                                     string callMode;
-                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref fieldDocument, out callMode);
                                     if (callMode.Equals("DGTLCONVCAPPLUS"))
                                     {
                                         contactsAllowed = true;
@@ -1591,7 +1591,7 @@ namespace cpservices
                                 else
                                 {
                                     string callMode;
-                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref fieldDocument, out callMode);
                                     if (callMode.Equals("DGTLCONV6PT25"))
                                     {
                                         contactsAllowed = true;
@@ -1607,7 +1607,7 @@ namespace cpservices
                                         int contactListId = Convert.ToInt32(contact.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                         int contactLetId = Convert.ToInt32(contact.Attributes["ListLetID"].Value, NumberFormatInfo.InvariantInfo);
                                         cpValue = contact.Attributes["ListLetID"].Value;
-                                        FeatureFlags status = this.GetCallFeatures(digital ? CallNodeType.Digital : CallNodeType.CapacityPlus, contactListId, contactLetId, xdocEMSysIt);
+                                        FeatureFlags status = this.GetCallFeatures(digital ? CallNodeType.Digital : CallNodeType.CapacityPlus, contactListId, contactLetId, fieldDocument);
                                         bool add = false;
                                         // Contacts whose status lies within Conventional are
                                         // offered directly. Statuses made only of failure flags
@@ -1627,7 +1627,7 @@ namespace cpservices
                                             if (!hasIndexID)
                                             {
                                                 XmlNode aliasNode = contact[aliasTag];
-                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                 aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasNode.InnerText;
@@ -1635,7 +1635,7 @@ namespace cpservices
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
@@ -1653,7 +1653,7 @@ namespace cpservices
                                 else
                                 {
                                     string callMode;
-                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref xdocEMSysIt, out callMode);
+                                    this.GetFieldText("OTC_CALLMODETYPE", listID, listLetID, ref fieldDocument, out callMode);
                                     if (callMode.Equals("PHONECALLMODE"))
                                     {
                                         phoneAllowed = true;
@@ -1674,7 +1674,7 @@ namespace cpservices
                                         if (!hasIndexID)
                                         {
                                             XmlNode aliasNode = contact["PHNUCLELL_CALLALIAS"];
-                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                             aliasElement.SetAttribute("TypeID", kindName);
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = aliasNode.InnerText;
@@ -1682,7 +1682,7 @@ namespace cpservices
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -1705,7 +1705,7 @@ namespace cpservices
                                 cpValue = sourceKinds[kindIndex].Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                                    XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", "NONE");
                                     noneElement.SetAttribute("CP", cpValue);
                                     noneElement.InnerText = string.Empty;
@@ -1713,7 +1713,7 @@ namespace cpservices
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -1769,7 +1769,7 @@ namespace cpservices
                             else
                             {
                                 string keyMode;
-                                this.GetFieldText("PGK_KYMDTY", listID, listLetID, ref xdocEMSysIt, out keyMode);
+                                this.GetFieldText("PGK_KYMDTY", listID, listLetID, ref fieldDocument, out keyMode);
                                 if (keyMode.Equals(requiredMode))
                                 {
                                     kindAllowed = true;
@@ -1785,7 +1785,7 @@ namespace cpservices
                                 string itemType = string.Empty;
                                 if (modeChecked)
                                 {
-                                    this.GetFieldText("PGK_UCLITEMTYPE", listID, listLetID, ref xdocEMSysIt, out itemType);
+                                    this.GetFieldText("PGK_UCLITEMTYPE", listID, listLetID, ref fieldDocument, out itemType);
                                 }
                                 // For a filtered item, user entries are offered only when the
                                 // item's stored PGK_UCLITEMTYPE is that user kind. Unfiltered
@@ -1810,7 +1810,7 @@ namespace cpservices
                                         string userValue = userItem.InnerText;
                                         if (!hasIndexID)
                                         {
-                                            XmlElement userElement = xdocDyn.CreateNode(XmlNodeType.Element, "USERDEFINED", string.Empty) as XmlElement;
+                                            XmlElement userElement = rangeDocument.CreateNode(XmlNodeType.Element, "USERDEFINED", string.Empty) as XmlElement;
                                             userElement.SetAttribute("TypeID", kindName);
                                             userElement.SetAttribute("CP", userValue);
                                             userElement.InnerText = string.Empty;
@@ -1818,7 +1818,7 @@ namespace cpservices
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + userValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + userValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", userValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -1838,7 +1838,7 @@ namespace cpservices
                                 // contacts must pass the RadioOnly/Available/NotAssigned mask.
                                 if (!phone)
                                 {
-                                    FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, xdocEMSysIt);
+                                    FeatureFlags status = this.GetCallFeatures(callNodeType, contactListId, contactLetId, fieldDocument);
                                     if ((status & (FeatureFlags.RadioOnly | FeatureFlags.Available | FeatureFlags.NotAssigned)) != status)
                                     {
                                         continue;
@@ -1847,7 +1847,7 @@ namespace cpservices
                                 if (!hasIndexID)
                                 {
                                     XmlNode aliasNode = contact[aliasTag];
-                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                    XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                     aliasElement.SetAttribute("TypeID", kindName);
                                     aliasElement.SetAttribute("CP", cpValue);
                                     aliasElement.InnerText = aliasNode.InnerText;
@@ -1855,7 +1855,7 @@ namespace cpservices
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -1871,7 +1871,7 @@ namespace cpservices
                         // treated as CONVSCAN.
                         if (this.GetRadioFeatures().IsLegacyPlatform() && listID != -1)
                         {
-                            this.GetFieldText("SP_SCLSTTYPE", listID, -1, ref xdocEMSysIt, out scanType);
+                            this.GetFieldText("SP_SCLSTTYPE", listID, -1, ref fieldDocument, out scanType);
                         }
                         string kindName = string.Empty;
                         string cpValue = string.Empty;
@@ -1905,8 +1905,8 @@ namespace cpservices
                                     int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string rxOnly;
                                     string persType;
-                                    this.GetFieldText("CP_RXONLYEN", channelId, -1, ref xdocEMSysIt, out rxOnly);
-                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    this.GetFieldText("CP_RXONLYEN", channelId, -1, ref fieldDocument, out rxOnly);
+                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref fieldDocument, out persType);
                                     // Voting scan members must be analog or Select 5. Other scans
                                     // also allow DGTLCONV6PT25. In both cases the channel must not
                                     // be receive-only.
@@ -1936,7 +1936,7 @@ namespace cpservices
                                         {
                                             if (!hasIndexID)
                                             {
-                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                 aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasText;
@@ -1944,7 +1944,7 @@ namespace cpservices
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
@@ -1967,14 +1967,14 @@ namespace cpservices
                                 cpValue = "0";
                                 if (!hasIndexID)
                                 {
-                                    XmlElement zeroElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement zeroElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     zeroElement.SetAttribute("TypeID", kindName);
                                     zeroElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(zeroElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -1999,14 +1999,14 @@ namespace cpservices
                                 cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement fixedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement fixedElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     fixedElement.SetAttribute("TypeID", kindName);
                                     fixedElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(fixedElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -2031,7 +2031,7 @@ namespace cpservices
                                         if (!persNode.InnerText.Equals("SELECT5") || (fldID != "AU_RVRTPERS" && fldID != "AU_RVRTPERSID"))
                                         {
                                             XmlNode rxOnlyNode;
-                                            this.FindFieldNode("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnlyNode);
+                                            this.FindFieldNode("CP_RXONLYEN", channelId, channelLetId, ref fieldDocument, out rxOnlyNode);
                                             if (rxOnlyNode.InnerText.Equals("0"))
                                             {
                                                 string aliasText = channel.InnerText;
@@ -2047,7 +2047,7 @@ namespace cpservices
                                                 {
                                                     if (!hasIndexID)
                                                     {
-                                                        XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                        XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                         aliasElement.SetAttribute("TypeID", kindName);
                                                         aliasElement.SetAttribute("CP", cpValue);
                                                         aliasElement.InnerText = aliasText;
@@ -2055,7 +2055,7 @@ namespace cpservices
                                                     }
                                                     else
                                                     {
-                                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                         idElement.SetAttribute("CP", cpValue);
                                                         rangeElement.AppendChild(idElement);
                                                     }
@@ -2097,14 +2097,14 @@ namespace cpservices
                                 cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     noneElement.SetAttribute("TypeID", kindName);
                                     noneElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(noneElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -2117,14 +2117,14 @@ namespace cpservices
                                 cpValue = kindNode.Attributes["CP"].Value;
                                 if (!hasIndexID)
                                 {
-                                    XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                    XmlElement selectedElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                     selectedElement.SetAttribute("TypeID", kindName);
                                     selectedElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(selectedElement);
                                 }
                                 else
                                 {
-                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                     idElement.SetAttribute("CP", cpValue);
                                     rangeElement.AppendChild(idElement);
                                 }
@@ -2146,24 +2146,24 @@ namespace cpservices
                                     {
                                         bool include;
                                         string rxOnly = string.Empty;
-                                        this.GetFieldText("CP_RXONLYEN", channelId, channelLetId, ref xdocEMSysIt, out rxOnly);
+                                        this.GetFieldText("CP_RXONLYEN", channelId, channelLetId, ref fieldDocument, out rxOnly);
                                         // TRPI fields need receive-only and trunk mode off. The
                                         // multi-button PTT items instead need enhanced mode and
                                         // the multi-site indicator off, and no scan list.
                                         if (trpiField)
                                         {
                                             string trunkMode = string.Empty;
-                                            this.GetFieldText("CP_OBTRUNKMODE", channelId, channelLetId, ref xdocEMSysIt, out trunkMode);
+                                            this.GetFieldText("CP_OBTRUNKMODE", channelId, channelLetId, ref fieldDocument, out trunkMode);
                                             include = rxOnly.Equals("0") && trunkMode.Equals("0");
                                         }
                                         else
                                         {
                                             string enhancedMode = string.Empty;
-                                            this.GetFieldText("CP_625EDMEN", channelId, channelLetId, ref xdocEMSysIt, out enhancedMode);
+                                            this.GetFieldText("CP_625EDMEN", channelId, channelLetId, ref fieldDocument, out enhancedMode);
                                             string multiSiteIndicator = string.Empty;
-                                            this.GetFieldText("CP_MLTSTPSNLTIND", channelId, channelLetId, ref xdocEMSysIt, out multiSiteIndicator);
+                                            this.GetFieldText("CP_MLTSTPSNLTIND", channelId, channelLetId, ref fieldDocument, out multiSiteIndicator);
                                             string scanListType = string.Empty;
-                                            this.GetFieldText("CP_SCANPERSLISTITTYPE", channelId, channelLetId, ref xdocEMSysIt, out scanListType);
+                                            this.GetFieldText("CP_SCANPERSLISTITTYPE", channelId, channelLetId, ref fieldDocument, out scanListType);
                                             include = rxOnly == "0" && enhancedMode == "0" && multiSiteIndicator == "0" && scanListType == "NONE";
                                         }
                                         if (include)
@@ -2181,7 +2181,7 @@ namespace cpservices
                                             {
                                                 if (!hasIndexID)
                                                 {
-                                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                    XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                     aliasElement.SetAttribute("TypeID", kindName);
                                                     aliasElement.SetAttribute("CP", cpValue);
                                                     aliasElement.InnerText = aliasText;
@@ -2189,7 +2189,7 @@ namespace cpservices
                                                 }
                                                 else
                                                 {
-                                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                     idElement.SetAttribute("CP", cpValue);
                                                     rangeElement.AppendChild(idElement);
                                                 }
@@ -2211,7 +2211,7 @@ namespace cpservices
                         {
                             XmlNode noneNode = rangeNode.SelectSingleNode("NONE");
                             string cpValue = noneNode.Attributes["CP"].Value;
-                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
+                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, noneNode.Name, string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", noneNode.Name);
                             noneElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(noneElement);
@@ -2220,13 +2220,13 @@ namespace cpservices
                             {
                                 int channelId = Convert.ToInt32(channels.GetItem(channelIndex).Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                 string signalingType;
-                                this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
+                                this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref fieldDocument, out signalingType);
                                 if (signalingType.Equals("MDC_SYS_CMP_TYPE"))
                                 {
                                     cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
                                     string alias;
-                                    this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
-                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                    this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref fieldDocument, out alias);
+                                    XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                     aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                     aliasElement.SetAttribute("CP", cpValue);
                                     aliasElement.InnerText = alias;
@@ -2235,28 +2235,28 @@ namespace cpservices
                             }
                             XmlNode selectedNode = rangeNode.SelectSingleNode("SELECTED");
                             cpValue = selectedNode.Attributes["CP"].Value;
-                            XmlElement selectedElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                            XmlElement selectedElement = rangeDocument.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                             selectedElement.SetAttribute("TypeID", "SELECTED");
                             selectedElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(selectedElement);
                             break;
                         }
                         string alarmType;
-                        this.GetFieldText("MDCSYS_EMGCYATYPE", listID, listLetID, ref xdocEMSysIt, out alarmType);
+                        this.GetFieldText("MDCSYS_EMGCYATYPE", listID, listLetID, ref fieldDocument, out alarmType);
                         if (alarmType.Equals("STR_DISABLED"))
                         {
                             XmlNode disabledNode = rangeNode.SelectSingleNode("NONE");
                             string disabledValue = disabledNode.Attributes["CP"].Value;
                             if (!hasIndexID)
                             {
-                                XmlElement disabledElement = xdocDyn.CreateNode(XmlNodeType.Element, disabledNode.Name, string.Empty) as XmlElement;
+                                XmlElement disabledElement = rangeDocument.CreateNode(XmlNodeType.Element, disabledNode.Name, string.Empty) as XmlElement;
                                 disabledElement.SetAttribute("TypeID", disabledNode.Name);
                                 disabledElement.SetAttribute("CP", disabledValue);
                                 rangeElement.AppendChild(disabledElement);
                             }
                             else if (sourceKinds[0].Name.Equals("NONE"))
                             {
-                                XmlElement disabledIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + disabledValue, string.Empty) as XmlElement;
+                                XmlElement disabledIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + disabledValue, string.Empty) as XmlElement;
                                 disabledIdElement.SetAttribute("CP", disabledValue);
                                 rangeElement.AppendChild(disabledIdElement);
                             }
@@ -2264,13 +2264,13 @@ namespace cpservices
                         }
                         EmphasisList signalingChannels = this.legacyTables.GetTable("CP_TXSIGSYSITTYPE");
                         SortedList excluded = new SortedList();
-                        // The first arrFields list whose first entry is a CNV_PER_CMP_TYPE entry
+                        // The first aliasFilter list whose first entry is a CNV_PER_CMP_TYPE entry
                         // supplies the channels to leave out.
-                        if (arrFields != null)
+                        if (aliasFilter != null)
                         {
-                            for (int fieldListIndex = 0; fieldListIndex < arrFields.Count; fieldListIndex++)
+                            for (int fieldListIndex = 0; fieldListIndex < aliasFilter.Count; fieldListIndex++)
                             {
-                                SortedList entries = (SortedList)arrFields[fieldListIndex];
+                                SortedList entries = (SortedList)aliasFilter[fieldListIndex];
                                 if (entries.Count > 0 && ((ChannelEntry)entries.GetByIndex(0)).FieldId.Equals("CNV_PER_CMP_TYPE"))
                                 {
                                     excluded = entries;
@@ -2286,28 +2286,28 @@ namespace cpservices
                             if (excluded.Count <= 0 || excluded[channelId] == null)
                             {
                                 string cbChannel;
-                                this.FindFieldText("CP_CBCHANNEL", channelId, -1, false, ref xdocEMSysIt, out cbChannel);
+                                this.FindFieldText("CP_CBCHANNEL", channelId, -1, false, ref fieldDocument, out cbChannel);
                                 // Channels with CP_CBCHANNEL set to "1" are neither counted nor
                                 // offered.
                                 if (string.IsNullOrEmpty(cbChannel) || !cbChannel.Equals("1"))
                                 {
                                     string persType;
-                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref fieldDocument, out persType);
                                     if (persType.Equals("ANLGCONV"))
                                     {
                                         analogCount++;
                                     }
                                     string signalingType;
-                                    this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref xdocEMSysIt, out signalingType);
+                                    this.GetFieldText("CP_TXSIGSYSITTYPE", channelId, -1, ref fieldDocument, out signalingType);
                                     if (signalingType.Equals("MDC_SYS_CMP_TYPE"))
                                     {
                                         mdcCount++;
                                         string cpValue = channelId.ToString(NumberFormatInfo.InvariantInfo);
                                         string alias;
-                                        this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref xdocEMSysIt, out alias);
+                                        this.GetFieldText("CP_CNVPERSALIAS", channelId, -1, ref fieldDocument, out alias);
                                         if (!hasIndexID)
                                         {
-                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                             aliasElement.SetAttribute("TypeID", "CNV_PER_CMP_TYPE");
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = alias;
@@ -2315,7 +2315,7 @@ namespace cpservices
                                         }
                                         else if (sourceKinds[0].Name.Equals("CNV_PER_CMP_TYPE"))
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -2334,14 +2334,14 @@ namespace cpservices
                         string allValue = allNode.Attributes["CP"].Value;
                         if (!hasIndexID)
                         {
-                            XmlElement allElement = xdocDyn.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
+                            XmlElement allElement = rangeDocument.CreateNode(XmlNodeType.Element, "SELECTED", string.Empty) as XmlElement;
                             allElement.SetAttribute("TypeID", "SELECTED");
                             allElement.SetAttribute("CP", allValue);
                             rangeElement.AppendChild(allElement);
                         }
                         else if (sourceKinds[0].Name.Equals("SELECTED"))
                         {
-                            XmlElement allIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
+                            XmlElement allIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + allValue, string.Empty) as XmlElement;
                             allIdElement.SetAttribute("CP", allValue);
                             rangeElement.AppendChild(allIdElement);
                         }
@@ -2350,12 +2350,12 @@ namespace cpservices
                     case "AU_MDCSYS":
                     case "AU_MDCSYSID":
                     {
-                        this.BuildStandardRange(fldID, listID, listLetID, sourceKinds, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
-                        SortedList htSys = this.GetAliasInfo(arrFields, "MDC_SYS_CMP_TYPE");
+                        this.BuildStandardRange(fldID, listID, listLetID, sourceKinds, hasIndexID, ref rangeDocument, ref fieldDocument, aliasFilter);
+                        SortedList htSys = this.GetAliasInfo(aliasFilter, "MDC_SYS_CMP_TYPE");
                         if (htSys != null)
                         {
-                            XmlNode dynRangeNode = xdocDyn.DocumentElement.SelectSingleNode("RANGE");
-                            // After the standard build, choices whose CP is listed in arrFields
+                            XmlNode dynRangeNode = rangeDocument.DocumentElement.SelectSingleNode("RANGE");
+                            // After the standard build, choices whose CP is listed in aliasFilter
                             // under MDC_SYS_CMP_TYPE are removed. The index steps back one after
                             // each removal so the next child is not skipped. Every child must have
                             // a numeric CP here.
@@ -2433,7 +2433,7 @@ namespace cpservices
                         // method returns and the RANGE keeps the cleared or earlier content.
                         if (!fldID.Equals("SSP_CNVPERCOMP") || this.fieldTables.FieldExists(fldID, out dependencyFields, true))
                         {
-                            this.BuildStandardRange(fldID, listID, listLetID, sourceKinds, hasIndexID, ref xdocDyn, ref xdocEMSysIt, arrFields);
+                            this.BuildStandardRange(fldID, listID, listLetID, sourceKinds, hasIndexID, ref rangeDocument, ref fieldDocument, aliasFilter);
                             break;
                         }
                         return;
@@ -2447,7 +2447,7 @@ namespace cpservices
                             return;
                         }
                         XmlNode remoteModeNode = null;
-                        this.FindFieldNode("BR_WLREMCONMODE", listID, listLetID, true, ref xdocEMSysIt, out remoteModeNode);
+                        this.FindFieldNode("BR_WLREMCONMODE", listID, listLetID, true, ref fieldDocument, out remoteModeNode);
                         string remoteMode = remoteModeNode.InnerText;
                         int maxItems = 0;
                         // The number of revert channels offered depends on the remote control
@@ -2479,7 +2479,7 @@ namespace cpservices
                                 {
                                     if (!hasIndexID)
                                     {
-                                        XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                        XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                         noneElement.SetAttribute("TypeID", kindName);
                                         // Outside index mode, NONE takes its CP from the
                                         // definition's ID attribute. Index mode uses CP.
@@ -2489,7 +2489,7 @@ namespace cpservices
                                     else
                                     {
                                         string noneValue = kindNode.Attributes["CP"].Value;
-                                        XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
+                                        XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
                                         idElement.SetAttribute("CP", noneValue);
                                         rangeElement.AppendChild(idElement);
                                     }
@@ -2516,7 +2516,7 @@ namespace cpservices
                                         string aliasText = aliasNode.InnerText;
                                         if (!hasIndexID)
                                         {
-                                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                             aliasElement.SetAttribute("TypeID", kindName);
                                             aliasElement.SetAttribute("CP", cpValue);
                                             aliasElement.InnerText = aliasText;
@@ -2524,7 +2524,7 @@ namespace cpservices
                                         }
                                         else
                                         {
-                                            XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                            XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                             idElement.SetAttribute("CP", cpValue);
                                             rangeElement.AppendChild(idElement);
                                         }
@@ -2555,7 +2555,7 @@ namespace cpservices
                                         string kindName = kindNode.Name;
                                         if (kindName.Equals("NONE"))
                                         {
-                                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                             noneElement.SetAttribute("TypeID", kindName);
                                             noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
                                             rangeElement.AppendChild(noneElement);
@@ -2581,7 +2581,7 @@ namespace cpservices
                                                 }
                                                 if (aliasText.Length != 0)
                                                 {
-                                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                    XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                     aliasElement.SetAttribute("TypeID", kindName);
                                                     aliasElement.SetAttribute("CP", systemId);
                                                     aliasElement.InnerText = aliasText;
@@ -2595,7 +2595,7 @@ namespace cpservices
                             }
                             bool analogOrSelect5 = true;
                             string persType;
-                            this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out persType);
+                            this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref fieldDocument, out persType);
                             if (!persType.Equals("ANLGCONV") && !persType.Equals("SELECT5"))
                             {
                                 analogOrSelect5 = false;
@@ -2616,7 +2616,7 @@ namespace cpservices
                                         {
                                             if (!hasIndexID)
                                             {
-                                                XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
+                                                XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, kindName, string.Empty) as XmlElement;
                                                 noneElement.SetAttribute("TypeID", kindName);
                                                 noneElement.SetAttribute("CP", kindNode.Attributes["CP"].Value);
                                                 rangeElement.AppendChild(noneElement);
@@ -2624,7 +2624,7 @@ namespace cpservices
                                             else
                                             {
                                                 string noneValue = kindNode.Attributes["CP"].Value;
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
+                                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + noneValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", noneValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
@@ -2653,7 +2653,7 @@ namespace cpservices
                                             {
                                                 if (!hasIndexID)
                                                 {
-                                                    XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                    XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                     aliasElement.SetAttribute("TypeID", kindName);
                                                     aliasElement.SetAttribute("CP", systemId);
                                                     aliasElement.InnerText = aliasText;
@@ -2661,7 +2661,7 @@ namespace cpservices
                                                 }
                                                 else
                                                 {
-                                                    XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + systemId, string.Empty) as XmlElement;
+                                                    XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + systemId, string.Empty) as XmlElement;
                                                     idElement.SetAttribute("CP", systemId);
                                                     rangeElement.AppendChild(idElement);
                                                 }
@@ -2681,7 +2681,7 @@ namespace cpservices
                         string cpValue = "0";
                         if (fldID.Equals("CP_RXSIGSYSITID") || fldID.Equals("CP_TXSIGSYSITID"))
                         {
-                            XmlElement zeroIdElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                            XmlElement zeroIdElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                             zeroIdElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(zeroIdElement);
                             break;
@@ -2692,13 +2692,13 @@ namespace cpservices
                         }
                         if (listID == -1 && listLetID == -1)
                         {
-                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", "NONE");
                             noneElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(noneElement);
                             XmlNode dssNode;
                             this.GetListNode("DSS_ALIAS", 0, -1, out dssNode);
-                            XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                            XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                             aliasElement.SetAttribute("TypeID", "DIGITAL_SIG_SYS_CMP_TYPE");
                             aliasElement.SetAttribute("CP", cpValue);
                             aliasElement.InnerText = dssNode.InnerText;
@@ -2706,12 +2706,12 @@ namespace cpservices
                             break;
                         }
                         string channelType;
-                        this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref xdocEMSysIt, out channelType);
+                        this.GetFieldText("CP_PERSTYPE", listID, listLetID, ref fieldDocument, out channelType);
                         // Analog channels get only NONE with CP "0". Other channel types get the
                         // digital system alias.
                         if (channelType.Equals("ANLGCONV"))
                         {
-                            XmlElement noneElement = xdocDyn.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
+                            XmlElement noneElement = rangeDocument.CreateNode(XmlNodeType.Element, "NONE", string.Empty) as XmlElement;
                             noneElement.SetAttribute("TypeID", "NONE");
                             noneElement.SetAttribute("CP", cpValue);
                             rangeElement.AppendChild(noneElement);
@@ -2719,7 +2719,7 @@ namespace cpservices
                         }
                         XmlNode digitalSystemNode;
                         this.GetListNode("DSS_ALIAS", 0, -1, out digitalSystemNode);
-                        XmlElement digitalSystemElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                        XmlElement digitalSystemElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                         digitalSystemElement.SetAttribute("TypeID", "DIGITAL_SIG_SYS_CMP_TYPE");
                         digitalSystemElement.SetAttribute("CP", cpValue);
                         if (digitalSystemNode != null)
@@ -2755,7 +2755,7 @@ namespace cpservices
                                     XmlNode channel = channels.GetItem(channelIndex);
                                     int channelId = Convert.ToInt32(channel.Attributes["ListID"].Value, NumberFormatInfo.InvariantInfo);
                                     string persType = string.Empty;
-                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref xdocEMSysIt, out persType);
+                                    this.GetFieldText("CP_PERSTYPE", channelId, -1, ref fieldDocument, out persType);
                                     bool include = false;
                                     // Transmit-power revert lists offer Capacity Plus voice
                                     // channels. Data revert lists offer Capacity Plus data
@@ -2786,7 +2786,7 @@ namespace cpservices
                                         {
                                             if (!hasIndexID)
                                             {
-                                                XmlElement aliasElement = xdocDyn.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
+                                                XmlElement aliasElement = rangeDocument.CreateNode(XmlNodeType.Element, "ALIAS", string.Empty) as XmlElement;
                                                 aliasElement.SetAttribute("TypeID", kindName);
                                                 aliasElement.SetAttribute("CP", cpValue);
                                                 aliasElement.InnerText = aliasText;
@@ -2794,7 +2794,7 @@ namespace cpservices
                                             }
                                             else
                                             {
-                                                XmlElement idElement = xdocDyn.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
+                                                XmlElement idElement = rangeDocument.CreateNode(XmlNodeType.Element, "ID" + cpValue, string.Empty) as XmlElement;
                                                 idElement.SetAttribute("CP", cpValue);
                                                 rangeElement.AppendChild(idElement);
                                             }
